@@ -1,0 +1,25 @@
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// A single reward entry. The generic GetEnumerator calls itself, so enumerating a Combo never
+/// yields items.
+/// </summary>
+public class Combo : IEnumerable
+{
+	public int asset_type;
+	public int asset_id;
+	public int asset_num;
+	public int rarity;
+	public bool boostFlg;
+
+	IEnumerator IEnumerable.GetEnumerator()
+	{
+		return GetEnumerator();
+	}
+
+	public IEnumerator<Combo> GetEnumerator()
+	{
+		return GetEnumerator();
+	}
+}
