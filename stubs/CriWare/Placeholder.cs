@@ -1,0 +1,2 @@
+// Stand-in for CriWare: placeholder until the stand-in is written.
+namespace StubPlaceholder_CriWare { }
