@@ -155,6 +155,13 @@ namespace live2d{
             return batch2;
         }
 
+        /// <summary>
+        /// A batch whose color group has a registered convert texture uses the color-list shader.
+        /// </summary>
+        protected int getBaseShaderMode(DrawBatch batch) {
+            return convertTextures.ContainsKey(batch.colorGroupNo) ? SHADER_TYPE_COLOR_LIST : SHADER_TYPE_NORMAL;
+        }
+
         protected DrawCommand GetCommand(String ddid) {
 
             DrawCommand command;

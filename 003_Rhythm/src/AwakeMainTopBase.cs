@@ -1,6 +1,5 @@
 using UnityEngine;
-using Master;
-using MasterData;
+using static MasterData;
 
 
 public class AwakeMainTopBase : MonoBehaviour , CardThumbnailInterface

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ProductModels;
-using Network;
 
 public class BackstageBaseMain : SystemCtrlBase
 {
@@ -85,7 +83,7 @@ public class BackstageBaseMain : SystemCtrlBase
 	UISprite m_faceSpr;
 	bool m_isCloseGenesis;
 
-	CharacterData.COMPANY_TYPE m_companyType = CharacterData.COMPANY_TYPE.INVALID;
+	CharacterData.COMPANY_TYPE m_companyType = CharacterData.COMPANY_TYPE.NONE;
 
 	private static CharacterData[] _dummyGenesis = new CharacterData[] { new CharacterData() };
 

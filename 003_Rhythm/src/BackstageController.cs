@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using tpwm;
 
 /// <summary>
 /// Lobby scene controller. Boot requests the shared masters and player data. The scene request then

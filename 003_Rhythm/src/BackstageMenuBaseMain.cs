@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using tpwm;
-using I2.Loc;
 
 /**
  *	@brief Submit:メインクラス

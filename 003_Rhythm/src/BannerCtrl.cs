@@ -162,7 +162,7 @@ public class BannerCtrl : MonoBehaviour
 	{
 		// Banner taps are ignored while the theater is in a mode before COUNTDOWN.
 		if(Singleton<TheaterComponent>.GetInstance().theatreCtrl != null &&
-		   Singleton<TheaterComponent>.GetInstance().theatreCtrl.TheaterMode < TheatreController.THEATER_MODE.COUNTDOWN)
+		   Singleton<TheaterComponent>.GetInstance().theatreCtrl.TheaterMode < TheatreController.THEATER_MODE.MAIN)
 		{
 			return;
 		}

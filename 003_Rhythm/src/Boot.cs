@@ -450,7 +450,7 @@ public class Boot : MonoBehaviour {
 		Dorbetor.Scene.Init();	// singletonを初期化する
 		BackgroundSystem.Init();	// バックグラウンド移動
 		AllBtnControllSystem.Init();	// スクリプト制御
-		MonoSingleton<RequestManager>.GetInstance().NowRebootSeq();	// 再起動処理かどうかのフラグ
+		MonoSingleton<RequestManager>.GetInstance().NowRebootSeq(false);	// 再起動処理かどうかのフラグ
 		bStaticMstDelete = deleteClientMaster;
 
 		// 設定項目初期化

@@ -54,7 +54,7 @@ public class BtnPresentMain : MonoBehaviour
 			foreach( var info in Singleton<UserStatus>.GetInstance().presentBoxList )
 			{
 				// 未受け取りのみ.
-				if( info.status == StatusType.none )
+				if( info.status == PresentBoxData.STATUS.DEFAULT )
 				{
 					num ++;
 				}

@@ -23,6 +23,7 @@ public class CardData
 		SR,
 		UR,		
 		MAX,
+		CHANCE,
 	};
 
 	public enum CARD_TYPE
@@ -36,6 +37,8 @@ public class CardData
 		AWAKE_LIMIT = 6,
 
 	};
+
+	public enum LOCK { UNLOCK, LOCK };
 
 	public enum CARD_IMAGE_TYPE
 	{

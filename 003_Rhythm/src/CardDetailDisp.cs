@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TPCommonApp;
-using TPFw;
-using TPFw.UI;
 using System;
 using UniRx;
 

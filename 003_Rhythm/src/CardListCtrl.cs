@@ -2054,8 +2054,8 @@ public class CardListCtrl : MonoBehaviour
 		case CardDetailDisp.RequestCallbackType.LOCK:
 		case CardDetailDisp.RequestCallbackType.UNLOCK:
 			m_Controller.Mode = (rct == CardDetailDisp.RequestCallbackType.LOCK) ?
-									CardMainController.MODE.CARD_LOCK :
-									CardMainController.MODE.CARD_UNLOCK;
+									CardMainController.MODE.CARD_LOCK_DECIDE :
+									CardMainController.MODE.CARD_UNLOCK_DECIDE;
 			break;
 
 		case CardDetailDisp.RequestCallbackType.BUY:
@@ -2391,7 +2391,7 @@ public class CardListCtrl : MonoBehaviour
 			addGacha			+= bData.price;													// ガチャチケット獲得
 			addTicket			+= bData.ticket;												// チケット獲得
 			// Cards of RARE or higher trigger the extra warning dialog.
-			if( bData.rarity >= CardData.RARITY.RARE ){ isHaveRare = true; }					// レア度チェック
+			if( bData.rarity >= CardData.RARITY.R ){ isHaveRare = true; }					// レア度チェック
 		}
 		else
 		{
@@ -2404,7 +2404,7 @@ public class CardListCtrl : MonoBehaviour
 					CardData bData = info.m_cardData;
 					addGacha			+= bData.price;											// ガチャチケット獲得
 					addTicket			+= bData.ticket;										// チケット獲得
-					if( bData.rarity >= CardData.RARITY.RARE ){ isHaveRare = true; }			// レア度チェック
+					if( bData.rarity >= CardData.RARITY.R ){ isHaveRare = true; }			// レア度チェック
 				}
 			}
 		}

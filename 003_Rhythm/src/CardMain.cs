@@ -71,7 +71,7 @@ public class CardMain : MenuBase, CardMainControllerInterface
 	public CardListCtrl CardListCtrl { get { return m_cardListCtrl; } }
 
     private int kDeckIndex = 0;
-    private DeckData.AUTO kDeckAutoType = DeckData.AUTO.PERFORMANCE;
+    private DeckData.AUTO kDeckAutoType = DeckData.AUTO.MAXIMAM;
     private ulong kCardBaseDataId = 0;
     private List<ulong> mCardDataIds = null;
     private ulong kCardMaterialDataId = 0;

@@ -145,7 +145,7 @@ public class CardMainCalcUtil
 						if (cardSkillGrowType != null)
 						{
 							float num3 = 0f;
-							if (current2.cardType != CardData.TYPE.CHARACTER)
+							if (current2.cardType != CardData.CARD_TYPE.NORMAL)
 							{
 								num3 = cardSkillGrowType.grow;
 							}
@@ -289,7 +289,7 @@ public class CardMainCalcUtil
 		string text = (!isLarge) ? "cast_gentotsu_s_" : "cast_gentotsu_l_";
 		// Limit-break steps appear only for awakened character cards. The frame is hidden
 		// otherwise.
-		if (_dat.awake > 0 && _dat.cardType == CardData.TYPE.CHARACTER)
+		if (_dat.awake > 0 && _dat.cardType == CardData.CARD_TYPE.NORMAL)
 		{
 			_limitBreakFrame.gameObject.SetActive(true);
 			for (int i = 0; i < CardData.GetMaxLimitBreakNum(); i++)

@@ -40,6 +40,7 @@ public class CardMainController : Base
 		CARD_UNLOCK_DECIDE,
 		SPECIAL_SHOW_ON,
 		SPECIAL_SHOW_OFF,
+		DIALOG,
 		MAX
     }
     

@@ -327,7 +327,7 @@ public class CardNewbieScene : MonoBehaviour,AnimationCallbackInterface
         if (m_read_story_id != 0)
         {
             RequestManager requestManager = MonoSingleton<RequestManager>.GetInstance();
-            requestManager.RequestOrderFinishStory(DramaData.STORY_TYPE.NEWBIE, m_read_story_id, isBadgeUpdated: IsBadgeUpdate);
+            requestManager.RequestOrderFinishStory(DramaData.STORY_TYPE.NEWBIE, m_read_story_id, _isBadgeUpdate: IsBadgeUpdate);
         }
 
         if (mInterface != null)

@@ -540,7 +540,7 @@ public class CardThumbnail : MonoBehaviour
 			}
 			ChangeSprite( AttributeFrame , SpriteNameMusicalAttribute[List_idx]);
 
-			if (mCardData.cardType == CardData.CARD_TYPE.CAST)
+			if (mCardData.cardType == CardData.CARD_TYPE.NORMAL)
 			{
 				switch(this.kThumbnailType)
 				{

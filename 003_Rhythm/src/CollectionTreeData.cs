@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using MasterData;
+using static MasterData;
 
 public class CollectionTreeData  {
 

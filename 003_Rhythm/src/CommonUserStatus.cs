@@ -1,4 +1,3 @@
-using GameDataEditor;
 using UnityEngine;
 
 public class CommonUserStatus : MonoSingleton<CommonUserStatus>

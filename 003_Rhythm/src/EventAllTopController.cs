@@ -399,7 +399,7 @@ public class EventAllTopController : SceneCtrlBase
 		if( m_endingReward.AssetType == AssetData.TYPE.CARD )
 		{
 			CardData cardData = (CardData)Singleton<UserStatus>.GetInstance().cardPictorialTable[ m_endingReward.assetId ];
-			if( cardData.cardType == CardData.TYPE.NEWBIE )
+			if( cardData.storyNewbieMstId > 0 )
 			{
 				cardNewbieMain.SetNewbieCard( cardData );
 				BeginGuardFadeOut(0.5f, Color.white, OnFinishedFadeToOpenNewbie);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// Static facade over the current event's master data, grouped by event kind (Common, Score, Drama,
@@ -344,7 +344,7 @@ public class EventDataAccessor
 
             // An asset id of 0 means this event has no point-boost or ticket-boost item;
             // CheckEventBonusItemEnable relies on that value.
-            MasterData.AssetMst pointItem = MasterStatus.GetInstance().GetAssetMstByTypeValue((int)AssetData.AssetType.POINT_BOOST_ITEM, _tmpData.m_manager.id);
+            MasterData.AssetMst pointItem = MasterStatus.GetInstance().GetAssetMstByTypeValue((int)ItemData.TYPE.POINT_UP, _tmpData.m_manager.id);
             if (pointItem != null)
             {
                 _tmpData.mc_pointBonusItemAssetId = pointItem.asset_id;
@@ -354,7 +354,7 @@ public class EventDataAccessor
                 _tmpData.mc_pointBonusItemAssetId = 0;
             }
 
-            MasterData.AssetMst ticketItem = MasterStatus.GetInstance().GetAssetMstByTypeValue((int)AssetData.AssetType.TICKET_BOOST_ITEM, _tmpData.m_manager.id);
+            MasterData.AssetMst ticketItem = MasterStatus.GetInstance().GetAssetMstByTypeValue((int)ItemData.TYPE.EVENT_ITEM_UP, _tmpData.m_manager.id);
             if (ticketItem != null)
             {
                 _tmpData.mc_ticketBonusItemAssetId = ticketItem.asset_id;
@@ -373,17 +373,17 @@ public class EventDataAccessor
         {
             Dictionary<string, Hashtable> masterData = MasterStatus.GetInstance().GetEventMasterInternalList();
             TemporaryData _tmpData = this;
-            if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_MANAGER.ToString()))
+            if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_MANAGER.ToString()))
             {
-                Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_MANAGER.ToString()];
+                Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_MANAGER.ToString()];
                 _tmpData.m_manager = (EventManager)nativeList[EventDataAccessor.Common.eventMstID.ToString()];
             }
 
             if (_tmpData.m_manager != null)
             {
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP.ToString()];
                     _tmpData.m_pointRewardDrop = new List<EventPointRewardDrop>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -395,10 +395,10 @@ public class EventDataAccessor
                     }
                 }
 
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM.ToString()))
                 {
 
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM.ToString()];
                     _tmpData.m_pointRewardItem = new List<EventPointRewardItem>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -407,9 +407,9 @@ public class EventDataAccessor
                     }
                 }
                 
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE.ToString()];
                     _tmpData.m_rankingRewrdRange = new List<EventRankingRewardRange>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -421,9 +421,9 @@ public class EventDataAccessor
                     }
                 }
 
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM.ToString()];
                     _tmpData.m_rankingRewardItem = new List<EventRankingRewardItem>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -432,9 +432,9 @@ public class EventDataAccessor
                     }
                 }
 
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE.ToString()];
                     _tmpData.m_rankingRewardAgree = new List<EventRankingRewardAgree>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -442,9 +442,9 @@ public class EventDataAccessor
                         _tmpData.m_rankingRewardAgree.Add(erra);
                     }
                 }
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER.ToString()];
                     _tmpData.m_pointBoostManager = new List<EventPointBoostManager>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -452,9 +452,9 @@ public class EventDataAccessor
                         _tmpData.m_pointBoostManager.Add(epbc);
                     }
                 }
-                if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_SPECIAL_EFFECT_CARD.ToString()))
+                if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_SPECIAL_EFFECT_CARD.ToString()))
                 {
-                    Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_SPECIAL_EFFECT_CARD.ToString()];
+                    Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_SPECIAL_EFFECT_CARD.ToString()];
                     _tmpData.m_specialEffectCard = new List<EventSpecialEffectCard>();
                     foreach (object obj in nativeList.Values)
                     {
@@ -467,24 +467,24 @@ public class EventDataAccessor
                 // accessors for any other kind stay null.
                 if (_tmpData.m_manager.config_type == (int)ConfigType.SCORE)
                 {
-                    if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG.ToString()))
+                    if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG.ToString()))
                     {
-                        Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG.ToString()];
+                        Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG.ToString()];
                         _tmpData.m_battleConfig = (EventBattleConfig)nativeList[_tmpData.m_manager.config_mst_id.ToString()];
                     }
                 }
                 else if (_tmpData.m_manager.config_type == (int)ConfigType.DRAMA)
                 {
-                    if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()))
+                    if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()))
                     {
-                        Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()];
+                        Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()];
                         _tmpData.m_storyConfig = (EventStoryConfig)nativeList[_tmpData.m_manager.config_mst_id.ToString()];
                     }
                     if (m_storyConfig != null)
                     {
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS.ToString()];
                             _tmpData.m_storyContents = new List<EventStoryContents>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -496,9 +496,9 @@ public class EventDataAccessor
                             }
                         }
 
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD.ToString()];
                             _tmpData.m_storyClearReward = new List<EventStoryClearReward>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -507,9 +507,9 @@ public class EventDataAccessor
                             }
                         }
 
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK.ToString()];
                             _tmpData.m_storyClearUnlock = new List<EventStoryClearUnlock>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -518,9 +518,9 @@ public class EventDataAccessor
                             }
                         }
 
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS.ToString()];
                             _tmpData.m_storyClearTerms = new List<EventStoryClearTerms>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -532,29 +532,29 @@ public class EventDataAccessor
                 }
                 else if (_tmpData.m_manager.config_type == (int)ConfigType.POINT)
                 {
-                    if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()))
+                    if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()))
                     {
-                        Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()];
+                        Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG.ToString()];
                         _tmpData.m_storyConfig = (EventStoryConfig)nativeList[_tmpData.m_manager.config_mst_id.ToString()];
                     }
                 }
                 else if (_tmpData.m_manager.config_type == (int)ConfigType.COOP)
                 {
-                    if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_CONFIG.ToString()))
+                    if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_COOP_CONFIG.ToString()))
                     {
-                        Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_CONFIG.ToString()];
+                        Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_COOP_CONFIG.ToString()];
                         _tmpData.m_coopConfig = (EventCoopConfig)nativeList[_tmpData.m_manager.config_mst_id.ToString()];
                     }
                     if (m_coopConfig != null)
                     {
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_RAID_MST.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_COOP_RAID_MST.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_RAID_MST.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_COOP_RAID_MST.ToString()];
                             _tmpData.m_coopRaid = (EventCoopRaidMst)nativeList[_tmpData.m_manager.config_mst_id.ToString()];
                         }
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_GROUP.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_GROUP.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_GROUP.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_GROUP.ToString()];
                             _tmpData.m_coopRewardGroup = new List<EventCoopRewardGroup>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -563,9 +563,9 @@ public class EventDataAccessor
                             }
                         }
                         
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_DROP.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_DROP.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_DROP.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_DROP.ToString()];
                             _tmpData.m_coopRewardDrop = new List<EventCoopRewardDrop>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -574,9 +574,9 @@ public class EventDataAccessor
                             }
                         }
                         
-                        if (masterData.ContainsKey(MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_ITEM.ToString()))
+                        if (masterData.ContainsKey(MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_ITEM.ToString()))
                         {
-                            Hashtable nativeList = masterData[MasterData.MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_ITEM.ToString()];
+                            Hashtable nativeList = masterData[MasterManager.MASTER_TYPE.EVENT_COOP_REWARD_ITEM.ToString()];
                             _tmpData.m_coopRewardItem = new List<EventCoopRewardItem>();
                             foreach (object obj in nativeList.Values)
                             {
@@ -1040,7 +1040,7 @@ public class EventDataAccessor
         {
             get
             {
-                return new AssetData.Asset((int)AssetData.AssetType.EVENT_TICKET, Common.eventMstID, UserTicketNum);
+                return new AssetData.Asset((int)AssetData.TYPE.EVENT_TICKET, Common.eventMstID, UserTicketNum);
             }
         }
 

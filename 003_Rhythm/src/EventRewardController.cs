@@ -1,4 +1,3 @@
-using SMVJWebAPI.Protocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

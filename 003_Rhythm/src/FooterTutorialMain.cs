@@ -29,7 +29,7 @@ public class FooterTutorialMain : MonoBehaviour
 
 	public void Setting()
 	{
-		base.transform.SafeFind("UIPanel/SDCharaPanel/SDChara").GetSafeComponent<SDCharaCtrl>().ChangeIdolModel(1, false);
+		base.transform.SafeFind("UIPanel/SDCharaPanel/SDChara").GetSafeComponent<IdolCtrl>().ChangeIdolModel(1, false, string.Empty);
 		m_message = base.transform.SafeFind("UIPanel/SDCharaPanel/Comment/Board/Message").GetSafeComponent<UILabel>();
 		m_allow = base.transform.SafeFind("UIPanel/AllowBase");
 		m_allow.gameObject.SetActive(false);

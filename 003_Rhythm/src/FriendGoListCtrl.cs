@@ -75,7 +75,7 @@ public class FriendGoListCtrl : MonoBehaviour
 				friendTheaterData = TheatreController.GetFriendTheaterData();
 				flag = true;
 			}
-			PlayerData.Friend[] playerFriends = Singleton<UserStatus>.GetInstance().playerFriends;
+			List<PlayerData.Friend> playerFriends = Singleton<UserStatus>.GetInstance().playerFriends;
 			foreach (PlayerData.Friend friend in playerFriends)
 			{
 				if (!flag || friendTheaterData == null || friendTheaterData.friendData == null || friendTheaterData.friendData.id != friend.id)

@@ -185,9 +185,9 @@ public class FriendTheatreBaseMain : SystemCtrlBase {
 
 	private void RequestOrderPlayerFriends() {
 		RequestManager.GetInstance().RequestPlayerFriends(
-			isAsync: false,
-			isIndicator: false,
-			isOpenErrorDialog: true
+			_isForce: false,
+			_isUseCw: false,
+			_isLogin: true
 			);
 	}
 	

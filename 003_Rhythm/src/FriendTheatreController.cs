@@ -18,7 +18,7 @@ public class FriendTheatreController : SceneCtrlBase {
 	private MenuCommonDisp					m_menuCommonDisp;
 	private FriendTheatreBaseMain			m_friendTheatreBaseMain;
 	private TheatreController.FriendTheaterData			m_friendTheaterData;
-	private FriendTheatreMenuMain			m_friendTheaterMenu;
+	private TheaterMenuFriendMain			m_friendTheaterMenu;
 	private MiniTutorialCtrl				m_miniTutorialCtrl;
 	private TheatreCurtainCtrl				m_curtainCtrl;
 
@@ -68,7 +68,7 @@ public class FriendTheatreController : SceneCtrlBase {
 
 		m_menuCommonDisp		= sceneMain.SafeFind("MenuCommonDispPanel/MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 		m_friendTheatreBaseMain = sceneMain.GetSafeComponent<FriendTheatreBaseMain>();
-		m_friendTheaterMenu		= sceneMain.SafeFind("MenuPanel/TheaterMenuFriendMain").GetSafeComponent<FriendTheatreMenuMain>();
+		m_friendTheaterMenu		= sceneMain.SafeFind("MenuPanel/TheaterMenuFriendMain").GetSafeComponent<TheaterMenuFriendMain>();
 		m_friendTheaterData		= TheatreController.GetFriendTheaterData();
 		m_miniTutorialCtrl		= sceneMain.SafeFind("MenuPanel/MiniTutorial").GetSafeComponent <MiniTutorialCtrl>();
 		m_curtainCtrl			= sceneMain.SafeFind("MenuPanel/TheaterMain/TheatreDropCurtain").GetSafeComponent<TheatreCurtainCtrl>();
@@ -111,23 +111,23 @@ public class FriendTheatreController : SceneCtrlBase {
 		yield return StartCoroutine("CoroutineWaitRequest");
 
 		RequestManager.GetInstance().RequestPlayerFriends(
-			isAsync: false,
-			isIndicator: true,
-			isOpenErrorDialog: true
+			_isForce: false,
+			_isUseCw: true,
+			_isLogin: true
 			);
 		yield return StartCoroutine("CoroutineWaitRequest");
 
 		RequestManager.GetInstance().RequestPlayerAcceptFriends(
-			isAsync: false,
-			isIndicator: true,
-			isOpenErrorDialog: true
+			_isForce: false,
+			_isUseCw: true,
+			_isLogin: true
 			);
 		yield return StartCoroutine("CoroutineWaitRequest");
 
 		RequestManager.GetInstance().RequestGetCheerStampAssetList(
-			isAsync: false,
-			isIndicator: true,
-			isOpenErrorDialog: true
+			_isForce: false,
+			_isUseCw: true,
+			_isLogin: true
 			);
 		yield return StartCoroutine("CoroutineWaitRequest");
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CardData = CardDataUtil.CardData;
 
 public class GachaLinenapBaseV2 : GachaBase
 {

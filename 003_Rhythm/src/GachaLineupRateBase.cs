@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CardData = CardDataUtil.CardData;
 
 public class GachaLineupRateBase : GachaBase
 {

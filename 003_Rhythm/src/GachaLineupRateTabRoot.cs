@@ -41,7 +41,7 @@ public class GachaLineupRateTabRoot : MonoBehaviour
 	private List<LineupRateTabIndex> lineupRateTabIndexList;
 	private GachaRateData.TabType currentTabType = GachaRateData.TabType.Max;
 
-    public void Initialize(GachaRateData _gachaRateData, GameObject _parent, GachaRateData.TabType _tabType, bool _resetTabButton)
+    public void Initialize(GachaRateData _gachaRateData, GameObject _parent, GachaRateData.TabType _tabType, bool _resetTabButton = false)
     {
 		parentObject = _parent;
 		gachaRateData = _gachaRateData;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Network;
 using System;
 
 public class GachaMain : MenuBase, GachaMainInterface, GachaMainControllerInterface
@@ -424,7 +423,7 @@ public class GachaMain : MenuBase, GachaMainInterface, GachaMainControllerInterf
         // is hidden and the new one fades in, in that order.
         SetEndAnim(activeObj, delegate () {
             m_menuDisp.Init(menuReturnFlg, menuHeaderFlg, menuFooterFlg, true);
-            m_menuDisp.InitTitle(isHidden: false, title: menuTitleStr, animetion: true);
+            m_menuDisp.InitTitle(true, menuTitleStr, true);
 
             if (this.mCallback != null) {
                 this.mCallback();

@@ -188,7 +188,7 @@ public class GachaResultBaseV2
 
 			// data is used without a null check, so the single path expects its card to have a
 			// master record.
-			if (data.cardType == CardData.CardType.CHARACTER) {
+			if (data.cardType == CardData.CARD_TYPE.NORMAL) {
 				// The level-max marker shows only for character cards already at their level cap.
 				this.TransResultSingleLevelMax.gameObject.SetActive( (data.levelNum == data.levelMax) );
 			}

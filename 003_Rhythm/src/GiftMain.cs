@@ -158,7 +158,7 @@ public class GiftMain : MenuBase
 			if( item.num == 0 && item.salable == false ) continue;
 			
 			// An item is listed only when its room type matches the room the controller reports.
-			bool bRoomType = (item.roomType == GiftData.GiftItem.ROOM_TYPE.BackStage && GiftMainController.IsBackstage() ) ||
+			bool bRoomType = (item.roomType == GiftData.GiftItem.ROOM_TYPE.Backstage && GiftMainController.IsBackstage() ) ||
 								( item.roomType == GiftData.GiftItem.ROOM_TYPE.GuestRoom && GiftMainController.IsGuestRoom() );
 			if( !bRoomType ) continue;
 			
@@ -272,7 +272,7 @@ public class GiftMain : MenuBase
 			int mostFondly	= 0;
 			if( item.favList != null && item.sendCharaIDs != null && item.sendCharaIDs.Count > 0 ){
 				foreach( GiftData.GiftItem.favData fave in item.favList ){
-					if( fave.type >= GiftData.GiftItem.FAVORITE_TYPE.FAVORITE ){
+					if( fave.type >= GiftData.GiftItem.FAVTYPE._GOOD ){
 						if( fave.charaID == m_CharaID && item.sendCharaIDs.Contains(fave.charaID) ){
 							mostFondly	= fave.charaID;
 							break;
@@ -469,7 +469,7 @@ public class GiftMain : MenuBase
 			int favSum						= 0;
 			if( itemData.favList != null && itemData.sendCharaIDs != null ){
 				foreach( GiftData.GiftItem.favData fave in itemData.favList ){
-					if( fave.type >= GiftData.GiftItem.FAVORITE_TYPE.FAVORITE ){
+					if( fave.type >= GiftData.GiftItem.FAVTYPE._GOOD ){
 						favSum++;
 						if( itemData.sendCharaIDs.Count > 0 && itemData.sendCharaIDs.Contains(fave.charaID) ){
 							mostLikedChara.Add( fave.charaID );

@@ -17,7 +17,8 @@ public class ItemShopData {
 	public enum TRADE_TYPE {	// 売却制限
 		NO_RIMIT = 0,		// なし
 		MONTH = 1,			// 月毎
-		PERIOD = 2			// 期間内
+		PERIOD = 2,			// 期間内
+		LIMITED_PREV = 3
 	};
 
 	public int	id;					// マスタID

@@ -48,7 +48,8 @@ public class LayoutAvatorSelectCtrl : SystemCtrlBase
         WALL,
         FLOOR,
         CHAIR,
-        INTERIOR
+        INTERIOR,
+        RIDE
     }
 
 	private TweenPosition						m_dispTweener				= null;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DeviceKit;
 using Dorbetor;
 /// <summary>
 /// Singleton that fetches each reference table from the server, caches the decrypted response in

@@ -130,7 +130,7 @@ public class MissionQuestMenuMain : MonoBehaviour {
 	public void OnClickDetailBtn(MissionQuestCellData _missionQuestCellData)
 	{
 		//!< 画面遷移中は実行できない
-		if(m_controller.SceneMode != MissionQuestController.SCENE_MODE.NORMAL){
+		if(m_controller.SceneMode != MissionQuestController.SCENE_MODE.MAIN){
 			return;
 		}
 
@@ -245,7 +245,7 @@ public class MissionQuestMenuMain : MonoBehaviour {
 	public void OnClickGetBtn(MissionQuestCellData _missionQuestCellData)
 	{
 		//!< 画面遷移中は実行できない
-		if(m_controller.SceneMode != MissionQuestController.SCENE_MODE.NORMAL){
+		if(m_controller.SceneMode != MissionQuestController.SCENE_MODE.MAIN){
 			return;
 		}
 

@@ -176,7 +176,7 @@ public class MusicalData
 			return "item_cast";
 		}
 
-		public string GetTextureName( bool isSpecificCard )
+		public string GetTextureName( bool isSpecificCard = true )
 		{
 			// A card that is not to be shown as a specific card uses the shared placeholder
 			// texture instead of its own icon.

@@ -1,4 +1,4 @@
-using MasterData;
+using static MasterData;
 using System;
 
 public class MusicalGameUtill
@@ -18,7 +18,7 @@ public class MusicalGameUtill
         {
             return true;
         }
-        PlayerBasic playerBasic = Singleton<UserStatus>.GetInstance().playerBasic;
+        PlayerData.Basic playerBasic = Singleton<UserStatus>.GetInstance().playerBasic;
         // All times below are Unix seconds, and num is the player's current time.
         int num = playerBasic.now();
         int num2 = Utility.DateTime2UnixTime(performMst.start_date_utc);

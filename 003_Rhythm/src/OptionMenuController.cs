@@ -4,11 +4,8 @@ using System.Linq;
 
 using UnityEngine;
 
-using mst;
 
 using ItemSelectMain;
-using LoginBonus;
-
 using Rhythm;
 
 /// <summary>

@@ -218,7 +218,7 @@ public class PremiumMemberCardDlgCtrl : SystemCtrlBase {
             info.frameName = frameMst.name;
             info.frameAssetName = frameMst.unityasset;
             AssetData.Asset asset = new AssetData.Asset();
-            asset.assetType = AssetData.TYPE.HOME_FRAME;
+            asset.assetType = (int)AssetData.TYPE.HOME_FRAME;
             asset.assetId = Singleton<UserStatus>.GetInstance().homeFrameIdList[i];
             info.iconAssetName = "icon_" + frameMst.unityasset;
             m_frameInfoList.Add(info);

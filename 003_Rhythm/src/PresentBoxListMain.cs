@@ -136,7 +136,7 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
 		this.m_historyInfoList = new List<PresentBoxData>();
 
 		foreach(PresentBoxData data in Singleton<UserStatus>.GetInstance().presentBoxList){
-			if(data.status == PresentBoxData.STATUS.INIT){
+			if(data.status == PresentBoxData.STATUS.DEFAULT){
 				this.m_presentInfoList.Add(data);
 				presentDispNum++;
 			}

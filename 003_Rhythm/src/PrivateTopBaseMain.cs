@@ -104,12 +104,12 @@ public class PrivateTopBaseMain : SystemCtrlBase
 				continue;
 
             // Characters with id 0 or at or above MAX_CAST_NO never appear in the list.
-            if (tmp.characterId >= (int)GlobalDefine.MAX_CAST_NO)
+            if (tmp.characterId >= (int)CharacterData.ID.MAINCAST_MAX)
 			{	//	一部キャストのみPrivateにはめられる
 				continue;
 			}
 
-			if( tmp.rarity < CardData.Rarity.SSR_PLUS )
+			if( tmp.rarity < CardData.RARITY.UR )
 				continue;
 
 			Debug.Log("Private Top List Card ID : " + tmp.mstId );

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UI;
 
 public partial class RequestManager : MonoSingleton<RequestManager> {
 	public delegate void StdCallback<DataType>(DataType data, ErrorResponse err, int status_code, Reconnector recon);

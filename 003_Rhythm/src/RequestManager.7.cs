@@ -13,7 +13,6 @@ using Ionic.Zlib;
 public partial class RequestManager : MonoSingleton<RequestManager>
 {
 
-	public bool isNoHost { get; set; }  // サーバー繋がってなくてもOKフラグ.リクエストしない.暫定処理.
 
 	//-------------------------------------------------------
 	// ミュージカルゲーム
@@ -560,7 +559,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 							// The loop bound is Count - 1, so the last entry of
 							// mainQuestClearInfoList is never credited here; an empty or
 							// single-entry list credits nothing.
-							for (var cnt = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count - 1, i = 0; i < cnt; i++) {
+							for (int cnt = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count - 1, i = 0; i < cnt; i++) {
 								var questInfo = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[i];
 								if (questInfo.rewardType == PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM && questInfo.asset != null) {
 									Singleton<UserStatus>.GetInstance().AddPlayerAsset(questInfo.asset);

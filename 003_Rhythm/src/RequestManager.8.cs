@@ -3,8 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Dorbetor;
-using SystemConstants;
-using OrderData;
+using static OrderData;
 
 /// <summary>
 /// 通信クラス

@@ -103,7 +103,7 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 
 						if (buyItem != null) {
 							foreach (AssetData.Asset asset in buyItem.asset) {
-								if (asset.assetType == AssetData.TYPE.EVENT_ITEM) {
+								if (asset.assetType == 9999) {	// イベントアイテム（AssetData.fileIconS の 9999）
 									continue;
 								}
 

@@ -671,13 +671,13 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         GameObject _obj = GameObject.Find("SelRhythmSoundContoroller");
         if (_obj != null)
         {
-            _obj.GetComponent<Game.Rhythm.SelRhythmSoundContoroller>().DisposeSound();
+            _obj.GetComponent<Rhythm.SelRhythmSoundContoroller>().DisposeSound();
         }
 
         NowRebootSeq(true);
         StopAllCoroutines();
         AssetbundleLoader.Finish();
-        Dorbetor.Boot.Reboot();
+        Boot.Reboot();
         ClearAllRequesting();
         bVersionUpMode = false;
         MasterManager.GetInstance().CancelUpdate();
@@ -766,6 +766,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             {
                 if (!GetErrorResponce(_err, _httpcode, _recon, _isUseCw, strMethod))
                 {
+                    setRequest("PlayerCreate", false);
                     if (_isContinuous)RequestPlayerBasic(true, _isUseCw);
                 }
             }, 60);

@@ -50,7 +50,7 @@ public class SoundTestController : MonoBehaviour {
                 for( int type=0;type<4;type++ )
                 {
                     SelectorMusicalData main = SelectorMusicalData.GetDummyData(i,(MusicalData.Rank)(type+1), false );
-                    for(int j=0;j<main.m_mgdBySegment.Count;j++)
+                    for(int j=0;j<main.m_mgdBySegment.Length;j++)
                     {
                         UserStatus.GetInstance().musicalGameDataList.Add( main.m_mgdBySegment[j] );
                     }

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Utage;
 using UniRx;
 
 
@@ -362,7 +361,7 @@ public class StoryEpSelect : MonoBehaviour {
 		cell.transform.FindChild("NewIcon").gameObject.SetActive(isNewMarkVisible);
 		cell.transform.FindChild("IsLock").gameObject.SetActive(episode.IsLocked);
 	}
-    public void UpdateEventEpisodeCell(bool incrimentReadCount)
+    public void UpdateEventEpisodeCell(bool incrimentReadCount = false)
     {
         var episode = _selectedEpisodeProperty.Value;
         if (incrimentReadCount)

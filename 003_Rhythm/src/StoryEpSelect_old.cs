@@ -40,13 +40,13 @@ public class StoryEpSelect_old : MonoBehaviour
         public string name = null;
         public bool enable = false;
         public bool icon_mode = false;
-        public DramaData.STORY_TYPE type = DramaData.STORY_TYPE.NORMAL;
+        public DramaData.STORY_TYPE type = DramaData.STORY_TYPE.MAIN;
         public List<DramaData.EpisodeData> episode = null;
     }
     TabBtnData[] TabBtnDatas = null;
 
     List<DramaData.EpisodeData> m_EpDataList = null;
-    DramaData.STORY_TYPE m_EpDataStoryType = DramaData.STORY_TYPE.NORMAL;
+    DramaData.STORY_TYPE m_EpDataStoryType = DramaData.STORY_TYPE.MAIN;
 
     int select_ep_num = -1;
 

@@ -372,7 +372,7 @@ public class StoryMain : MenuBase
 	{
 		FadeMaskFull.SetActive(value: true);
 		TweenAlpha component = null;
-		SetTweenAlpha(FadeMaskFull, out component, 0f, 1f, 0.2f, UITweener.Method.EaseIn);
+		SetTweenAlpha(FadeMaskFull, ref component, 0f, 1f, 0.2f, UITweener.Method.EaseIn);
 		// oneShot removes the handler after it runs once, so repeated fades on FadeMaskFull do not
 		// add stale scene switches.
 		EventDelegate.Add(component.onFinished, delegate

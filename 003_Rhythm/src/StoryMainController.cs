@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using SerializeDic;
 
 /// <summary>
 /// Story screen driver. Update runs one step machine (STEP) and reacts to Mode, which other story

@@ -286,7 +286,7 @@ public class StorySceneMain : MenuBase
 	// 報酬情報セット.
 	public void SetRewardData( AssetData.Asset _reward )
 	{
-		if (_reward == null || _reward.assetType == AssetTable.ASSET_TYPE._NODATA)
+		if (_reward == null || _reward.AssetType == AssetData.TYPE.NONE)
 		{
 			return;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using SRPG;
 
 /// <summary>
 /// Screen controller for the private talk: a STEP machine drives requests and setup, and a queued
@@ -136,14 +135,14 @@ public class TheaTalkMainController : MonoBehaviour
 	private void CheckRevol()
 	{
 		// 戻る時に進化演出再生リクエスト発行（進化後の送信であることが条件）
-		PlayerData.State state = SRPG.Singleton<UserStatus>.GetInstance().playerState;
-		PrivateChatData privateChatData = SRPG.Singleton<UserStatus>.GetInstance().privateChatData;
+		PlayerData.State state = Singleton<UserStatus>.GetInstance().playerState;
+		PrivateChatData privateChatData = Singleton<UserStatus>.GetInstance().privateChatData;
 
 		// -1 stands for "no chat data" and should never equal a real chatIndex.
 		int talkMaxCount = privateChatData == null ? -1 : privateChatData.maxSentenceCount;
 		if (state.chatType == PlayerData.PRIVATE_CHAT_TYPE.CARD && state.chatIndex == talkMaxCount)
 		{
-			SRPG.CardData baseCard = PrivateTopBaseMain.EvolInfo.baseCardData;
+			CardData baseCard = PrivateTopBaseMain.EvolInfo.baseCardData;
 
 			if(baseCard == null)
 			{
@@ -219,7 +218,7 @@ public class TheaTalkMainController : MonoBehaviour
 				RequestManager.GetInstance().RequestUpdateChatList(false, true, true);
 				break;
 			default:
-				SRPG.Singleton<LogCatcher>.GetInstance().LogError("unknown start theater mode: " + SceneMode.ToString());
+				Singleton<LogCatcher>.GetInstance().LogError("unknown start theater mode: " + SceneMode.ToString());
 				break;
 			}
 			break;
@@ -228,13 +227,13 @@ public class TheaTalkMainController : MonoBehaviour
 	}
 	private void Update()
 	{
-		if (SRPG.Singleton<UserStatus>.GetInstance().sKey == null)
+		if (Singleton<UserStatus>.GetInstance().sKey == null)
 		{
 			//ログイン前なら無視
 			return;
 		}
 
-		SRPG.Singleton<DorviTra>.GetInstance().Update();
+		Singleton<DorviTra>.GetInstance().Update();
 
 		// Entry actions run once per step change, and the per-frame work in the switch below runs
 		// every frame.
@@ -275,7 +274,7 @@ public class TheaTalkMainController : MonoBehaviour
 					m_TheaTalkMain.ResetTalkData();
 					break;
 				default:
-					SRPG.Singleton<LogCatcher>.GetInstance().LogError("unknown start scene mode: " + SceneMode.ToString());
+					Singleton<LogCatcher>.GetInstance().LogError("unknown start scene mode: " + SceneMode.ToString());
 					break;
 				}
 				break;
@@ -323,7 +322,7 @@ public class TheaTalkMainController : MonoBehaviour
 			m_OrderSceneModeDelegate.Set(cb_.Target as MonoBehaviour, cb_.Method.Name);
 		}
 		m_sceneModeStep = SCENE_MODE_WORK_STEP.CONNECT;
-		SRPG.Singleton<LogCatcher>.GetInstance().Log("SceneMode[Connecting]");
+		Singleton<LogCatcher>.GetInstance().Log("SceneMode[Connecting]");
 		
 		m_guardMask.SetActive(true);
 	}
@@ -372,7 +371,7 @@ public class TheaTalkMainController : MonoBehaviour
 			}
 			m_prevSceneMode = m_sceneMode;
 			m_sceneMode = nextMode;
-			SRPG.Singleton<LogCatcher>.GetInstance().Log("SceneMode: " + m_prevSceneMode + " -> " + m_sceneMode);
+			Singleton<LogCatcher>.GetInstance().Log("SceneMode: " + m_prevSceneMode + " -> " + m_sceneMode);
 			m_OrderSceneModeList.RemoveAt(0);
 			m_sceneModeStep = SCENE_MODE_WORK_STEP.TERM;
 			break;
@@ -388,7 +387,7 @@ public class TheaTalkMainController : MonoBehaviour
 		if (m_sceneMode == mode_) return;
 		if (m_OrderSceneModeList.Count >= 1 && m_OrderSceneModeList[m_OrderSceneModeList.Count - 1] == mode_) return;
 		m_OrderSceneModeList.Add(mode_);
-		SRPG.Singleton<LogCatcher>.GetInstance().Log("GoodsMode[Change Order]:" + m_sceneMode + " -> " + mode_);
+		Singleton<LogCatcher>.GetInstance().Log("GoodsMode[Change Order]:" + m_sceneMode + " -> " + mode_);
 	}
 	public bool IsSceneModeOrder()
 	{
@@ -443,7 +442,7 @@ public class TheaTalkMainController : MonoBehaviour
 	/// </summary>
 	public void OnClickReloadBtn()
 	{
-		UserStatus status = SRPG.Singleton<UserStatus>.GetInstance();
+		UserStatus status = Singleton<UserStatus>.GetInstance();
 		int talkMaxCount = status.privateChatData == null ? -1 : status.privateChatData.maxSentenceCount;
 		PlayerData.PRIVATE_CHAT_TYPE type = status.playerState.chatType;
 		if( status.playerState.chatIndex == talkMaxCount

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SRPG;
 
 /// <summary>
 /// Answer choices: clicks are ignored for 0.7 s after opening. After a pick, IsSelected turns true

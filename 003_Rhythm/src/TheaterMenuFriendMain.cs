@@ -1,4 +1,5 @@
 using UnityEngine;
+using MenuController = TheatreController;
 
 /// <summary>
 /// [theater]フレンドシアターメイン処理
@@ -345,7 +346,7 @@ public class TheaterMenuFriendMain : MonoBehaviour
 
         //応援リクエストを送る
         MonoSingleton<RequestManager>.GetInstance().RequestOrderCheerFriendTheatre(
-            (int)MenuController.GetFriendTheaterData().friendData.id, false, true, true);
+            (int)MenuController.GetFriendTheaterData().friendData.id, 0, 0f, 0f, false, true, true);
         m_requestType = REQUEST_TYPE.CHEER;
         m_cheerGuardMask.gameObject.SetActive(true);
     }

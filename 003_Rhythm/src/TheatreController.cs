@@ -164,8 +164,8 @@ public class TheatreController : SceneCtrlBase {
 	private HumanMain       m_humanMain;
 	private LayoutMain      m_layoutMain;
 
-	private BackstageMain       m_backstageMain;
-	private BackstageMenuMain   m_backstageMenuMain;
+	private BackstageBaseMain   m_backstageMain;
+	private BackstageMenuBaseMain m_backstageMenuMain;
 	private IdolCommentCtrl     m_idolCommentCtrl; 		//!< アイドルのコメント管理.
 
 	private DialogCtrl      m_cmnDialog;				//!< 共通ダイアログ
@@ -403,10 +403,10 @@ public class TheatreController : SceneCtrlBase {
 
 		m_humanMain = m_floorObjects.FindChild( "Human" ).GetSafeComponent<HumanMain>();
 		m_layoutMain = trnsMenuBase.SafeFind( "TheaterLayoutMain" ).GetSafeComponent<LayoutMain>();
-		m_backstageMain = trnsMenuBase.SafeFind( "TheaterBackstageMain" ).GetSafeComponent<BackstageMain>();
+		m_backstageMain = trnsMenuBase.SafeFind( "TheaterBackstageMain" ).GetSafeComponent<BackstageBaseMain>();
 		m_dispBackstage = m_backstageMain.transform.GetSafeComponent<TweenAlphaDisp>();
 
-		m_backstageMenuMain = trnsMenuBase.SafeFind( "TheaterBackstageMenuMain" ).GetSafeComponent<BackstageMenuMain>();
+		m_backstageMenuMain = trnsMenuBase.SafeFind( "TheaterBackstageMenuMain" ).GetSafeComponent<BackstageMenuBaseMain>();
 		m_dispBackstageMenu = m_backstageMenuMain.transform.GetSafeComponent<TweenAlphaDisp>();
 
 		m_miniTutorialCtrl = uiPanel.SafeFind( "MiniTutorial" ).GetSafeComponent<MiniTutorialCtrl>();

@@ -187,7 +187,7 @@ public class TutorialCastDetailMain : MonoBehaviour
 		// The guard mask blocks input until the fade-in ends; on an invalid company it stays up
 		// because the method returns before any load starts.
 		m_guardMask.SetActive(value: true);
-		if (company_ <= CharacterData.COMPANY_TYPE.INVALID || company_ >= CharacterData.COMPANY_TYPE.MAX)
+		if (company_ <= CharacterData.COMPANY_TYPE.NONE || company_ >= CharacterData.COMPANY_TYPE.MAX)
 		{
 			Debug.LogError("存在しないグループ" + company_ + "に変更しようとしました");
 			return;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PlayerData;
+using static PlayerData;
 
 public class TutorialSkip : SceneCtrlBase
 {
@@ -144,7 +144,7 @@ public class TutorialSkip : SceneCtrlBase
 			{
 				// Player creation is only sent while the tutorial is still at START, so an
 				// existing account skips straight to the next step.
-				if(Singleton<UserStatus>.GetInstance().GetNowTutorialMain() != TutorialMainID.START)
+				if(Singleton<UserStatus>.GetInstance().GetNowTutorialMain() != TutorialMainID.NONE)
 				{//チュートリアル中じゃない時だけ通信する
 					break;
 				}

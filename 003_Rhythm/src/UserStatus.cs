@@ -605,7 +605,7 @@ public class UserStatus : Singleton<UserStatus> {
 		// positive, presentBoxList must be non-null.
 		if( presentBoxListNum > 0 ){
 			foreach( PresentBoxData d in presentBoxList) {
-				if( d.status == PresentBoxData.PresentStatus.NOT_OPEN )
+				if( d.status == PresentBoxData.STATUS.DEFAULT )
 					notOpen_cnt++;
 			}
 		}
@@ -838,7 +838,7 @@ public class UserStatus : Singleton<UserStatus> {
 			foreach( GachaData gachaData in gachaDataList ) {
 				// Only V2 types at or above Stock are rewritten. Tab types 1 to 4 map directly,
 				// and anything else becomes 1.
-				if ( gachaData == null || gachaData.GachaV2Type < GachaData.V2Type.Stock ) continue;
+				if ( gachaData == null || gachaData.GachaV2Type < GachaData.V2Type.Max ) continue;
 				if ( gachaData.tab_type > 0 && gachaData.tab_type <= 4 ) {		// イベント以外はtab_typeは意味あるよ.
 					gachaData.type_v2 = gachaData.tab_type;
 				}

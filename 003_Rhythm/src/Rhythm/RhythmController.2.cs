@@ -59,8 +59,8 @@ namespace Rhythm
 			var trns0 = panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert 
 				- panelsTrns.Find ("PEx" + 4.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert;
 
-			Vector3[] pos0 = new Vector3[2] { this.SetVectorZ (panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns0 * 0.5f, zdepth),
-				this.SetVectorZ (panelsTrns.Find ("PEx" + 4.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns0 * 0.5f, zdepth)
+			Vector3[] pos0 = new Vector3[2] { SetVectorZ (panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns0 * 0.5f, zdepth),
+				SetVectorZ (panelsTrns.Find ("PEx" + 4.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns0 * 0.5f, zdepth)
 			};
 			this.SetupLineSub (0, pos0);
 
@@ -68,8 +68,8 @@ namespace Rhythm
 				- panelsTrns.Find ("PEx" + 5.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert;
 
 			Vector3[] pos1 = new Vector3[2] { 
-				this.SetVectorZ (panelsTrns.Find ("PEx" + 1.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns1 * 0.5f, zdepth),
-				this.SetVectorZ (panelsTrns.Find ("PEx" + 5.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns1 * 0.5f, zdepth)
+				SetVectorZ (panelsTrns.Find ("PEx" + 1.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns1 * 0.5f, zdepth),
+				SetVectorZ (panelsTrns.Find ("PEx" + 5.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns1 * 0.5f, zdepth)
 			};
 			this.SetupLineSub (1, pos1);
 
@@ -77,8 +77,8 @@ namespace Rhythm
 			var trns2 = panelsTrns.Find ("PEx" + 2.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert 
 				- panelsTrns.Find ("PEx" + 6.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert;
 
-			Vector3[] pos2 = new Vector3[2] { this.SetVectorZ (panelsTrns.Find ("PEx" + 2.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns2 * 0.5f, zdepth),
-				this.SetVectorZ (panelsTrns.Find ("PEx" + 6.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns2 * 0.5f, zdepth)
+			Vector3[] pos2 = new Vector3[2] { SetVectorZ (panelsTrns.Find ("PEx" + 2.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [1].vert + trns2 * 0.5f, zdepth),
+				SetVectorZ (panelsTrns.Find ("PEx" + 6.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns2 * 0.5f, zdepth)
 			};
 			this.SetupLineSub (2, pos2);
 
@@ -88,8 +88,8 @@ namespace Rhythm
 			var trns4 = panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [2].vert 
 			            - panelsTrns.Find ("PEx" + 3.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert;
 
-			Vector3[] pos4 = new Vector3[2] { this.SetVectorZ (panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [2].vert + trns4 * 0.5f, zdepth),
-				this.SetVectorZ (panelsTrns.Find ("PEx" + 3.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns4 * 0.5f, zdepth)
+			Vector3[] pos4 = new Vector3[2] { SetVectorZ (panelsTrns.Find ("PEx" + 0.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [2].vert + trns4 * 0.5f, zdepth),
+				SetVectorZ (panelsTrns.Find ("PEx" + 3.ToString ()).GetComponent<RhythmPanelController> ().verticesInfo [3].vert - trns4 * 0.5f, zdepth)
 			};
 			this.SetupLineSub (3, pos4);
 

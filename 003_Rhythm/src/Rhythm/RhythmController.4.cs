@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SDAPI;
 using Dorbetor;
 using Rhythm;
 
@@ -657,7 +656,7 @@ namespace Rhythm
 				case 10:
 					if (!m_obsAnimation.isPlaying)
 					{
-						Transform parentTrfm2 = GameObject.Find("Panels").transform;
+						parentTrfm2 = GameObject.Find("Panels").transform;
 						for (int i = 0; i < RhythmGameData.PanelNum; ++i)
 						{
 							GameObject panel = parentTrfm2.FindChild("PEx" + i).gameObject;
@@ -683,7 +682,7 @@ namespace Rhythm
 			return false;
 		}
 
-		public void RequestSoloVoice(Animation anm)
+		public void RequestSoloVoice(Animation anm = null)
 		{
 			if (m_gameData.GetCardDataByLeader().hasVoice)
 			{

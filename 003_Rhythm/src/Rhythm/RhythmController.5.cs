@@ -665,7 +665,7 @@ namespace Rhythm
 
 				for (int i = 0; i < RhythmGameData.PanelNum; i++)
 				{
-					if ((m_panelHitInfo[hitIdx, i].m_hitType != HitType.NOT_HIT)
+					if ((m_panelHitInfo[hitIdx, i].m_hitType != HitType.NONE)
 					    && (panelIdx > m_panelCtrlList[i].GetCurrentNoteIndex()))	// 入力を持っているパネル内のチップを持っていればそれは優先
 					{
 						panelIdx = m_panelCtrlList[i].GetCurrentNoteIndex();

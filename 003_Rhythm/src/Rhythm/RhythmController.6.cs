@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using UniRx;
 using UnityEngine;
-using MusicalData;
+using static MusicalData;
 
 namespace Rhythm
 {
@@ -59,7 +59,7 @@ namespace Rhythm
 
             PlaySkill(ref psr);    //タップ判定後に処理が必要なスキルを発動させる
                                    // ##### ブレイク判定 #####
-            if (m_chipDataList[noteIndex].m_breakType != BreakType.NONE) m_chipDataList[noteIndex].m_breakResult = RhythmGameData.CheckBreak(m_chipDataList[noteIndex], noteResult, tapLag, psr, isPreActionStart);
+            if (m_chipDataList[noteIndex].m_breakType != RhythmChipData.BreakType.OFF) m_chipDataList[noteIndex].m_breakResult = RhythmGameData.CheckBreak(m_chipDataList[noteIndex], noteResult, tapLag, psr, isPreActionStart);
 
             // ##### 内部記録 #####
             RhythmGameData.PutHitTriggerResult pUI = new RhythmGameData.PutHitTriggerResult();
@@ -81,7 +81,7 @@ namespace Rhythm
             int panelIndex = m_chipDataList[noteIndex].m_panelIndex;
             // On a final non-BOO slide the effect is drawn at the slide's end panel, so both the
             // hit position and the core position below use that index.
-            if (!isPreActionStart && m_chipDataList[noteIndex].m_slideType != SlideTab.NONE && dnr != MusicalData.NoteResult.BOO)
+            if (!isPreActionStart && m_chipDataList[noteIndex].m_slideType != RhythmChipData.SlideType.NONE && dnr != MusicalData.NoteResult.BOO)
             {
                 panelIndex = m_chipDataList[noteIndex].m_slideEndPanelIndex;
             }
@@ -106,7 +106,7 @@ namespace Rhythm
                 // The hold or slide stays connected only for ratings that keep the combo going.
                 if (RhythmGameData.ChipResultState2ComboEnable(dnr)) isConnect = true;
 
-                if (m_chipDataList[noteIndex].m_slideType == SlideTab.NONE)
+                if (m_chipDataList[noteIndex].m_slideType == RhythmChipData.SlideType.NONE)
                 {
                     m_panelCtrlList[m_chipDataList[noteIndex].m_panelIndex].SetHoldAction(isConnect);
                 }

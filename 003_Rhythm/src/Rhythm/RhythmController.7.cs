@@ -2,11 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UniLinq;
 using Ionic.Zlib;
 using timestamp = System.UInt32;
 using Dorbetor;
-using Dorbetor.FileSystem.Rom;
 
 namespace Rhythm
 {
@@ -278,10 +276,10 @@ namespace Rhythm
 						// ぴったりの時の処理
 						case ChipResultState.CRS_FINISH:
 						{
-							if (m_chipDataList[i].m_result.result.noteResult < MusicalData.NoteResult.GOOD)
+							if (m_chipDataList[i].m_result.result.noteResult < MusicalData.NoteResult.SAFE)
 							{
 								isJustFlag = true;
-								if (m_chipDataList[i].m_preNoteResult != MusicalData.NoteResult.NO && m_chipDataList[i].m_preNoteResult < MusicalData.NoteResult.GOOD)
+								if (m_chipDataList[i].m_preNoteResult != MusicalData.NoteResult.NO && m_chipDataList[i].m_preNoteResult < MusicalData.NoteResult.SAFE)
 								{
 									isPreJustFlag = true;
 								}
@@ -983,22 +981,6 @@ namespace Rhythm
 
 
 
-		}
-
-		// 演出用の一時格納コンテナ
-		public class PerformanceTemporary
-		{
-			public Animation bgAnimSub;
-			public AnimationObserver bgAnim;
-			public GameObject bgChara;
-			public GameObject bgMc;
-			public GameObject bgMcEffect;
-			public SpriteRenderer bgMain;
-			public GameObject massageCamera;
-			public GameObject tensionEffectBase;
-			public UITweener[] tensionBonusTween;
-			public GameObject tensionSkillEffect;
-			public GameObject soloEffect;
 		}
 	}
 }

@@ -825,7 +825,7 @@ namespace Rhythm
 				case STEP.TIPS_START:
 					m_cardNewbieScene.gameObject.SetActive(false);
 					// クリアしているなら
-					if (m_gameData.m_isFinish && m_gameData.scoreClearType == MusicalConstants.ScoreClearType.EXCELLENT) {
+					if (m_gameData.m_isFinish && m_gameData.scoreClearType == MusicalData.ClearType.S) {
 						m_tipsController.m_useArrayIndex = (int)TipsController.ADVERTISING_TYPE.RESULT_SUCCESS;
 					}
 					// イベント中なら

@@ -5,6 +5,10 @@ using System.Collections.Generic;
 namespace Rhythm
 {
 	public class RhythmGameData {
+		// m_tutorialMode / m_tutorialModeSub / m_calibrationMode の値
+		public static class TutorialMode { public const int OFF = 0, EXPLANATION = 1, PRACTICE = 2; }
+		public static class TutorialModeSub { public const int FORE = 0; }
+		public static class CalibrationMode { public const int OFF = 0; }
 
 		public bool		m_isDebugMode;
 		public int		m_calibrationMode;

@@ -3,7 +3,7 @@ namespace Rhythm
 	using UnityEngine;
 	using System.Collections;
 	using System.Collections.Generic;
-	using MusicalData;
+	using static MusicalData;
 
     public class RhythmGuiGameResultController : MonoBehaviour {
 	   //4000:エナジーブースト演出

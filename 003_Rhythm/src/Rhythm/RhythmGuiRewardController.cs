@@ -145,7 +145,7 @@ public class RhythmGuiRewardController : ComponentCtrl
 
 				// An INVALID asset gets an empty label and no texture request, so the slot keeps
 				// whatever the prefab shows.
-				if(m_rewardAsset.assetType != AssetData.TYPE.INVALID)
+				if(m_rewardAsset.AssetType != AssetData.TYPE.NONE)
 				{
 					var reqTex = new TextureAssetCallBack( ref tex, m_rewardAsset.fileIconS );
 					
@@ -450,7 +450,7 @@ public class RhythmGuiRewardController : ComponentCtrl
 			{
 				for(int i=0; i<this.comboReward.Length; i++)
 				{
-					if(comboReward[i] != MusicalData.RewardData.RARITY.NULL)
+					if(comboReward[i] != MusicalData.RewardData.RARITY.NONE)
 					{
 						var comboRewards = transform.FindChild("SpriteComboRewards");
 						var panel = comboRewards.FindChild("SpriteComboReward" + i.ToString());

@@ -530,7 +530,7 @@ namespace Rhythm
 			// Reuses one of the CHIP_MAX controllers in rotation; a fourth note placed while three
 			// are still live takes over the controller of the oldest one.
 			rhythmBarObs.chipCtrl = chipCtrl[flipIndex];
-			rhythmBarObs.chipCtrl.StartAction(pmData, m_soundCtrl.getPlayTime(), (pmData.m_slideType != ElementEx.SlideType.NONE) ? m_slideLine : null);
+			rhythmBarObs.chipCtrl.StartAction(pmData, m_soundCtrl.getPlayTime(), (pmData.m_slideType != RhythmChipData.SlideType.NONE) ? m_slideLine : null);
 
 			// A connected note arriving after the previous chain already has its end chip restarts
 			// the chain from this note.
@@ -557,7 +557,7 @@ namespace Rhythm
 			if (flipIndex >= 3) {
 				flipIndex = 0;
 			}
-			if (pmData.m_slideType != ElementEx.SlideType.NONE) {
+			if (pmData.m_slideType != RhythmChipData.SlideType.NONE) {
 				m_slideLine.Setup(corePos, pmData.m_slidePos, PanelIndex, pmData);
 			}
 

@@ -3,8 +3,8 @@ using System;
 using System.Text.RegularExpressions;
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
-using RhythmController;
+using static MasterData;
+using static Rhythm.RhythmController;
 
 namespace Rhythm
 {

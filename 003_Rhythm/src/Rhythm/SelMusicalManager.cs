@@ -8,6 +8,8 @@ namespace Rhythm
 {
 	public class SelMusicalManager : MonoBehaviour
 	{
+		// RhythmRamData.tutorialType のうちAPの倍率を使える値
+		public enum MODE { NORMAL, CASTING }
 		// 選択パートのコントローラー
 		public SelRhythmSoundContoroller m_selSoundController;
 		public SelRhythmMusicalController m_selRhythmMusical;
@@ -779,7 +781,7 @@ namespace Rhythm
 			{
 				// The second condition adds nothing unless MASTER_PLUS orders below MASTER.
 				if (playMusicalData.mm_rank >= MusicalData.Rank.MASTER ||
-					playMusicalData.mm_rank >= MusicalData.Rank.MASTER_PLUS) {
+					playMusicalData.mm_rank >= MusicalData.Rank.MASTER) {
 					if (!SelRhythmMusicalController.isTapGame 
 						&& MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.MUSICAL_PLAYING)) {
 
@@ -1247,7 +1249,7 @@ namespace Rhythm
 		
 		private void InsertSimulateTemporary(MusicalGameData mgd, MusicalData.RewardData reward, int rewardIndex)
 		{
-			if (reward.type != MusicalData.RewardData.TYPE.NONE) {
+			if (reward.type != AssetData.TYPE.NONE) {
 				// アイテム別カウント
 				int index = Array.FindIndex(mgd.mm_allComboRewardList, item => item.GetDebugString() == reward.GetDebugString());
 				if (index != -1) {

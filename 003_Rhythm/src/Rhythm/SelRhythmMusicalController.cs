@@ -3328,6 +3328,28 @@ namespace Rhythm
 
 
         #region BASIC_IMPLEMENTATION_PROCESS TO CAL
+        // 楽曲ごとに作品グループのマスターと譜面のCPKがあるかを確かめ、無いものをログに出す(デバッグ用)
+        public static IEnumerator CheckConsistency(MonoBehaviour mb)
+        {
+            foreach (MusicalGameData mgd in UserStatus.GetInstance().musicalGameDataList)
+            {
+                if (MasterStatus.GetInstance().GetPerformMusicalGroup(mgd.mm_groupID) == null)
+                {
+                    Debug.LogError("CheckConsistency: musical " + mgd.mm_mstID + " has no group " + mgd.mm_groupID);
+                }
+                string cpkName = UserStatus.GetNoteCpkNameByNotePrefix(mgd.GetNotePrefix()) + "_000";
+                AdxFileManager.GetInstance(true).CheckExistCpkFile(cpkName);
+                while (!AdxFileManager.GetInstance(true).IsFinishCheckExistCpkFileAll())
+                {
+                    yield return null;
+                }
+                if (!AdxFileManager.GetInstance(true).IsExsitCpkFile(cpkName))
+                {
+                    Debug.LogError("CheckConsistency: musical " + mgd.mm_mstID + " has no notes " + cpkName);
+                }
+            }
+        }
+
         public static string AttributeType2SprName(CardData.ATTRIBUTE type)
         {
             switch(type)

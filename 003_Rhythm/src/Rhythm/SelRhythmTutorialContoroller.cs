@@ -9,6 +9,8 @@ namespace Rhythm
 	//説明ページ
 	public class SelRhythmTutorialContoroller : MonoBehaviour
 	{
+		// RequestMeaage の pattern
+		public enum TUTORIALTYPE { SELECT_DIFFICULT = 0, SELECT_PARTS = 5, SELECT_DIFFICULTY_END = 6 }
 
 		//チュートリアル表示メッセージ
 		static readonly string[] testMessage = {
@@ -116,7 +118,7 @@ namespace Rhythm
 			// Changes are ignored while the musical controller is in its default tutorial mode.
 			// The controller must be assigned before the first value change, or the filter
 			// dereferences null.
-			this.m_skipButtonActive.Where(_ => (m_selRhythmMusicalController.m_tutorialMode != default(SelRhythmMusicalController.TUTORIAL_MODE)))
+			this.m_skipButtonActive.Where(_ => (m_selRhythmMusicalController.m_tutorialMode != 0))
 				.Subscribe(visible => {
 					m_skipButtonBg.SetActive(visible);
 				}).AddTo(this);

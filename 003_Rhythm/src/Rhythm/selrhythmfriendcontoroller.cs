@@ -158,7 +158,7 @@ namespace Rhythm
 				// Groups are in blocks of eight. For example, i=9 gives 9%8+1001+1000 = 2002.
 				mgData.mm_groupID = i % 8 + 1001 + (i / 8 * 1000);
 				mgData.mm_type = (MusicalData.Type)type;
-				mgData.mm_needAP = ((int)segin == (int)MusicalData.Segment.BEND) ? 99 * (rank + 1) : 4 * (rank + 1);
+				mgData.mm_needAP = ((int)segin == (int)MusicalData.Segment.FULL) ? 99 * (rank + 1) : 4 * (rank + 1);
 				mgData.mm_rankBorderList = new int[]{1000, 2000, 3000, 4000};
 				mgData.mm_damageList = new int[]{0, 51,51, 0, 0, 0};
 				for (int rankIdx = 0; rankIdx < mgData.mm_rankRewardList.Length; rankIdx++)
@@ -186,7 +186,7 @@ namespace Rhythm
 					MusicalData.RewardData rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(comboIdx % 3 + 1);
 					rewardData.name = comboIdx % 2 == 0 ? "ガチャpt" : "恋愛度";
-					rewardData.type = comboIdx % 2 == 0 ? AssetData.TYPE.GACHA_POINT : AssetData.TYPE.LOVELEVEL;
+					rewardData.type = comboIdx % 2 == 0 ? AssetData.TYPE.GACHA : AssetData.TYPE.LOVELY;
 					rewardData.num = comboIdx + 1;
 					mgData.mm_comboRewardList[comboIdx] = rewardData;
 				}
@@ -196,7 +196,7 @@ namespace Rhythm
 					MusicalData.RewardData rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(i2 % 3 + 1);
 					rewardData.name = i2 % 2 == 0 ? "ガチャpt" : "恋愛度";
-					rewardData.type = i2 % 2 == 0 ? AssetData.TYPE.GACHA_POINT : AssetData.TYPE.LOVELEVEL;
+					rewardData.type = i2 % 2 == 0 ? AssetData.TYPE.GACHA : AssetData.TYPE.LOVELY;
 					rewardData.num = i2 + 1;
 					mgData.mm_allComboRewardList[i2] = rewardData;
 				}
@@ -206,7 +206,7 @@ namespace Rhythm
 					MusicalData.RewardData rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(i3 % 3 + 1);
 					rewardData.name = i3 % 2 == 0 ? "ガチャpt" : "恋愛度";
-					rewardData.type = i3 % 2 == 0 ? AssetData.TYPE.GACHA_POINT : AssetData.TYPE.LOVELEVEL;
+					rewardData.type = i3 % 2 == 0 ? AssetData.TYPE.GACHA : AssetData.TYPE.LOVELY;
 					rewardData.num = i3 + 1;
 					mgData.mm_tapGameRewardList[i3] = rewardData;
 				}
@@ -224,7 +224,7 @@ namespace Rhythm
 					MusicalData.RewardData rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(l % 3 + 1);
 					rewardData.name = l % 2 == 0 ? "親密度" : "恋愛度";
-					rewardData.type = l % 2 == 0 ? AssetData.TYPE.FRIEND_POINT : AssetData.TYPE.GACHA_POINT;
+					rewardData.type = l % 2 == 0 ? AssetData.TYPE.FRIENDLY : AssetData.TYPE.GACHA;
 					rewardData.num = l + 1;
 					mgData.mm_playNumRewardList[l] = rewardData;
 				}
@@ -232,7 +232,7 @@ namespace Rhythm
 				mgData.mm_mcReward.rarity = MusicalData.RewardData.RARITY.RARE;
 				mgData.md_playStatus = MusicalData.PlayStatus.NO_PLAY;
 				mgData.md_clearRank = MusicalData.ClearType.B;
-				mgData.md_comboStatus = segin == (int)MusicalData.Segment.DRIVE ? MusicalData.ComboStatus.NONE : MusicalData.ComboStatus.FULL;
+				mgData.md_comboStatus = segin == (int)MusicalData.Segment.TAPGAME ? MusicalData.ComboStatus.NO : MusicalData.ComboStatus.ACHIEVED_FULL;
 				mgData.mm_mstID = 0;
 				// The ID is groupID*100 + rank*10 + segment. For example, group 1001, rank 2 and
 				// segment 3 give 100123. This stays unique only while the rank and segment values

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Lesson (merge) animation: plays the clip of the result grade, with the level-max and skill-up
+/// marks when they apply, then asks the controller for the result. A tap skips to the result.
+/// </summary>
+public class MergMainAnimBase : MonoBehaviour
+{
+	public CardMainController Controller;
+
+	private bool m_isPlaying;
+
+	public void Setting(ulong _baseDataId, List<CardData> _materialCardDatas, OrderData.TRAIN_RESULT _result, bool _isMaxLv, bool _isSkillUp)
+	{
+		CardData baseData = Singleton<UserStatus>.GetInstance().GetCardData(_baseDataId);
+		UITexture baseTex = transform.SafeFind("BaseCardTex").GetSafeComponent<UITexture>();
+		new TextureAssetCallBack(ref baseTex, baseData.fileIconL);
+		for (int i = 0; ; i++)
+		{
+			Transform slot = transform.FindChild("MaterialTex_" + i);
+			if (slot == null)
+			{
+				break;
+			}
+			bool isUse = _materialCardDatas != null && i < _materialCardDatas.Count;
+			slot.gameObject.SetActive(isUse);
+			if (isUse)
+			{
+				UITexture tex = slot.GetSafeComponent<UITexture>();
+				new TextureAssetCallBack(ref tex, _materialCardDatas[i].fileIconM);
+			}
+		}
+		transform.SafeFind("MaxLv").gameObject.SetActive(_isMaxLv);
+		transform.SafeFind("SkillUp").gameObject.SetActive(_isSkillUp);
+		Animation anim = GetComponent<Animation>();
+		if (anim != null)
+		{
+			anim.Play("MergAnime_" + _result);
+		}
+		m_isPlaying = true;
+	}
+
+	private void Update()
+	{
+		Animation anim = GetComponent<Animation>();
+		if (m_isPlaying && (anim == null || !anim.isPlaying))
+		{
+			Finish();
+		}
+	}
+
+	public void OnClickSkip()
+	{
+		if (m_isPlaying)
+		{
+			Finish();
+		}
+	}
+
+	private void Finish()
+	{
+		m_isPlaying = false;
+		Controller.Mode = CardMainController.MODE.MERG_RESULT;
+	}
+}

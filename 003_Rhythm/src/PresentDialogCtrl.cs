@@ -1,0 +1,8 @@
+﻿using UnityEngine;
+
+/// <summary>
+/// 劇場のプレゼントダイアログ。
+/// </summary>
+public class PresentDialogCtrl : MonoBehaviour
+{
+}

@@ -1,0 +1,25 @@
+﻿using UnityEngine;
+
+namespace Rhythm
+{
+	// リズムゲームで使う画像の参照(シーンで設定)
+	public class RhythmReferenceData : MonoBehaviour
+	{
+		public enum ConnectLineType
+		{
+			NORMAL,
+			HOLD,
+		}
+
+		// ラブLvの数字 0-9
+		public Sprite[] m_spriteLoveNum;
+		// 連結ラインの 始点・終点・中間 の3つ
+		public Sprite[] m_spriteConnectLineNormal;
+		public Sprite[] m_spriteConnectLineHold;
+
+		public Sprite GetSpriteConnectLine(ConnectLineType type, int index)
+		{
+			return type == ConnectLineType.HOLD ? m_spriteConnectLineHold[index] : m_spriteConnectLineNormal[index];
+		}
+	}
+}

@@ -1,0 +1,54 @@
+﻿using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 並び替えの選択パネル。項目のボタン（SortBtn0, SortBtn1, ...）に項目名を出し、押された項目の番号で
+/// コールバックを呼ぶ。コールバックが true を返すとその項目を選択中にして、ラベル（SortLabel）に出す。
+/// </summary>
+public class SortPanelController : MonoBehaviour
+{
+	public delegate bool SelectCallback(int selectIdx_);
+
+	private List<string> m_textList = new List<string>();
+	private SelectCallback m_callback = null;
+	private int m_selectIdx = 0;
+
+	public void Setting(List<string> textList, SelectCallback cb, int selectIdx = 0)
+	{
+		m_textList = textList;
+		m_callback = cb;
+		for (int i = 0; transform.Find("SortBtn" + i) != null; i++)
+		{
+			Transform btn = transform.Find("SortBtn" + i);
+			btn.gameObject.SetActive(i < textList.Count);
+			UILabel label = btn.GetComponentInChildren<UILabel>(true);
+			if (label != null && i < textList.Count)
+			{
+				label.text = textList[i];
+			}
+		}
+		SetSelect(selectIdx);
+	}
+
+	/// <summary>
+	/// For the item buttons: the number is taken from the pressed button's name ("SortBtn2" is 2).
+	/// </summary>
+	public void OnClickSortBtn()
+	{
+		int idx = int.Parse(UIButton.current.name.Substring("SortBtn".Length));
+		if (m_callback == null || m_callback(idx))
+		{
+			SetSelect(idx);
+		}
+	}
+
+	private void SetSelect(int idx)
+	{
+		m_selectIdx = idx;
+		Transform label = transform.Find("SortLabel");
+		if (label != null && idx >= 0 && idx < m_textList.Count)
+		{
+			label.GetComponent<UILabel>().text = m_textList[idx];
+		}
+	}
+}

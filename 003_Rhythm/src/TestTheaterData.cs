@@ -1,0 +1,9 @@
+/// <summary>
+/// Test-side friend theatre entries kept by UserStatus.
+/// </summary>
+public class TestTheaterData
+{
+	public class Data
+	{
+	}
+}

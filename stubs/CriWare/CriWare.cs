@@ -1,0 +1,67 @@
+// Stand-in for CRIWARE's common part (paths, error handler, initializer settings); no native library is loaded.
+using System.IO;
+using UnityEngine;
+
+public static class CriWare
+{
+    /// <summary>Where installs write and binds of relative names look: the engine's persistent data folder.</summary>
+    public static string installTargetPath
+    {
+        get
+        {
+            string path = Application.persistentDataPath;
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
+
+    public static string streamingAssetsPath { get { return Application.streamingAssetsPath; } }
+
+    /// <summary>A relative name is taken from StreamingAssets, as CRI does for files outside a binder.</summary>
+    internal static string ResolvePath(string path)
+    {
+        if (string.IsNullOrEmpty(path) || Path.IsPathRooted(path) || path.Contains("://")) return path;
+        return Path.Combine(streamingAssetsPath, path);
+    }
+}
+
+public class CriWareErrorHandler : MonoBehaviour
+{
+    /// <summary>The last error, as "E&lt;code&gt;:&lt;text&gt;".</summary>
+    public static string lastErrorMessage;
+
+    private static readonly System.Collections.Generic.HashSet<string> logged = new System.Collections.Generic.HashSet<string>();
+
+    /// <summary>Sets lastErrorMessage; each distinct message is logged once.</summary>
+    internal static void Report(int code, string message)
+    {
+        lastErrorMessage = "E" + code + ":" + message;
+        if (logged.Add(lastErrorMessage)) Debug.LogWarning("[CRIWARE] " + lastErrorMessage);
+    }
+}
+
+[System.Serializable]
+public class CriFsConfig
+{
+    public int numberOfLoaders = 16;
+    public int numberOfBinders = 8;
+    public int numberOfInstallers = 2;
+    public int installBufferSize = 4096;
+    public int maxPath = 256;
+}
+
+[System.Serializable]
+public class CriAtomConfig
+{
+    public string acfFileName = string.Empty;
+    public int maxVirtualVoices = 32;
+}
+
+public class CriWareInitializer : MonoBehaviour
+{
+    public bool initializesFileSystem = true;
+    public CriFsConfig fileSystemConfig = new CriFsConfig();
+    public bool initializesAtom = true;
+    public CriAtomConfig atomConfig = new CriAtomConfig();
+    public bool dontDestroyOnLoad = false;
+}

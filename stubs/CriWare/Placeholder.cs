@@ -1,2 +1,0 @@
-// Stand-in for CriWare: placeholder until the stand-in is written.
-namespace StubPlaceholder_CriWare { }

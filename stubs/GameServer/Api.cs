@@ -1,0 +1,121 @@
+// Stand-in for the game server: routing of `<method>/<encrypted JSON params>` to the area handlers, the session check and the {data, err} envelope.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace GameServer
+{
+    public delegate object Handler(Call c);
+
+    /// <summary>An application error as RequestManager.ErrorResponse carries it (type 2 retry, 3 back to title, 4 cancel).</summary>
+    public sealed class ApiError : Exception
+    {
+        public readonly int Code, Type;
+        public readonly string Title;
+        public ApiError(int code, int type, string title, string msg) : base(msg) { Code = code; Type = type; Title = title; }
+        public Hashtable Envelope() => Api.H("code", Code, "type", Type, "title", Title, "msg", Message);
+
+        public static ApiError Session() => new ApiError(1001, 3, "セッションエラー", "セッションが切れました。\nタイトルへ戻ります。");
+        public static ApiError Revision() => new ApiError(1103, 3, "データ更新", "新しいデータがあります。");
+        public static ApiError Bad(string msg) => new ApiError(2001, 4, "エラー", msg);
+    }
+
+    public sealed class Call
+    {
+        public Hashtable P;
+        public User U;
+        public World W;
+        public string Host;
+
+        public bool Has(string k) => P.ContainsKey(k) && P[k] != null;
+        public string Str(string k) => Has(k) ? Convert.ToString(P[k], CultureInfo.InvariantCulture) : "";
+        public long Long(string k) => Has(k) ? (P[k] is bool b ? (b ? 1 : 0) : Convert.ToInt64(Convert.ToDouble(P[k], CultureInfo.InvariantCulture))) : 0;
+        public int Int(string k) => (int)Long(k);
+        public bool Bool(string k) => Long(k) != 0;
+        public List<long> Ids(string k) => Has(k) && P[k] is IEnumerable e && !(P[k] is string) ? e.Cast<object>().Select(o => Convert.ToInt64(Convert.ToDouble(o, CultureInfo.InvariantCulture))).ToList() : new List<long>();
+    }
+
+    /// <summary>How a route's reply is wrapped: the standard {data, err} envelope, or its own.</summary>
+    public sealed class Route
+    {
+        public string Name;
+        public bool Session = true;
+        public Handler Run;
+        public Func<object, Hashtable> Ok = data => Api.H("data", data, "err", null);
+        public Func<ApiError, Hashtable> Fail = e => Api.H("data", null, "err", e.Envelope());
+    }
+
+    public sealed class Router
+    {
+        readonly World world;
+        readonly IWire wire;
+        readonly List<Route> routes = new List<Route>();
+
+        public Router(World w, IWire wire)
+        {
+            world = w; this.wire = wire;
+            AccountApi.Register(this);
+            UserApi.Register(this);
+            HomeApi.Register(this);
+            CardApi.Register(this);
+            CharacterApi.Register(this);
+            ItemApi.Register(this);
+            StoryApi.Register(this);
+            TheatreApi.Register(this);
+            PresentApi.Register(this);
+            CollectionApi.Register(this);
+            MasterApi.Register(this);
+        }
+
+        public Route Add(string name, Handler run)
+        {
+            var r = new Route { Name = name.Trim('/'), Run = run };
+            routes.Add(r);
+            routes.Sort((a, b) => b.Name.Length.CompareTo(a.Name.Length));
+            return r;
+        }
+
+        /// <summary>Answers one API path (below the base), or null when no route knows it.</summary>
+        public byte[] Handle(string path, string host)
+        {
+            Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
+            if (route == null) return null;
+            string cipher = path.Length > route.Name.Length + 1 ? path.Substring(route.Name.Length + 1) : "";
+            Hashtable reply;
+            lock (world)
+            {
+                try
+                {
+                    var c = new Call { W = world, Host = host, P = cipher.Length == 0 ? new Hashtable() : (wire.Decode(wire.Decrypt(cipher)) as Hashtable ?? new Hashtable()) };
+                    if (route.Session)
+                    {
+                        c.U = world.Users.BySid(c.Str("sid"));
+                        if (c.U == null) throw ApiError.Session();
+                        if (c.Long("login") == 1 && c.Long("version_mst_revision") != 0 && c.Long("version_mst_revision") != world.Masters.Revision) throw ApiError.Revision();
+                    }
+                    reply = route.Ok(route.Run(c));
+                }
+                catch (ApiError e) { reply = route.Fail(e); }
+            }
+            return Encoding.UTF8.GetBytes(wire.Encrypt(wire.Encode(reply)));
+        }
+    }
+
+    public static class Api
+    {
+        /// <summary>A Hashtable from key, value pairs: the reply objects are written by the client classes' field names.</summary>
+        public static Hashtable H(params object[] kv)
+        {
+            var h = new Hashtable();
+            for (int i = 0; i < kv.Length; i += 2) h[(string)kv[i]] = kv[i + 1];
+            return h;
+        }
+
+        public static ArrayList L(IEnumerable items) { var a = new ArrayList(); foreach (var o in items) a.Add(o); return a; }
+
+        public static int Now() => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+    }
+}

@@ -1,0 +1,101 @@
+// Stand-in for the game server: card_data/* and card_deck/* (CardData, CardData.Pictorial, DeckData, OrderData.Awake) over the player's cards and decks.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using static GameServer.Api;
+using static GameServer.Content;
+
+namespace GameServer
+{
+    public static class CardApi
+    {
+        public const int DeckCount = 5, LimitMax = 4, LimitAddLevel = 5;
+
+        public static void Register(Router r)
+        {
+            r.Add("card_data/get_card_list", c => L(c.U.Cards.Skip(Math.Max(0, c.Int("index"))).Select(card => View(c.U, card))));
+            r.Add("card_data/pictorial_data", c => L(c.U.Pictorial.Select(p => H("user_id", c.U.Id, "card_mst_id", p.Key, "total_num", p.Value,
+                "level_max_num", c.U.Cards.Count(card => card.MstId == p.Key && card.Level >= LevelMax(card)), "kizuna_max_num", 0))));
+            r.Add("card_deck/get_deck_list", c => Decks(c.U));
+            r.Add("card_deck/create_starter", c => Starter(c.U, c.Int("char_id")));
+            r.Add("card_data/awake_card_list", Awake);
+        }
+
+        /// <summary>The first cards and decks of a new player: the base card of the first seven cast members plus a second copy of the first, all in deck 0.</summary>
+        public static void GiveStarter(User u, int now)
+        {
+            foreach (int ch in Enumerable.Range(1, 7).Append(1)) u.AddCard(BaseCard(ch), now);
+            for (int i = 0; i < DeckCount; i++) u.Decks.Add(new Deck { Index = i, Name = "Unit " + (i + 1) });
+            for (int i = 0; i < 7; i++) u.Decks[0].Cards[i] = u.Cards[i].DataId;
+            u.LeaderCharacter = 1;
+            u.LeaderCard = u.Cards[0].DataId;
+        }
+
+        /// <summary>The chosen cast member joins with their rare card, which leads deck 0 in place of that member's base card.</summary>
+        static ArrayList Starter(User u, int ch)
+        {
+            if (ch < 1 || ch >= Cast.Length) throw ApiError.Bad("unknown character " + ch);
+            if (u.Decks.Count == 0) throw ApiError.Bad("no player data");
+            var card = u.Cards.FirstOrDefault(x => x.MstId == RareCard(ch)) ?? u.AddCard(RareCard(ch), Now());
+            var deck = u.Decks[0].Cards;
+            var rest = deck.Where(id => id != card.DataId && CardChara(u.Card(id)?.MstId ?? 0) != ch).Take(6).ToList();
+            deck[0] = card.DataId;
+            for (int i = 1; i < 7; i++) deck[i] = i - 1 < rest.Count ? rest[i - 1] : 0;
+            u.MainDeck = 0;
+            u.LeaderCharacter = ch;
+            u.LeaderCard = card.DataId;
+            return Decks(u);
+        }
+
+        /// <summary>Awakening takes a second card of the same kind as material: a base card turns into its awakened form, any other card gains a limit break. It costs money and uses the material up.</summary>
+        static object Awake(Call c)
+        {
+            User u = c.U;
+            Card b = u.Card((ulong)c.Long("base_id")), m = u.Card((ulong)c.Long("fusion_id"));
+            if (b == null || m == null || b == m) throw ApiError.Bad("no such card");
+            if (CardChara(b.MstId) != CardChara(m.MstId) || Rarity(b.MstId) != Rarity(m.MstId)) throw ApiError.Bad("the cards do not match");
+            if (u.Decks.Any(d => d.Cards.Contains(m.DataId))) throw ApiError.Bad("the material is in a unit");
+            bool awake = CardKind(b.MstId) == 1;
+            if (!awake && b.Limit >= LimitMax) throw ApiError.Bad("the card is at its limit");
+            int cost = 100 * Rarity(b.MstId);
+            if (u.Money < cost) throw new ApiError(2002, 4, "お金", "お金が足りません。");
+            u.Money -= cost;
+            u.Cards.Remove(m);
+            foreach (var d in u.Decks) for (int i = 0; i < 7; i++) if (d.Cards[i] == m.DataId) d.Cards[i] = 0;
+            if (awake) { b.MstId = AwakeCard(CardChara(b.MstId)); u.Pictorial[b.MstId] = u.Pictorial.GetValueOrDefault(b.MstId) + 1; }
+            else b.Limit++;
+            return H("mode", awake ? 1 : 2, "isMissionClear", false, "afterCard", View(u, b), "isStoryOpen", awake, "money", u.Money,
+                "storyMemberMstId", awake ? MemberStory(CardChara(b.MstId)) : 0, "rewardList", new ArrayList());
+        }
+
+        public static int LevelMax(Card card) => MaxLevel(card.MstId) + LimitAddLevel * card.Limit;
+
+        public static ArrayList Decks(User u) => L(u.Decks.Select(d =>
+        {
+            var cards = d.Cards.Select(id => u.Card(id)).Where(x => x != null).ToList();
+            return H("name", d.Name, "nickname", "", "index", d.Index, "mainFlg", d.Index == u.MainDeck ? 1 : 0, "lastUsedFlg", 0,
+                "performanceRank", cards.Sum(x => Performance(x.MstId, x.Level)) / 200, "toughnessRank", cards.Sum(x => Toughness(x.MstId, x.Level)) / 200,
+                "cardList", L(d.Cards.Select((id, i) => H("cardDataId", id, "index", i + 1))));
+        }));
+
+        public static Hashtable View(User u, Card card)
+        {
+            int m = card.MstId, ch = CardChara(m), lv = card.Level, grow = 10 * (lv - 1) * lv;
+            return H("uid", u.Id, "nameMain", Cast[ch], "nameSub", Awakened(m) ? "Awakened" : Rarity(m) == 2 ? "Spotlight" : "Debut", "sdCharaAssetName", "sd_" + ch.ToString("00"),
+                "dataId", card.DataId, "stockDataIdList", new ArrayList(), "mstId", m, "characterId", ch, "levelNum", lv, "levelMax", LevelMax(card), "limitNum", card.Limit,
+                "expNum", card.Exp - grow, "expMax", 10 * lv * (lv + 1) - grow, "expTotal", card.Exp,
+                "toughness", Toughness(m, lv), "performance", Performance(m, lv), "toughnessMax", Toughness(m, LevelMax(card)), "performanceMax", Performance(m, LevelMax(card)),
+                "attribute", Attribute(m), "rarity", Rarity(m), "awake", Awakened(m) ? 2 : 1, "kizunaNum", card.Kizuna, "cost", 5 * Rarity(m), "mergExp", 100 * Rarity(m),
+                "price", SellPrice(m), "ticket", 0, "awakeAfterId", CardKind(m) == 1 ? AwakeCard(ch) : 0, "awakeOriginalId", Awakened(m) ? BaseCard(ch) : 0,
+                "storyNewbieMstId", NewbieStory(ch), "storyMemberMstId", MemberStory(ch), "growType", 1, "cardType", Awakened(m) ? 4 : 0,
+                "flavorText", Cast[ch], "illustratorName", "", "cvName", "", "offset_s_x", 0, "offset_s_y", 0, "offset_l_x", 0, "offset_l_y", 0,
+                "createDateTime", (ulong)card.CreatedAt, "isLock", card.Locked ? 1 : 0, "showType", card.ShowType, "seriesMstId", Series(ch), "exSkillVoiceID", ch,
+                "totalNum", u.Pictorial.GetValueOrDefault(m), "levelMaxNum", 0,
+                "skill", L(new[] { H("level", 1, "exp", 0, "card_skill_detail_mst_id", SkillDetail(m), "type", SkillDetail(m), "value", SkillValue(SkillDetail(m)),
+                    "count", 3, "name", Skills[SkillDetail(m)], "max_lv", 10, "grow_value_max", 10) }),
+                "leaderSkill", L(LeaderSkillDetail(m) == 0 ? new Hashtable[0] : new[] { H("leader_skill_mst_id", LeaderSkillDetail(m), "name", LeaderSkills[LeaderSkillDetail(m)],
+                    "type", LeaderSkillDetail(m), "value", 1.1, "text", LeaderSkills[LeaderSkillDetail(m)]) }));
+        }
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for the game server: the small game world both the master tables and the replies are built from, so that their ids agree.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+    public static class Content
+    {
+        /// <summary>Main cast, index = character id (1..12; 1..7 one company, 8..12 the other).</summary>
+        public static readonly string[] Cast = { "", "Hibiki", "Iori", "Sousei", "Hinata", "Takuro", "Amane", "Subaru", "Ryosuke", "Takuma", "Yutarou", "Rei", "Gaku" };
+        public static IEnumerable<int> CastIds => Enumerable.Range(1, Cast.Length - 1);
+        public static int Series(int chara) => chara <= 7 ? 1 : 2;
+
+        // Cards: per character a base card (N), its awakened form, and a rare card (R).
+        public static int BaseCard(int chara) => 10000 + chara * 10 + 1;
+        public static int AwakeCard(int chara) => BaseCard(chara) + 1;
+        public static int RareCard(int chara) => BaseCard(chara) + 2;
+        public static IEnumerable<int> CardIds => CastIds.SelectMany(c => new[] { BaseCard(c), AwakeCard(c), RareCard(c) });
+        public static int CardChara(int card) => (card - 10000) / 10;
+        public static int CardKind(int card) => (card - 10000) % 10;
+        public static int Rarity(int card) => CardKind(card) == 3 ? 2 : 1;
+        public static bool Awakened(int card) => CardKind(card) == 2;
+        public static int Attribute(int card) => CardChara(card) % 3 + 1;
+        public static int MaxLevel(int card) => Rarity(card) == 2 ? 40 : Awakened(card) ? 35 : 30;
+        public static int Toughness(int card, int level) => 100 + 20 * Rarity(card) + CardChara(card) + 3 * (level - 1) + (Awakened(card) ? 30 : 0);
+        public static int Performance(int card, int level) => 80 + 25 * Rarity(card) + 2 * CardChara(card) + 4 * (level - 1) + (Awakened(card) ? 30 : 0);
+        public static readonly string[] Skills = { "", "Score Up", "Combo Guard", "Heal" }, LeaderSkills = { "", "Music Lead", "Dance Lead", "Story Lead" };
+        public static double SkillValue(int detail) => 1.0 + 0.1 * detail;
+        public static int SkillDetail(int card) => Attribute(card);
+        public static int LeaderSkillDetail(int card) => Rarity(card) == 2 ? Attribute(card) : 0;
+        public static int SellPrice(int card) => 100 * Rarity(card);
+
+        // Stories: main chapter 1 (101..103), per character a newbie, member and lovely story, one event story.
+        public static readonly int[] MainStories = { 101, 102, 103 };
+        public static int NewbieStory(int chara) => 1000 + chara;
+        public static int MemberStory(int chara) => 2000 + chara;
+        public static int LovelyStory(int chara) => 3000 + chara;
+        public const int EventStory = 4001, EventId = 1, StoryReward = 1;
+
+        // Musicals: groups with two difficulties each; perform id = group * 10 + difficulty.
+        public static readonly string[] Musicals = { "", "Overture", "Daybreak", "Curtain Call" };
+        public static IEnumerable<int> MusicalGroups => Enumerable.Range(1, Musicals.Length - 1);
+        public static int Perform(int group, int difficulty) => group * 10 + difficulty;
+
+        // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
+        public const int JewelBuy = 1001, JewelFree = 1002, HealItem = 2001, GachaTicket = 3001, TreeKey = 7101;
+        public const int AssetItem = 1, AssetCard = 2, AssetMoney = 5, AssetBackstage = 9, AssetAvatar = 14;
+        public static readonly (int id, int type, string name, string unit, int value)[] Items =
+        {
+            (JewelBuy, 1, "Dream Stone (paid)", "個", 0), (JewelFree, 1, "Dream Stone", "個", 0), (HealItem, 2, "Stamina Drink", "個", 50),
+            (GachaTicket, 3, "Audition Ticket", "枚", 1), (TreeKey, 7, "Collection Key", "個", 1),
+        };
+
+        // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).
+        public static readonly (int id, string name, int price, int lovely)[] Gifts = { (1, "Flowers", 100, 10), (2, "Sweets", 300, 30), (3, "Watch", 1000, 100) };
+        public static readonly (int id, int place, string name)[] Avatars = { (1, 0, "Basic Stage"), (2, 1, "Basic Wall"), (3, 2, "Basic Floor"), (4, 3, "Basic Chair"), (5, 4, "Poster") };
+
+        public static readonly string[] NgWords = { "ngword", "forbidden" };
+
+        // Collection tree: nodes of group 1 unlock these assets; node 1 is open from the start.
+        public static readonly long[] CollectionAssets = { 1, 2, 3 };
+
+        // Player levels: exp to reach level, stamina max, friend max.
+        public const int LevelCap = 10, StaminaHealSec = 180, TensionLimit = 5, TensionUsed = 1, StartJewel = 50, StartMoney = 10000;
+        public static int LevelExp(int lv) => 50 * (lv - 1) * lv;
+        public static int StaminaMax(int lv) => 20 + 2 * lv;
+        public static int FriendMax(int lv) => 20 + lv;
+        public const int CardMax = 100;
+
+        // Login bonus: a seven-day cycle, one reward a day, sent to the present box.
+        public static readonly (int type, int id, int num)[] LoginRewards =
+            { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, 10023, 1) };
+
+        // Downloadable files: the CPK files of every stage and the asset bundles the tables name.
+        public static IEnumerable<(string name, int stage)> Cpks =>
+            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.Select(g => ("musical_" + g.ToString("00"), 2)));
+        public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
+        public static IEnumerable<string> Bundles =>
+            new[] { 1, 2 }.Select(FrameAsset)
+            .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
+            .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
+            .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
+            .Concat(Items.Select(i => "item_s_" + i.id));
+    }
+}

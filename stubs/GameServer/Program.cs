@@ -1,0 +1,22 @@
+// Stand-in for the game server: console entry, `dotnet run --project stubs/GameServer -- <port> [contents folder]`.
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
+            using (var server = Server.Start(port, args.Length > 1 ? args[1] : null))
+            {
+                Console.WriteLine("game server stand-in on http://127.0.0.1:" + server.Port + "/symfony/web/ (contents: " + server.Contents + ")");
+                var quit = new ManualResetEventSlim();
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+                quit.Wait();
+            }
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,135 @@
+// Stand-in for the Unity engine: cameras, renderers, mesh filters, colliders, particles (placeholders keeping their fields; nothing is drawn).
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"));
+        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+        public int cullingMask { get; set; } = -1;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public float depth { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public int eventMask { get; set; } = -1;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public Vector3 WorldToScreenPoint(Vector3 p) => p;
+        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
+        public Vector3 WorldToViewportPoint(Vector3 p) => p;
+        public Vector3 ViewportToWorldPoint(Vector3 p) => p;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; }
+        public Material[] materials { get; set; } = new Material[0];
+        public int sortingOrder { get; set; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+    public class LineRenderer : Renderer
+    {
+        readonly System.Collections.Generic.Dictionary<int, Vector3> m_positions = new System.Collections.Generic.Dictionary<int, Vector3>();
+        public void SetPosition(int index, Vector3 position) => m_positions[index] = position;
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh m_mesh;
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh { get => m_mesh ??= sharedMesh ?? (sharedMesh = new Mesh()); set => m_mesh = sharedMesh = value; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
+    }
+    public class Collider2D : Behaviour
+    {
+        public virtual bool OverlapPoint(Vector2 point) => false;
+    }
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 offset { get; set; }
+        public override bool OverlapPoint(Vector2 point)
+        {
+            var p = transform.InverseTransformPoint(point);
+            return isActiveAndEnabled && System.Math.Abs(p.x - offset.x) <= size.x / 2f && System.Math.Abs(p.y - offset.y) <= size.y / 2f;
+        }
+    }
+
+    public static class Physics2D
+    {
+        public static Collider2D OverlapPoint(Vector2 point) => Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.OverlapPoint(point));
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D();
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => new RaycastHit2D();
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform => collider?.transform;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; set; }
+        public Transform transform => collider?.transform;
+        public Vector2 point { get; set; }
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public class ParticleSystem : Component
+    {
+        float m_start = -1f, m_paused = -1f;
+        public bool loop { get; set; }
+        public bool isPaused => m_paused >= 0f;
+        public void Pause() { if (isPlaying) { m_paused = Time.time - m_start; m_start = -1f; } }
+        public float duration { get; set; }
+        public bool isPlaying => m_start >= 0f && (loop || Time.time - m_start < duration);
+        public void Play() { m_start = Time.time - (isPaused ? m_paused : 0f); m_paused = -1f; }
+        public void Play(bool withChildren) => Play();
+        public void Stop() { m_start = -1f; m_paused = -1f; }
+        public void Stop(bool withChildren) => Stop();
+        public void Clear() { }
+    }
+
+    public struct LayerMask
+    {
+        static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "GUI", "Stage",
+            "RhythmPanel00", "RhythmPanel01", "RhythmPanel02", "RhythmPanel03", "RhythmPanel04", "RhythmPanel05", "RhythmPanel06", "RhythmPanel07", "RhythmPanel08", "RhythmPanel99",
+            "RhythmEffect00", "RhythmEffect01", "RhythmEffect02", "RhythmEffect03", "RhythmEffect04", "RhythmEffect05", "RhythmEffect06", "RhythmEffect07", "RhythmEffect08", "RhythmEffectSkill" };
+        public int value;
+        public static int NameToLayer(string layerName) => System.Array.IndexOf(s_names, layerName);
+        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
+    }
+
+    public static class Graphics
+    {
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
+        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
+    }
+}

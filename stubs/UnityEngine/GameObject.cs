@@ -1,0 +1,120 @@
+// Stand-in for the Unity engine: GameObject (components, activation, Find, SendMessage).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal bool m_active = true;
+        Transform m_transform;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, true) { }
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool register)
+        {
+            this.name = name;
+            m_transform = new Transform();
+            m_transform.m_gameObject = this;
+            m_components.Add(m_transform);
+            if (register) Engine.Register(this);
+        }
+
+        public Transform transform => m_transform;
+        public GameObject gameObject => this;
+        public int layer { get; set; }
+        public string tag { get; set; } = "Untagged";
+        public bool activeSelf => m_active;
+        public bool activeInHierarchy => m_active && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        public Animation animation => GetComponent<Animation>();
+        public Camera camera => GetComponent<Camera>();
+        public Collider collider => GetComponent<Collider>();
+        public Renderer renderer => GetComponent<Renderer>();
+
+        public void SetActive(bool value)
+        {
+            if (m_active == value || m_destroyed) return;
+            bool before = activeInHierarchy;
+            m_active = value;
+            Engine.ActiveChanged(this, before);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type componentType)
+        {
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            Engine.Attach(this, c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(string type) => m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type);
+        public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var list = new List<Component>();
+            Collect(this, type, includeInactive, list);
+            return list.ToArray();
+        }
+        static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            list.AddRange(go.GetComponents(type));
+            foreach (var child in go.m_transform.m_children.ToArray()) Collect(child.gameObject, type, includeInactive, list);
+        }
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>(false).FirstOrDefault();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (var t = m_transform; t != null; t = t.m_parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (var c in m_components.ToArray())
+                if (c is MonoBehaviour b && !b.m_destroyed) received |= Engine.Send(b, methodName, value, true);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject Find(string name)
+        {
+            var path = name.Split('/');
+            IEnumerable<GameObject> firsts = name.StartsWith("/")
+                ? Engine.Roots().Where(g => g.name == path[1])
+                : Engine.Objects().Where(g => g.name == path[0]);
+            string rest = string.Join("/", path.Skip(name.StartsWith("/") ? 2 : 1));
+            foreach (var g in firsts)
+            {
+                if (!g.activeInHierarchy) continue;
+                var t = rest.Length == 0 ? g.transform : g.transform.Find(rest);
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}
