@@ -56,6 +56,7 @@ static class Program
             if (scene == until) reached = scene;
         };
 
+        LocalSlot();
         BuildPreBootScene();
         var clock = Stopwatch.StartNew();
         int frame = 0;
@@ -100,14 +101,16 @@ static class Program
         }
     }
 
-    // Boot's scene sets IPAddrType = Local; the Local slot of ip_addr_tbl gets the server stand-in's address.
-    static void PointBootAtServer(Component boot)
+    // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
+    static object LocalSlot()
     {
-        var type = boot.GetType();
+        var type = GameType("Boot");
+        if (type == null) return null;
         var local = Enum.Parse(type.GetNestedType("IPADDR"), "Local");
-        type.GetField("IPAddrType").SetValue(boot, local);
         ((string[])type.GetField("ip_addr_tbl").GetValue(null))[(int)local] = s_server;
+        return local;
     }
+    static void PointBootAtServer(Component boot) => boot.GetType().GetField("IPAddrType").SetValue(boot, LocalSlot());
 
     static Component Add(GameObject go, string typeName)
     {

@@ -50,9 +50,10 @@ public class AdxSoundManager : MonoBehaviour
 			{
 				GameObject go = new GameObject("AdxSoundManager");
 				go.AddComponent<CriWareInitializer>();
-				// レターボックスを塗るカメラ（Boot が LetterBoxMask を付ける）
+				// レターボックスを塗るカメラ
 				GameObject mask = new GameObject("MaskCamera");
 				mask.AddComponent<Camera>();
+				mask.AddComponent<LetterBoxMask>();
 				mask.transform.parent = go.transform;
 				m_instance = go.AddComponent<AdxSoundManager>();
 			}

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// オブジェクトに付けたキューを鳴らす（有効になった時、または Play で）。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アルバム画面の本体。ドラマ再生中はカード詳細を隠す

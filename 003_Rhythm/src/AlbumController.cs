@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アルバム画面。カード詳細のドラマをこの画面のストーリーシーンで再生する(CardDetailDrama)

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アニメーションの終わりにコールバックを一度呼ぶ（アニメーションイベントの OnFinishedAnimation、

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// バインド済みCPK内のアセットバンドルをパスで読み込み、コールバックを呼ぶ。

@@ -1,4 +1,4 @@
-﻿/// <summary>
+/// <summary>
 /// バナーのページ位置マーク。
 /// </summary>
 public class BannerPosMarkBaseMain : PagePositionFrameCtrl

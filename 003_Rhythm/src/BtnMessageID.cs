@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 押されると、通知先（MessageNotify）に関数名（FunctionName）のメッセージを番号（ID）付きで送るボタン。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// カード画面のダイアログ。DialogCtrl に文字入力（InputText）と、閉じた後に一度だけ呼ぶコールバックを加える。

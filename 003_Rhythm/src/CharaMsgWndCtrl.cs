@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// キャラクターのメッセージウインドウ。Open でメッセージを１文字ずつ表示し、全部出ると表示完了コールバックを呼ぶ。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// キャラプロフィールからキャストのLive2Dを大きく見る画面。戻るでプロフィールに戻る

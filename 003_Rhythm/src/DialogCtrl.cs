@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 劇場の汎用ダイアログ。メッセージ（決定だけ／閉じるだけ）と、購入アイテムの一覧を出す。

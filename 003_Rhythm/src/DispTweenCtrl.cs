@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// オブジェクトのトゥイーンを全て順再生して表示し、逆再生して隠す。

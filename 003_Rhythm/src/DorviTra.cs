@@ -148,7 +148,7 @@ public class DorviTra : Singleton<DorviTra>
     /// value_ is a fill ratio, and the result is clamped to 0 to defSize. It also writes the size
     /// into the atlas sprite data, so every widget that shares that sprite sees the change.
     /// </summary>
-    public void SpriteUVScaleNGUI(UISprite spr_, Vector2 defSize_, float value_, bool isVertical_)
+    public void SpriteUVScaleNGUI(UISprite spr_, Vector2 defSize_, float value_, bool isVertical_ = false)
     {
         if (!isVertical_)
         {

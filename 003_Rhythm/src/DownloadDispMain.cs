@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// データダウンロード画面。ダウンロード開始・完了・リトライの操作は画面のボタンからシーンへ伝わり、

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ドラマ1話だけを見るシーン(EventStoryView)。見るドラマは遷移前に static で指定する

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 画面を覆うフェードフィルター。In で覆いを消し（透明へ）、Out で覆う（不透明へ）。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// UVをずらして量を見せるゲージ。テクスチャの左半分が満ちた部分、右半分が空の部分で、

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 画面全体の入力を止めるガードマスク。Create で作り（表示状態）、On / Off で切り替え、Erase で消す。

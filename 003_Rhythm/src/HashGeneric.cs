@@ -1,4 +1,4 @@
-﻿using System.Collections;
+using System.Collections;
 
 /// <summary>
 /// キーで引ける型付きの入れ物（トゥイーンをグループ番号で引く等）

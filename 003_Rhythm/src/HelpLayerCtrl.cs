@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ヘルプの画面。Open で表示し、閉じるボタン（OnClickClose）で隠す。

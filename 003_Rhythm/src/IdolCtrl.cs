@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// SDキャラ(シアター・楽屋・タップゲーム)。キャラIDと表情を持つ

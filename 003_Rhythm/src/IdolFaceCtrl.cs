@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 楽屋のSDキャラの表情。子の UISprite "Face" を face_番号 の画像に替える

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// その場で一回跳ねる（上がって元の高さに戻る）。

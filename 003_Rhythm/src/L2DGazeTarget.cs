@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// A point the story script places (and moves) for a Live2D character to look at. While enabled,

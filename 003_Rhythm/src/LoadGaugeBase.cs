@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 読み込みの進み具合のゲージ（同じオブジェクトのプログレスバーに反映する）。

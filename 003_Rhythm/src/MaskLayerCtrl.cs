@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// チュートリアルの注目マスク。画面を暗くし、指定した矩形（左上の座標と大きさ）だけを抜いて見せる。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// メニュー画面の基底クラス。アルファのトゥイーンでのフェードイン／アウトを提供する。

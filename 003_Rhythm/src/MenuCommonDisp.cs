@@ -476,8 +476,8 @@ public class MenuCommonDisp : MenuBase
 	private void RequestRenewStatus()
 	{
 		// Both requests run inside one OrderRequest, so SetAp only runs after both have finished.
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(isMenuSkip: true, isPageSkip: false, isLiveCeremonyIfNecessary: false, isFriendCheck: true);
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(isMenuSkip: true, isPageSkip: false, isLiveCeremonyIfNecessary: false);
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic();
 	}
 
 	private void OnFinishedRequestRenewStatus()
@@ -695,7 +695,7 @@ public class MenuCommonDisp : MenuBase
 	/// running and _fadedelay is true, the change is queued for OnFinishedFadeIn. The background is
 	/// always applied immediately.
 	/// </summary>
-	public void Init(bool _btn_return, bool _header, bool _footer, bool _fadedelay = true)
+	public void Init(bool _btn_return, bool _header = true, bool _footer = true, bool _fadedelay = true)
 	{
 		Debug.Log("MenuCommonDisp : Init(" + _btn_return + "," + _header + "," + _footer + ")");
 		// m_trHead is still null if ObjectSetting has not run. Activating the object runs Awake,
@@ -2227,25 +2227,25 @@ public class MenuCommonDisp : MenuBase
 		switch (id_)
 		{
 		case LEVEL_ID.SELRHTHM:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.MUSICAL, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.MUSICAL, false);
 			break;
 		case LEVEL_ID.STORY_MAIN:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.STORY, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.STORY, false);
 			break;
 		case LEVEL_ID.FRIEND:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.FRIEND, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.FRIEND, false);
 			break;
 		case LEVEL_ID.BACKSTAGE:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.BACKSTAGE, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.BACKSTAGE, false);
 			break;
 		case LEVEL_ID.CAST_TREE:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.COLLECTION_TREE, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.COLLECTION_TREE, false);
 			break;
 		case LEVEL_ID.DECK_MENU:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.AWAKE, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.AWAKE, false);
 			break;
 		case LEVEL_ID.MISSION_QUEST:
-			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.MISSION_QUEST_NEW, active: false);
+			Singleton<UserStatus>.GetInstance().badgeInfo.saveSet(PlayerData.BadgeInfo.ID.MISSION_QUEST_NEW, false);
 			break;
 		case LEVEL_ID.CAST_TREE_MENU:
 			CastTreeMenuBaseMain.BadgeOffDCTCollection();

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// デバッグ用のカード情報表示（子の UILabel に出す）。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// メニュー部品の表示・非表示。アニメ有りはオブジェクトのトゥイーンを再生し、隠す時は逆再生の後に非アクティブにする。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// フッターの機能ボタン（子のオブジェクト名が SCENE_ID の名前）。今の画面のボタンを選択中（子の Select）にし、

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 劇場のホームメニュー（右側のボタン群）。ボタンのバッジを今の状態に合わせる。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ヘッダーのショップボタン。押せない時は当たりを切ってボタンを暗くする。

@@ -34,7 +34,7 @@ public class MenuSlideCaseCtrl : MonoBehaviour {
 		Setting(buttonList);
 	}
 
-	public void Setting(GameObject[] buttonList_) {
+	public void Setting(params GameObject[] buttonList_) {
 		if (buttonList_ == null) {
 			this.gameObject.SetActive(false);
 			return;

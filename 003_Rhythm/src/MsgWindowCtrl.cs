@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// メッセージウインドウ。SetShow でメッセージ（MessageStr）を１文字ずつ表示する。

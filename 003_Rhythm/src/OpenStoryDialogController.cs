@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ドラマ開放のダイアログ。開くとスケールのトゥイーンで現れ、決定で閉じた後に m_finishCallback を実行する。

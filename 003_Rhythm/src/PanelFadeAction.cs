@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// パネルのアルファを時間で変えるフェード。有効になると覆った状態から消えていき（フェードイン）、

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 子のパーティクルが全て止まったらオブジェクトを消す（ループしないエフェクト用）。

@@ -1206,7 +1206,7 @@ public class PlayerData
 		}
 
 		// Token: 0x060007DA RID: 2010 RVA: 0x00022A38 File Offset: 0x00020C38
-		public void saveSet(PlayerData.BadgeInfo.ID id_, bool flag_)
+		public void saveSet(PlayerData.BadgeInfo.ID id_, bool flag_ = false)
 		{
 			// Updates the field and its stored key together. An id outside the listed cases
 			// changes nothing.

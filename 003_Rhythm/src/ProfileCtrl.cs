@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// プロフィールの画面。自分、またはフレンドのプロフィール（名前・ランク・ID・コメント）を出す。

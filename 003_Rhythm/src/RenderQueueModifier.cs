@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 子のレンダラー（エフェクト等）の描画順を、目標のウィジェット（m_target）より手前にする。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 通信の発行と完了待ち。OrderRequest でリクエストを発行し、通信が全て終わると完了コールバックを呼ぶ。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// SDキャラの画像をキャラ(と衣装)のアトラスに替える

@@ -1,11 +1,11 @@
-﻿using System;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// シーンのコントローラーの基底クラス。
-/// シーンを直接起動した時（タイトルを経由したログインが無い時）はテストログインしてブート処理を行い、
+/// シーンを直接起動した時（Boot を経由していない時）はテストログインしてブート処理を行い、
 /// その後シーン処理へ進む。
 ///   ブート : OnInitBoot → OnRequestBoot → (通信待ち) → OnFinishedRequestBoot
 ///   シーン : OnInitScene → OnRequestScene → (通信待ち) → OnFinishedRequestScene
@@ -89,9 +89,9 @@ public class SceneCtrlBase : SystemCtrlBase
 		// have brought.
 		sceneMain.gameObject.SetActive(false);
 
-		// A session exists only when the game came up through Boot and Title; without one the
-		// scene was started on its own and logs in and loads its data itself.
-		if (!Boot.isDoneLogin())
+		// Boot has started the session when the game came up through Boot and Title; without it
+		// the scene was started on its own and logs in and loads its data itself.
+		if (!Boot.isDoneInit())
 		{
 			isTestLogin = true;
 		}
@@ -115,7 +115,8 @@ public class SceneCtrlBase : SystemCtrlBase
 		switch (m_step)
 		{
 		case STEP.LOGIN:
-			if (Boot.isDoneLogin())
+			// The session key arrives with a login and with a new account alike.
+			if (Singleton<UserStatus>.GetInstance().sKey != null)
 			{
 				m_step = STEP.INIT_BOOT;
 			}

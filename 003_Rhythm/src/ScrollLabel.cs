@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 枠に収まらない長さの文字を横に流すラベル。文字が枠（ラベルの幅）より長い間、左へ流して一周したら始めに戻す。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ページ単位のスクロールパネルで、今パネルの中央にあるページの番号を返す。

@@ -1,4 +1,4 @@
-﻿// スキル条件1件(種類と値)
+// スキル条件1件(種類と値)
 public class SkillContinueTerms
 {
 	public SkillContinueType type;

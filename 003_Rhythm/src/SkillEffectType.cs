@@ -1,4 +1,4 @@
-﻿// スキルの効果種類(マスターのtypeの値)
+// スキルの効果種類(マスターのtypeの値)
 public enum SkillEffectType
 {
 	SET_01 = 1,		// ライフ回復

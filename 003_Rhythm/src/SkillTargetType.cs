@@ -1,4 +1,4 @@
-﻿// スキルの効果対象条件の種類(マスターのtypeの値)
+// スキルの効果対象条件の種類(マスターのtypeの値)
 public enum SkillTargetType
 {
 	STT_NONE = 0,	// 全員

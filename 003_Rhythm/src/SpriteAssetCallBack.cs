@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アセットバンドルのテクスチャを名前で読み込み、Sprite にしてコールバックに渡す。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// タブの選択状態。Switch で切り替え、ラベル（子の UILabel）の色を選択中／通常の色にする。

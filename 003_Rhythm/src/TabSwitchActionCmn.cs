@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 同じ親の下で１つだけ選ばれるタブ。選ぶと兄弟のタブは選択を外れる。無効にしたタブは押せない。

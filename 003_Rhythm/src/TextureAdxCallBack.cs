@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// バインド済みCPK内の画像ファイルをパスで読み込んで UITexture に貼り、コールバックを呼ぶ。

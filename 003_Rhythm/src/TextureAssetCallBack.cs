@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アセットバンドルのテクスチャを名前で読み込んで UITexture に貼り、コールバックを呼ぶ。

@@ -258,10 +258,8 @@ public class TheaTalkMainController : MonoBehaviour
 					m_menuCommonDisp.gameObject.SetActive(true);
 
 					m_menuCommonDisp.Init(
-						dispBox: false,
-						dispCoin: false,
-						dispStamina: false,
-						dispPlayerStatus: true );
+						false,
+						true );
 					m_menuCommonDisp.InitPlayerStateDisp();
 
 					ValreTo.GetInstance().PlayBGMStrong("bgm_home01");
@@ -397,14 +395,14 @@ public class TheaTalkMainController : MonoBehaviour
 	// ヘッダ操作
 	public void HeadON()
 	{
-		m_menuCommonDisp.Init(dispBox: true, dispCoin: false, dispStamina: false, dispPlayerStatus: true);
+		m_menuCommonDisp.Init(true, true);
 		// プライベートトーク
-		m_menuCommonDisp.InitTitle(displayFlag: true, titleText: "プライベートトーク", backLocalize: true);
+		m_menuCommonDisp.InitTitle(true, "プライベートトーク");
 	}
 	public void HeadOFF()
 	{
-		m_menuCommonDisp.Init(dispBox: false, dispCoin: false, dispStamina: false, dispPlayerStatus: true);
-		m_menuCommonDisp.InitTitle(displayFlag: false, titleText: string.Empty, backLocalize: true);
+		m_menuCommonDisp.Init(false, true);
+		m_menuCommonDisp.InitTitle(false, string.Empty);
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 三角形の決定ボタン。押せるかどうかと、用途(開演/決定)で表示を変える

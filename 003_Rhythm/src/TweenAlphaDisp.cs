@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 表示・非表示をアルファのトゥイーンで行う（from が隠れた値、to が表示の値）。

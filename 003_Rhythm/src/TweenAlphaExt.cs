@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// アルファのトゥイーン（演出スクリプト用）。終わったら DestroyComponent で自身を外せる。

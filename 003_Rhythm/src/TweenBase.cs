@@ -1,4 +1,4 @@
-﻿/// <summary>
+/// <summary>
 /// 進み具合（tweenFactor）だけを進めるトゥイーン。呼び出し側が tweenFactor を読んで使う。
 /// </summary>
 public class TweenBase : UITweener

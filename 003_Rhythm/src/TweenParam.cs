@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 値だけをトゥイーンする（何にも適用しない）。呼び出し側が value を読んで使う。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 表示・非表示を位置のトゥイーンで行う（from が隠れた位置、to が表示位置）。

@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// 揺れのトゥイーン（演出スクリプト用）。元の位置を中心に、振れ幅を from から to へ変えながら揺らし、

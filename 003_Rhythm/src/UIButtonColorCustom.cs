@@ -1,4 +1,4 @@
-﻿using UnityEngine;
+using UnityEngine;
 
 /// <summary>
 /// ボタンを押している間、対象（tweenTarget）の絵を暗くする。

@@ -53,6 +53,7 @@ namespace GameServer
         readonly World world;
         readonly IWire wire;
         readonly List<Route> routes = new List<Route>();
+        public Action<string> Log;
 
         public Router(World w, IWire wire)
         {
@@ -82,7 +83,11 @@ namespace GameServer
         public byte[] Handle(string path, string host)
         {
             Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
-            if (route == null) return null;
+            if (route == null)
+            {
+                Log?.Invoke("404 " + path);
+                return null;
+            }
             string cipher = path.Length > route.Name.Length + 1 ? path.Substring(route.Name.Length + 1) : "";
             Hashtable reply;
             lock (world)
@@ -97,8 +102,13 @@ namespace GameServer
                         if (c.Long("login") == 1 && c.Long("version_mst_revision") != 0 && c.Long("version_mst_revision") != world.Masters.Revision) throw ApiError.Revision();
                     }
                     reply = route.Ok(route.Run(c));
+                    Log?.Invoke(route.Name + (c.U != null ? " (user " + c.U.Id + ")" : ""));
                 }
-                catch (ApiError e) { reply = route.Fail(e); }
+                catch (ApiError e)
+                {
+                    Log?.Invoke(route.Name + " -> error " + e.Code + ": " + e.Message);
+                    reply = route.Fail(e);
+                }
             }
             return Encoding.UTF8.GetBytes(wire.Encrypt(wire.Encode(reply)));
         }

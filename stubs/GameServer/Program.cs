@@ -11,6 +11,7 @@ namespace GameServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
             using (var server = Server.Start(port, args.Length > 1 ? args[1] : null))
             {
+                server.Log = Console.WriteLine;
                 Console.WriteLine("game server stand-in on http://127.0.0.1:" + server.Port + "/symfony/web/ (contents: " + server.Contents + ")");
                 var quit = new ManualResetEventSlim();
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

@@ -15,6 +15,8 @@ namespace GameServer
         public int Port { get; }
         public string Contents { get; }
         public World World { get; }
+        /// <summary>Where each request is reported (the console program prints them).</summary>
+        public Action<string> Log { get => router.Log; set => router.Log = value; }
         readonly Router router;
 
         Server(int port, string contents, IWire wire)
@@ -71,7 +73,7 @@ namespace GameServer
                         var body = new byte[length];
                         for (int got = 0; got < length;) { int n = await s.ReadAsync(body, got, length - got); if (n <= 0) return; got += n; }
                         var (status, reply) = Handle(req.Length > 1 ? req[1] : "/", host ?? "127.0.0.1:" + Port);
-                        string text = status == 200 ? "OK" : "Not Found";
+                        string text = status == 200 ? "OK" : status == 404 ? "Not Found" : "Internal Server Error";
                         byte[] top = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + text + "\r\nContent-Type: " + (status == 200 ? "application/octet-stream" : "text/plain")
                             + "\r\nContent-Length: " + reply.Length + "\r\nConnection: " + (close ? "close" : "keep-alive") + "\r\n\r\n");
                         await s.WriteAsync(top, 0, top.Length);
@@ -101,14 +103,23 @@ namespace GameServer
             string path = Uri.UnescapeDataString(q < 0 ? target : target.Substring(0, q));
             if (path.StartsWith(ApiBase))
             {
-                byte[] reply = router.Handle(path.Substring(ApiBase.Length).TrimStart('/'), host);
-                return reply == null ? (404, Array.Empty<byte>()) : (200, reply);
+                try
+                {
+                    byte[] reply = router.Handle(path.Substring(ApiBase.Length).TrimStart('/'), host);
+                    return reply == null ? (404, Array.Empty<byte>()) : (200, reply);
+                }
+                catch (Exception e)
+                {
+                    Log?.Invoke("500 " + path + ": " + e);
+                    return (500, Array.Empty<byte>());
+                }
             }
             if (path.StartsWith(AssetBase))
             {
                 string file = Path.GetFullPath(Path.Combine(Contents, path.Substring(AssetBase.Length)));
                 if (file.StartsWith(Contents + Path.DirectorySeparatorChar) && File.Exists(file)) return (200, File.ReadAllBytes(file));
             }
+            Log?.Invoke("404 " + path);
             return (404, Array.Empty<byte>());
         }
     }

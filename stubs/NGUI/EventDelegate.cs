@@ -71,6 +71,17 @@ public class EventDelegate
 
 	bool Is(Callback call) { return mCallback != null && mCallback.Equals(call); }
 
+	// Equal when they call the same thing: the same callback, or the same method name on the same target.
+	public override bool Equals(object obj)
+	{
+		EventDelegate d = obj as EventDelegate;
+		if (d == null) return false;
+		if (mCallback != null || d.mCallback != null) return Equals(mCallback, d.mCallback);
+		return mTarget == d.mTarget && mMethodName == d.mMethodName;
+	}
+
+	public override int GetHashCode() { return mCallback != null ? mCallback.GetHashCode() : (mMethodName ?? "").GetHashCode(); }
+
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;

@@ -16,7 +16,7 @@ public class UIPanel : UIRect
 	public override float alpha
 	{
 		get { return mAlpha; }
-		set { mAlpha = Mathf.Clamp01(value); }
+		set { mAlpha = value; }
 	}
 
 	public Vector2 clipOffset

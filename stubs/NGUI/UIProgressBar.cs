@@ -33,6 +33,16 @@ public class UIProgressBar : MonoBehaviour
 		}
 	}
 
+	// No screen here: a drag moves the value by its distance over the bar's length (left to right).
+	protected void OnDragBackground(GameObject go, Vector2 delta) { DragBy(delta); }
+	protected void OnDragForeground(GameObject go, Vector2 delta) { DragBy(delta); }
+
+	void DragBy(Vector2 delta)
+	{
+		UIWidget w = mBG != null ? mBG : mFG;
+		if (w != null && w.width > 0) value += delta.x / w.width;
+	}
+
 	protected void Start() { OnStart(); }
 	protected virtual void OnStart() { }
 }

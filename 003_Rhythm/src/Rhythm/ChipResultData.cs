@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// ノーツ1つの判定結果
 	public class ChipResultData

@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// ノーツの判定進行状態
 	public enum ChipResultState

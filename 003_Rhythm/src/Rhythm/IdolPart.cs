@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// 判定ごとのノーツの色(値は MusicalData.NoteResult の並び)
 	public static class IdolPart

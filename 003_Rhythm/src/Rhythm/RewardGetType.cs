@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// ランク報酬の獲得状態
 	public enum RewardGetType

@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// スコアバトルで同じ楽曲を遊ぶユーザー1人分の情報(サーバーから受け取る)
 	public class RhythmEventMatchingUserInfo

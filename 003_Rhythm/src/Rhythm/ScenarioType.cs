@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// チュートリアルスクリプト1行の種類。val の意味は RhythmController.UpdateTutorial を参照
 	public enum ScenarioType

@@ -1,4 +1,4 @@
-﻿namespace Rhythm
+namespace Rhythm
 {
 	// RhythmTextureController.type の値(0:ボーカル用 1:観客用)
 	public static class TextureType

@@ -1,4 +1,4 @@
-﻿// The screens call SafeFind / GetSafeComponent as extensions without naming the namespace.
+// The screens call SafeFind / GetSafeComponent as extensions without naming the namespace.
 global using ValraLix;
 using UnityEngine;
 
