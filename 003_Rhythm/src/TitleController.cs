@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// タイトル。Boot から来たとき、メンテナンス・接続エラーならその表示をして止まる。
-/// そうでなければログイン完了を待ち、バージョン確認、マスタの更新をしてから Home へ進む
+/// そうでなければログイン完了を待ち、バージョン確認、マスタの更新、手持ちの一覧の読み込みをしてから Home へ進む（TutorialSkip と同じ手順）
 /// </summary>
 public class TitleController : MonoBehaviour
 {
@@ -13,6 +13,7 @@ public class TitleController : MonoBehaviour
 		WAIT_VERSION_CHECK,
 		MASTER_VERSION,
 		MASTER_UPDATE,
+		PLAYER_STATUS,
 		CHANGE_NEXT_SCENE,
 		STOP,
 	}
@@ -129,6 +130,19 @@ public class TitleController : MonoBehaviour
 				MonoSingleton<MasterManager>.GetInstance().UpdateMasterRecode();
 				break;
 			}
+		case STEP.PLAYER_STATUS:
+			// Home は手持ちの一覧を読み込み済みとして始まる
+			rm.RequestPlayerState(true, true, true, true);
+			rm.RequestCharacterDataList(true, true, true);
+			rm.RequestTheatreAvatar(true, true, true);
+			rm.RequestGiftItemList(true, true, true);
+			rm.RequestCardList(true, true, true);
+			rm.RequestGetDeckList(true, true, true);
+			rm.RequestItemList(true, true, true);
+			rm.RequestCollectionTreeUnlockList(true, true, true);
+			rm.RequestStoryDataList(true, true, true);
+			rm.RequestCardPictorial(true, true, true);
+			break;
 		case STEP.CHANGE_NEXT_SCENE:
 			Singleton<UserStatus>.GetInstance().isDispHomeInfomation = true;
 			Application.LoadLevel("Home");

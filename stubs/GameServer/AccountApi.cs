@@ -1,5 +1,4 @@
 // Stand-in for the game server: endpoint discovery, account create and login, the test account, player creation and the login check.
-using System.Collections;
 using static GameServer.Api;
 
 namespace GameServer
@@ -15,7 +14,7 @@ namespace GameServer
             // Ralnezo.CmnAccount.create / login: a new account (the server makes the uuid), or a new session for a known uuid (err 1: refused).
             Int(r.Add("account/create", c => Keys(c.W.Users.Create(null, Now()))));
             Int(r.Add("account/login", c => Keys(c.W.Users.Login(c.Str("uuid")) ?? throw new ApiError(1, 0, "", "unknown uuid"))));
-            // Boot.testCreateUser: an account under the device's uuid, answered as Rpc<Boot, int> (data.mL / data.mS).
+            // Boot.testCreateUser: an account under the device's uuid, answered as Rpc<Boot, int>; Boot's mL / mS are private, so the data is written by name.
             Int(r.Add("test/test_create_user", c =>
             {
                 if (c.Str("uuid").Length == 0) throw new ApiError(1, 0, "", "no uuid");
@@ -39,6 +38,6 @@ namespace GameServer
             route.Fail = e => H("err", e.Code);
         }
 
-        static Hashtable Keys(User u) => H("login_key", H("uuid", u.Uuid), "session_key", H("sid", u.Sid));
+        static Ralnezo.CmnAccount Keys(User u) => new Ralnezo.CmnAccount { login_key = new Ralnezo.CmnAccount.LoginKey { uuid = u.Uuid }, session_key = new Ralnezo.CmnAccount.SessionKey { sid = u.Sid } };
     }
 }

@@ -16,7 +16,7 @@ namespace GameServer
         public readonly int Code, Type;
         public readonly string Title;
         public ApiError(int code, int type, string title, string msg) : base(msg) { Code = code; Type = type; Title = title; }
-        public Hashtable Envelope() => Api.H("code", Code, "type", Type, "title", Title, "msg", Message);
+        public RequestManager.ErrorResponse Response() => new RequestManager.ErrorResponse { code = Code, type = Type, title = Title, msg = Message };
 
         public static ApiError Session() => new ApiError(1001, 3, "セッションエラー", "セッションが切れました。\nタイトルへ戻ります。");
         public static ApiError Revision() => new ApiError(1103, 3, "データ更新", "新しいデータがあります。");
@@ -45,7 +45,7 @@ namespace GameServer
         public bool Session = true;
         public Handler Run;
         public Func<object, Hashtable> Ok = data => Api.H("data", data, "err", null);
-        public Func<ApiError, Hashtable> Fail = e => Api.H("data", null, "err", e.Envelope());
+        public Func<ApiError, Hashtable> Fail = e => Api.H("data", null, "err", e.Response());
     }
 
     public sealed class Router
@@ -116,7 +116,7 @@ namespace GameServer
 
     public static class Api
     {
-        /// <summary>A Hashtable from key, value pairs: the reply objects are written by the client classes' field names.</summary>
+        /// <summary>A Hashtable from key, value pairs (the envelopes, and replies that have no client class).</summary>
         public static Hashtable H(params object[] kv)
         {
             var h = new Hashtable();

@@ -1,6 +1,5 @@
 // Stand-in for the game server: card_data/* and card_deck/* (CardData, CardData.Pictorial, DeckData, OrderData.Awake) over the player's cards and decks.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Api;
@@ -14,9 +13,9 @@ namespace GameServer
 
         public static void Register(Router r)
         {
-            r.Add("card_data/get_card_list", c => L(c.U.Cards.Skip(Math.Max(0, c.Int("index"))).Select(card => View(c.U, card))));
-            r.Add("card_data/pictorial_data", c => L(c.U.Pictorial.Select(p => H("user_id", c.U.Id, "card_mst_id", p.Key, "total_num", p.Value,
-                "level_max_num", c.U.Cards.Count(card => card.MstId == p.Key && card.Level >= LevelMax(card)), "kizuna_max_num", 0))));
+            r.Add("card_data/get_card_list", c => c.U.Cards.Skip(Math.Max(0, c.Int("index"))).Select(card => View(c.U, card)).ToList());
+            r.Add("card_data/pictorial_data", c => c.U.Pictorial.Select(p => new CardData.Pictorial { user_id = (int)c.U.Id, card_mst_id = p.Key, total_num = p.Value,
+                level_max_num = c.U.Cards.Count(card => card.MstId == p.Key && card.Level >= LevelMax(card)) }).ToList());
             r.Add("card_deck/get_deck_list", c => Decks(c.U));
             r.Add("card_deck/create_starter", c => Starter(c.U, c.Int("char_id")));
             r.Add("card_data/awake_card_list", Awake);
@@ -33,7 +32,7 @@ namespace GameServer
         }
 
         /// <summary>The chosen cast member joins with their rare card, which leads deck 0 in place of that member's base card.</summary>
-        static ArrayList Starter(User u, int ch)
+        static List<DeckData> Starter(User u, int ch)
         {
             if (ch < 1 || ch >= Cast.Length) throw ApiError.Bad("unknown character " + ch);
             if (u.Decks.Count == 0) throw ApiError.Bad("no player data");
@@ -65,37 +64,43 @@ namespace GameServer
             foreach (var d in u.Decks) for (int i = 0; i < 7; i++) if (d.Cards[i] == m.DataId) d.Cards[i] = 0;
             if (awake) { b.MstId = AwakeCard(CardChara(b.MstId)); u.Pictorial[b.MstId] = u.Pictorial.GetValueOrDefault(b.MstId) + 1; }
             else b.Limit++;
-            return H("mode", awake ? 1 : 2, "isMissionClear", false, "afterCard", View(u, b), "isStoryOpen", awake, "money", u.Money,
-                "storyMemberMstId", awake ? MemberStory(CardChara(b.MstId)) : 0, "rewardList", new ArrayList());
+            return new OrderData.Awake { mode = awake ? OrderData.Awake.AWAKE_MODE.AWAKE : OrderData.Awake.AWAKE_MODE.LIMIT, afterCard = View(u, b), isStoryOpen = awake,
+                money = u.Money, storyMemberMstId = awake ? MemberStory(CardChara(b.MstId)) : 0, rewardList = new List<OrderData.ResultRewardData>() };
         }
 
         public static int LevelMax(Card card) => MaxLevel(card.MstId) + LimitAddLevel * card.Limit;
 
-        public static ArrayList Decks(User u) => L(u.Decks.Select(d =>
+        public static List<DeckData> Decks(User u) => u.Decks.Select(d =>
         {
             var cards = d.Cards.Select(id => u.Card(id)).Where(x => x != null).ToList();
-            return H("name", d.Name, "nickname", "", "index", d.Index, "mainFlg", d.Index == u.MainDeck ? 1 : 0, "lastUsedFlg", 0,
-                "performanceRank", cards.Sum(x => Performance(x.MstId, x.Level)) / 200, "toughnessRank", cards.Sum(x => Toughness(x.MstId, x.Level)) / 200,
-                "cardList", L(d.Cards.Select((id, i) => H("cardDataId", id, "index", i + 1))));
-        }));
+            return new DeckData
+            {
+                name = d.Name, nickname = "", index = d.Index, mainFlg = d.Index == u.MainDeck ? DeckData.TYPE.MAIN : DeckData.TYPE.NONE,
+                performanceRank = cards.Sum(x => Performance(x.MstId, x.Level)) / 200, toughnessRank = cards.Sum(x => Toughness(x.MstId, x.Level)) / 200,
+                cardList = d.Cards.Select((id, i) => new DeckData.DeckDetail { cardDataId = id, index = i + 1 }).ToList(),
+            };
+        }).ToList();
 
-        public static Hashtable View(User u, Card card)
+        public static CardData View(User u, Card card)
         {
-            int m = card.MstId, ch = CardChara(m), lv = card.Level, grow = 10 * (lv - 1) * lv;
-            return H("uid", u.Id, "nameMain", Cast[ch], "nameSub", Awakened(m) ? "Awakened" : Rarity(m) == 2 ? "Spotlight" : "Debut", "sdCharaAssetName", "sd_" + ch.ToString("00"),
-                "dataId", card.DataId, "stockDataIdList", new ArrayList(), "mstId", m, "characterId", ch, "levelNum", lv, "levelMax", LevelMax(card), "limitNum", card.Limit,
-                "expNum", card.Exp - grow, "expMax", 10 * lv * (lv + 1) - grow, "expTotal", card.Exp,
-                "toughness", Toughness(m, lv), "performance", Performance(m, lv), "toughnessMax", Toughness(m, LevelMax(card)), "performanceMax", Performance(m, LevelMax(card)),
-                "attribute", Attribute(m), "rarity", Rarity(m), "awake", Awakened(m) ? 2 : 1, "kizunaNum", card.Kizuna, "cost", 5 * Rarity(m), "mergExp", 100 * Rarity(m),
-                "price", SellPrice(m), "ticket", 0, "awakeAfterId", CardKind(m) == 1 ? AwakeCard(ch) : 0, "awakeOriginalId", Awakened(m) ? BaseCard(ch) : 0,
-                "storyNewbieMstId", NewbieStory(ch), "storyMemberMstId", MemberStory(ch), "growType", 1, "cardType", Awakened(m) ? 4 : 0,
-                "flavorText", Cast[ch], "illustratorName", "", "cvName", "", "offset_s_x", 0, "offset_s_y", 0, "offset_l_x", 0, "offset_l_y", 0,
-                "createDateTime", (ulong)card.CreatedAt, "isLock", card.Locked ? 1 : 0, "showType", card.ShowType, "seriesMstId", Series(ch), "exSkillVoiceID", ch,
-                "totalNum", u.Pictorial.GetValueOrDefault(m), "levelMaxNum", 0,
-                "skill", L(new[] { H("level", 1, "exp", 0, "card_skill_detail_mst_id", SkillDetail(m), "type", SkillDetail(m), "value", SkillValue(SkillDetail(m)),
-                    "count", 3, "name", Skills[SkillDetail(m)], "max_lv", 10, "grow_value_max", 10) }),
-                "leaderSkill", L(LeaderSkillDetail(m) == 0 ? new Hashtable[0] : new[] { H("leader_skill_mst_id", LeaderSkillDetail(m), "name", LeaderSkills[LeaderSkillDetail(m)],
-                    "type", LeaderSkillDetail(m), "value", 1.1, "text", LeaderSkills[LeaderSkillDetail(m)]) }));
+            int m = card.MstId, ch = CardChara(m), lv = card.Level, grow = 10 * (lv - 1) * lv, skill = SkillDetail(m), lead = LeaderSkillDetail(m);
+            return new CardData
+            {
+                uid = (int)u.Id, nameMain = Cast[ch], nameSub = Awakened(m) ? "Awakened" : Rarity(m) == 2 ? "Spotlight" : "Debut", sdCharaAssetName = "sd_" + ch.ToString("00"),
+                dataId = card.DataId, stockDataIdList = new List<ulong>(), mstId = m, characterId = ch, levelNum = lv, levelMax = LevelMax(card), limitNum = card.Limit,
+                expNum = card.Exp - grow, expMax = 10 * lv * (lv + 1) - grow, expTotal = card.Exp,
+                toughness = Toughness(m, lv), performance = Performance(m, lv), toughnessMax = Toughness(m, LevelMax(card)), performanceMax = Performance(m, LevelMax(card)),
+                attribute = (CardData.ATTRIBUTE)Attribute(m), rarity = (CardData.RARITY)Rarity(m), awake = Awakened(m) ? 2 : 1, kizunaNum = card.Kizuna,
+                cost = 5 * Rarity(m), mergExp = 100 * Rarity(m), price = SellPrice(m), awakeAfterId = CardKind(m) == 1 ? AwakeCard(ch) : 0,
+                awakeOriginalId = Awakened(m) ? BaseCard(ch) : 0, storyNewbieMstId = NewbieStory(ch), storyMemberMstId = MemberStory(ch), growType = 1,
+                cardType = Awakened(m) ? CardData.CARD_TYPE.AWAKE_ONLY : CardData.CARD_TYPE.NORMAL, flavorText = Cast[ch], illustratorName = "", cvName = "",
+                createDateTime = (ulong)card.CreatedAt, isLock = card.Locked ? 1 : 0, showType = card.ShowType, seriesMstId = Series(ch), exSkillVoiceID = ch,
+                totalNum = u.Pictorial.GetValueOrDefault(m),
+                skill = new List<CardData.Skill> { new CardData.Skill { level = 1, card_skill_detail_mst_id = skill, type = (SkillEffectType)skill, value = SkillValue(skill),
+                    count = 3, name = Skills[skill], max_lv = 10, grow_value_max = 10 } },
+                leaderSkill = lead == 0 ? new List<CardData.LeaderSkill>() : new List<CardData.LeaderSkill> { new CardData.LeaderSkill { leader_skill_mst_id = lead,
+                    name = LeaderSkills[lead], type = (CardData.LeaderSkill.TYPE)lead, value = 1.1, text = LeaderSkills[lead] } },
+            };
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the game server: character_data/* (CharacterData) with each cast member's lovely level from the player's state.
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
-using static GameServer.Api;
 
 namespace GameServer
 {
@@ -11,7 +10,7 @@ namespace GameServer
 
         public static void Register(Router r)
         {
-            r.Add("character_data/get_character_data_list", c => L(Content.CastIds.Select(ch => View(c.U, ch))));
+            r.Add("character_data/get_character_data_list", c => Content.CastIds.Select(ch => View(c.U, ch)).ToList());
             r.Add("character_data/get_character_data_theatre_talk", c => Talk(c.U, c.Int("character_mst_id")));
         }
 
@@ -19,19 +18,20 @@ namespace GameServer
         public static int LovelyLv(int exp) => Enumerable.Range(1, LovelyLvMax).Last(l => exp >= LovelyExp(l));
         public static int LovelyExp(int lv) => 100 * (lv - 1) * lv;
 
-        public static Hashtable View(User u, int ch)
+        public static CharacterData View(User u, int ch)
         {
             int exp = u.Lovely[ch], lv = LovelyLv(exp);
-            return H("characterId", ch, "name", Content.Cast[ch], "flavorText", Content.Cast[ch], "illustratorName", "", "cvName", "",
-                "lovelyExp", exp - LovelyExp(lv), "lovelyExpMax", lv < LovelyLvMax ? LovelyExp(lv + 1) - LovelyExp(lv) : 0, "lovelyExpTotal", exp,
-                "lovelyLvNum", lv, "lovelyLvMax", LovelyLvMax, "presentNum", 0, "eventPoint", 0, "eventRank", 0, "theatreTalk", Talk(u, ch));
+            return new CharacterData(ch, Content.Cast[ch], Content.Cast[ch], "", "", exp - LovelyExp(lv), lv, LovelyLvMax, Talk(u, ch))
+            {
+                lovelyExpMax = lv < LovelyLvMax ? LovelyExp(lv + 1) - LovelyExp(lv) : 0, lovelyExpTotal = exp,
+            };
         }
 
         /// <summary>What the character says in the theatre: it greets the player by name and speaks of its lovely level.</summary>
-        public static ArrayList Talk(User u, int ch) => ch < 1 || ch >= Content.Cast.Length ? new ArrayList() : L(new[]
+        public static List<CharacterData.TheatreTalkInfo> Talk(User u, int ch) => ch < 1 || ch >= Content.Cast.Length ? new List<CharacterData.TheatreTalkInfo>() : new List<CharacterData.TheatreTalkInfo>
         {
-            H("talkText", (u.Name.Length > 0 ? u.Name : "Manager") + ", good to see you!", "voice", "sv_" + ch.ToString("00") + "001", "faceType", 1),
-            H("talkText", "Lovely level " + LovelyLv(u.Lovely[ch]) + ". Let's keep going.", "voice", "sv_" + ch.ToString("00") + "002", "faceType", 2),
-        });
+            new CharacterData.TheatreTalkInfo { talkText = (u.Name.Length > 0 ? u.Name : "Manager") + ", good to see you!", voice = "sv_" + ch.ToString("00") + "001", faceType = 1 },
+            new CharacterData.TheatreTalkInfo { talkText = "Lovely level " + LovelyLv(u.Lovely[ch]) + ". Let's keep going.", voice = "sv_" + ch.ToString("00") + "002", faceType = 2 },
+        };
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the game server: /collectiontree/* (CollectionTreeUnlockListClass): the collection assets the player has opened.
 using System.Collections.Generic;
 using System.Linq;
-using static GameServer.Api;
 
 namespace GameServer
 {
@@ -9,7 +8,7 @@ namespace GameServer
     {
         public static void Register(Router r)
         {
-            r.Add("/collectiontree/user", c => H("collection_asset_mst_id", L(c.U.Collection.OrderBy(a => a))));
+            r.Add("/collectiontree/user", c => new CollectionTreeUnlockListClass { collection_asset_mst_id = c.U.Collection.OrderBy(a => a).ToList() });
         }
 
         /// <summary>The next node of the tree needs as many collection keys as its index (COLLECTION_TREE_MST key_lock_num_1).</summary>

@@ -35,7 +35,7 @@ namespace GameServer
         public static int NewbieStory(int chara) => 1000 + chara;
         public static int MemberStory(int chara) => 2000 + chara;
         public static int LovelyStory(int chara) => 3000 + chara;
-        public const int EventStory = 4001, EventId = 1, StoryReward = 1;
+        public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5;
 
         // Musicals: groups with two difficulties each; perform id = group * 10 + difficulty.
         public static readonly string[] Musicals = { "", "Overture", "Daybreak", "Curtain Call" };
@@ -43,12 +43,13 @@ namespace GameServer
         public static int Perform(int group, int difficulty) => group * 10 + difficulty;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
-        public const int JewelBuy = 1001, JewelFree = 1002, HealItem = 2001, GachaTicket = 3001, TreeKey = 7101;
-        public const int AssetItem = 1, AssetCard = 2, AssetMoney = 5, AssetBackstage = 9, AssetAvatar = 14;
+        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
+        public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
-            (JewelBuy, 1, "Dream Stone (paid)", "個", 0), (JewelFree, 1, "Dream Stone", "個", 0), (HealItem, 2, "Stamina Drink", "個", 50),
-            (GachaTicket, 3, "Audition Ticket", "枚", 1), (TreeKey, 7, "Collection Key", "個", 1),
+            (JewelBuy, (int)ItemData.TYPE.JEWEL, "Dream Stone (paid)", "個", 0), (JewelFree, (int)ItemData.TYPE.JEWEL, "Dream Stone", "個", 0),
+            (HealItem, (int)ItemData.TYPE.HEAL, "Stamina Drink", "個", 50), (GachaTicket, (int)ItemData.TYPE.GACHA_TICKET, "Audition Ticket", "枚", 1),
+            (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1),
         };
 
         // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).
@@ -69,7 +70,7 @@ namespace GameServer
 
         // Login bonus: a seven-day cycle, one reward a day, sent to the present box.
         public static readonly (int type, int id, int num)[] LoginRewards =
-            { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, 10023, 1) };
+            { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, RareCard(2), 1) };
 
         // Downloadable files: the CPK files of every stage and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
@@ -80,6 +81,8 @@ namespace GameServer
             .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
-            .Concat(Items.Select(i => "item_s_" + i.id));
+            .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
+            .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Append(EventStory).Select(s => "story_" + s))
+            .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01" });
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the game server: item_data/* (ItemData) and the backstage presents held for the cast (GiftData.GiftItem).
 using System.Collections.Generic;
 using System.Linq;
-using static GameServer.Api;
 using static GameServer.Content;
 
 namespace GameServer
@@ -10,12 +9,12 @@ namespace GameServer
     {
         public static void Register(Router r)
         {
-            r.Add("item_data/get_list", c => L(Items.Select(it => H("mstId", it.id, "group", it.id, "name", it.name, "type", it.type, "listUsedFlg", true,
-                "flavorText", it.name, "unit", it.unit, "value", it.value, "num", Count(c.U, it.id)))));
-            r.Add("backstage/get_present_list", c => L(Gifts.Select(g => H("stdId", g.id, "uid", g.id, "newbie", false, "salable", true, "isopen", true, "name", g.name,
-                "iconType", g.id, "unlockText", "", "price", g.price, "tension", 0, "isYumeiro", true, "isGenesis", true, "roomType", 0, "priority", g.id,
-                "favList", L(CastIds.Select(ch => H("charaID", ch, "type", (ch + g.id) % 3 + 1, "value", 1.0 + 0.5 * ((ch + g.id) % 3)))),
-                "num", c.U.Gifts.GetValueOrDefault(g.id), "sendCharaIDs", L(new int[0])))));
+            r.Add("item_data/get_list", c => Items.Select(it => new ItemData { mstId = it.id, group = it.id, name = it.name, type = (ItemData.TYPE)it.type,
+                listUsedFlg = true, flavorText = it.name, unit = it.unit, value = it.value, num = Count(c.U, it.id) }).ToList());
+            r.Add("backstage/get_present_list", c => Gifts.Select(g => new GiftData.GiftItem { stdId = g.id, uid = g.id, salable = true, isopen = true, name = g.name,
+                iconType = g.id, unlockText = "", price = g.price, isYumeiro = true, isGenesis = true, priority = g.id, num = c.U.Gifts.GetValueOrDefault(g.id),
+                favList = CastIds.Select(ch => new GiftData.GiftItem.favData { charaID = ch, type = (GiftData.GiftItem.FAVTYPE)((ch + g.id) % 3 + 1), value = 1.0 + 0.5 * ((ch + g.id) % 3) }).ToList(),
+                sendCharaIDs = new List<int>() }).ToList());
         }
 
         public static int Count(User u, int id) => id == JewelFree ? u.JewelFree : id == JewelBuy ? u.JewelBuy : u.Items.GetValueOrDefault(id);

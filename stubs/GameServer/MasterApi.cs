@@ -8,7 +8,7 @@ namespace GameServer
         public static void Register(Router r)
         {
             var m = r.Add("common/get_master_recode", c => c.W.Masters.Reply(c.Int("master_mst_id"), !c.Has("is_array") || c.Bool("is_array")));
-            m.Fail = e => H("err", e.Envelope());
+            m.Fail = e => H("err", e.Response());
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the game server: present_box/* (PresentBoxData): what the player was sent waits in the box until accepted, then moves to the log.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Api;
@@ -26,19 +25,19 @@ namespace GameServer
                     c.U.Box.Remove(p);
                     c.U.Log.Insert(0, p);
                 }
-                return L(taken.Select(p => p.Id));
+                return taken.Select(p => p.Id).ToList();
             });
         }
 
         public static void Send(User u, int type, int id, int num, string message) =>
             u.Box.Insert(0, new Present { Id = u.NextPresentId++, AssetType = type, AssetId = id, Num = num, Message = message, CreatedAt = Now() });
 
-        static ArrayList Page(Call c, List<Present> list) =>
-            L(list.Skip(Math.Max(0, c.Int("offset"))).Take(c.Has("limit") ? c.Int("limit") : 300).Select(p => H("id", p.Id, "status", p.ReceivedAt > 0 ? 1 : 0,
-                "asset", Asset(p.AssetType, p.AssetId, p.Num), "message", p.Message, "isReceive", p.ReceivedAt > 0,
-                "updateDate", Date(Math.Max(p.CreatedAt, p.ReceivedAt)), "createDate", Date(p.CreatedAt))));
+        static List<PresentBoxData> Page(Call c, List<Present> list) =>
+            list.Skip(Math.Max(0, c.Int("offset"))).Take(c.Has("limit") ? c.Int("limit") : 300).Select(p => new PresentBoxData { id = p.Id,
+                status = p.ReceivedAt > 0 ? PresentBoxData.STATUS.USED : PresentBoxData.STATUS.DEFAULT, asset = Asset(p.AssetType, p.AssetId, p.Num), message = p.Message,
+                isReceive = p.ReceivedAt > 0, updateDate = Date(Math.Max(p.CreatedAt, p.ReceivedAt)), createDate = Date(p.CreatedAt) }).ToList();
 
-        public static Hashtable Asset(int type, int id, int num) => H("dropRarity", 0, "assetType", type, "assetId", id, "assetNum", num, "assetName", AssetName(type, id));
+        public static AssetData.Asset Asset(int type, int id, int num) => new AssetData.Asset { assetType = type, assetId = id, assetNum = num, assetName = AssetName(type, id) };
 
         static string AssetName(int type, int id) => type == Content.AssetMoney ? "Money" : type == Content.AssetCard ? Content.Cast[Content.CardChara(id)]
             : Content.Items.Where(i => i.id == id).Select(i => i.name).FirstOrDefault() ?? "";

@@ -1,5 +1,4 @@
 // Stand-in for the game server: story_data/* (the DramaData lists and the story start/finish orders) with what the player has opened and read.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Api;
@@ -9,26 +8,26 @@ namespace GameServer
 {
     public static class StoryApi
     {
-        const int Main = 1, Member = 2, Lovely = 4, Newbie = 5;
+        const int Main = (int)DramaData.STORY_TYPE.MAIN, Member = (int)DramaData.STORY_TYPE.MEMBER, Lovely = (int)DramaData.STORY_TYPE.LOVELY, Newbie = (int)DramaData.STORY_TYPE.NEWBIE;
 
         public static void Register(Router r)
         {
-            r.Add("story_data/get_story_data_list", c => H("dramaList", Drama(c.U)));
+            r.Add("story_data/get_story_data_list", c => new UserStatus { dramaList = Drama(c.U) });
             r.Add("story_data/start_story", c =>
             {
                 int id = Open(c);
-                return H("orderDramaStart", H("asset", c.U.StoryReads.ContainsKey(id) ? null : Reward(), "isFirst", !c.U.StoryReads.ContainsKey(id), "readNum", c.U.StoryReads.GetValueOrDefault(id)));
+                bool first = !c.U.StoryReads.ContainsKey(id);
+                return new UserStatus { orderDramaStart = new OrderData.DramaStartData { asset = first ? PresentApi.Asset(AssetItem, JewelFree, StoryRewardNum) : null,
+                    isFirst = first, readNum = c.U.StoryReads.GetValueOrDefault(id) } };
             });
             r.Add("story_data/finish_story", c =>
             {
                 int id = Open(c), read = c.U.StoryReads.GetValueOrDefault(id) + 1;
                 c.U.StoryReads[id] = read;
-                if (read == 1) c.U.Gain(AssetItem, JewelFree, 5, Now());
-                return H("orderDramaFinish", H("readNum", read), "mainQuestClearInfoList", new ArrayList());
+                if (read == 1) c.U.Gain(AssetItem, JewelFree, StoryRewardNum, Now());
+                return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = read }, mainQuestClearInfoList = new List<PlayerData.MainQuestInfo>() };
             });
         }
-
-        static Hashtable Reward() => H("dropRarity", 0, "assetType", AssetItem, "assetId", JewelFree, "assetNum", 5, "assetName", "Dream Stone");
 
         /// <summary>The story the call names, which must be open to the player.</summary>
         static int Open(Call c)
@@ -50,20 +49,25 @@ namespace GameServer
 
         public static bool Unread(User u) => Stories(u).Any(s => s.open && !u.StoryReads.ContainsKey(s.id));
 
-        static ArrayList Episodes(User u, IEnumerable<(int id, int type, int ch, bool open)> list) => L(list.Select((s, i) => H(
-            "readCount", u.StoryReads.GetValueOrDefault(s.id), "id", s.id, "cardId", s.ch > 0 ? BaseCard(s.ch) : 0, "title", "EP." + (i + 1),
-            "subtitle", s.ch > 0 ? Cast[s.ch] : "Chapter 1", "image", "story_" + s.id, "override_story_type", s.type, "unlock_list_active_flg", 1,
-            "unlock_asset_num", 0, "is_unlock", s.open ? 1 : 0, "unlock_text", "")));
+        static List<DramaData.EpisodeData> Episodes(User u, IEnumerable<(int id, int type, int ch, bool open)> list) => list.Select((s, i) => new DramaData.EpisodeData
+        {
+            readCount = u.StoryReads.GetValueOrDefault(s.id), id = s.id, cardId = s.ch > 0 ? BaseCard(s.ch) : 0, title = "EP." + (i + 1),
+            subtitle = s.ch > 0 ? Cast[s.ch] : "Chapter 1", image = "story_" + s.id, override_story_type = s.type, unlock_list_active_flg = 1, is_unlock = s.open ? 1 : 0, unlock_text = "",
+        }).ToList();
 
-        static Hashtable Drama(User u)
+        static DramaData Drama(User u)
         {
             var all = Stories(u).ToList();
-            return H("MainDrama", L(new[] { H("number", 1, "text", "Chapter 1", "image", "chapter_01", "Episode", Episodes(u, all.Where(s => s.type == Main))) }),
-                "EventDrama", new ArrayList(),
-                "MainCharaDrama", L(CastIds.Select(ch => H("MainEpisode", Episodes(u, all.Where(s => s.ch == ch && s.type == Newbie)),
-                    "SubEpisode", Episodes(u, all.Where(s => s.ch == ch && s.type == Member)), "ExtEpisode", Episodes(u, all.Where(s => s.ch == ch && s.type == Lovely))))),
-                "OtherCharaDrama", H("MainEpisode", new ArrayList(), "SubEpisode", new ArrayList(), "ExtEpisode", new ArrayList()),
-                "CollectionDrama", new ArrayList());
+            var none = new List<(int id, int type, int ch, bool open)>();
+            return new DramaData
+            {
+                MainDrama = new List<DramaData.ChapterData> { new DramaData.ChapterData { number = 1, text = "Chapter 1", image = "chapter_01", Episode = Episodes(u, all.Where(s => s.type == Main)) } },
+                EventDrama = new List<DramaData.ChapterData>(),
+                MainCharaDrama = CastIds.Select(ch => new DramaData.CharaList { MainEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Newbie)),
+                    SubEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Member)), ExtEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Lovely)) }).ToList(),
+                OtherCharaDrama = new DramaData.CharaList { MainEpisode = Episodes(u, none), SubEpisode = Episodes(u, none), ExtEpisode = Episodes(u, none) },
+                CollectionDrama = new List<DramaData.EpisodeData>(),
+            };
         }
     }
 }

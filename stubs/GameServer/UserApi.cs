@@ -1,6 +1,6 @@
 // Stand-in for the game server: user_data/* (PlayerData.Basic, PlayerData.State, PlayerData.BadgeInfo) from the player's state.
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Api;
 
@@ -40,36 +40,34 @@ namespace GameServer
             return name;
         }
 
-        public static Hashtable Basic(User u) => H(
-            "id", u.Id, "name", u.Name, "nameReal", u.NameReal, "canChangeName", true, "serverTimeNow", Now(), "serverTimeDiff", ServerTimeDiff, "localTime", 0,
-            "myselfComment", u.MyselfComment, "thxComment", u.ThxComment, "comment", u.Comment, "tutorialMainCounter", u.TutorialMain, "tutorialMiniFlag", u.TutorialMini,
-            "publicId", u.PublicId, "inviteFlg", false, "assetVersion", 1, "cardSlotLimit", Content.CardMax, "delayTime", 0, "usedSumCheckFlg", false, "usedWidgetFlg", false,
-            "agreeNewServiceFlg", 0, "abortCode", false, "stockLimitCount", 0, "purchaseStatusFlg", true);
+        public static PlayerData.Basic Basic(User u) => new PlayerData.Basic
+        {
+            id = u.Id, name = u.Name, nameReal = u.NameReal, canChangeName = true, serverTimeNow = Now(), serverTimeDiff = ServerTimeDiff,
+            myselfComment = u.MyselfComment, thxComment = u.ThxComment, comment = u.Comment, tutorialMainCounter = u.TutorialMain, tutorialMiniFlag = u.TutorialMini,
+            publicId = u.PublicId, assetVersion = 1, cardSlotLimit = Content.CardMax,
+        };
 
-        public static Hashtable State(User u)
+        public static PlayerData.State State(User u)
         {
             int now = Now(), sp = u.Sp(now);
-            // SpTime is the moment of full recovery, which the client counts down to.
-            int full = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec;
-            return H(
-                "level", u.Level, "exp", u.Exp, "expMax", Content.LevelExp(Math.Min(u.Level + 1, Content.LevelCap)), "Sp", sp, "SpMax", u.SpMax, "SpTime", full,
-                "SpHealSec", Content.StaminaHealSec, "jewel", u.Jewel, "jewelFree", u.JewelFree, "jewelBuy", u.JewelBuy, "money", u.Money, "gacha", 0,
-                "emotional", u.Emotional, "tension", u.Tension, "tensionUsed", Content.TensionUsed, "ticket", u.Ticket, "leaderCardDataId", u.LeaderCard,
-                "leaderCharacter", u.LeaderCharacter, "friendNum", 0, "friendMax", Content.FriendMax(u.Level), "cardMax", Content.CardMax, "cardAdd", 0,
-                "giftSendNum", 0, "giftMaxSendNum", 5, "spectatorMax", 10, "spectatorAdd", 0, "emotionalMax", 1000, "emotionalAdd", 0, "harvestEPNormal", 0, "harvestEPRare", 0,
-                "lovelyRanking", L(Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch))),
-                "info_mt_html", "", "eventMangerMstId", 0, "eventEnableFlag", false, "eventPoint", 0, "eventTicketNum", 0, "eventTicketTotal", 0,
-                "eventRankingRank", 0, "eventRankingPrevRank", 0, "eventCharacterList", new ArrayList(), "agreeId", 0, "revolCardIdList", L(new[] { u.RevolCard }),
-                "chatNewFlg", false, "chatType", 0, "chatIndex", 0, "premiumEnable", false,
-                "premiumData", H("premiumRemainingDay", 0, "premiumCharaId", 0, "premiumStatus", 0, "memberCardImageName", "", "premiumInfoId", 0, "info_mt_html", ""),
-                "systemMst", H("UserDataSystemMst", 1, "TheatreHarvestSystemMst", 1, "StorySystemMst", 1, "PerformPubliclySystemMst", 1, "GachaSystemMst", 1,
-                    "EventSystemMst", 1, "CharacterSystemMst", 1, "CardFusionSystemMst", 1));
+            return new PlayerData.State
+            {
+                level = u.Level, exp = u.Exp, expMax = Content.LevelExp(Math.Min(u.Level + 1, Content.LevelCap)), Sp = sp, SpMax = u.SpMax,
+                // SpTime is the moment of full recovery, which the client counts down to.
+                SpTime = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec, SpHealSec = Content.StaminaHealSec,
+                jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, emotional = u.Emotional, tension = u.Tension,
+                tensionUsed = Content.TensionUsed, ticket = u.Ticket, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
+                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
+                lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
+                info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
+                premiumData = new PremiumData { memberCardImageName = "", info_mt_html = "" }, systemMst = new PlayerData.SystemMst(),
+            };
         }
 
         /// <summary>Each flag says there is something new in that menu: unopened presents, unread open stories, unseen avatars, a collection node the keys can open.</summary>
-        public static Hashtable Badge(User u) => H(
-            "backstage", false, "musical", false, "story", StoryApi.Unread(u), "friend", false, "avatar", u.Avatars.Except(u.SeenAvatars).Any(),
-            "collection_tree", CollectionApi.CanUnlock(u), "present", u.Box.Any(), "awake", false, "force_news", false,
-            "mission_quest", false, "mission_quest_new", false, "mission_quest_beginner", false);
+        public static PlayerData.BadgeInfo Badge(User u) => new PlayerData.BadgeInfo
+        {
+            story = StoryApi.Unread(u), avatar = u.Avatars.Except(u.SeenAvatars).Any(), collection_tree = CollectionApi.CanUnlock(u), present = u.Box.Any(),
+        };
     }
 }
