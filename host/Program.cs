@@ -1,5 +1,6 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
-// Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt]
+// Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
+// --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,10 @@ static class Program
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
         ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
         ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
+        ["CardTest"] = new[] { "CardTest" },
+        ["StorySceneTest"] = new[] { "StorySceneTest" },
+        ["AssetbundleTest"] = new[] { "AssetbundleTest" },
+        ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
     };
 
     static Assembly s_game;
@@ -31,7 +36,7 @@ static class Program
 
     static int Main(string[] args)
     {
-        string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8080", until = null;
+        string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8080", until = null, first = null;
         int frames = int.MaxValue;
         double seconds = 30;
         for (int i = 0; i < args.Length; i++)
@@ -42,6 +47,7 @@ static class Program
                 case "--seconds": seconds = double.Parse(args[++i]); break;
                 case "--until": until = args[++i]; break;
                 case "--step": Engine.TimeStep = float.Parse(args[++i]); break;
+                case "--scene": first = args[++i]; break;
                 default: port = args[i]; break;
             }
         }
@@ -57,7 +63,7 @@ static class Program
         };
 
         LocalSlot();
-        BuildPreBootScene();
+        if (first == null) BuildPreBootScene(); else Application.LoadLevel(first);
         var clock = Stopwatch.StartNew();
         int frame = 0;
         while (reached == null && !Engine.QuitRequested && frame++ < frames && clock.Elapsed.TotalSeconds < seconds)

@@ -249,6 +249,7 @@ namespace live2d{
                 }
 
                 mesh.colors = colors;
+                command.color = meshColor;
                 isTextureColorDirty = false;
             }
         }

@@ -239,8 +239,6 @@ public class AdxSoundManager : MonoBehaviour
 	// オプション画面のスライダー・トグルから（EventDelegate で名前指定）
 	public void SetVolumeUISliderBGM() { m_volumeBGM = UIProgressBar.current.value; UpdateVolume(); SaveVolume(); }
 	public void SetVolumeUISliderSE() { m_volumeSE = UIProgressBar.current.value; UpdateVolume(); SaveVolume(); }
-	public void SetVolumeUISliderVoice() { m_volumeVoice = UIProgressBar.current.value; UpdateVolume(); SaveVolume(); }
 	public void SetMuteUIToggleBGM() { m_muteBGM = UIToggle.current.value; UpdateVolume(); SaveVolume(); }
 	public void SetMuteUIToggleSE() { m_muteSE = UIToggle.current.value; UpdateVolume(); SaveVolume(); }
-	public void SetMuteUIToggleVoice() { m_muteVoice = UIToggle.current.value; UpdateVolume(); SaveVolume(); }
 }

@@ -44,4 +44,13 @@ public class CastTreeRewardController : SceneCtrlBase
 	{
 		s_type = _type;
 	}
+
+	/// <summary>
+	/// The reward lists are built from the collection tree data the boot loaded; the panels wake
+	/// with the scene main.
+	/// </summary>
+	protected override void OnFinishedRequestScene()
+	{
+		StartSceneMain();
+	}
 }

@@ -37,12 +37,10 @@ public class JewelDialogCtrl : SystemCtrlObject
 	public int listIdx = -1;
 
 	private ShopDialogCtrl m_owner;
-	private List<ShopItemData> m_itemList = new List<ShopItemData>();
 
 	public void Setting(ShopDialogCtrl owner, List<ShopItemData> itemList)
 	{
 		m_owner = owner;
-		m_itemList = itemList;
 		listIdx = -1;
 		gameObject.SetActive(true);
 		for (int i = 0; AccessItem(i) != null; i++)

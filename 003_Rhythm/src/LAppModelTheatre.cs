@@ -51,6 +51,7 @@ public class LAppModelTheatre
 	private L2DMotionManager	expressionManager	= new L2DMotionManager();
 	private L2DEyeBlink			eyeBlink			= new L2DEyeBlink();
 	private L2DTargetPoint		dragTarget			= new L2DTargetPoint();
+	private LayeredMeshDrawer	drawer				= new LayeredMeshDrawer();
 	private Dictionary<string, List<AMotion>>	motions		= new Dictionary<string, List<AMotion>>();
 	private Dictionary<string, AMotion>			expressions	= new Dictionary<string, AMotion>();
 	private Dictionary<string, ParamValue>		paramValueList		= new Dictionary<string, ParamValue>();
@@ -121,8 +122,11 @@ public class LAppModelTheatre
 		for (int i = 0; textures != null && i < textures.Count; i++)
 		{
 			string path = dir + "/" + textures[i];
-			live2DModel.setTexture(i, Resources.Load<Texture2D>(path.Substring(0, path.Length - System.IO.Path.GetExtension(path).Length)));
+			Texture2D texture = Resources.Load<Texture2D>(path.Substring(0, path.Length - System.IO.Path.GetExtension(path).Length));
+			live2DModel.setTexture(i, texture);
+			drawer.SetTexture(i, texture);
 		}
+		live2DModel.setDrawParam(drawer);
 
 		Dictionary<string, object> groups = setting.ContainsKey("motions") ? setting["motions"] as Dictionary<string, object> : null;
 		if (groups != null)
@@ -394,15 +398,18 @@ public class LAppModelTheatre
 		live2DModel.update();
 	}
 
-	public void Draw(Matrix4x4 _matrix)
+	/// <summary>Queues the model on the layer with the canvas matrix and the fade alpha.</summary>
+	public void Draw(Matrix4x4 _matrix, int _layer)
 	{
 		if (!initialized)
 		{
 			return;
 		}
-		Matrix4x4 m = _matrix * modelMatrix.ToMatrix4x4();
-		live2DModel.setMatrix(m);
+		drawer.SetMatrix(_matrix * modelMatrix.ToMatrix4x4());
+		drawer.SetLayer(_layer);
+		drawer.setBaseColor(alpha, 1.0f, 1.0f, 1.0f);
 		live2DModel.draw();
+		drawer.DrawBatches();
 	}
 
 	public void Release()
@@ -411,6 +418,7 @@ public class LAppModelTheatre
 		{
 			live2DModel.releaseModel();
 		}
+		drawer.ReleaseResources();
 		if (isVoicePlaying())
 		{
 			StopVoice();

@@ -108,7 +108,7 @@ public class LAppModelTheatreBase : MonoBehaviour
 	{
 		if (m_model != null)
 		{
-			m_model.Draw(transform.localToWorldMatrix);
+			m_model.Draw(transform.localToWorldMatrix, gameObject.layer);
 		}
 	}
 

@@ -11,7 +11,6 @@ public class SortPanelController : MonoBehaviour
 
 	private List<string> m_textList = new List<string>();
 	private SelectCallback m_callback = null;
-	private int m_selectIdx = 0;
 
 	public void Setting(List<string> textList, SelectCallback cb, int selectIdx = 0)
 	{
@@ -44,7 +43,6 @@ public class SortPanelController : MonoBehaviour
 
 	private void SetSelect(int idx)
 	{
-		m_selectIdx = idx;
 		Transform label = transform.Find("SortLabel");
 		if (label != null && idx >= 0 && idx < m_textList.Count)
 		{

@@ -63,7 +63,7 @@ public class ValreTo : Singleton<ValreTo>
     public void TestLogin()
     {
         Boot.enableHost(true);
-        Boot.InitByIP( "http",  Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] );	// 開発サーバーではなく Local の設定（127.0.0.1:ポート）
+        Boot.InitByIP( "http",  Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] );
     }
 
     public void TestLoginLocal()

@@ -7,15 +7,13 @@ using UnityEngine;
 
 public static class CriAtomEx
 {
-    public enum Format : uint { ADX = 1, HCA = 3, HCA_MX = 5, WAVE = 6 }
-    public enum SoundRendererType { Default = 0, Native = 1, Asr = 2 }
-    public enum ResumeMode { AllPlayback = 0, PausedPlayback = 1, PreparedPlayback = 2 }
+    public enum Format : uint { HCA = 3 }
+    public enum SoundRendererType { Native = 1, Asr = 2 }
+    public enum ResumeMode { PreparedPlayback = 2 }
 
     public struct CueInfo
     {
-        public int id;
         public string name;
-        public long length;
     }
 
     /// <summary>Length of a cue or stream whose file gives none.</summary>
@@ -49,11 +47,9 @@ public class CriAtomExAcb : IDisposable
     public CriAtomEx.CueInfo[] GetCueInfoList()
     {
         var list = new CriAtomEx.CueInfo[cues.Count];
-        for (int i = 0; i < cues.Count; i++) list[i] = new CriAtomEx.CueInfo { id = i, name = cues[i].Key, length = cues[i].Value };
+        for (int i = 0; i < cues.Count; i++) list[i] = new CriAtomEx.CueInfo { name = cues[i].Key };
         return list;
     }
-
-    public bool Exists(string cueName) { return cues.Count == 0 ? !string.IsNullOrEmpty(cueName) : cues.Exists(c => c.Key == cueName); }
 
     /// <summary>The cue's length in ms, the default when the file lists no cues, -1 when it lists others only.</summary>
     internal long GetLength(string cueName)
@@ -69,25 +65,19 @@ public class CriAtomExAcb : IDisposable
 
 public class CriAtomCueSheet
 {
-    public string name = string.Empty;
-    public string acbFile = string.Empty;
-    public string awbFile = string.Empty;
     public CriAtomExAcb acb;
-    public bool IsLoading { get { return false; } }
 }
 
 public static class CriAtom
 {
     private static readonly Dictionary<string, CriAtomCueSheet> sheets = new Dictionary<string, CriAtomCueSheet>();
 
-    public static bool BusAnalyzerEnabled { get; private set; }
-
     /// <summary>Loads the ACB file through the binder (or from StreamingAssets without one); the sheet is kept with a null acb when the file is missing.</summary>
     public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder = null)
     {
         CriAtomCueSheet sheet;
         if (sheets.TryGetValue(name, out sheet) && sheet.acb != null) return sheet;
-        sheet = new CriAtomCueSheet { name = name, acbFile = acbFile, awbFile = awbFile };
+        sheet = new CriAtomCueSheet();
         byte[] data = CriFsBinder.Read(binder, acbFile);
         if (data != null) sheet.acb = new CriAtomExAcb(data);
         else CriWareErrorHandler.Report(1001, "ACB file not found " + acbFile);
@@ -109,7 +99,7 @@ public static class CriAtom
         return sheet != null ? sheet.acb : null;
     }
 
-    public static void SetBusAnalyzer(bool sw) { BusAnalyzerEnabled = sw; }
+    public static void SetBusAnalyzer(bool sw) { }
 }
 
 public static class CriAtomPlugin
@@ -128,9 +118,7 @@ public static class CriAtomPlugin
 internal sealed class CriAtomVoice
 {
     private static readonly List<CriAtomVoice> live = new List<CriAtomVoice>();
-    private static uint lastId;
 
-    public readonly uint id = ++lastId;
     public readonly long lengthMs;
     public readonly bool loop;
     public bool paused;
@@ -194,7 +182,6 @@ public struct CriAtomExPlayback
 {
     public enum Status { Prep = 0, Playing, Removed }
 
-    public const uint invalidId = 0xFFFFFFFF;
     private readonly CriAtomVoice voice;
     private readonly int fadeOutMs;
 
@@ -204,7 +191,6 @@ public struct CriAtomExPlayback
         this.fadeOutMs = fadeOutMs;
     }
 
-    public uint id { get { return voice == null || voice.IsError ? invalidId : voice.id; } }
     public Status status { get { return GetStatus(); } }
 
     public Status GetStatus()
@@ -224,8 +210,5 @@ public struct CriAtomExPlayback
     }
 
     public void Stop() { if (voice != null) voice.Stop(fadeOutMs); }
-    public void Stop(bool ignoresReleaseTime) { if (voice != null) voice.Stop(ignoresReleaseTime ? 0 : fadeOutMs); }
-    public void Pause() { if (voice != null) voice.paused = true; }
     public void Resume(CriAtomEx.ResumeMode mode) { if (voice != null) voice.paused = voice.prepared = false; }
-    public bool IsPaused() { return voice != null && voice.paused; }
 }

@@ -16,21 +16,11 @@ public class CriAtomExPlayer : IDisposable
     private readonly List<CriAtomVoice> voices = new List<CriAtomVoice>();
     private CriAtomVoice last;
 
-    public float volume { get; private set; }
-    public float pitch { get; private set; }
-    public int fadeInTimeMs { get; private set; }
-    public int fadeOutTimeMs { get; private set; }
-    public CriAtomEx.Format format { get; private set; }
-    public CriAtomEx.SoundRendererType soundRendererType { get; private set; }
-    public bool isDisposed { get; private set; }
+    private int fadeOutTimeMs;
 
-    public CriAtomExPlayer() : this(0, 0) { }
+    public CriAtomExPlayer() { }
 
-    public CriAtomExPlayer(int maxPath, int maxPathStrings)
-    {
-        volume = 1f;
-        format = CriAtomEx.Format.ADX;
-    }
+    public CriAtomExPlayer(int maxPath, int maxPathStrings) { }
 
     public void SetCue(CriAtomExAcb acb, string name)
     {
@@ -47,15 +37,13 @@ public class CriAtomExPlayer : IDisposable
         cueName = null;
     }
 
-    public void SetFormat(CriAtomEx.Format format) { this.format = format; }
-    public void SetSoundRendererType(CriAtomEx.SoundRendererType type) { soundRendererType = type; }
+    public void SetFormat(CriAtomEx.Format format) { }
+    public void SetSoundRendererType(CriAtomEx.SoundRendererType type) { }
     public void Loop(bool sw) { loop = sw; }
     public void AttachFader() { fader = true; }
-    public void DetachFader() { fader = false; }
-    public void SetFadeInTime(int ms) { fadeInTimeMs = ms; }
+    public void SetFadeInTime(int ms) { }
     public void SetFadeOutTime(int ms) { fadeOutTimeMs = ms; }
-    public void SetVolume(float volume) { this.volume = volume; }
-    public void SetPitch(float pitch) { this.pitch = pitch; }
+    public void SetVolume(float volume) { }
     public void SetStartTime(long startTimeMs) { this.startTimeMs = startTimeMs; }
     public void Update(CriAtomExPlayback playback) { }
     public void UpdateAll() { }
@@ -118,6 +106,5 @@ public class CriAtomExPlayer : IDisposable
     public void Dispose()
     {
         Stop(true);
-        isDisposed = true;
     }
 }

@@ -11,19 +11,12 @@ public class CriAtomSource : MonoBehaviour
     public bool loop;
     public bool use3dPositioning = true;
     private float volumeValue = 1f;
-    private float pitchValue;
     private CriAtomExPlayer player;
 
     public float volume
     {
         get { return volumeValue; }
         set { volumeValue = value; Player.SetVolume(value); }
-    }
-
-    public float pitch
-    {
-        get { return pitchValue; }
-        set { pitchValue = value; Player.SetPitch(value); }
     }
 
     public CriAtomExPlayer Player { get { return player ?? (player = new CriAtomExPlayer()); } }
@@ -42,13 +35,6 @@ public class CriAtomSource : MonoBehaviour
         Player.SetCue(CriAtom.GetAcb(cueSheet), cueName);
         Player.Loop(loop);
         return Player.Start();
-    }
-
-    public CriAtomExPlayback Play(int cueId)
-    {
-        CriAtomExAcb acb = CriAtom.GetAcb(cueSheet);
-        CriAtomEx.CueInfo[] cues = acb != null ? acb.GetCueInfoList() : new CriAtomEx.CueInfo[0];
-        return Play(cueId >= 0 && cueId < cues.Length ? cues[cueId].name : null);
     }
 
     public void Stop() { Player.Stop(); }

@@ -141,14 +141,10 @@ public class CriFsBindRequest : CriFsRequest
 {
     public enum BindType { Cpk, Directory }
 
-    public readonly string path;
-    public readonly BindType type;
     public uint bindId { get; private set; }
 
     internal CriFsBindRequest(CriFsBinder binder, BindType type, string path)
     {
-        this.type = type;
-        this.path = path;
         bindId = CriFsBinder.NewId();
         string full = CriWare.ResolvePath(path);
         bool ok = binder != null && (type == BindType.Cpk ? binder.BindCpk(bindId, full) : binder.BindDirectory(bindId, full));
@@ -158,12 +154,10 @@ public class CriFsBindRequest : CriFsRequest
 
 public class CriFsLoadFileRequest : CriFsRequest
 {
-    public readonly string path;
     public byte[] bytes { get; private set; }
 
     internal CriFsLoadFileRequest(CriFsBinder binder, string path)
     {
-        this.path = path;
         bytes = CriFsBinder.Read(binder, path);
         Finish(bytes != null ? null : "E2002:file not found " + path);
     }
@@ -171,12 +165,10 @@ public class CriFsLoadFileRequest : CriFsRequest
 
 public class CriFsLoadAssetBundleRequest : CriFsRequest
 {
-    public readonly string path;
     public AssetBundle assetBundle { get; private set; }
 
     internal CriFsLoadAssetBundleRequest(CriFsBinder binder, string path)
     {
-        this.path = path;
         byte[] bytes = CriFsBinder.Read(binder, path);
         if (bytes != null) assetBundle = AssetBundle.LoadFromMemory(bytes);
         Finish(assetBundle != null ? null : "E2002:file not found " + path);
@@ -276,11 +268,6 @@ public static class CriFsUtility
         return new CriFsLoadFileRequest(binder, path);
     }
 
-    public static CriFsLoadFileRequest LoadFile(string path, int readUnitSize = 1024 * 1024)
-    {
-        return new CriFsLoadFileRequest(null, path);
-    }
-
     public static CriFsLoadAssetBundleRequest LoadAssetBundle(CriFsBinder binder, string path, int readUnitSize = 1024 * 1024)
     {
         return new CriFsLoadAssetBundleRequest(binder, path);
@@ -289,10 +276,5 @@ public static class CriFsUtility
     public static CriFsInstallRequest Install(CriFsBinder srcBinder, string srcPath, string dstPath)
     {
         return new CriFsInstallRequest(srcBinder, srcPath, dstPath);
-    }
-
-    public static CriFsInstallRequest Install(string srcPath, string dstPath)
-    {
-        return new CriFsInstallRequest(null, srcPath, dstPath);
     }
 }

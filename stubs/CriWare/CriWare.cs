@@ -43,25 +43,11 @@ public class CriWareErrorHandler : MonoBehaviour
 [System.Serializable]
 public class CriFsConfig
 {
-    public int numberOfLoaders = 16;
     public int numberOfBinders = 8;
     public int numberOfInstallers = 2;
-    public int installBufferSize = 4096;
-    public int maxPath = 256;
-}
-
-[System.Serializable]
-public class CriAtomConfig
-{
-    public string acfFileName = string.Empty;
-    public int maxVirtualVoices = 32;
 }
 
 public class CriWareInitializer : MonoBehaviour
 {
-    public bool initializesFileSystem = true;
     public CriFsConfig fileSystemConfig = new CriFsConfig();
-    public bool initializesAtom = true;
-    public CriAtomConfig atomConfig = new CriAtomConfig();
-    public bool dontDestroyOnLoad = false;
 }

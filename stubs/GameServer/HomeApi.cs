@@ -54,18 +54,22 @@ namespace GameServer
             return page;
         }
 
-        /// <summary>The first call of each server day counts a login and sends that day's reward of the seven-day cycle to the present box; later calls that day have no bonus.</summary>
+        /// <summary>The first call of each server day counts a login and sends that day's reward of the seven-day cycle to the present box; later calls that day have no bonus.
+        /// A leader of the second company gets a five-day cycle, which LoginBonusBase2Main reads from itemList[7..11] (getIdx 7 + day).</summary>
         public static PlayerData.LoginBonusData LoginBonus(User u)
         {
             var today = DateTimeOffset.UtcNow.UtcDateTime.AddSeconds(UserApi.ServerTimeDiff).Date;
             var bonus = new PlayerData.LoginBonusData { bonusInfoList = new List<PlayerData.LoginBonusInfo>() };
             if (u.LastBonusDay == today) return bonus;
             u.LastBonusDay = today;
-            int day = u.LoginDays++ % LoginRewards.Length;
-            var (type, id, num) = LoginRewards[day];
+            int chara = Math.Max(1, u.LeaderCharacter);
+            bool five = CardData.IsGenesisCharacterID(chara);
+            var rewards = five ? LoginRewards.Concat(LoginRewards.Take(5)).ToArray() : LoginRewards;
+            int day = u.LoginDays++ % (five ? 5 : LoginRewards.Length), idx = five ? LoginRewards.Length + day : day;
+            var (type, id, num) = rewards[idx];
             PresentApi.Send(u, type, id, num, "Login bonus day " + (day + 1));
-            bonus.bonusInfoList.Add(new PlayerData.LoginBonusInfo { bonusType = PlayerData.LOGIN_BONUS_TYPE.CONTINUOUS, charaId = Math.Max(1, u.LeaderCharacter), text = "Day " + (day + 1),
-                bgName = "login_bonus_bg", getIdx = day, itemList = LoginRewards.Select(x => PresentApi.Asset(x.type, x.id, x.num)).ToList(),
+            bonus.bonusInfoList.Add(new PlayerData.LoginBonusInfo { bonusType = PlayerData.LOGIN_BONUS_TYPE.CONTINUOUS, charaId = chara, text = "Day " + (day + 1),
+                bgName = "login_bonus_bg", getIdx = idx, itemList = rewards.Select(x => PresentApi.Asset(x.type, x.id, x.num)).ToList(),
                 completeBonus = PresentApi.Asset(AssetItem, JewelFree, 20) });
             return bonus;
         }

@@ -115,11 +115,9 @@ namespace GameServer
     {
         public readonly Users Users = new Users();
         public readonly Masters Masters;
-        public readonly string Contents;
 
         public World(string contents)
         {
-            Contents = contents;
             Masters = new Masters(contents);
         }
     }

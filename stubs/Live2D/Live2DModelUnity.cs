@@ -1,4 +1,4 @@
-// Stand-in for the Live2D SDK's model: loads from the model file's bytes and keeps its parameters and parts opacities; update does the bookkeeping, drawing does nothing.
+// Stand-in for the Live2D SDK's model: loads from the model file's bytes and keeps its parameters and parts opacities; it draws through the DrawParam it is handed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,29 +7,26 @@ namespace live2d
     public class Live2DModelUnity
     {
         public const float DefaultCanvasSize = 1024f;
+        private static readonly ushort[] QuadIndices = { 0, 1, 2, 2, 3, 0 };
+        private static readonly float[] QuadUvs = { 0, 0, 1, 0, 1, 1, 0, 1 };
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         private readonly Dictionary<string, float> parts = new Dictionary<string, float>();
         private Dictionary<string, float> saved = new Dictionary<string, float>();
-        private readonly Dictionary<int, Texture2D> textures = new Dictionary<int, Texture2D>();
+        private readonly SortedDictionary<int, Texture2D> textures = new SortedDictionary<int, Texture2D>();
+        private DrawParam drawParam;
 
-        public byte[] ModelData { get; private set; }
-        public int UpdateCount { get; private set; }
-        public Matrix4x4 Matrix { get; private set; }
-        public bool IsReleased { get; private set; }
-
-        private Live2DModelUnity() { Matrix = Matrix4x4.identity; }
+        private Live2DModelUnity() { }
 
         /// <summary>A model from a .moc file's bytes; the stand-in cannot read the mesh, so its parameters and parts come into being as they are set.</summary>
         public static Live2DModelUnity loadModel(byte[] bytes)
         {
-            return new Live2DModelUnity { ModelData = bytes ?? new byte[0] };
+            return new Live2DModelUnity();
         }
 
         public float getCanvasWidth() { return DefaultCanvasSize; }
         public float getCanvasHeight() { return DefaultCanvasSize; }
 
         public void setTexture(int no, Texture2D texture) { textures[no] = texture; }
-        public Texture2D getTexture(int no) { Texture2D t; return textures.TryGetValue(no, out t) ? t : null; }
 
         public float getParamFloat(string id) { float v; return parameters.TryGetValue(id, out v) ? v : 0f; }
 
@@ -56,13 +53,28 @@ namespace live2d
             foreach (var kv in saved) parameters[kv.Key] = kv.Value;
         }
 
-        public void setMatrix(Matrix4x4 matrix) { Matrix = matrix; }
-        public void update() { UpdateCount++; }
-        public void draw() { }
+        /// <summary>The drawer that draw() hands the parts to.</summary>
+        public void setDrawParam(DrawParam param) { drawParam = param; }
+
+        public void update() { }
+
+        /// <summary>Sets up the drawer, then hands it each part. With no mesh read, each texture is one part: a quad over the whole canvas, in texture order.</summary>
+        public void draw()
+        {
+            if (drawParam == null) return;
+            drawParam.setupDraw();
+            float w = getCanvasWidth(), h = getCanvasHeight();
+            foreach (int no in textures.Keys)
+            {
+                drawParam.setCurrentDDID(DrawDataID.getID("D_TEXTURE_" + no));
+                drawParam.drawTexture(no, 4, QuadIndices, new float[] { 0, 0, w, 0, w, h, 0, h }, QuadUvs, 1f, 0);
+            }
+        }
 
         public void releaseModel()
         {
-            IsReleased = true;
+            if (drawParam != null)
+                foreach (int no in textures.Keys) drawParam.releaseModelTextureNo(no);
             textures.Clear();
         }
     }

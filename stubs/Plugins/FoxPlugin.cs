@@ -1,10 +1,9 @@
-// Stand-in for the F.O.X ad tracking SDK: no service; each event it would send is logged and kept in memory.
+// Stand-in for the ad tracking SDK (FoxPlugin): no service; each event it would send is logged.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class FoxPlugin
 {
-    public static readonly List<string> SentEvents = new List<string>();
     private static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
 
     public static void sendConversion(string returnUrl) { Send("conversion " + returnUrl); }
@@ -26,7 +25,6 @@ public static class FoxPlugin
 
     private static void Send(string line)
     {
-        SentEvents.Add(line);
         Debug.Log("FoxPlugin: " + line);
     }
 }

@@ -1,9 +1,5 @@
-// Stand-in for MiniJSON: JSON text to and from Dictionary<string, object>, List<object>, string, long, double, bool and null, over System.Text.Json.
-using System.Collections;
+// Stand-in for MiniJSON: JSON text to Dictionary<string, object>, List<object>, string, long, double, bool and null, over System.Text.Json.
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace MiniJSON
@@ -49,46 +45,6 @@ namespace MiniJSON
                 case JsonValueKind.False: return false;
                 default: return null;
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            using (var stream = new MemoryStream())
-            {
-                using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-                {
-                    Write(w, obj);
-                }
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        private static void Write(Utf8JsonWriter w, object v)
-        {
-            if (v == null) w.WriteNullValue();
-            else if (v is string) w.WriteStringValue((string)v);
-            else if (v is bool) w.WriteBooleanValue((bool)v);
-            else if (v is IDictionary)
-            {
-                w.WriteStartObject();
-                foreach (DictionaryEntry kv in (IDictionary)v)
-                {
-                    w.WritePropertyName(kv.Key.ToString());
-                    Write(w, kv.Value);
-                }
-                w.WriteEndObject();
-            }
-            else if (v is IEnumerable)
-            {
-                w.WriteStartArray();
-                foreach (object item in (IEnumerable)v) Write(w, item);
-                w.WriteEndArray();
-            }
-            else if (v is char) w.WriteStringValue(v.ToString());
-            else if (v is float || v is double || v is decimal) w.WriteNumberValue(System.Convert.ToDouble(v, CultureInfo.InvariantCulture));
-            else if (v is sbyte || v is byte || v is short || v is ushort || v is int || v is uint || v is long) w.WriteNumberValue(System.Convert.ToInt64(v, CultureInfo.InvariantCulture));
-            else if (v is ulong) w.WriteNumberValue((ulong)v);
-            else w.WriteStringValue(v.ToString());
         }
     }
 }

@@ -23,10 +23,6 @@ namespace NoahUnity
             return Enum.IsDefined(typeof(ResultState), code) ? (ResultState)code : ResultState.Failure;
         }
 
-        public Orientation OfferOrientation { get; private set; }
-        public BannerEffect Effect { get; private set; }
-        public string Guid { get; private set; }
-
         public string GetVersion() { return "stand-in"; }
         public string GetNoahID() { return "0"; }
         public string GetLastErrorMessage() { return lastError; }
@@ -34,8 +30,8 @@ namespace NoahUnity
         public bool GetBannerFlag() { return false; }
         public int GetRewardNum() { return 0; }
         public Vector2 GetBannerSize(BannerSize size) { return new Vector2(320f, 50f); }
-        public void SetOfferWebViewOrientation(Orientation orientation) { OfferOrientation = orientation; }
-        public void SetBannerEffect(BannerEffect effect) { Effect = effect; }
+        public void SetOfferWebViewOrientation(Orientation orientation) { }
+        public void SetBannerEffect(BannerEffect effect) { }
         public void CloseBanner() { }
         public void Suspend() { }
         public void Resume() { }
@@ -43,7 +39,7 @@ namespace NoahUnity
 
         public void Connect(string consumerKey, string secretKey, string actionId, Action<Hashtable> callback) { Fail(callback, "action_id", actionId); }
         public void Commit(string actionId, Action<Hashtable> callback) { Fail(callback, "action_id", actionId); }
-        public void SetGUID(string guid, Action<Hashtable> callback) { Guid = guid; Fail(callback, "guid", guid); }
+        public void SetGUID(string guid, Action<Hashtable> callback) { Fail(callback, "guid", guid); }
         public void Delete(Action<Hashtable> callback) { Fail(callback, null, null); }
         public void Review(Action<Hashtable> callback) { Fail(callback, null, null); }
         public void GetRewardView(int x, int y, Action<Hashtable> callback) { Fail(callback, null, null); }

@@ -34,14 +34,11 @@ namespace PreviewLabs
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void SetString(string key, string value) { Values[key] = new[] { "s", value }; }
         public static void SetInt(string key, int value) { Values[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) }; }
-        public static void SetFloat(string key, float value) { Values[key] = new[] { "f", value.ToString("R", CultureInfo.InvariantCulture) }; }
         public static string GetString(string key, string defaultValue = "") { return Get(key, "s") ?? defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { string s = Get(key, "i"); return s != null ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { string s = Get(key, "f"); return s != null ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue; }
 
         public static void Flush() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 

@@ -14,14 +14,9 @@ public static class WebGUI
     private static volatile int netState;
     private static float timeoutSeconds = 30f;
 
-    public static string Url { get; private set; }
-    public static Rect ViewRect { get; private set; }
-    public static bool Scroll { get; private set; }
-    public static string Page { get; private set; }
-
     public static void setSelfTimeout(float seconds) { timeoutSeconds = seconds; }
-    public static void setScroll(bool enable) { Scroll = enable; }
-    public static void removeURLCache() { Page = null; }
+    public static void setScroll(bool enable) { }
+    public static void removeURLCache() { }
 
     public static bool isReady() { return ready; }
     public static bool isError() { return error; }
@@ -32,8 +27,6 @@ public static class WebGUI
     public static void Init(string url, Rect rect)
     {
         Destroy();
-        Url = url;
-        ViewRect = rect;
         var cancel = load = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
         Task.Run(() => Load(url, cancel));
     }
@@ -41,7 +34,6 @@ public static class WebGUI
     private static async Task Load(string url, CancellationTokenSource cancel)
     {
         int state;
-        string page = null;
         try
         {
             Uri uri;
@@ -50,12 +42,12 @@ public static class WebGUI
                 using (HttpResponseMessage res = await http.GetAsync(uri, cancel.Token))
                 {
                     state = (int)res.StatusCode;
-                    page = await res.Content.ReadAsStringAsync(cancel.Token);
+                    await res.Content.ReadAsStringAsync(cancel.Token);
                 }
             }
             else
             {
-                page = File.ReadAllText(uri != null && uri.IsFile ? uri.LocalPath : url);
+                File.ReadAllText(uri != null && uri.IsFile ? uri.LocalPath : url);
                 state = 200;
             }
         }
@@ -65,7 +57,6 @@ public static class WebGUI
         }
         // A load replaced by Destroy or a later Init reports nothing.
         if (load != cancel) return;
-        Page = page;
         netState = state;
         if (state >= 200 && state < 300) ready = true; else error = true;
     }
@@ -76,6 +67,5 @@ public static class WebGUI
         load = null;
         ready = error = false;
         netState = 0;
-        Page = null;
     }
 }

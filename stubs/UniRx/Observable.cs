@@ -40,7 +40,7 @@ namespace UniRx
             return Wrap(RxObservable.Create<Unit>(o =>
             {
                 bool cancelled = false;
-                IDisposable run = MainThreadDispatcher.RunCoroutine(Run(coroutine(new CancellationToken(() => cancelled)), o, () => cancelled));
+                IDisposable run = MainThreadDispatcher.RunCoroutine(Run(coroutine(new CancellationToken()), o, () => cancelled));
                 return () => { cancelled = true; run.Dispose(); };
             }));
         }
@@ -91,10 +91,6 @@ namespace UniRx
 
         public static IObservable<T> FirstOrDefault<T>(this IObservable<T> source) { return Wrap(RxObservable.FirstOrDefaultAsync(source)); }
 
-        public static IObservable<T> Skip<T>(this IObservable<T> source, int count) { return Wrap(RxObservable.Skip(source, count)); }
-
-        public static IObservable<T> Take<T>(this IObservable<T> source, int count) { return Wrap(RxObservable.Take(source, count)); }
-
         /// <summary>Moves every notification later by the given time of the engine's clock.</summary>
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime)
         {
@@ -118,11 +114,6 @@ namespace UniRx
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
         {
             return source.Subscribe(System.Reactive.Observer.Create(onNext));
-        }
-
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted)
-        {
-            return source.Subscribe(System.Reactive.Observer.Create(onNext, onCompleted));
         }
 
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted)

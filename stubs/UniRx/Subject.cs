@@ -7,7 +7,6 @@ namespace UniRx
     public sealed class Subject<T> : IObservable<T>, IObserver<T>, IDisposable
     {
         private readonly System.Reactive.Subjects.Subject<T> inner = new System.Reactive.Subjects.Subject<T>();
-        public bool HasObservers { get { return inner.HasObservers; } }
         public void OnNext(T value) { inner.OnNext(value); }
         public void OnError(Exception error) { inner.OnError(error); }
         public void OnCompleted() { inner.OnCompleted(); }
@@ -33,12 +32,6 @@ namespace UniRx
                 this.value = value;
                 changes.OnNext(value);
             }
-        }
-
-        public void SetValueAndForceNotify(T value)
-        {
-            this.value = value;
-            changes.OnNext(value);
         }
 
         public IDisposable Subscribe(IObserver<T> observer)

@@ -12,8 +12,5 @@ namespace UniRx
 
     public struct CancellationToken
     {
-        private readonly System.Func<bool> isCancelled;
-        public CancellationToken(System.Func<bool> isCancelled) { this.isCancelled = isCancelled; }
-        public bool IsCancellationRequested { get { return isCancelled != null && isCancelled(); } }
     }
 }

@@ -42,8 +42,6 @@ namespace UnityEngine
             return true;
         }
         public void Stop() { foreach (var s in m_states) s.Stop(); }
-        public void Stop(string name) => this[name].Stop();
-        public void Sample() { }
 
         // Called by the player loop after Update: fires the events that playback has passed.
         internal void Tick()
@@ -78,7 +76,6 @@ namespace UnityEngine
         public AnimationClip clip { get; }
         public string name { get; set; }
         public bool enabled { get; set; }
-        public float weight { get; set; } = 1f;
         public float speed { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
         public float length => clip.length;
@@ -98,11 +95,10 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
-        public AnimationEvent[] events => m_events.ToArray();
         public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public struct Keyframe
@@ -116,7 +112,6 @@ namespace UnityEngine
     {
         public Keyframe[] keys { get; set; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-        public int length => keys.Length;
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float t = (valueEnd - valueStart) / (timeEnd - timeStart);

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static string unityVersion => "5.3.4f1";
         public static string version { get; set; } = "1.0.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
 
         public static string loadedLevelName { get; internal set; } = "";
         public static void LoadLevel(string name) => Engine.LoadScene(name);
@@ -42,5 +41,5 @@ namespace UnityEngine
         public static void Quit() => Engine.QuitRequested = true;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, PS4 = 25, PSP2 = 26 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, PS4 = 25, PSP2 = 26 }
 }

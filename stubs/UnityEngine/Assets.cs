@@ -81,7 +81,7 @@ namespace UnityEngine
         public void MarkDynamic() { }
         public void CombineMeshes(CombineInstance[] combine)
         {
-            var vs = new System.Collections.Generic.List<Vector3>(); var uvs = new System.Collections.Generic.List<Vector2>(); var tris = new System.Collections.Generic.List<int>();
+            var vs = new System.Collections.Generic.List<Vector3>(); var uvs = new System.Collections.Generic.List<Vector2>(); var tris = new System.Collections.Generic.List<int>(); var cols = new System.Collections.Generic.List<Color>();
             foreach (var c in combine)
             {
                 if (c.mesh == null) continue;
@@ -89,8 +89,9 @@ namespace UnityEngine
                 vs.AddRange(c.mesh.vertices.Select(v => c.transform.MultiplyPoint3x4(v)));
                 uvs.AddRange(c.mesh.uv);
                 tris.AddRange(c.mesh.triangles.Select(i => i + start));
+                cols.AddRange(c.mesh.colors.Length == c.mesh.vertices.Length ? c.mesh.colors : Enumerable.Repeat(Color.white, c.mesh.vertices.Length));
             }
-            vertices = vs.ToArray(); uv = uvs.ToArray(); triangles = tris.ToArray();
+            vertices = vs.ToArray(); uv = uvs.ToArray(); triangles = tris.ToArray(); colors = cols.ToArray();
             RecalculateBounds();
         }
     }
@@ -140,10 +141,14 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // No art ships with the program: a typed load gives a blank placeholder of that type, an untyped one the missing asset (null).
+        // No art ships with the program: a typed load gives a blank placeholder of that type, an untyped one the missing asset (null);
+        // a text asset put in the Resources folder beside the program (path + .bytes, .txt or .json) is read.
         internal static Object Blank(Type type, string path)
         {
             string n = path.Split('/').Last();
+            if (type == typeof(TextAsset))
+                foreach (string file in new[] { ".bytes", ".txt", ".json" }.Select(ext => System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)))
+                    if (System.IO.File.Exists(file)) return new TextAsset(System.IO.File.ReadAllText(file)) { name = n };
             if (type == typeof(GameObject)) return new GameObject(n, false);
             if (type == typeof(Object)) return null;
             var o = type == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(type, true);

@@ -21,15 +21,13 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 p) => p;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; }
-        public Material[] materials { get; set; } = new Material[0];
         public int sortingOrder { get; set; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -81,22 +79,16 @@ namespace UnityEngine
     {
         public static Collider2D OverlapPoint(Vector2 point) => Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.OverlapPoint(point));
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D();
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => new RaycastHit2D();
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform => collider?.transform;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Transform transform => collider?.transform;
-        public Vector2 point { get; set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -111,7 +103,6 @@ namespace UnityEngine
         public void Play() { m_start = Time.time - (isPaused ? m_paused : 0f); m_paused = -1f; }
         public void Play(bool withChildren) => Play();
         public void Stop() { m_start = -1f; m_paused = -1f; }
-        public void Stop(bool withChildren) => Stop();
         public void Clear() { }
     }
 
@@ -120,11 +111,8 @@ namespace UnityEngine
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "GUI", "Stage",
             "RhythmPanel00", "RhythmPanel01", "RhythmPanel02", "RhythmPanel03", "RhythmPanel04", "RhythmPanel05", "RhythmPanel06", "RhythmPanel07", "RhythmPanel08", "RhythmPanel99",
             "RhythmEffect00", "RhythmEffect01", "RhythmEffect02", "RhythmEffect03", "RhythmEffect04", "RhythmEffect05", "RhythmEffect06", "RhythmEffect07", "RhythmEffect08", "RhythmEffectSkill" };
-        public int value;
         public static int NameToLayer(string layerName) => System.Array.IndexOf(s_names, layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 
     public static class Graphics

@@ -30,6 +30,5 @@ namespace UnityEngine
     {
         internal System.Func<bool> m_isDone = () => true;
         public bool isDone => m_isDone();
-        public float progress => isDone ? 1f : 0f;
     }
 }

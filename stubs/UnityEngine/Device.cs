@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
 
     public static class Input
     {
@@ -43,7 +43,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended }
 
     public class Gyroscope
     {
@@ -51,7 +51,7 @@ namespace UnityEngine
         public Quaternion attitude => Quaternion.identity;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Alpha2 = 50, Alpha3 = 51, B = 98, C = 99, G = 103, J = 106, T = 116 }
+    public enum KeyCode { Escape = 27, Alpha2 = 50, Alpha3 = 51, B = 98, C = 99, G = 103, J = 106, T = 116 }
 
     public static class QualitySettings
     {

@@ -9,7 +9,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text, GUIStyle style) => false;
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static string TextField(Rect position, string text) => text;
         public static string TextField(Rect position, string text, GUIStyle style) => text;
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => value;
     }
@@ -41,5 +40,5 @@ namespace UnityEngine
         static string systemCopyBuffer { get; set; } = "";
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { LowerCenter }
 }

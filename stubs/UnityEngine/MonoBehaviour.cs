@@ -19,6 +19,5 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

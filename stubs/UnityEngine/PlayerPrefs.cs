@@ -26,7 +26,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, "s") ?? defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 }

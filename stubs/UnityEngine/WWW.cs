@@ -15,7 +15,6 @@ namespace UnityEngine
         AssetBundle m_bundle;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -49,12 +48,9 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => m_task.IsCompleted;
-        public float progress => isDone ? 1f : 0f;
         public string error { get; private set; }
         public byte[] bytes { get { m_task.Wait(); return m_bytes ?? new byte[0]; } }
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public AssetBundle assetBundle => m_bundle ??= bytes.Length > 0 && error == null ? new AssetBundle(Path.GetFileNameWithoutExtension(url)) : null;
-        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public void Dispose() { }
     }
 }

@@ -10,11 +10,9 @@ public static class Security
 {
   public enum Mode { X_OR, RSA }
 
-  // An RSA key in PEM form; null selects the built-in key pair.
+  // The callers pass null for the key, which selects the built-in key pair.
   public class RSAKey
   {
-    public string pem;
-    public RSAKey(string pem){ this.pem = pem; }
   }
 
   static readonly byte[] xorKey = Encoding.UTF8.GetBytes("Ralnezo.Security.X_OR");
@@ -42,7 +40,7 @@ public static class Security
   {
     byte[] src = Encoding.UTF8.GetBytes(plain);
     if (mode == Mode.X_OR) return toText(xor(src));
-    using (RSA rsa = open(key))
+    using (RSA rsa = open())
     {
       int block = rsa.KeySize / 8 - 42;
       byte[] dst = new byte[0];
@@ -63,7 +61,7 @@ public static class Security
     byte[] src = fromText(cipher);
     if (src == null) return null;
     if (mode == Mode.X_OR) return Encoding.UTF8.GetString(xor(src));
-    using (RSA rsa = open(key))
+    using (RSA rsa = open())
     {
       int block = rsa.KeySize / 8;
       if (src.Length % block != 0) return null;
@@ -84,11 +82,10 @@ public static class Security
     return dst;
   }
 
-  static RSA open(RSAKey key)
+  static RSA open()
   {
     RSA rsa = RSA.Create();
-    if (key != null) rsa.ImportFromPem(key.pem);
-    else rsa.ImportPkcs8PrivateKey(Convert.FromBase64String(rsaKey), out _);
+    rsa.ImportPkcs8PrivateKey(Convert.FromBase64String(rsaKey), out _);
     return rsa;
   }
 

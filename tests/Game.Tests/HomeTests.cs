@@ -1,0 +1,179 @@
+// The Home screen's request phase (HomeController -> home_scene/index pages -> UserStatus -> HomeBaseMain's start-up queue) against the server stand-in, and the rules it rests on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class HomeTests : IDisposable
+{
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+    readonly List<string> scenes = new List<string>();
+    readonly List<string> served = new List<string>();
+    readonly Action<string> onLoad;
+    readonly Server server = Server.Start(0);
+
+    public HomeTests()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "hometests-" + Guid.NewGuid().ToString("N"));
+        PreviewLabs.PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Boot.Reboot();
+        Boot.uuid = string.Empty;
+        Singleton<UserStatus>.Destroy();
+        Singleton<MasterStatus>.Destroy();
+        Engine.TimeStep = 0.02f;
+        server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
+        onLoad = scene => { scenes.Add(scene); AddController(scene); };
+        Engine.SceneLoaded += onLoad;
+    }
+
+    public void Dispose()
+    {
+        Engine.SceneLoaded -= onLoad;
+        Engine.Reset();
+        server.Dispose();
+    }
+
+    // What each scene would hold: Boot pointed at the server stand-in, and the scene's controller.
+    void AddController(string scene)
+    {
+        if (scene == "Boot")
+        {
+            var go = new GameObject("Boot");
+            go.SetActive(false);
+            go.AddComponent<Boot>().IPAddrType = Boot.IPADDR.Local;
+            Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] = "127.0.0.1:" + server.Port;
+            go.SetActive(true);
+        }
+        else if (scene == "Title") new GameObject("TitleController").AddComponent<TitleController>();
+        else if (scene == "Home") new GameObject("HomeController").AddComponent<HomeController>();
+    }
+
+    static UserStatus Status => Singleton<UserStatus>.GetInstance();
+    static RequestManager Rm => MonoSingleton<RequestManager>.GetInstance();
+    User Player => server.World.Users.BySid(Status.sKey.sid);
+    int Pages { get { lock (served) return served.Count(s => s == "home_scene/index"); } }
+
+    static bool RunUntil(Func<bool> done, double seconds = 30)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done())
+        {
+            if (DateTime.UtcNow > end) return false;
+            Engine.RunFrame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    // Loads Home (through Boot and Title the first time) and runs until its request phase is over: every page served, nothing pending.
+    void LoadHome()
+    {
+        int pages = Pages;
+        Application.LoadLevel(scenes.Contains("Home") ? "Home" : "Boot");
+        Assert.True(RunUntil(() => Pages >= pages + HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's requests did not end: " + string.Join(",", scenes));
+        Engine.RunFrames(5);
+    }
+
+    // HomeBaseMain lives in Home's main tree, which only the scene holds; asleep (its Awake needs that tree) it builds its start-up queue from UserStatus.
+    static string[] FirstTasks()
+    {
+        var go = new GameObject("HomeBaseMain");
+        go.SetActive(false);
+        var main = go.AddComponent<HomeBaseMain>();
+        typeof(HomeBaseMain).GetMethod("InitCheckFirstWork", Any).Invoke(main, new object[] { null });
+        var tasks = (IList)typeof(HomeBaseMain).GetField("m_firstTaskList", Any).GetValue(main);
+        return tasks.Cast<object>().Select(t => ((Delegate)t.GetType().GetField("update").GetValue(t)).Method.Name).ToArray();
+    }
+
+    [Fact]
+    public void Home_FillsUserStatusFromTheServer_AndQueuesTheDaysLoginBonus()
+    {
+        LoadHome();
+        Assert.Equal(new[] { "Boot", "Title", "Home" }, scenes);
+        User u = Player;
+        var home = GameObject.Find("HomeController").GetComponent<HomeController>();
+        Assert.Equal((CharacterData.ID)u.LeaderCharacter, home.LeaderCharaId);
+        Assert.Equal(u.Id, Status.playerBasic.id);
+        Assert.Equal(u.FrameId, Status.homeSceneData.frameId);
+        Assert.Equal(CharacterApi.Talk(u, u.LeaderCharacter).Select(t => t.voice), Status.characterList[u.LeaderCharacter - 1].theatreTalk.Select(t => t.voice));
+        Assert.Null(Status.commercialStroryData);
+
+        var bonus = Assert.Single(Status.loginBonus.bonusInfoList);
+        Assert.Equal(0, bonus.getIdx);
+        Assert.Equal(u.LeaderCharacter, bonus.charaId);
+        // The day's reward waits in the present box; the bonus made Home fetch the state, badges and box again.
+        var present = Assert.Single(u.Box);
+        Assert.Equal(1, Status.presentBoxListNum);
+        Assert.Equal(present.Id, Status.presentBoxList[0].id);
+        Assert.True(Status.badgeInfo.present);
+        Assert.Equal(new[] { "UpdateDispNews", "UpdateDispLoginBonus" }, FirstTasks());
+    }
+
+    [Fact]
+    public void LoginBonus_OnlyOnTheDaysFirstHomeLoad_AndTheNextOnTheNextServerDay()
+    {
+        LoadHome();
+        User u = Player;
+        Assert.Equal(0, Status.loginBonus.bonusInfoList[0].getIdx);
+
+        LoadHome();
+        Assert.Null(Status.loginBonus);
+        Assert.Single(u.Box);
+        Assert.Empty(FirstTasks());
+
+        u.LastBonusDay = u.LastBonusDay.AddDays(-1);
+        LoadHome();
+        Assert.Equal(1, Status.loginBonus.bonusInfoList[0].getIdx);
+        Assert.Equal(2, Status.presentBoxListNum);
+        Assert.Equal(new[] { "UpdateDispNews", "UpdateDispLoginBonus" }, FirstTasks());
+    }
+
+    [Fact]
+    public void HomePages_AreAskedUntilIsApiFinish_EachAppliesOnlyItsFlaggedParts()
+    {
+        LoadHome();
+        var basic = Status.playerBasic;
+        var kept = new List<BingoCardInfo> { new BingoCardInfo() };
+        Status.bingoCardInfoList = kept;
+        Status.campaignBoostData = new List<PlayerData.CampaignBoostData> { new PlayerData.CampaignBoostData() };
+
+        // Not forced, with the player loaded: nothing is sent.
+        int pages = Pages;
+        Rm.RequestHomeSceneData();
+        Assert.False(Rm.GetIsRequesting());
+
+        // Forced: the request stays marked from page 0 until the isApiFinish page, and nothing is asked after it.
+        Rm.RequestHomeSceneData(0, true, true, true);
+        Assert.True(RunUntil(() => { Assert.True(Rm.GetIsRequesting() || Pages == pages + HomeApi.LastPage + 1); return !Rm.GetIsRequesting(); }));
+        Engine.RunFrames(20);
+        Assert.Equal(pages + HomeApi.LastPage + 1, Pages);
+        // playerBasic came anew on page 0 only; bingo has no flag and no payload, so it stays; the flagged, empty campaign boost is cleared.
+        Assert.NotSame(basic, Status.playerBasic);
+        Assert.Equal(basic.id, Status.playerBasic.id);
+        Assert.Same(kept, Status.bingoCardInfoList);
+        Assert.Null(Status.campaignBoostData);
+    }
+
+    [Fact]
+    public void ARefusedHomePage_AppliesNothing_AndAsksNoFurtherPage()
+    {
+        LoadHome();
+        var state = Status.playerState;
+        server.World.Users.Login(Player.Uuid);      // the session ends: another device logged in
+        int pages = Pages;
+        Rm.RequestHomeSceneData(0, true, true, true);
+        Assert.True(RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
+        Engine.RunFrames(20);
+        Assert.Equal(pages + 1, Pages);
+        Assert.Same(state, Status.playerState);
+        Assert.Equal("セッションエラー", SystemDialogController.GetInstance().title);
+    }
+}
