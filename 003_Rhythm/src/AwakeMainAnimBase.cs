@@ -5,11 +5,12 @@ using UnityEngine;
 /// with the clip of the awake mode, then the controller is asked for the result. A tap skips to
 /// the result.
 /// </summary>
-public class AwakeMainAnimBase : MonoBehaviour
+public class AwakeMainAnimBase : CardMainAnimBase
 {
-	public CardMainController Controller;
-
-	private bool m_isPlaying;
+	protected override CardMainController.MODE ResultMode
+	{
+		get { return CardMainController.MODE.AWAKE_RESULT; }
+	}
 
 	public void Setting(ulong _baseDataId, ulong _materialDataId, CardData _afterCardData, OrderData.Awake.AWAKE_MODE _mode)
 	{
@@ -17,12 +18,7 @@ public class AwakeMainAnimBase : MonoBehaviour
 		SetTex("BaseCardTex", status.GetCardData(_baseDataId));
 		SetTex("MaterialCardTex", status.GetCardData(_materialDataId));
 		SetTex("AfterCardTex", _afterCardData);
-		Animation anim = GetComponent<Animation>();
-		if (anim != null)
-		{
-			anim.Play("AwakeAnime_" + _mode);
-		}
-		m_isPlaying = true;
+		Play("AwakeAnime_" + _mode);
 	}
 
 	private void SetTex(string _name, CardData _data)
@@ -33,28 +29,5 @@ public class AwakeMainAnimBase : MonoBehaviour
 		}
 		UITexture tex = transform.SafeFind(_name).GetSafeComponent<UITexture>();
 		new TextureAssetCallBack(ref tex, _data.fileIconL);
-	}
-
-	private void Update()
-	{
-		Animation anim = GetComponent<Animation>();
-		if (m_isPlaying && (anim == null || !anim.isPlaying))
-		{
-			Finish();
-		}
-	}
-
-	public void OnClickSkip()
-	{
-		if (m_isPlaying)
-		{
-			Finish();
-		}
-	}
-
-	private void Finish()
-	{
-		m_isPlaying = false;
-		Controller.Mode = CardMainController.MODE.AWAKE_RESULT;
 	}
 }

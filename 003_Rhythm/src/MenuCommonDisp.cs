@@ -476,8 +476,8 @@ public class MenuCommonDisp : MenuBase
 	private void RequestRenewStatus()
 	{
 		// Both requests run inside one OrderRequest, so SetAp only runs after both have finished.
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic();
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(true);
 	}
 
 	private void OnFinishedRequestRenewStatus()

@@ -5,11 +5,12 @@ using UnityEngine;
 /// Lesson (merge) animation: plays the clip of the result grade, with the level-max and skill-up
 /// marks when they apply, then asks the controller for the result. A tap skips to the result.
 /// </summary>
-public class MergMainAnimBase : MonoBehaviour
+public class MergMainAnimBase : CardMainAnimBase
 {
-	public CardMainController Controller;
-
-	private bool m_isPlaying;
+	protected override CardMainController.MODE ResultMode
+	{
+		get { return CardMainController.MODE.MERG_RESULT; }
+	}
 
 	public void Setting(ulong _baseDataId, List<CardData> _materialCardDatas, OrderData.TRAIN_RESULT _result, bool _isMaxLv, bool _isSkillUp)
 	{
@@ -33,34 +34,6 @@ public class MergMainAnimBase : MonoBehaviour
 		}
 		transform.SafeFind("MaxLv").gameObject.SetActive(_isMaxLv);
 		transform.SafeFind("SkillUp").gameObject.SetActive(_isSkillUp);
-		Animation anim = GetComponent<Animation>();
-		if (anim != null)
-		{
-			anim.Play("MergAnime_" + _result);
-		}
-		m_isPlaying = true;
-	}
-
-	private void Update()
-	{
-		Animation anim = GetComponent<Animation>();
-		if (m_isPlaying && (anim == null || !anim.isPlaying))
-		{
-			Finish();
-		}
-	}
-
-	public void OnClickSkip()
-	{
-		if (m_isPlaying)
-		{
-			Finish();
-		}
-	}
-
-	private void Finish()
-	{
-		m_isPlaying = false;
-		Controller.Mode = CardMainController.MODE.MERG_RESULT;
+		Play("MergAnime_" + _result);
 	}
 }

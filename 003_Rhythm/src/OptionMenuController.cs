@@ -6,6 +6,7 @@ using UnityEngine;
 
 
 using ItemSelectMain;
+
 using Rhythm;
 
 /// <summary>

@@ -13,20 +13,7 @@ namespace DevTools.ExtensionMethod
 		/// </summary>
 		public static IEnumerable<IEnumerable<T>> Chunks<T>(this IEnumerable<T> source, int size)
 		{
-			List<T> chunk = new List<T>(size);
-			foreach (T item in source)
-			{
-				chunk.Add(item);
-				if (chunk.Count >= size)
-				{
-					yield return chunk;
-					chunk = new List<T>(size);
-				}
-			}
-			if (chunk.Count > 0)
-			{
-				yield return chunk;
-			}
+			return Utility.Chunks(source, size);
 		}
 	}
 }
