@@ -118,6 +118,9 @@ public class SceneCtrlBase : SystemCtrlBase
 			// The session key arrives with a login and with a new account alike.
 			if (Singleton<UserStatus>.GetInstance().sKey != null)
 			{
+				// As Title does on the way through Boot: the player detail a boot phase asks for
+				// waits for the player state.
+				MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
 				m_step = STEP.INIT_BOOT;
 			}
 			break;
