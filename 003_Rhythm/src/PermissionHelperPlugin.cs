@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Android の実行時パーミッションの窓口。RequestPermission で端末に尋ね、答えを onPermissionResult に流す。
-/// 端末側（ダイアログ）はここには無く、deviceAnswer に書かれていない権限はすべて許可される。
+/// 端末側（ダイアログ）はここには無く、尋ねた権限はすべて許可される。
 /// </summary>
 public class PermissionHelperPlugin : MonoBehaviour
 {
@@ -26,11 +26,6 @@ public class PermissionHelperPlugin : MonoBehaviour
 		DENIED = Deny,
 		NEVER_ASK_AGAIN = DenyDontAsk,
 	}
-
-	/// <summary>
-	/// 端末の答え（テストが書く）。書かれていない権限は Allow
-	/// </summary>
-	public static readonly Dictionary<Permission, PermissionResult> deviceAnswer = new Dictionary<Permission, PermissionResult>();
 
 	/// <summary>
 	/// 端末が許可済みの権限
@@ -83,16 +78,8 @@ public class PermissionHelperPlugin : MonoBehaviour
 		while (mAsking.Count > 0)
 		{
 			Permission permission = mAsking.Dequeue();
-			PermissionResult result;
-			if (!deviceAnswer.TryGetValue(permission, out result))
-			{
-				result = PermissionResult.Allow;
-			}
-			if (result == PermissionResult.Allow)
-			{
-				granted.Add(permission);
-			}
-			mResult.OnNext(new KeyValuePair<Permission, PermissionResult>(permission, result));
+			granted.Add(permission);
+			mResult.OnNext(new KeyValuePair<Permission, PermissionResult>(permission, PermissionResult.Allow));
 		}
 	}
 }

@@ -16,10 +16,10 @@ public static class CriAtomEx
         public string name;
     }
 
-    /// <summary>Length of a cue or stream whose file gives none.</summary>
+    // Length of a cue or stream whose file gives none.
     public const long DefaultLengthMs = 3000;
 
-    /// <summary>Lengths that a stand-in sound file lists as text lines "name length_ms" (or "name=length_ms"); other contents list nothing.</summary>
+    // Lengths that a stand-in sound file lists as text lines "name length_ms" (or "name=length_ms"); other contents list nothing.
     internal static List<KeyValuePair<string, long>> ReadLengths(byte[] data)
     {
         var list = new List<KeyValuePair<string, long>>();
@@ -51,7 +51,7 @@ public class CriAtomExAcb : IDisposable
         return list;
     }
 
-    /// <summary>The cue's length in ms, the default when the file lists no cues, -1 when it lists others only.</summary>
+    // The cue's length in ms, the default when the file lists no cues, -1 when it lists others only.
     internal long GetLength(string cueName)
     {
         if (string.IsNullOrEmpty(cueName)) return -1;
@@ -72,7 +72,7 @@ public static class CriAtom
 {
     private static readonly Dictionary<string, CriAtomCueSheet> sheets = new Dictionary<string, CriAtomCueSheet>();
 
-    /// <summary>Loads the ACB file through the binder (or from StreamingAssets without one); the sheet is kept with a null acb when the file is missing.</summary>
+    // Loads the ACB file through the binder (or from StreamingAssets without one); the sheet is kept with a null acb when the file is missing.
     public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder = null)
     {
         CriAtomCueSheet sheet;
@@ -106,7 +106,7 @@ public static class CriAtomPlugin
 {
     public static bool IsPaused { get; private set; }
 
-    /// <summary>Pauses or resumes every sound, as the plugin does when the application is paused.</summary>
+    // Pauses or resumes every sound, as the plugin does when the application is paused.
     public static void Pause(bool pause)
     {
         CriAtomVoice.AdvanceAll();
@@ -114,7 +114,7 @@ public static class CriAtomPlugin
     }
 }
 
-/// <summary>One sounding cue or stream: Prep on the frame it starts, then Playing until its length has been played (a loop never ends) or it is stopped.</summary>
+// One sounding cue or stream: Prep on the frame it starts, then Playing until its length has been played (a loop never ends) or it is stopped.
 internal sealed class CriAtomVoice
 {
     private static readonly List<CriAtomVoice> live = new List<CriAtomVoice>();
@@ -122,7 +122,7 @@ internal sealed class CriAtomVoice
     public readonly long lengthMs;
     public readonly bool loop;
     public bool paused;
-    /// <summary>Started by Prepare and not yet let run.</summary>
+    // Started by Prepare and not yet let run.
     public bool prepared;
     private readonly int startFrame;
     private double playedMs, lastClock, stopAt = double.MaxValue;
@@ -167,7 +167,7 @@ internal sealed class CriAtomVoice
 
     public bool IsPrep { get { return !IsRemoved && Time.frameCount <= startFrame; } }
 
-    /// <summary>Played time in ms, -1 once removed.</summary>
+    // Played time in ms, -1 once removed.
     public long TimeMs { get { return IsRemoved ? -1 : (long)(loop && lengthMs > 0 ? playedMs % lengthMs : playedMs); } }
 
     public void Stop(int fadeOutMs)

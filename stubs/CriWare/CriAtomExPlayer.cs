@@ -48,7 +48,7 @@ public class CriAtomExPlayer : IDisposable
     public void Update(CriAtomExPlayback playback) { }
     public void UpdateAll() { }
 
-    /// <summary>Lets a prepared sound run, or starts a new one when none is waiting.</summary>
+    // Lets a prepared sound run, or starts a new one when none is waiting.
     public CriAtomExPlayback Start()
     {
         CriAtomVoice waiting = voices.Find(v => v.prepared && !v.IsRemoved);
@@ -57,7 +57,7 @@ public class CriAtomExPlayer : IDisposable
         return new CriAtomExPlayback(waiting, FadeOut);
     }
 
-    /// <summary>Starts the sound paused; its playback reports Playing once ready, and Resume lets it run.</summary>
+    // Starts the sound paused; its playback reports Playing once ready, and Resume lets it run.
     public CriAtomExPlayback Prepare() { return Begin(true); }
 
     private CriAtomExPlayback Begin(bool paused)

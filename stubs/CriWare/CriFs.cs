@@ -39,7 +39,7 @@ public class CriFsBinder : IDisposable
 
     internal static uint NewId() { return ++lastId; }
 
-    /// <summary>Binds a CPK file; false when the file does not exist.</summary>
+    // Binds a CPK file; false when the file does not exist.
     internal bool BindCpk(uint id, string path)
     {
         if (!File.Exists(path)) return false;
@@ -73,7 +73,7 @@ public class CriFsBinder : IDisposable
         return true;
     }
 
-    /// <summary>Reads a file through this binder's binds, highest priority first, then the newest bind.</summary>
+    // Reads a file through this binder's binds, highest priority first, then the newest bind.
     internal byte[] Read(string path)
     {
         string key = Normalize(path);
@@ -90,14 +90,14 @@ public class CriFsBinder : IDisposable
         return null;
     }
 
-    /// <summary>Size in bytes of a file found through this binder, -1 when none is.</summary>
+    // Size in bytes of a file found through this binder, -1 when none is.
     public long GetFileSize(string path)
     {
         byte[] data = Read(path);
         return data != null ? data.Length : -1;
     }
 
-    /// <summary>Reads through the binder, or from the path itself (relative to StreamingAssets) when there is no binder.</summary>
+    // Reads through the binder, or from the path itself (relative to StreamingAssets) when there is no binder.
     internal static byte[] Read(CriFsBinder binder, string path)
     {
         if (binder != null) return binder.Read(path);
@@ -175,7 +175,7 @@ public class CriFsLoadAssetBundleRequest : CriFsRequest
     }
 }
 
-/// <summary>Copies a file from an http(s) URL or a path to the destination; the copy is written beside it as ".tmp" and moved in place when whole.</summary>
+// Copies a file from an http(s) URL or a path to the destination; the copy is written beside it as ".tmp" and moved in place when whole.
 public class CriFsInstallRequest : CriFsRequest
 {
     private static readonly HttpClient http = new HttpClient();

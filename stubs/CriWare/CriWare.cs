@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class CriWare
 {
-    /// <summary>Where installs write and binds of relative names look: the engine's persistent data folder.</summary>
+    // Where installs write and binds of relative names look: the engine's persistent data folder.
     public static string installTargetPath
     {
         get
@@ -17,7 +17,7 @@ public static class CriWare
 
     public static string streamingAssetsPath { get { return Application.streamingAssetsPath; } }
 
-    /// <summary>A relative name is taken from StreamingAssets, as CRI does for files outside a binder.</summary>
+    // A relative name is taken from StreamingAssets, as CRI does for files outside a binder.
     internal static string ResolvePath(string path)
     {
         if (string.IsNullOrEmpty(path) || Path.IsPathRooted(path) || path.Contains("://")) return path;
@@ -27,12 +27,12 @@ public static class CriWare
 
 public class CriWareErrorHandler : MonoBehaviour
 {
-    /// <summary>The last error, as "E&lt;code&gt;:&lt;text&gt;".</summary>
+    // The last error, as "E<code>:<text>".
     public static string lastErrorMessage;
 
     private static readonly System.Collections.Generic.HashSet<string> logged = new System.Collections.Generic.HashSet<string>();
 
-    /// <summary>Sets lastErrorMessage; each distinct message is logged once.</summary>
+    // Sets lastErrorMessage; each distinct message is logged once.
     internal static void Report(int code, string message)
     {
         lastErrorMessage = "E" + code + ":" + message;

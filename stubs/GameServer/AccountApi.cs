@@ -30,7 +30,7 @@ namespace GameServer
             r.Add("common/login_check", c => true);
         }
 
-        /// <summary>The account channel: no session, and an int error code (0 = none) in place of the error object.</summary>
+        // The account channel: no session, and an int error code (0 = none) in place of the error object.
         static void Int(Route route)
         {
             route.Session = false;

@@ -10,7 +10,7 @@ namespace GameServer
 {
     public delegate object Handler(Call c);
 
-    /// <summary>An application error as RequestManager.ErrorResponse carries it (type 2 retry, 3 back to title, 4 cancel).</summary>
+    // An application error as RequestManager.ErrorResponse carries it (type 2 retry, 3 back to title, 4 cancel).
     public sealed class ApiError : Exception
     {
         public readonly int Code, Type;
@@ -38,7 +38,7 @@ namespace GameServer
         public List<long> Ids(string k) => Has(k) && P[k] is IEnumerable e && !(P[k] is string) ? e.Cast<object>().Select(o => Convert.ToInt64(Convert.ToDouble(o, CultureInfo.InvariantCulture))).ToList() : new List<long>();
     }
 
-    /// <summary>How a route's reply is wrapped: the standard {data, err} envelope, or its own.</summary>
+    // How a route's reply is wrapped: the standard {data, err} envelope, or its own.
     public sealed class Route
     {
         public string Name;
@@ -79,7 +79,7 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>Answers one API path (below the base), or null when no route knows it.</summary>
+        // Answers one API path (below the base), or null when no route knows it.
         public byte[] Handle(string path, string host)
         {
             Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
@@ -116,7 +116,7 @@ namespace GameServer
 
     public static class Api
     {
-        /// <summary>A Hashtable from key, value pairs (the envelopes, and replies that have no client class).</summary>
+        // A Hashtable from key, value pairs (the envelopes, and replies that have no client class).
         public static Hashtable H(params object[] kv)
         {
             var h = new Hashtable();

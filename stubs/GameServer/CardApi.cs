@@ -21,7 +21,7 @@ namespace GameServer
             r.Add("card_data/awake_card_list", Awake);
         }
 
-        /// <summary>The first cards and decks of a new player: the base card of the first seven cast members plus a second copy of the first, all in deck 0.</summary>
+        // The first cards and decks of a new player: the base card of the first seven cast members plus a second copy of the first, all in deck 0.
         public static void GiveStarter(User u, int now)
         {
             foreach (int ch in Enumerable.Range(1, 7).Append(1)) u.AddCard(BaseCard(ch), now);
@@ -31,7 +31,7 @@ namespace GameServer
             u.LeaderCard = u.Cards[0].DataId;
         }
 
-        /// <summary>The chosen cast member joins with their rare card, which leads deck 0 in place of that member's base card.</summary>
+        // The chosen cast member joins with their rare card, which leads deck 0 in place of that member's base card.
         static List<DeckData> Starter(User u, int ch)
         {
             if (ch < 1 || ch >= Cast.Length) throw ApiError.Bad("unknown character " + ch);
@@ -47,7 +47,7 @@ namespace GameServer
             return Decks(u);
         }
 
-        /// <summary>Awakening takes a second card of the same kind as material: a base card turns into its awakened form, any other card gains a limit break. It costs money and uses the material up.</summary>
+        // Awakening takes a second card of the same kind as material: a base card turns into its awakened form, any other card gains a limit break. It costs money and uses the material up.
         static object Awake(Call c)
         {
             User u = c.U;

@@ -14,7 +14,7 @@ namespace GameServer
             r.Add("character_data/get_character_data_theatre_talk", c => Talk(c.U, c.Int("character_mst_id")));
         }
 
-        /// <summary>The lovely level follows the CHARACTER_LOVELY thresholds (100 * (lv - 1) * lv).</summary>
+        // The lovely level follows the CHARACTER_LOVELY thresholds (100 * (lv - 1) * lv).
         public static int LovelyLv(int exp) => Enumerable.Range(1, LovelyLvMax).Last(l => exp >= LovelyExp(l));
         public static int LovelyExp(int lv) => 100 * (lv - 1) * lv;
 
@@ -27,7 +27,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>What the character says in the theatre: it greets the player by name and speaks of its lovely level.</summary>
+        // What the character says in the theatre: it greets the player by name and speaks of its lovely level.
         public static List<CharacterData.TheatreTalkInfo> Talk(User u, int ch) => ch < 1 || ch >= Content.Cast.Length ? new List<CharacterData.TheatreTalkInfo>() : new List<CharacterData.TheatreTalkInfo>
         {
             new CharacterData.TheatreTalkInfo { talkText = (u.Name.Length > 0 ? u.Name : "Manager") + ", good to see you!", voice = "sv_" + ch.ToString("00") + "001", faceType = 1 },

@@ -11,7 +11,7 @@ namespace GameServer
             r.Add("/collectiontree/user", c => new CollectionTreeUnlockListClass { collection_asset_mst_id = c.U.Collection.OrderBy(a => a).ToList() });
         }
 
-        /// <summary>The next node of the tree needs as many collection keys as its index (COLLECTION_TREE_MST key_lock_num_1).</summary>
+        // The next node of the tree needs as many collection keys as its index (COLLECTION_TREE_MST key_lock_num_1).
         public static bool CanUnlock(User u)
         {
             int next = u.Collection.Count;

@@ -6,8 +6,8 @@ namespace GameServer
 {
     public static class Content
     {
-        /// <summary>Main cast, index = character id (1..12; 1..7 one company, 8..12 the other).</summary>
-        public static readonly string[] Cast = { "", "Hibiki", "Iori", "Sousei", "Hinata", "Takuro", "Amane", "Subaru", "Ryosuke", "Takuma", "Yutarou", "Rei", "Gaku" };
+        // Main cast, index = character id (1..12; 1..7 one company, 8..12 the other).
+        public static readonly string[] Cast = Enumerable.Range(0, 13).Select(i => i == 0 ? "" : "Cast " + i).ToArray();
         public static IEnumerable<int> CastIds => Enumerable.Range(1, Cast.Length - 1);
         public static int Series(int chara) => chara <= 7 ? 1 : 2;
 

@@ -24,11 +24,11 @@ namespace GameServer
         public const string Past = "2015-01-01 00:00:00", Future = "2037-12-31 23:59:59", EventEnd = "2015-01-31 23:59:59";
 
         public readonly SortedDictionary<int, Table> Tables = new SortedDictionary<int, Table>();
-        /// <summary>The version master's own revision (its row id 1), which the client sends back as version_mst_revision.</summary>
+        // The version master's own revision (its row id 1), which the client sends back as version_mst_revision.
         public int Revision => Tables[1].Revision;
 
-        /// <summary>One table from the client's record objects: every public field a column, every cell a string. Records are
-        /// active, and those with a period run from Past to Future unless they give their own.</summary>
+        // One table from the client's record objects: every public field a column, every cell a string. Records are
+        // active, and those with a period run from Past to Future unless they give their own.
         void Add<T>(M type, IEnumerable<T> rows)
         {
             var t = new Table { Name = type.ToString() };
@@ -49,7 +49,7 @@ namespace GameServer
             Tables[(int)type] = t;
         }
 
-        /// <summary>Cells are re-printed unescaped by the client, so quotes and backslashes are kept out of them.</summary>
+        // Cells are re-printed unescaped by the client, so quotes and backslashes are kept out of them.
         static string Cell(object v) => v switch
         {
             null => "",
@@ -67,7 +67,7 @@ namespace GameServer
             return (int)(h & 0x7fffffff);
         }
 
-        /// <summary>The reply of common/get_master_recode for one table: {k, v}, or the rows as objects when is_array is 0.</summary>
+        // The reply of common/get_master_recode for one table: {k, v}, or the rows as objects when is_array is 0.
         public object Reply(int id, bool isArray)
         {
             if (!Tables.TryGetValue(id, out var t)) throw ApiError.Bad("unknown master " + id);

@@ -42,7 +42,7 @@ namespace GameServer
         static string AssetName(int type, int id) => type == Content.AssetMoney ? "Money" : type == Content.AssetCard ? Content.Cast[Content.CardChara(id)]
             : Content.Items.Where(i => i.id == id).Select(i => i.name).FirstOrDefault() ?? "";
 
-        /// <summary>Server-local time, as the master tables give theirs.</summary>
+        // Server-local time, as the master tables give theirs.
         public static string Date(int unix) => DateTimeOffset.FromUnixTimeSeconds(unix).UtcDateTime.AddSeconds(UserApi.ServerTimeDiff).ToString("yyyy-MM-dd HH:mm:ss");
     }
 }

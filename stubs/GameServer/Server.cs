@@ -15,7 +15,7 @@ namespace GameServer
         public int Port { get; }
         public string Contents { get; }
         public World World { get; }
-        /// <summary>Where each request is reported (the console program prints them).</summary>
+        // Where each request is reported (the console program prints them).
         public Action<string> Log { get => router.Log; set => router.Log = value; }
         readonly Router router;
 
@@ -30,7 +30,7 @@ namespace GameServer
             _ = AcceptLoop();
         }
 
-        /// <summary>Starts listening on 127.0.0.1 (port 0 picks a free one).</summary>
+        // Starts listening on 127.0.0.1 (port 0 picks a free one).
         public static Server Start(int port = 0, string contents = null, IWire wire = null) => new Server(port, contents, wire);
 
         public string BaseUrl => "http://127.0.0.1:" + Port + ApiBase;

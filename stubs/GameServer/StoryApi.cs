@@ -29,7 +29,7 @@ namespace GameServer
             });
         }
 
-        /// <summary>The story the call names, which must be open to the player.</summary>
+        // The story the call names, which must be open to the player.
         static int Open(Call c)
         {
             int id = c.Int("story_id");
@@ -37,7 +37,7 @@ namespace GameServer
             return id;
         }
 
-        /// <summary>Every story with its type and whether it is open: main chapter in order, a cast member's debut with their first card, their own story with an awakened card, the lovely story at lovely level 2.</summary>
+        // Every story with its type and whether it is open: main chapter in order, a cast member's debut with their first card, their own story with an awakened card, the lovely story at lovely level 2.
         static IEnumerable<(int id, int type, int ch, bool open)> Stories(User u) =>
             MainStories.Select((id, i) => (id, Main, 0, i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1])))
             .Concat(CastIds.SelectMany(ch => new[]

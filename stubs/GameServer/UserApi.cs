@@ -32,7 +32,7 @@ namespace GameServer
             });
         }
 
-        /// <summary>A name is not empty and holds no word of the NG word table.</summary>
+        // A name is not empty and holds no word of the NG word table.
         static string Name(Call c)
         {
             string name = c.Str("name").Trim();
@@ -64,7 +64,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>Each flag says there is something new in that menu: unopened presents, unread open stories, unseen avatars, a collection node the keys can open.</summary>
+        // Each flag says there is something new in that menu: unopened presents, unread open stories, unseen avatars, a collection node the keys can open.
         public static PlayerData.BadgeInfo Badge(User u) => new PlayerData.BadgeInfo
         {
             story = StoryApi.Unread(u), avatar = u.Avatars.Except(u.SeenAvatars).Any(), collection_tree = CollectionApi.CanUnlock(u), present = u.Box.Any(),

@@ -80,7 +80,7 @@ namespace GameServer
         readonly Dictionary<string, User> byUuid = new Dictionary<string, User>(), bySid = new Dictionary<string, User>();
         long nextId = 1;
 
-        /// <summary>A new account with a fresh session; a given uuid (a device starting over) takes the place of the old account.</summary>
+        // A new account with a fresh session; a given uuid (a device starting over) takes the place of the old account.
         public User Create(string uuid, int now)
         {
             var u = new User { Id = nextId++, Uuid = string.IsNullOrEmpty(uuid) ? Guid.NewGuid().ToString() : uuid, Money = Content.StartMoney, JewelFree = Content.StartJewel, Tension = Content.TensionLimit, SpBaseTime = now };
@@ -92,7 +92,7 @@ namespace GameServer
             return u;
         }
 
-        /// <summary>Logs a known uuid in with a new session; the previous session id stops working.</summary>
+        // Logs a known uuid in with a new session; the previous session id stops working.
         public User Login(string uuid)
         {
             if (uuid == null || !byUuid.TryGetValue(uuid, out var u)) return null;
@@ -110,7 +110,7 @@ namespace GameServer
         }
     }
 
-    /// <summary>Everything one server holds: the users, the generated master tables and the placeholder files.</summary>
+    // Everything one server holds: the users, the generated master tables and the placeholder files.
     public sealed class World
     {
         public readonly Users Users = new Users();

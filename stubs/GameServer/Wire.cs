@@ -6,7 +6,7 @@ namespace GameServer
         string Encrypt(string plain);
         string Decrypt(string cipher);
         string Encode(object value);
-        /// <summary>Untyped decode: Hashtable, ArrayList, double, string, bool or null.</summary>
+        // Untyped decode: Hashtable, ArrayList, double, string, bool or null.
         object Decode(string json);
     }
 

@@ -6,7 +6,7 @@ namespace MiniJSON
 {
     public static class Json
     {
-        /// <summary>Returns the parsed value, or null when the text is not JSON.</summary>
+        // Returns the parsed value, or null when the text is not JSON.
         public static object Deserialize(string json)
         {
             if (json == null) return null;

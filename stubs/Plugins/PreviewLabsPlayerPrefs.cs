@@ -42,7 +42,7 @@ namespace PreviewLabs
 
         public static void Flush() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
-        /// <summary>Forgets every key and removes the file.</summary>
+        // Forgets every key and removes the file.
         public static void DeleteSaveFile()
         {
             values = new Dictionary<string, string[]>();

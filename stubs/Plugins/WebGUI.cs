@@ -21,7 +21,7 @@ public static class WebGUI
     public static bool isReady() { return ready; }
     public static bool isError() { return error; }
 
-    /// <summary>The HTTP status of the last load, -1 when no answer came.</summary>
+    // The HTTP status of the last load, -1 when no answer came.
     public static int getNetState() { return netState; }
 
     public static void Init(string url, Rect rect)

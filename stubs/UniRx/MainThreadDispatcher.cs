@@ -30,7 +30,7 @@ namespace UniRx
 
         internal static System.IObservable<long> EveryUpdate { get { return Instance.everyUpdate; } }
 
-        /// <summary>Runs the action on the first update of a frame at least <paramref name="frames"/> frames after this one.</summary>
+        // Runs the action on the first update of a frame at least <paramref name="frames"/> frames after this one.
         internal static IDisposable AfterFrames(int frames, Action action)
         {
             var entry = new KeyValuePair<int, Action>(Time.frameCount + Math.Max(frames, 0), action);
@@ -39,7 +39,7 @@ namespace UniRx
             return System.Reactive.Disposables.Disposable.Create(() => self.byFrame.Remove(entry));
         }
 
-        /// <summary>Runs the action on the first update once the engine's Time has moved on by <paramref name="seconds"/>.</summary>
+        // Runs the action on the first update once the engine's Time has moved on by <paramref name="seconds"/>.
         internal static IDisposable AfterSeconds(double seconds, Action action)
         {
             var entry = new KeyValuePair<float, Action>(Time.time + (float)seconds, action);

@@ -66,13 +66,13 @@ namespace UniRx
             return Wrap(RxObservable.SelectMany(source, x => (System.IObservable<TR>)selector(x)));
         }
 
-        /// <summary>Runs the coroutine after each value of the source and tells when it has ended.</summary>
+        // Runs the coroutine after each value of the source and tells when it has ended.
         public static IObservable<Unit> SelectMany<T>(this IObservable<T> source, IEnumerator coroutine)
         {
             return source.SelectMany(_ => FromCoroutine(() => coroutine));
         }
 
-        /// <summary>Passes a value on, then drops the values of the next <paramref name="frameCount"/> frames.</summary>
+        // Passes a value on, then drops the values of the next <paramref name="frameCount"/> frames.
         public static IObservable<T> ThrottleFirstFrame<T>(this IObservable<T> source, int frameCount)
         {
             return Wrap(RxObservable.Create<T>(o =>
@@ -91,7 +91,7 @@ namespace UniRx
 
         public static IObservable<T> FirstOrDefault<T>(this IObservable<T> source) { return Wrap(RxObservable.FirstOrDefaultAsync(source)); }
 
-        /// <summary>Moves every notification later by the given time of the engine's clock.</summary>
+        // Moves every notification later by the given time of the engine's clock.
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime)
         {
             return Wrap(RxObservable.Create<T>(o =>

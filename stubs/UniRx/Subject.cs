@@ -14,7 +14,7 @@ namespace UniRx
         public void Dispose() { inner.Dispose(); }
     }
 
-    /// <summary>A value that tells its subscribers its current value at once and every later change.</summary>
+    // A value that tells its subscribers its current value at once and every later change.
     public class ReactiveProperty<T> : IObservable<T>, IDisposable
     {
         private readonly System.Reactive.Subjects.Subject<T> changes = new System.Reactive.Subjects.Subject<T>();

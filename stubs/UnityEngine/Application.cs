@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Application and SceneManager (scene loads by name, told to the host).
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -9,7 +8,7 @@ namespace UnityEngine
     {
         static string s_dataPath;
 
-        /// <summary>Folder for persistentDataPath and PlayerPrefs: GAME_DATA_DIR, else a folder under the user's local data.</summary>
+        // Folder for persistentDataPath and PlayerPrefs: GAME_DATA_DIR, else a folder under the user's local data.
         public static string persistentDataPath
         {
             get
@@ -35,9 +34,7 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static void LoadLevel(string name) => Engine.LoadScene(name);
 
-        /// <summary>Every URL passed to OpenURL, in order.</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-        public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL: " + url); }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void Quit() => Engine.QuitRequested = true;
     }
 

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public struct WebCamDevice { }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Shader : Object
     {
@@ -47,18 +47,12 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
         Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(string contents) { shader = new Shader { name = contents }; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; m_props = new Dictionary<string, object>(source.m_props); }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public int renderQueue { get; set; } = -1;
         public void SetTexture(string name, Texture value) => m_props[name] = value;
-        public Texture GetTexture(string name) => m_props.TryGetValue(name, out var v) ? v as Texture : null;
-        public void SetColor(string name, Color value) => m_props[name] = value;
-        public void SetFloat(string name, float value) => m_props[name] = value;
-        public float GetFloat(string name) => m_props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public bool SetPass(int pass) => true;
     }
 
@@ -69,7 +63,6 @@ namespace UnityEngine
         public int[] triangles { get; set; } = new int[0];
         public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; }
-        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; colors = new Color[0]; }
         public void RecalculateBounds()
         {
             if (vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -113,7 +106,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot);
     }
 
-    public enum SpriteMeshType { FullRect, Tight }
+    public enum SpriteMeshType { FullRect }
 
     public class TextAsset : Object
     {
@@ -132,10 +125,6 @@ namespace UnityEngine
         public Object mainAsset => Resources.Blank(typeof(Object), m_name);
         public Object Load(string name) => Resources.Blank(typeof(Object), name);
         public Object Load(string name, Type type) => Resources.Blank(type, name);
-        public Object LoadAsset(string name) => Load(name);
-        public Object LoadAsset(string name, Type type) => Load(name, type);
-        public T LoadAsset<T>(string name) where T : Object => (T)Load(name, typeof(T));
-        public bool Contains(string name) => true;
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
@@ -156,7 +145,6 @@ namespace UnityEngine
             return o;
         }
         public static Object Load(string path) => Blank(typeof(Object), path);
-        public static Object Load(string path, Type systemTypeInstance) => Blank(systemTypeInstance, path);
         public static T Load<T>(string path) where T : Object => (T)Blank(typeof(T), path);
         public static Object[] FindObjectsOfTypeAll(Type type) => Engine.AllObjects(type, true);
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();

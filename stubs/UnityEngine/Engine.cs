@@ -9,9 +9,9 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>Seconds a frame advances the clocks; 0 means real time.</summary>
+        // Seconds a frame advances the clocks; 0 means real time.
         public static float TimeStep;
-        /// <summary>Raised after a scene load, with the scene's name.</summary>
+        // Raised after a scene load, with the scene's name.
         public static event Action<string> SceneLoaded;
         public static bool QuitRequested { get; internal set; }
 
@@ -40,14 +40,14 @@ namespace UnityEngine
             if (s_pendingScene != null) DoLoadScene();
         }
 
-        /// <summary>Ends the program as the player does: OnApplicationQuit to every behaviour, then every object is destroyed.</summary>
+        // Ends the program as the player does: OnApplicationQuit to every behaviour, then every object is destroyed.
         public static void Shutdown()
         {
             foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Send(b, "OnApplicationQuit", null, false);
             Reset();
         }
 
-        /// <summary>Drops every object and timer, as a fresh start of the program.</summary>
+        // Drops every object and timer, as a fresh start of the program.
         public static void Reset()
         {
             foreach (var g in Roots().ToList()) DestroyNow(g);

@@ -10,12 +10,8 @@ namespace Rhythm
 		public long m_startTime;
 		public long m_includeTime;
 		public RhythmChipData.SlideType m_slideType;
-		public RhythmChipData.BreakType m_breakType;
-		public bool m_isSync;
 		public bool m_isNextConnect;
-		public bool m_isEndConnect;
 		public bool m_isLastConnectHold;
-		public List<RhythmSkillController.SkillData> m_tapSkill;
 		public Vector3 m_slidePos;
 		// 長押しの長さ(スライドなしのholdTime)
 		public long m_detachInterval;
@@ -29,12 +25,8 @@ namespace Rhythm
 			m_startTime = startTime;
 			m_includeTime = includeTime;
 			m_slideType = slideType;
-			m_breakType = breakType;
-			m_isSync = isSync;
 			m_isNextConnect = isNextConnect;
-			m_isEndConnect = isEndConnect;
 			m_isLastConnectHold = isLastConnectHold;
-			m_tapSkill = tapSkill;
 			m_slidePos = slidePos;
 			m_detachInterval = slideType == RhythmChipData.SlideType.NONE ? holdTime : 0;
 			m_slideInterval = slideType != RhythmChipData.SlideType.NONE ? holdTime : 0;

@@ -3,7 +3,6 @@ namespace Rhythm
 	// スコアバトルで同じ楽曲を遊ぶユーザー1人分の情報(サーバーから受け取る)
 	public class RhythmEventMatchingUserInfo
 	{
-		public ulong id;
 		public string name;
 		public int level;
 		public int leaderCardMstId;
@@ -16,7 +15,6 @@ namespace Rhythm
 		public static RhythmEventMatchingUserInfo MakeDataByUserStatus(UserStatus us, DeckData deck)
 		{
 			RhythmEventMatchingUserInfo info = new RhythmEventMatchingUserInfo();
-			info.id = (ulong)us.playerBasic.id;
 			info.name = us.playerBasic.name;
 			info.level = us.playerState.level;
 			if (deck != null && deck.leaderDeckDetail != null && deck.leaderDeckDetail.cardData != null)
@@ -30,7 +28,6 @@ namespace Rhythm
 		public static RhythmEventMatchingUserInfo GetDummy(int index)
 		{
 			RhythmEventMatchingUserInfo info = new RhythmEventMatchingUserInfo();
-			info.id = (ulong)index;
 			info.name = "対戦相手" + index;
 			info.level = index * 10;
 			info.leaderCardMstId = CardData.getTestData(0).mstId;

@@ -7,28 +7,6 @@ namespace Rhythm
 	// type 1:遊び方(前半タップ・後半長押しと連続押し) 2:初めてのミュージカル 3:報酬 4:恋愛ドラマ 5:ラブLV
 	internal class ScenarioController
 	{
-		private static readonly string[] s_massage = {
-			"[chara:4][face:1][black]ここはミュージカルのステージだよ！[wait:30][br][black]リズムに合わせてキャストをタップしよう。[wait:30][br]",
-			"[chara:4][face:1][black]まずはお手本を見てみてね。[wait:30][br][black]枠が[red]パネルにぴったり重なった時[black]がタップのタイミングだよ。[wait:30][br]",
-			"[chara:4][face:2][black]じゃあ、やってみよう！[wait:30][br][black]枠が重なったらタップ！[wait:30][br]",
-			"[chara:4][face:1][black]ちょっと早かったかな？[wait:30][br][black]枠が重なるまで待ってからタップしてね。[wait:30][br]",
-			"[chara:4][face:1][black]ちょっと遅かったかな？[wait:30][br][black]枠が重なった瞬間にタップしてね。[wait:30][br]",
-			"[chara:4][face:2][black]バッチリ！その調子だよ！[wait:30][br]",
-			"[chara:4][face:1][black]次は[red]長押し[black]の練習だよ。[wait:30][br]",
-			"[chara:4][face:1][black]枠が重なったら押したままにして、[wait:30][br][red]ラインが消えるまで[black]指を離さないでね。[wait:30][br]",
-			"[chara:4][face:1][black]指を離すのが早かったみたい。[wait:30][br][black]最後まで押したままにしてね。[wait:30][br]",
-			"[chara:4][face:1][black]最後は[red]連続押し[black]の練習だよ。[wait:30][br]",
-			"[chara:4][face:1][black]ラインでつながった枠は、[wait:30][br][black]順番にリズムよくタップしてね。[wait:30][br]",
-			"[chara:4][face:1][black]いよいよ本番のミュージカルだよ！[wait:30][br][black]画面の見方を説明するね。[wait:30][br]",
-			"[chara:4][face:1][black]ここが[red]SCORE[black]。[wait:30][br][black]上手にタップするほど増えていくよ。[wait:30][br]",
-			"[chara:4][face:1][black]これが[red]ライフ[black]。[wait:30][br][black]ミスすると減って、0になると失敗しちゃう。[wait:30][br]",
-			"[chara:4][face:1][black]ここが[red]タップする枠[black]。[wait:30][br][black]枠が重なったらタップしてね。[wait:30][br]",
-			"[chara:4][face:2][black]タイミングが合うほど[red]いい判定[black]になるよ。[wait:30][br][black]それじゃあ、レッツプレイ♪[wait:30][br]",
-			"[chara:4][face:1][black]ミュージカルをクリアすると[wait:30][br][red]報酬[black]がもらえるよ！[wait:30][br]",
-			"[chara:4][face:1][black][red]恋愛ドラマ[black]を見ると[red]キズナpt[black]がもらえるよ！[wait:30][br]",
-			"[chara:4][face:2][black]リーダーのキャストの[red]ラブLV[black]が上がると[wait:30][br][black]新しいドラマが見られるよ！[wait:30][br]",
-		};
-
 		private Dictionary<int, ScenarioParam> m_script = new Dictionary<int, ScenarioParam>();
 		public ScenarioParam currentParam;
 		public int m_mainStep;
@@ -67,9 +45,10 @@ namespace Rhythm
 			m_mainStep = 2;
 		}
 
+		// 文言はシナリオのテキストデータにあってこのコードにはないので、番号だけの仮の文を出す
 		public static string GetMassage(int id)
 		{
-			return s_massage[id];
+			return "[chara:4][face:1][black]TUTORIAL " + id + "[wait:30][br]";
 		}
 
 		private static ScenarioParam P(int id, int next, ScenarioType type, params int[] val)
