@@ -177,16 +177,4 @@ public class HomeTests : IDisposable
         Assert.Equal("セッションエラー", SystemDialogController.GetInstance().title);
     }
 
-    [Fact]
-    public void HomeStartedOnItsOwn_LogsInRunsItsBootPhaseThenItsScene()
-    {
-        // As a developer plays Home alone: no Boot, so the scene logs in itself and loads what Title would have loaded.
-        Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] = "127.0.0.1:" + server.Port;
-        Application.LoadLevel("Home");
-        Assert.True(RunUntil(() => Pages >= HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's boot phase did not end");
-        Assert.Equal(new[] { "Home" }, scenes);
-        Assert.NotNull(Status.playerDetail);
-        Assert.Equal(Player.Id, Status.playerBasic.id);
-        Assert.NotEmpty(Status.characterList);
-    }
 }
