@@ -176,5 +176,4 @@ public class HomeTests : IDisposable
         Assert.Same(state, Status.playerState);
         Assert.Equal("セッションエラー", SystemDialogController.GetInstance().title);
     }
-
 }
