@@ -87,16 +87,6 @@ public class LAppModelTheatre
 		voiceSource = _voice;
 	}
 
-	public Live2DModelUnity GetLive2DModel()
-	{
-		return live2DModel;
-	}
-
-	public L2DModelMatrix GetModelMatrix()
-	{
-		return modelMatrix;
-	}
-
 	public bool isInitialized()
 	{
 		return initialized;

@@ -21,14 +21,12 @@ namespace live2d
         public override string ToString() { return id; }
     }
 
-    /// <summary>State the model hands to a drawer before each part: tint, culling, clipping, matrix and per-texture colours.</summary>
+    // State the model hands to a drawer before each part: tint, culling, clipping, matrix and per-texture colours.
     public abstract class DrawParam
     {
         public class TextureInfo
         {
-            public float r = 1f, g = 1f, b = 1f, a = 1f;
-            public float scale = 1f;
-            public int blendMode;
+            public float r = 1f, g = 1f, b = 1f;
         }
 
         protected float[] matrix = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
@@ -55,20 +53,10 @@ namespace live2d
         }
 
         public void setCulling(bool culling) { this.culling = culling; }
-        public void setAnisotropy(int n) { anisotropy = n; }
         public void setClippingProcess(int process) { clippingProcess = process; }
         public void setColorGroupNo(int no) { colorGroupNo = no; }
 
-        public void setTextureColor(int textureNo, float r, float g, float b)
-        {
-            TextureInfo info = createTextureInfo(textureNo);
-            info.r = r;
-            info.g = g;
-            info.b = b;
-            isTextureColorDirty = true;
-        }
-
-        /// <summary>Makes sure slot <paramref name="no"/> has texture info, padding the list up to it.</summary>
+        // Makes sure slot no has texture info, padding the list up to it.
         protected TextureInfo createTextureInfo(int no)
         {
             while (texturesInfo.Count <= no) texturesInfo.Add(new TextureInfo());
@@ -81,16 +69,14 @@ namespace live2d
         public static void print(string message) { Debug.Log(message); }
     }
 
-    /// <summary>Shader sources by engine version; the stand-in keeps only their names. getMode picks the pass of a material for a batch.</summary>
+    // Shader sources by engine version; the stand-in keeps only their names.
     public static class SHADER_DEFAULT
     {
-        public static readonly string live2DShader_4 = "Live2D/Default4";
         public static readonly string live2DShader_5 = "Live2D/Default5";
-        public static readonly string live2DConvertShader_4 = "Live2D/Convert4";
         public static readonly string live2DConvertShader_5 = "Live2D/Convert5";
         public static readonly string shaderDafault_old = "Live2D/DefaultOld";
 
-        /// <summary>Pass index: three blend colour types per clipping process, each with and without culling.</summary>
+        // Pass of a material for a batch: three blend colour types per clipping process, each with and without culling.
         public static int getMode(int baseShaderMode, int colorType, bool culling, int clippingProcess)
         {
             return ((clippingProcess * 3) + colorType) * 2 + (culling ? 1 : 0);

@@ -21,30 +21,17 @@ namespace live2d.framework
         public const string PARAM_CHEEK = "PARAM_CHEEK";
     }
 
-    /// <summary>Plays one motion at a time; a start of higher or equal priority replaces the current one.</summary>
+    // Plays one motion at a time; a start of higher or equal priority replaces the current one.
     public class L2DMotionManager
     {
         private AMotion current;
         private float startTime;
         private int currentPriority;
-        private int reservePriority;
 
         private static float Now { get { return Time.time; } }
 
-        public int getCurrentPriority() { return current == null ? 0 : currentPriority; }
-        public int getReservePriority() { return reservePriority; }
-        public void setReservePriority(int priority) { reservePriority = priority; }
-
-        public bool reserveMotion(int priority)
-        {
-            if (priority <= reservePriority || priority <= getCurrentPriority()) return false;
-            reservePriority = priority;
-            return true;
-        }
-
         public int startMotionPrio(AMotion motion, int priority)
         {
-            if (priority == reservePriority) reservePriority = 0;
             if (current != null && priority < currentPriority) return -1;
             current = motion;
             currentPriority = priority;
@@ -61,7 +48,7 @@ namespace live2d.framework
 
         public void stopAllMotions() { current = null; currentPriority = 0; }
 
-        /// <summary>Applies the current motion; false when none is playing.</summary>
+        // Applies the current motion; false when none is playing.
         public bool updateParam(live2d.Live2DModelUnity model)
         {
             if (current == null) return false;
@@ -77,7 +64,7 @@ namespace live2d.framework
         }
     }
 
-    /// <summary>The model's place on screen: a 4x4 matrix (column major) with scale and translation, sized from the canvas.</summary>
+    // The model's place on screen: a 4x4 matrix (column major) with scale and translation, sized from the canvas.
     public class L2DModelMatrix
     {
         private readonly float width, height;
@@ -88,12 +75,6 @@ namespace live2d.framework
             this.width = width;
             this.height = height;
         }
-
-        public float[] getArray() { return tr; }
-        public float getScaleX() { return tr[0]; }
-        public float getScaleY() { return tr[5]; }
-        public float getWidth() { return width; }
-        public float getHeight() { return height; }
 
         public void scale(float x, float y) { tr[0] = x; tr[5] = y; }
         public void setX(float x) { tr[12] = x; }
@@ -130,7 +111,7 @@ namespace live2d.framework
             return m;
         }
 
-        /// <summary>Size first, then position: width, height, then x, y, center_x, center_y, top, bottom, left, right.</summary>
+        // Size first (width, else height), then position.
         public void setupLayout(Dictionary<string, float> layout)
         {
             float v;
@@ -153,7 +134,7 @@ namespace live2d.framework
         }
     }
 
-    /// <summary>Closes both eyes for a moment every few seconds.</summary>
+    // Closes both eyes for a moment every few seconds.
     public class L2DEyeBlink
     {
         private const float Interval = 4f, Closing = 0.1f, Closed = 0.05f, Opening = 0.15f;
@@ -170,7 +151,7 @@ namespace live2d.framework
         }
     }
 
-    /// <summary>A point in -1..1 that follows its target at a limited speed, as a face turning toward the touch.</summary>
+    // A point in -1..1 that follows its target at a limited speed, as a face turning toward the touch.
     public class L2DTargetPoint
     {
         private const float MaxSpeedPerSecond = 4f;

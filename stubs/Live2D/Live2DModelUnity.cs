@@ -1,4 +1,4 @@
-// Stand-in for the Live2D SDK's model: loads from the model file's bytes and keeps its parameters and parts opacities; it draws through the DrawParam it is handed.
+// Stand-in for the Live2D SDK's model: loads from the model file's bytes and keeps its parameters; it draws through the DrawParam it is handed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,14 +10,13 @@ namespace live2d
         private static readonly ushort[] QuadIndices = { 0, 1, 2, 2, 3, 0 };
         private static readonly float[] QuadUvs = { 0, 0, 1, 0, 1, 1, 0, 1 };
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-        private readonly Dictionary<string, float> parts = new Dictionary<string, float>();
         private Dictionary<string, float> saved = new Dictionary<string, float>();
         private readonly SortedDictionary<int, Texture2D> textures = new SortedDictionary<int, Texture2D>();
         private DrawParam drawParam;
 
         private Live2DModelUnity() { }
 
-        /// <summary>A model from a .moc file's bytes; the stand-in cannot read the mesh, so its parameters and parts come into being as they are set.</summary>
+        // The stand-in cannot read the .moc mesh: parameters come into being as they are set.
         public static Live2DModelUnity loadModel(byte[] bytes)
         {
             return new Live2DModelUnity();
@@ -30,7 +29,7 @@ namespace live2d
 
         public float getParamFloat(string id) { float v; return parameters.TryGetValue(id, out v) ? v : 0f; }
 
-        /// <summary>Moves the parameter toward <paramref name="value"/> by <paramref name="weight"/> (1 sets it).</summary>
+        // Moves the parameter toward value by weight (1 sets it).
         public void setParamFloat(string id, float value, float weight = 1f)
         {
             float now = getParamFloat(id);
@@ -41,10 +40,9 @@ namespace live2d
 
         public void multParamFloat(string id, float value, float weight = 1f) { parameters[id] = getParamFloat(id) * (1f + (value - 1f) * weight); }
 
-        public float getPartsOpacity(string id) { float v; return parts.TryGetValue(id, out v) ? v : 1f; }
-        public void setPartsOpacity(string id, float opacity) { parts[id] = Mathf.Clamp01(opacity); }
+        public void setPartsOpacity(string id, float opacity) { }
 
-        /// <summary>Keeps the current parameters; loadParam goes back to them (motions are applied on top of the saved state each frame).</summary>
+        // Keeps the current parameters; loadParam goes back to them (motions are applied on top of the saved state each frame).
         public void saveParam() { saved = new Dictionary<string, float>(parameters); }
 
         public void loadParam()
@@ -53,12 +51,11 @@ namespace live2d
             foreach (var kv in saved) parameters[kv.Key] = kv.Value;
         }
 
-        /// <summary>The drawer that draw() hands the parts to.</summary>
         public void setDrawParam(DrawParam param) { drawParam = param; }
 
         public void update() { }
 
-        /// <summary>Sets up the drawer, then hands it each part. With no mesh read, each texture is one part: a quad over the whole canvas, in texture order.</summary>
+        // With no mesh read, each texture is one part: a quad over the whole canvas, in texture order.
         public void draw()
         {
             if (drawParam == null) return;

@@ -14,16 +14,13 @@ namespace live2d
 
         public void setFadeIn(int ms) { fadeInMs = ms; }
         public void setFadeOut(int ms) { fadeOutMs = ms; }
-        public int getFadeIn() { return fadeInMs; }
-        public int getFadeOut() { return fadeOutMs; }
 
-        /// <summary>Length in ms, -1 for a motion that never ends on its own.</summary>
+        // Length in ms, -1 for a motion that never ends on its own.
         public abstract long getDurationMs();
 
-        /// <summary>Applies the motion at <paramref name="timeMs"/> after its start, with the given weight.</summary>
         public abstract void updateParamExe(Live2DModelUnity model, long timeMs, float weight);
 
-        /// <summary>Weight from the fades: 0 to 1 over fade-in, back to 0 over fade-out before <paramref name="endMs"/>.</summary>
+        // Weight from the fades: 0 to 1 over fade-in, back to 0 over fade-out before endMs.
         internal float FadeWeight(long timeMs, long endMs)
         {
             float w = fadeInMs <= 0 ? 1f : Math.Min(1f, (float)timeMs / fadeInMs);
@@ -35,7 +32,6 @@ namespace live2d
     public class Live2DMotion : AMotion
     {
         private float fps = 30f;
-        private bool loop;
         private readonly List<KeyValuePair<string, float[]>> curves = new List<KeyValuePair<string, float[]>>();
         private int frames;
 
@@ -68,16 +64,12 @@ namespace live2d
 
         private static bool TryFloat(string s, out float f) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f); }
 
-        public void setLoop(bool loop) { this.loop = loop; }
-        public bool isLoop() { return loop; }
-
-        public override long getDurationMs() { return loop ? -1 : (long)(frames * 1000f / fps); }
+        public override long getDurationMs() { return (long)(frames * 1000f / fps); }
 
         public override void updateParamExe(Live2DModelUnity model, long timeMs, float weight)
         {
             if (frames == 0) return;
             float t = timeMs * fps / 1000f;
-            if (loop) t %= frames;
             foreach (var c in curves)
             {
                 float[] v = c.Value;
@@ -92,7 +84,7 @@ namespace live2d
 
 namespace live2d.framework
 {
-    /// <summary>An expression: parameters set, added to or multiplied while it is on.</summary>
+    // An expression: parameters set, added to or multiplied while it is on.
     public class L2DExpressionMotion : AMotion
     {
         private readonly List<KeyValuePair<string, KeyValuePair<string, float>>> parameters = new List<KeyValuePair<string, KeyValuePair<string, float>>>();

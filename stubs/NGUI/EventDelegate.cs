@@ -25,9 +25,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
 	public Parameter[] parameters
 	{
 		get
@@ -106,13 +103,6 @@ public class EventDelegate
 		list.Clear();
 		list.Add(del);
 		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
 	}
 
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }

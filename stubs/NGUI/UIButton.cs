@@ -25,15 +25,12 @@ public class UIButton : MonoBehaviour
 
 public class UIEventListener : MonoBehaviour
 {
-	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
 	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
-	public VoidDelegate onClick;
 	public BoolDelegate onPress;
 	public VectorDelegate onDrag;
 
-	public void OnClick() { if (onClick != null) onClick(gameObject); }
 	public void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 	public void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
 
@@ -45,20 +42,12 @@ public class UIEventListener : MonoBehaviour
 	}
 }
 
-public class UIEventTrigger : MonoBehaviour
-{
-	public List<EventDelegate> onClick = new List<EventDelegate>();
+public class UIEventTrigger : MonoBehaviour { }
 
-	public void OnClick() { if (enabled) EventDelegate.Execute(onClick); }
-}
-
-// Toggles of one group (group != 0) are exclusive: turning one on turns the others off, and a click leaves an on one on.
 public class UIToggle : MonoBehaviour
 {
-	static readonly List<UIToggle> list = new List<UIToggle>();
 	public static UIToggle current;
 
-	public int group;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mIsActive;
 
@@ -68,9 +57,6 @@ public class UIToggle : MonoBehaviour
 		set
 		{
 			if (mIsActive == value) return;
-			if (value && group != 0)
-				foreach (UIToggle t in list.ToArray())
-					if (t != this && t.group == group && t.mIsActive) t.value = false;
 			mIsActive = value;
 			UIToggle before = current;
 			current = this;
@@ -79,14 +65,7 @@ public class UIToggle : MonoBehaviour
 		}
 	}
 
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
-
-	public void OnClick()
-	{
-		if (!enabled || (group != 0 && mIsActive)) return;
-		value = !value;
-	}
+	public void OnClick() { if (enabled) value = !value; }
 }
 
 public class UIInput : MonoBehaviour
@@ -110,33 +89,23 @@ public class UIPopupList : MonoBehaviour
 {
 	public static UIPopupList current;
 	public List<string> items = new List<string>();
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] string mSelected;
 
 	public string value
 	{
 		get { return mSelected; }
-		set
-		{
-			if (mSelected == value) return;
-			mSelected = value;
-			UIPopupList before = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = before;
-		}
+		set { mSelected = value; }
 	}
 }
 
 // Nothing is drawn, so nothing is hit: the touch and hover state stays as the host or a test sets it.
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
+	public enum ControlScheme { Touch, Controller }
 
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 		public Vector2 totalDelta;
 	}
 

@@ -85,7 +85,7 @@ public class UIPanel : UIRect
 
 public static class UIDrawCall
 {
-	public enum Clipping { None = 0, TextureMask = 1, SoftClip = 3, ConstrainButDontClip = 4 }
+	public enum Clipping { None = 0, SoftClip = 3 }
 }
 
 public class UIRoot : MonoBehaviour { }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal, Vertical }
 	public delegate void OnDragNotification();
 
 	public Movement movement = Movement.Horizontal;
@@ -86,7 +86,6 @@ public class UIScrollView : MonoBehaviour
 		InvalidateBounds();
 		int p = (int)contentPivot;
 		SetDragAmount((p % 3) * 0.5f, (p / 3) * 0.5f);
-		currentMomentum = Vector3.zero;
 	}
 
 	// x: 0 content's left edge on the region's left .. 1 right on right; y: 0 top on top .. 1 bottom on bottom.
@@ -122,7 +121,6 @@ public class UIScrollView : MonoBehaviour
 			if (onDragStarted != null) onDragStarted();
 		}
 		Vector3 move = new Vector3(movement == Movement.Vertical ? 0f : delta.x, movement == Movement.Horizontal ? 0f : delta.y, 0f);
-		currentMomentum = move;
 		MoveRelative(move);
 	}
 
@@ -130,7 +128,7 @@ public class UIScrollView : MonoBehaviour
 	public void Press(bool pressed)
 	{
 		mPressed = pressed;
-		if (pressed) { mDragStarted = false; currentMomentum = Vector3.zero; return; }
+		if (pressed) { mDragStarted = false; return; }
 		if (restrictWithinPanel)
 		{
 			Bounds b = bounds;
@@ -191,12 +189,6 @@ public class SpringPanel : MonoBehaviour
 // Springs the scroll view so that the child nearest the clip region's centre sits in the centre.
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8f;
-	public SpringPanel.OnFinished onFinished;
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
-
 	void OnEnable() { Recenter(); }
 
 	public void Recenter()
@@ -217,24 +209,21 @@ public class UICenterOnChild : MonoBehaviour
 			if (d < best) { best = d; closest = t; }
 		}
 		if (closest == null) return;
-		mCenteredObject = closest.gameObject;
 		Vector3 offset = pt.InverseTransformPoint(closest.position) - pt.InverseTransformPoint(center);
 		if (sv.movement == UIScrollView.Movement.Horizontal) offset.y = 0f;
 		if (sv.movement == UIScrollView.Movement.Vertical) offset.x = 0f;
 		offset.z = 0f;
-		SpringPanel.Begin(panel.gameObject, pt.localPosition - offset, springStrength).onFinished = onFinished;
+		SpringPanel.Begin(panel.gameObject, pt.localPosition - offset, 8f);
 	}
 }
 
 // Keeps a row of children in a loop: a child that leaves the region on one side moves to the other, and
-// onInitializeItem is told its new place (realIndex: position / itemSize, within [minIndex, maxIndex] if they differ).
+// onInitializeItem is told its new place (realIndex: position / itemSize).
 public class UIWrapContent : MonoBehaviour
 {
 	public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
 
 	public int itemSize = 100;
-	public int minIndex;
-	public int maxIndex;
 	public OnInitializeItem onInitializeItem;
 	readonly List<Transform> mChildren = new List<Transform>();
 	UIScrollView mScroll;
@@ -285,12 +274,8 @@ public class UIWrapContent : MonoBehaviour
 			if (shift != 0f)
 			{
 				if (mHorizontal) pos.x += shift; else pos.y += shift;
-				int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / itemSize);
-				if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex))
-				{
-					t.localPosition = pos;
-					UpdateItem(t, i);
-				}
+				t.localPosition = pos;
+				UpdateItem(t, i);
 			}
 		}
 	}

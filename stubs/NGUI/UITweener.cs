@@ -95,7 +95,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 	public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
@@ -198,7 +197,6 @@ public class TweenScale : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-	public override void SetStartToCurrentValue() { from = value; }
 }
 
 public class TweenRotation : UITweener
@@ -216,7 +214,6 @@ public class TweenRotation : UITweener
 	{
 		value = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
 	}
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
 }
 
 // Alpha of the widget or panel on the object, else of the first one below it.
@@ -241,7 +238,6 @@ public class TweenAlpha : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
-	public override void SetStartToCurrentValue() { from = value; }
 }
 
 public class TweenColor : UITweener
@@ -265,7 +261,6 @@ public class TweenColor : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
-	public override void SetStartToCurrentValue() { from = value; }
 
 	public static TweenColor Begin(GameObject go, float duration, Color color)
 	{
@@ -281,21 +276,12 @@ public class TweenColor : UITweener
 	}
 }
 
-// Plays the tweens of a target (this object by default) in one group, children included if asked.
+// Plays the tweens of group 0 on this object.
 public class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public int tweenGroup;
-	public bool includeChildren;
-
 	public void Play(bool forward = true)
 	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
-		foreach (UITweener tw in tweens)
-		{
-			if (tw.tweenGroup != tweenGroup) continue;
-			tw.Play(forward);
-		}
+		foreach (UITweener tw in GetComponents<UITweener>())
+			if (tw.tweenGroup == 0) tw.Play(forward);
 	}
 }

@@ -29,10 +29,6 @@ public class UIWidget : UIRect
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative;
-		public int absolute;
-		public AnchorPoint() { }
-		public AnchorPoint(float relative) { this.relative = relative; }
 	}
 
 	public Color color = Color.white;
@@ -40,7 +36,7 @@ public class UIWidget : UIRect
 	public int height = 100;
 	public int depth;
 	public Pivot pivot = Pivot.Center;
-	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
+	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public bool autoResizeBoxCollider;
 
 	public override float alpha
@@ -74,10 +70,9 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public virtual void MakePixelPerfect() { }
 	public void SetDirty() { }
 
-	// The bottom edge follows its target's edge (relative 0 bottom .. 1 top, plus absolute); the top stays where it is.
+	// The bottom edge follows its target's bottom edge; the top stays where it is.
 	public void ResetAndUpdateAnchors()
 	{
 		if (bottomAnchor == null || bottomAnchor.target == null) return;
@@ -86,9 +81,9 @@ public class UIWidget : UIRect
 		if (w != null)
 		{
 			Vector3[] c = w.localCorners;
-			edge = new Vector3(0f, Mathf.Lerp(c[0].y, c[1].y, bottomAnchor.relative), 0f);
+			edge = new Vector3(0f, c[0].y, 0f);
 		}
-		float bottom = transform.parent.InverseTransformPoint(bottomAnchor.target.TransformPoint(edge)).y + bottomAnchor.absolute;
+		float bottom = transform.parent.InverseTransformPoint(bottomAnchor.target.TransformPoint(edge)).y;
 		Vector3[] mine = localCorners;
 		Vector3 pos = transform.localPosition;
 		float top = pos.y + mine[1].y;
@@ -100,7 +95,7 @@ public class UIWidget : UIRect
 
 public class UIBasicSprite : UIWidget
 {
-	public enum Flip { Nothing, Horizontally, Vertically, Both }
+	public enum Flip { Nothing, Horizontally }
 
 	public Flip flip = Flip.Nothing;
 	[SerializeField] float mFillAmount = 1f;
@@ -122,7 +117,7 @@ public class UISprite : UIBasicSprite
 		return atlas != null ? atlas.GetSprite(spriteName) : null;
 	}
 
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		UISpriteData sd = GetAtlasSprite();
 		if (sd == null) return;
@@ -138,7 +133,7 @@ public class UITexture : UIBasicSprite
 	public Shader shader;
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		if (mainTexture == null) return;
 		width = Mathf.RoundToInt(mainTexture.width * uvRect.width);
@@ -148,7 +143,7 @@ public class UITexture : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8 }
+	public enum Effect { None, Outline }
 
 	[SerializeField] string mText = "";
 	public int fontSize = 16;
