@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -21,7 +20,7 @@ public class BootTests : IDisposable
         PreviewLabs.PlayerPrefs.DeleteAll();
         NewProgram();
         Engine.TimeStep = 0.02f;
-        onLoad = scene => { scenes.Add(scene); AddController(scene); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -42,24 +41,6 @@ public class BootTests : IDisposable
         scenes.Clear();
     }
 
-    // What each scene would hold: Boot pointed at the server stand-in (its Local entry), Title's controller.
-    void AddController(string scene)
-    {
-        if (scene == "Boot")
-        {
-            var go = new GameObject("Boot");
-            go.SetActive(false);
-            var boot = go.AddComponent<Boot>();
-            boot.IPAddrType = Boot.IPADDR.Local;
-            Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] = "127.0.0.1:" + port;
-            go.SetActive(true);
-        }
-        else if (scene == "Title")
-        {
-            new GameObject("TitleController").AddComponent<TitleController>();
-        }
-    }
-
     void StartPreBoot()
     {
         var go = new GameObject("PreBoot");
@@ -73,18 +54,6 @@ public class BootTests : IDisposable
     static void Wire(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
-    static bool RunUntil(Func<bool> done, double seconds = 30)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done())
-        {
-            if (DateTime.UtcNow > end) return false;
-            Engine.RunFrame();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
     static SystemDialogController Dialog => SystemDialogController.GetInstance();
 
     static void LoginCb(Ralnezo.CmnAccount.RetMes mes, Ralnezo.CmnAccount acc, int code) =>
@@ -97,7 +66,7 @@ public class BootTests : IDisposable
         {
             port = server.Port;
             StartPreBoot();
-            Assert.True(RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
+            Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             Assert.Equal(new[] { "Boot", "Title", "Home" }, scenes);
             string uuid = PlayerPrefs.GetString("GaiaUserUUID");
             Assert.False(string.IsNullOrEmpty(uuid));
@@ -109,7 +78,7 @@ public class BootTests : IDisposable
 
             NewProgram();
             StartPreBoot();
-            Assert.True(RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
+            Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             Assert.Equal(uuid, PlayerPrefs.GetString("GaiaUserUUID"));
             var loggedIn = server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
             Assert.Same(created, loggedIn);
@@ -143,7 +112,7 @@ public class BootTests : IDisposable
     {
         using (var probe = Server.Start(0)) port = probe.Port;
         Application.LoadLevel("Boot");
-        Assert.True(RunUntil(() => scenes.Contains("Title") && Dialog.IsActiveDialog(), 15));
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Title") && Dialog.IsActiveDialog(), 15));
         Assert.Equal("通信エラー", Dialog.title);
         Assert.Equal("リトライ", Dialog.btnName[0]);
         Engine.RunFrames(50);
@@ -152,7 +121,7 @@ public class BootTests : IDisposable
         using (var server = Server.Start(port))
         {
             Dialog.OnClickBtn(0);
-            Assert.True(RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
+            Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             Assert.Equal(new[] { "Boot", "Title", "Boot", "Title", "Home" }, scenes);
         }
     }
@@ -165,12 +134,12 @@ public class BootTests : IDisposable
             port = server.Port;
             PlayerPrefs.SetString("GaiaUserUUID", "uuid-handed-to-another-device");
             Application.LoadLevel("Boot");
-            Assert.True(RunUntil(() => Dialog.IsActiveDialog()));
+            Assert.True(Scenes.RunUntil(() => Dialog.IsActiveDialog()));
             Assert.Equal("引き継ぎ完了", Dialog.title);
             Assert.Null(Singleton<UserStatus>.GetInstance().sKey);
 
             Dialog.OnClickBtn(0);
-            Assert.True(RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
+            Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             var user = server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
             Assert.Equal("uuid-handed-to-another-device", user.Uuid);
             Assert.True(user.Created);
@@ -194,7 +163,7 @@ public class BootTests : IDisposable
             Assert.False(Boot.isDoneLogin());
 
             Dialog.OnClickBtn(0);
-            Assert.True(RunUntil(() => Boot.isDoneLogin(), 10));
+            Assert.True(Scenes.RunUntil(() => Boot.isDoneLogin(), 10));
             Assert.Equal(user.Sid, Singleton<UserStatus>.GetInstance().sKey.sid);
         }
     }
@@ -206,7 +175,7 @@ public class BootTests : IDisposable
         Assert.False(Dialog.IsActiveDialog());
 
         Application.LoadLevel("Title");
-        Assert.True(RunUntil(() => Dialog.IsActiveDialog(), 5));
+        Assert.True(Scenes.RunUntil(() => Dialog.IsActiveDialog(), 5));
         Assert.Equal("メンテナンス", Dialog.title);
         Singleton<UserStatus>.GetInstance().sKey = new Ralnezo.CmnAccount.SessionKey();
         Engine.RunFrames(50);

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -30,7 +29,7 @@ public class HomeTests : IDisposable
         Singleton<MasterStatus>.Destroy();
         Engine.TimeStep = 0.02f;
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
-        onLoad = scene => { scenes.Add(scene); AddController(scene); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -41,44 +40,17 @@ public class HomeTests : IDisposable
         server.Dispose();
     }
 
-    // What each scene would hold: Boot pointed at the server stand-in, and the scene's controller.
-    void AddController(string scene)
-    {
-        if (scene == "Boot")
-        {
-            var go = new GameObject("Boot");
-            go.SetActive(false);
-            go.AddComponent<Boot>().IPAddrType = Boot.IPADDR.Local;
-            Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] = "127.0.0.1:" + server.Port;
-            go.SetActive(true);
-        }
-        else if (scene == "Title") new GameObject("TitleController").AddComponent<TitleController>();
-        else if (scene == "Home") new GameObject("HomeController").AddComponent<HomeController>();
-    }
-
     static UserStatus Status => Singleton<UserStatus>.GetInstance();
     static RequestManager Rm => MonoSingleton<RequestManager>.GetInstance();
     User Player => server.World.Users.BySid(Status.sKey.sid);
     int Pages { get { lock (served) return served.Count(s => s == "home_scene/index"); } }
-
-    static bool RunUntil(Func<bool> done, double seconds = 30)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done())
-        {
-            if (DateTime.UtcNow > end) return false;
-            Engine.RunFrame();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
 
     // Loads Home (through Boot and Title the first time) and runs until its request phase is over: every page served, nothing pending.
     void LoadHome()
     {
         int pages = Pages;
         Application.LoadLevel(scenes.Contains("Home") ? "Home" : "Boot");
-        Assert.True(RunUntil(() => Pages >= pages + HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's requests did not end: " + string.Join(",", scenes));
+        Assert.True(Scenes.RunUntil(() => Pages >= pages + HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's requests did not end: " + string.Join(",", scenes));
         Engine.RunFrames(5);
     }
 
@@ -152,7 +124,7 @@ public class HomeTests : IDisposable
 
         // Forced: the request stays marked from page 0 until the isApiFinish page, and nothing is asked after it.
         Rm.RequestHomeSceneData(0, true, true, true);
-        Assert.True(RunUntil(() => { Assert.True(Rm.GetIsRequesting() || Pages == pages + HomeApi.LastPage + 1); return !Rm.GetIsRequesting(); }));
+        Assert.True(Scenes.RunUntil(() => { Assert.True(Rm.GetIsRequesting() || Pages == pages + HomeApi.LastPage + 1); return !Rm.GetIsRequesting(); }));
         Engine.RunFrames(20);
         Assert.Equal(pages + HomeApi.LastPage + 1, Pages);
         // playerBasic came anew on page 0 only; bingo has no flag and no payload, so it stays; the flagged, empty campaign boost is cleared.
@@ -170,7 +142,7 @@ public class HomeTests : IDisposable
         server.World.Users.Login(Player.Uuid);      // the session ends: another device logged in
         int pages = Pages;
         Rm.RequestHomeSceneData(0, true, true, true);
-        Assert.True(RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
+        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
         Engine.RunFrames(20);
         Assert.Equal(pages + 1, Pages);
         Assert.Same(state, Status.playerState);
