@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,8 @@ public class BonusGetDialogCtrl : SystemCtrlObject
 	public void Setting(List<AssetData.Asset> itemList)
 	{
 		SearchBasicComponent();
-		for (int i = 0; transform.Find("ItemBase" + i) != null; i++)
+		// Up to the items, and past them the scene's own numbered objects (a placeholder scene has none of its own).
+		for (int i = 0; i < itemList.Count || transform.Cast<Transform>().Any(c => c.name == "ItemBase" + i); i++)
 		{
 			bool isUse = i < itemList.Count;
 			transform.Find("ItemBase" + i).gameObject.SetActive(isUse);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -43,7 +44,8 @@ public class JewelDialogCtrl : SystemCtrlObject
 		m_owner = owner;
 		listIdx = -1;
 		gameObject.SetActive(true);
-		for (int i = 0; AccessItem(i) != null; i++)
+		// Up to the items, and past them the scene's own numbered objects (a placeholder scene has none of its own).
+		for (int i = 0; i < itemList.Count || transform.Cast<Transform>().Any(c => c.name == "ItemBase" + i); i++)
 		{
 			bool isUse = i < itemList.Count;
 			AccessItem(i).gameObject.SetActive(isUse);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -71,7 +72,8 @@ public class SimpleDialogCtrl : MonoBehaviour
 			EventDelegate.Set(closeBtn.onClick, () => OnClickButton(CLOSE_BTN_IDX));
 		}
 		// Buttons beyond the list are hidden.
-		for (int i = 0; transform.Find(BTN_NAME + i) != null; i++)
+		// Up to the items, and past them the scene's own numbered objects (a placeholder scene has none of its own).
+		for (int i = 0; i < buttons.Count || transform.Cast<Transform>().Any(c => c.name == BTN_NAME + i); i++)
 		{
 			Transform btn = transform.Find(BTN_NAME + i);
 			bool isUse = i < buttons.Count;

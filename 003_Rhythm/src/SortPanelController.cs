@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -16,7 +17,8 @@ public class SortPanelController : MonoBehaviour
 	{
 		m_textList = textList;
 		m_callback = cb;
-		for (int i = 0; transform.Find("SortBtn" + i) != null; i++)
+		// Up to the items, and past them the scene's own numbered objects (a placeholder scene has none of its own).
+		for (int i = 0; i < textList.Count || transform.Cast<Transform>().Any(c => c.name == "SortBtn" + i); i++)
 		{
 			Transform btn = transform.Find("SortBtn" + i);
 			btn.gameObject.SetActive(i < textList.Count);

@@ -22,13 +22,19 @@ public static class Utility
 	/// </summary>
 	public static Transform FindChild(Transform root, string name)
 	{
+		// Not anywhere below: the direct child (a blank one where the scene is not written).
+		return FindBelow(root, name) ?? root.Find(name);
+	}
+
+	private static Transform FindBelow(Transform root, string name)
+	{
 		foreach (Transform child in root)
 		{
 			if (child.name == name)
 			{
 				return child;
 			}
-			Transform found = FindChild(child, name);
+			Transform found = FindBelow(child, name);
 			if (found != null)
 			{
 				return found;

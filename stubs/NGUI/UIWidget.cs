@@ -186,11 +186,12 @@ public class UIAtlas : MonoBehaviour
 {
 	public List<UISpriteData> spriteList = new List<UISpriteData>();
 
+	// No art: the atlas holds each sprite it is asked for as blank data.
 	public UISpriteData GetSprite(string name)
 	{
-		if (string.IsNullOrEmpty(name)) return null;
 		foreach (UISpriteData sd in spriteList) if (sd.name == name) return sd;
-		return null;
+		spriteList.Add(new UISpriteData { name = name ?? "" });
+		return spriteList[spriteList.Count - 1];
 	}
 }
 

@@ -130,16 +130,18 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // No art ships with the program: a typed load gives a blank placeholder of that type, an untyped one the missing asset (null);
+        // No art ships with the program: a load gives a blank placeholder of its type (a prefab where untyped);
         // a text asset put in the Resources folder beside the program (path + .bytes, .txt or .json) is read.
         internal static Object Blank(Type type, string path)
         {
             string n = path.Split('/').Last();
-            if (type == typeof(TextAsset))
+            if (type == typeof(TextAsset) || type == typeof(Object))
                 foreach (string file in new[] { ".bytes", ".txt", ".json" }.Select(ext => System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)))
                     if (System.IO.File.Exists(file)) return new TextAsset(System.IO.File.ReadAllText(file)) { name = n };
-            if (type == typeof(GameObject)) return new GameObject(n, false);
-            if (type == typeof(Object)) return null;
+            // A prefab is a blank placeholder (Placeholders.cs); so is an untyped load that is not a text asset.
+            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(n, false) { m_placeholder = true };
+            if (typeof(Component).IsAssignableFrom(type)) return Placeholders.Add(new GameObject(n, false) { m_placeholder = true }, type);
+            if (type.IsAbstract && type != typeof(Texture)) return null;
             var o = type == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(type, true);
             o.name = n;
             return o;

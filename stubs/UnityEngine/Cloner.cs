@@ -37,7 +37,7 @@ namespace UnityEngine
 
         static GameObject Build(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, m_active = src.m_active };
+            var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, m_active = src.m_active, m_placeholder = src.m_placeholder };
             map[src] = go;
             var t = go.transform;
             t.localPosition = src.transform.localPosition;

@@ -36,6 +36,8 @@ namespace UnityEngine
             RunCoroutines(false);
             foreach (var b in Behaviours()) if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Send(b, "LateUpdate", null, false);
             RunCoroutines(true);
+            foreach (var b in Behaviours()) if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Send(b, "OnGUI", null, false);
+            GUI.EndFrame();
             foreach (var d in s_destroy.Where(d => d.due <= Time.time).ToList()) { s_destroy.Remove(d); DestroyNow(d.obj); }
             if (s_pendingScene != null) DoLoadScene();
         }
@@ -60,7 +62,13 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Objects() => s_objects.Where(g => !g.m_destroyed).ToList();
         internal static IEnumerable<GameObject> Roots() => Objects().Where(g => g.transform.m_parent == null);
         static List<MonoBehaviour> Behaviours() => s_objects.SelectMany(g => g.m_components).OfType<MonoBehaviour>().ToList();
-        internal static void Register(GameObject go) => s_objects.Add(go);
+        internal static void Register(GameObject go) { s_objects.Add(go); go.m_registered = true; }
+
+        // A root object of the loaded scene, which is not written: a placeholder (Placeholders.cs).
+        public static GameObject Placeholder(string name) => new GameObject(name) { m_placeholder = true };
+        // Names of the objects that the host itself makes for a scene (its controllers): a lookup never makes a blank one,
+        // they are there in their own scene only.
+        public static readonly HashSet<string> HostObjectNames = new HashSet<string>();
 
         internal static Object[] AllObjects(Type type, bool includeInactive)
         {
@@ -77,7 +85,8 @@ namespace UnityEngine
         {
             c.m_gameObject = go;
             go.m_components.Add(c);
-            if (go.activeInHierarchy && c is MonoBehaviour b) Wake(b);
+            // Assets (a loaded prefab) do not wake; they are not in the scene.
+            if (go.activeInHierarchy && go.m_registered && c is MonoBehaviour b) Wake(b);
         }
 
         static void Wake(MonoBehaviour b)
@@ -85,6 +94,7 @@ namespace UnityEngine
             if (!b.m_awoken)
             {
                 b.m_awoken = true;
+                if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
                 Send(b, "Awake", null, false);
             }
             if (b.m_enabled && !b.m_onEnabled && !b.m_destroyed && b.m_gameObject.activeInHierarchy)

@@ -1,14 +1,33 @@
-// Stand-in for the Unity engine: immediate-mode GUI of the debug scenes (OnGUI is never called: nothing is drawn).
+// Stand-in for the Unity engine: immediate-mode GUI of the debug scenes. The engine calls OnGUI each frame; nothing is drawn,
+// but the texts of the last frame's labels and buttons are kept (Drawn), and a button whose label the host presses (Press)
+// answers true once, as a click would.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
     {
+        static readonly List<string> s_drawing = new List<string>();
+        static string s_pressed;
+
         public static GUISkin skin { get; set; } = new GUISkin();
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        // The labels and buttons of the last OnGUI pass, as "label: text" and "button: text".
+        public static IReadOnlyList<string> Drawn { get; private set; } = new string[0];
+        public static string Pressed => s_pressed;
+        public static void Press(string label) => s_pressed = label;
+        internal static void EndFrame() { Drawn = s_drawing.ToArray(); s_drawing.Clear(); }
+
+        public static bool Button(Rect position, string text) => Button(position, text, null);
+        public static bool Button(Rect position, string text, GUIStyle style)
+        {
+            s_drawing.Add("button: " + text);
+            if (s_pressed != text) return false;
+            s_pressed = null;
+            return true;
+        }
+        public static void Label(Rect position, string text) => Label(position, text, null);
+        public static void Label(Rect position, string text, GUIStyle style) => s_drawing.Add("label: " + text);
         public static string TextField(Rect position, string text, GUIStyle style) => text;
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => value;
     }

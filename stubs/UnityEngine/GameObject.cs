@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_active = true;
+        internal bool m_placeholder, m_registered;
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -56,12 +57,18 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c));
+        // On a placeholder object a component that is not there is added blank (Placeholders.cs).
+        public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c))
+            ?? (m_placeholder && !m_destroyed ? Placeholders.Add(this, type) : null);
         public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var found = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return found == null && m_placeholder && !m_destroyed ? (T)(object)Placeholders.Add(this, typeof(T)) : found;
+        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -109,7 +116,11 @@ namespace UnityEngine
                 var t = rest.Length == 0 ? g.transform : g.transform.Find(rest);
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            return null;
+            // In an unwritten scene a name that no object has is a blank root object (Placeholders.cs).
+            string first = path[name.StartsWith("/") ? 1 : 0];
+            if (Application.loadedLevelName.Length == 0 || Engine.HostObjectNames.Contains(first) || Engine.Objects().Any(g => g.name == first)) return null;
+            var root = Engine.Placeholder(first);
+            return rest.Length == 0 ? root : root.transform.Find(rest).gameObject;
         }
     }
 

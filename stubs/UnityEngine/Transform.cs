@@ -73,7 +73,8 @@ namespace UnityEngine
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
-                t = t.m_children.FirstOrDefault(c => c.name == part);
+                // On a placeholder object a missing child is made blank (Placeholders.cs).
+                t = t.m_children.FirstOrDefault(c => c.name == part) ?? (t.gameObject.m_placeholder ? Placeholders.Child(t, part).transform : null);
                 if (t == null) return null;
             }
             return t;

@@ -1,23 +1,15 @@
-// What the tests share to play Unity's part: a scene's objects as the scene would hold them, and frames until a condition.
+// What the tests share to play Unity's part: the host's own scene wiring (host/SceneHost.cs: each scene's controller on a
+// blank placeholder object, as the host adds it), and frames until a condition.
 using System;
 using System.Threading;
 using UnityEngine;
 
 static class Scenes
 {
-    // Boot's scene: Boot pointed at the server stand-in through its Local entry; Title's and Home's: their controller.
     public static void AddController(string scene, int port)
     {
-        if (scene == "Boot")
-        {
-            var go = new GameObject("Boot");
-            go.SetActive(false);
-            go.AddComponent<Boot>().IPAddrType = Boot.IPADDR.Local;
-            Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] = "127.0.0.1:" + port;
-            go.SetActive(true);
-        }
-        else if (scene == "Title") new GameObject("TitleController").AddComponent<TitleController>();
-        else if (scene == "Home") new GameObject("HomeController").AddComponent<HomeController>();
+        SceneHost.Setup(port);
+        SceneHost.AddControllers(scene);
     }
 
     public static bool RunUntil(Func<bool> done, double seconds = 30)

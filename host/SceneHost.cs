@@ -1,0 +1,172 @@
+// Plays Unity's part for each scene, for the host program and the tests alike: the first scene (PreBoot, with what its
+// scene wires), each loaded scene's controller on a blank placeholder object (scenes are not written:
+// stubs/UnityEngine/Placeholders.cs), a user's taps, and what would be drawn, as text.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class SceneHost
+{
+    // Scenes whose controller is not named "<Scene>Controller" (../shared/notes/jobs.md, section 1).
+    static readonly Dictionary<string, string[]> Controllers = new Dictionary<string, string[]>
+    {
+        ["Boot"] = new[] { "Boot" },
+        ["TutorialSkip"] = new[] { "TutorialSkip" },
+        ["SelRhythm"] = new[] { "Rhythm.SelMusicalManager", "Rhythm.SelRhythmMusicalController" },
+        ["TapGame"] = new[] { "Rhythm.TapGameController" },
+        ["Rhythm"] = new[] { "Rhythm.RhythmController" },
+        ["RhythmTest"] = new[] { "Rhythm.RhythmTestController" },
+        ["EtcMenu"] = new[] { "EtcMenuMainController" },
+        ["EventReward"] = new[] { "EventRewardMainController" },
+        ["PresentBox"] = new[] { "PresentBoxSceneController" },
+        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
+        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
+        ["CardTest"] = new[] { "CardTest" },
+        ["StorySceneTest"] = new[] { "StorySceneTest" },
+        ["AssetbundleTest"] = new[] { "AssetbundleTest" },
+        ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+    };
+
+    // A tap waits until its scene has stayed ready for this many frames.
+    const int SettleFrames = 20;
+
+    static readonly Assembly s_game = Assembly.Load("Game");
+    static string s_server;
+
+    static Type GameType(string name) => s_game.GetType(name);
+
+    // Points the game at the server stand-in on this machine, and names the objects that only the host makes: the
+    // scenes' controllers, "<Scene>Controller" or those above.
+    public static void Setup(int port)
+    {
+        s_server = "127.0.0.1:" + port;
+        LocalSlot();
+        foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
+            Engine.HostObjectNames.Add(t.Name);
+        foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
+    }
+
+    // The first scene: PreBoot with the permission helper (and the deny dialog, where built) in its serialized fields.
+    public static void BuildPreBootScene()
+    {
+        Console.WriteLine("[host] scene loaded: PreBoot");
+        var go = new GameObject("PreBoot");
+        go.SetActive(false);
+        var preBoot = Add(go, "PreBoot");
+        Wire(preBoot, "_permissionHelper", Add(go, "PermissionHelperPlugin"));
+        var dialog = new GameObject("PermissionDenyDialog");
+        dialog.transform.SetParent(go.transform, false);
+        Wire(preBoot, "_permissionDenyDialogCtrl", Add(dialog, "CommonDialogCtrl"));
+        go.SetActive(true);
+    }
+
+    public static void AddControllers(string scene)
+    {
+        // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
+        foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
+        {
+            if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
+            var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
+            go.SetActive(false);
+            var c = Add(go, name);
+            if (name == "Boot") PointBootAtServer(c);
+            go.SetActive(true);
+        }
+    }
+
+    // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
+    static object LocalSlot()
+    {
+        var type = GameType("Boot");
+        var local = Enum.Parse(type.GetNestedType("IPADDR"), "Local");
+        ((string[])type.GetField("ip_addr_tbl").GetValue(null))[(int)local] = s_server;
+        return local;
+    }
+    static void PointBootAtServer(Component boot) => boot.GetType().GetField("IPAddrType").SetValue(boot, LocalSlot());
+
+    static Component Add(GameObject go, string typeName)
+    {
+        var type = GameType(typeName);
+        if (type == null) Console.WriteLine($"[host] {typeName} is not in the build: not added");
+        return type == null ? null : go.AddComponent(type);
+    }
+
+    static void Wire(Component target, string field, Component value)
+    {
+        if (target != null && value != null)
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    public static bool Ready(string scene)
+    {
+        if (Application.loadedLevelName != scene) return false;
+        var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
+        if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
+        var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));
+        return rm == null || !(bool)rm.GetType().GetMethod("GetIsRequesting", new[] { typeof(bool) }).Invoke(rm, new object[] { false });
+    }
+
+    // Runs frames while going() until the scene (null: whatever scene is loaded) has stayed ready for a while, or the seconds pass.
+    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue)
+    {
+        var end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 1e6));
+        for (int n = 0; n < SettleFrames; n = Ready(scene ?? Application.loadedLevelName) ? n + 1 : 0)
+        {
+            if (!going() || DateTime.UtcNow > end) return false;
+            frame();
+        }
+        return true;
+    }
+
+    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
+    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
+    public static string Tap(string spec)
+    {
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        if (what.StartsWith("GUI="))
+        {
+            GUI.Press(what.Substring(4));
+            for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
+            return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
+        }
+        int eq = what.IndexOf('=');
+        if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
+        int dot = what.LastIndexOf('.');
+        if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
+        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1);
+        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        if (type == null) return $"tap {spec}: no type {typeName} in the game";
+        var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
+            .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+        if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        if (target == null) return $"tap {spec}: the scene has no active {typeName}";
+        var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+        try { method.Invoke(target, values); }
+        catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        return null;
+    }
+
+    static object Parse(string value, Type type) =>
+        type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+
+    // The renderer's stand-in, in text: each active label's path and text, each active sprite's and texture's name, the OnGUI texts.
+    public static IEnumerable<string> Screen()
+    {
+        foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType(typeof(UIWidget)))
+        {
+            if (!w.enabled) continue;
+            string shown = w is UILabel l ? (l.text.Length == 0 ? null : "label \"" + l.text.Replace("\n", "\\n") + "\"")
+                : w is UISprite s ? (string.IsNullOrEmpty(s.spriteName) ? null : "sprite " + s.spriteName)
+                : w is UITexture t ? (t.mainTexture == null || t.mainTexture.name.Length == 0 ? null : "texture " + t.mainTexture.name) : null;
+            if (shown != null) yield return $"{PathOf(w.transform)}: {shown}";
+        }
+        foreach (var drawn in GUI.Drawn) yield return "gui " + drawn;
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+}

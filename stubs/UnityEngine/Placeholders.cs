@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine: the content of an unwritten scene. Scenes are not written, so, as with missing art,
+// the engine answers the code's lookups into a scene with blank placeholder objects:
+// - Every scene loaded by name is unwritten. The objects that the host creates for it (Engine.Placeholder), and every
+//   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
+// - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
+//   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
+//   abstract), whose own Awake/Start then run as usual.
+// - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
+//   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
+// - When a component wakes on a placeholder object, each serialized reference that is still null (public or
+//   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
+//   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
+//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
+// - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
+// - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    static class Placeholders
+    {
+        static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();
+
+        // A component type that can be added for type: itself, or the nearest concrete component type deriving from or implementing it.
+        internal static Type Concrete(Type type)
+        {
+            if (!type.IsAbstract && !type.IsInterface) return typeof(Component).IsAssignableFrom(type) ? type : null;
+            if (s_concrete.TryGetValue(type, out var found)) return found;
+            found = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types)
+                .Where(t => typeof(Component).IsAssignableFrom(t) && type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                .OrderBy(t => Distance(t, type)).ThenBy(t => t.FullName, StringComparer.Ordinal).FirstOrDefault();
+            return s_concrete[type] = found;
+        }
+        static IEnumerable<Type> Types(Assembly a)
+        {
+            try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+        static int Distance(Type t, Type baseType)
+        {
+            int d = 0;
+            for (; t != null && t != baseType; t = t.BaseType) d++;
+            return d;
+        }
+
+        // A blank child of parent, named name; a placeholder like its parent.
+        internal static GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name) { m_placeholder = true };
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        internal static Component Add(GameObject go, Type type)
+        {
+            var concrete = Concrete(type);
+            return concrete == null ? null : go.AddComponent(concrete);
+        }
+
+        // The game's own types are those of the assembly that loads the stand-ins.
+        static bool GameOwn(Type t) => t.Assembly.GetName().Name == "Game";
+
+        static bool IsBase(Type t) => t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(object);
+
+        // Fills the null serialized references of a component waking on a placeholder object.
+        internal static void Fill(Component c)
+        {
+            for (var t = c.GetType(); !IsBase(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (f.GetValue(c) != null) continue;
+                    var ft = f.FieldType;
+                    object value = null;
+                    if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (typeof(Object).IsAssignableFrom(ft)) value = Blank(c, f.Name, ft);
+                    if (value != null) f.SetValue(c, value);
+                }
+        }
+
+        static object Blank(Component owner, string name, Type type)
+        {
+            if (type == typeof(GameObject)) return Child(owner.transform, name);
+            if (type == typeof(Transform)) return Child(owner.transform, name).transform;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
+                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
+                return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
+            }
+            return Resources.Blank(type, "");
+        }
+    }
+}
