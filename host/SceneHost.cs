@@ -15,7 +15,7 @@ public static class SceneHost
         ["Boot"] = new[] { "Boot" },
         ["TutorialSkip"] = new[] { "TutorialSkip" },
         ["SelRhythm"] = new[] { "Rhythm.SelMusicalManager", "Rhythm.SelRhythmMusicalController" },
-        ["TapGame"] = new[] { "Rhythm.TapGameController" },
+        ["TapGame"] = new[] { "Rhythm.RhythmController", "Rhythm.TapGameController" },
         ["Rhythm"] = new[] { "Rhythm.RhythmController" },
         ["RhythmTest"] = new[] { "Rhythm.RhythmTestController" },
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
@@ -65,15 +65,19 @@ public static class SceneHost
     public static void AddControllers(string scene)
     {
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
+        // Those objects sit in one blank root, as a scene's objects sit in its UI root (the code reaches its siblings through transform.parent),
+        // and wake together once all are there, so that a controller's field of another's type finds that one.
+        var root = Engine.Placeholder(scene);
+        root.SetActive(false);
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
             var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
-            go.SetActive(false);
+            go.transform.SetParent(root.transform, false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
-            go.SetActive(true);
         }
+        root.SetActive(true);
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -122,10 +126,14 @@ public static class SceneHost
     }
 
     // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
+    // Scene:Type.Method@Button presses the button object of that name (below the Type's object; a game button where it is blank),
+    // whose click runs the method, for a method that asks which button was pressed (UIButton.current).
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
-        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
+        int at = what.IndexOf('@');
+        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
@@ -146,8 +154,18 @@ public static class SceneHost
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
         if (target == null) return $"tap {spec}: the scene has no active {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
-        try { method.Invoke(target, values); }
-        catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        EventDelegate.Callback call = () =>
+        {
+            try { method.Invoke(target, values); }
+            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        };
+        if (button == null) { call(); return null; }
+        var go = ((Component)target).transform.Find(button)?.gameObject;
+        if (go == null) return $"tap {spec}: {typeName} has no button {button}";
+        var press = go.GetComponents<UIButton>().FirstOrDefault() ?? (UIButton)go.AddComponent(GameType("UIButtonCustom"));
+        var wired = EventDelegate.Add(press.onClick, call);
+        press.OnClick();
+        press.onClick.Remove(wired);
         return null;
     }
 

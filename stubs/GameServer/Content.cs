@@ -37,10 +37,16 @@ namespace GameServer
         public static int LovelyStory(int chara) => 3000 + chara;
         public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5;
 
-        // Musicals: groups with two difficulties each; perform id = group * 10 + difficulty.
-        public static readonly string[] Musicals = { "", "Overture", "Daybreak", "Curtain Call" };
-        public static IEnumerable<int> MusicalGroups => Enumerable.Range(1, Musicals.Length - 1);
-        public static int Perform(int group, int difficulty) => group * 10 + difficulty;
+        // Musicals: groups (ids from 1001, as the client's CPK names carry them), each in two ranks (EASY, NORMAL) of four parts
+        // (segments FULL, PART_A..C); perform id = group * 100 + rank * 10 + segment. Each group has a sound and a note CPK.
+        public static readonly string[] Musicals = { "Overture", "Daybreak", "Curtain Call" };
+        public const int FirstGroup = 1001;
+        public static IEnumerable<int> MusicalGroups => Enumerable.Range(FirstGroup, Musicals.Length);
+        public static string MusicalName(int group) => Musicals[group - FirstGroup];
+        public static readonly int[] MusicalRanks = { 1, 2 }, MusicalSegments = { 1, 2, 3, 4 };
+        public static int Perform(int group, int rank, int segment) => group * 100 + rank * 10 + segment;
+        public static string SoundCpk(int group) => "RhythmDL_sound_" + group;
+        public static string NoteCpk(int group) => "RhythmDL_note_" + group;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
         public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
@@ -72,15 +78,15 @@ namespace GameServer
         public static readonly (int type, int id, int num)[] LoginRewards =
             { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, RareCard(2), 1) };
 
-        // Downloadable files: the CPK files of every stage and the asset bundles the tables name.
+        // Downloadable files: the CPK files of every stage (stage 0: the musical screen downloads its own) and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
-            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.Select(g => ("musical_" + g.ToString("00"), 2)));
+            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g), 0), (NoteCpk(g), 0) }));
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)
             .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
-            .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
+            .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
             .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Append(EventStory).Select(s => "story_" + s))
             .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01" });

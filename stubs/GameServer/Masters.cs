@@ -77,9 +77,9 @@ namespace GameServer
 
         public Masters(string contents)
         {
-            // Blank placeholder files for every CPK and asset bundle the tables name; a CPK's sum is the byte sum of its file.
+            // Blank placeholder files for every CPK and asset bundle the tables name (a musical's CPKs hold its sound and chart); a CPK's sum is the byte sum of its file.
             var sums = new Dictionary<string, long>();
-            foreach (var (name, stage) in Cpks) sums[name] = Placeholder(contents, "cpk/Android/" + name + ".cpk");
+            foreach (var (name, stage) in Cpks) sums[name] = Placeholder(contents, "cpk/Android/" + name + ".cpk", MusicalApi.Cpk(name));
             foreach (var name in Bundles) Placeholder(contents, "AssetBundles/Android/" + name + ".unity3d");
             var levels = Enumerable.Range(1, LevelCap);
 
@@ -121,24 +121,18 @@ namespace GameServer
             Add(M.BACKSTAGE_PRESENT_MST, Gifts.Select(g => new MasterData.BackstagePresentMst { backstage_present_mst_id = g.id, name = g.name, image = "present_" + g.id,
                 flavor_text = g.name, price = g.price, lovely = g.lovely, priority = g.id, sale_flg = true }));
             Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = CardMax, friend_limit = FriendMax(LevelCap),
-                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = 10, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
+                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = MusicalApi.HealJewel, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
                 add_card_having_price = 10, add_card_having_num = 5 } });
             Add(M.USER_DATA_LV, levels.Select(l => new MasterData.UserDataLv { lv = l, exp = LevelExp(l), stamina_max = StaminaMax(l), friend_max = FriendMax(l), card_max = CardMax,
                 spectator_max = 10, emotional_max = 1000 }));
-            Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MasterData.PerformMst { perform_publicly_mst_id = Perform(g, d), type = 1,
-                perform_publicly_musical_group_mst_id = g, title = Musicals[g], unityasset = "jacket_" + g.ToString("00"), flavor_text = Musicals[g], rank = d, segment = 1,
-                level = 3 * d + g, attribute = g % 3 + 1, cost = 10 * d, bad_damage_value = 5, boo_damage_value = 10, note_max = 100 * d, story_type_1 = 1,
-                story_mst_id_1 = MainStories[g - 1], performance_border_s = 10000 * d, performance_border_c = 2000 * d, retry_used_jewel_num = 5 })));
+            Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => MusicalRanks.SelectMany(r => MusicalSegments.Select(sg => MusicalApi.Mst(g, r, sg)))));
             Add(M.PERFORM_SYSTEM, new[] { new MasterData.PerformSystem { id = 1, other_friend_actor_max = 10, same_attribute_num = 3, search_between_level = 5,
                 appear_friend_gacha_point = 10, appear_other_gacha_point = 5, appear_used_gacha_point = 5, appear_used_reward_count_max = 3, default_mc_voice_id = 1 } });
-            Add(M.PERFORM_MUSICAL_GROUP, MusicalGroups.Select(g => new MasterData.PerformMusicalGroup { group_mst_id = g, name = Musicals[g], rome_name = Musicals[g],
-                writer = "writer", composer = "composer", series_mst_id = Series(g), sound_cpk = "musical_" + g.ToString("00"), note_cpk = "musical_" + g.ToString("00"),
-                flavor_text = Musicals[g], commentary_text = Musicals[g], vocalist = Cast[g], index_priority = g, jacket_image = "jacket_" + g.ToString("00"), bg_image = "jacket_" + g.ToString("00") }));
+            Add(M.PERFORM_MUSICAL_GROUP, MusicalGroups.Select(MusicalApi.Group));
             Add(M.PERFORM_DRESS_BONUS, Enumerable.Range(1, 7).Select(n => new MasterData.PerformDressBonus { num = n, bonus = 5 * n }));
-            Add(M.PERFORM_PUBLICLY_MC_CARD, MusicalGroups.Select(g => new MasterData.PerformPubliclyMcCard { sound_cpk = "musical_" + g.ToString("00"), card_mst_id = RareCard(g), mc_voice_id = g }));
-            Add(M.PERFORM_TENSION, Enumerable.Range(1, 3).Select(i => new MasterData.PerformTensionBonus { perform_publicly_tension_bonus_mst_id = i, effect_text = "Tension x" + (i + 1),
-                effect_type = i, effect_value = 100 * (i + 1), cost = i, image_name = "tension_" + i }));
-            Add(M.PERFORM_PUBLICLY_COMBO_REWARD_BOOST, new[] { new MasterData.PerformPubliclyComboRewardBoost { id = 1, group_id = 1, perform_publicly_group_mst_id = 1,
+            Add(M.PERFORM_PUBLICLY_MC_CARD, MusicalGroups.Select(g => new MasterData.PerformPubliclyMcCard { sound_cpk = SoundCpk(g), card_mst_id = RareCard(g - 1000), mc_voice_id = g - 1000 }));
+            Add(M.PERFORM_TENSION, Enumerable.Range(1, 3).Select(MusicalApi.Tension));
+            Add(M.PERFORM_PUBLICLY_COMBO_REWARD_BOOST, new[] { new MasterData.PerformPubliclyComboRewardBoost { id = 1, group_id = 1, perform_publicly_group_mst_id = FirstGroup,
                 asset_id = JewelFree, asset_type = AssetItem, up_combo_flg = 1 } });
             Add(M.PERFORM_PUBLICLY_COMBO_REWARD_RATE, new[] { new MasterData.PerformPubliclyComboRewardRate { id = 1, card_id = RareCard(1), combo_reward_boost_id = 1, rate = 1.5f } });
             Add(M.STORY_NEWBIE, CastIds.Select(c => Story(new MasterData.StoryNewbie { character_mst_id = c }, NewbieStory(c), "Debut of " + Cast[c])));
@@ -190,8 +184,7 @@ namespace GameServer
             Add(M.COMMON_SD_COMMERCIAL_SCRIPT_MST, new[] { 1, 2 }.Select(i => new MasterData.CommonSdCommercialScriptMst { id = i, sd_commercial_schedule_id = 1, index = i, text = "Line " + i }));
             Add(M.COMMON_SOCIAL_CONNECTOR_TEXT_MST, new[] { new MasterData.SnsCommentMst { id = 1, scene_id = 1, common_text = "Playing now", ios_text = "", android_text = "" } });
             Add(M.HOME_FRAME_MST, new[] { 1, 2 }.Select(f => new MasterData.HomeFrameMst { id = f, type = f, name = "Frame " + f, unityasset = FrameAsset(f), flavor_text = "Frame " + f }));
-            Add(M.TAPGAME_MST, new[] { new MasterData.TapGameMst { id = 1, ap_magni = 1, expectation_magni = 1, score_magni = 1, exp_magni = 1, love_leader_magni = 1,
-                love_customer_magni = 1, gacha_magni = 1, event_pt_magni = 1, event_ticket_magni = 1, combo_1_rate = 30, combo_2_rate = 20, combo_3_rate = 10, solo_rate = 5 } });
+            Add(M.TAPGAME_MST, new[] { MusicalApi.TapGame });
 
             // The version master lists every table with the revision of its content; its own row (id 1) carries the revision of them all.
             int all = Hash(string.Join(",", Tables.Select(t => t.Key + ":" + t.Value.Revision)));
@@ -207,11 +200,11 @@ namespace GameServer
             return s;
         }
 
-        static long Placeholder(string root, string rel)
+        static long Placeholder(string root, string rel, byte[] content = null)
         {
             string path = Path.Combine(root, rel);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            if (!File.Exists(path)) File.WriteAllBytes(path, Array.Empty<byte>());
+            if (content != null || !File.Exists(path)) File.WriteAllBytes(path, content ?? Array.Empty<byte>());
             return File.ReadAllBytes(path).Sum(b => (long)b);
         }
     }

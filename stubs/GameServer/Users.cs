@@ -100,6 +100,8 @@ namespace GameServer
             return u;
         }
 
+        public IEnumerable<User> All => byUuid.Values;
+
         public User BySid(string sid) => sid != null && bySid.TryGetValue(sid, out var u) ? u : null;
 
         void NewSession(User u)

@@ -91,17 +91,20 @@ namespace UnityEngine
 
         static void Wake(MonoBehaviour b)
         {
-            if (!b.m_awoken)
-            {
-                b.m_awoken = true;
-                if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
-                Send(b, "Awake", null, false);
-            }
+            Awaken(b);
             if (b.m_enabled && !b.m_onEnabled && !b.m_destroyed && b.m_gameObject.activeInHierarchy)
             {
                 b.m_onEnabled = true;
                 Send(b, "OnEnable", null, false);
             }
+        }
+
+        internal static void Awaken(MonoBehaviour b)
+        {
+            if (b.m_awoken) return;
+            b.m_awoken = true;
+            if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
+            Send(b, "Awake", null, false);
         }
 
         static void Sleep(MonoBehaviour b)

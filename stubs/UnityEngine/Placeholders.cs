@@ -4,7 +4,8 @@
 //   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
-//   abstract), whose own Awake/Start then run as usual.
+//   abstract), whose own Awake/Start then run as usual (Awake at once, even on an inactive object: it stands for a component
+//   that the scene held since it loaded).
 // - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
 //   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
 // - When a component wakes on a placeholder object, each serialized reference that is still null (public or
@@ -54,10 +55,13 @@ namespace UnityEngine
             return go;
         }
 
-        internal static Component Add(GameObject go, Type type)
+        // A blank component stands for one the scene held since it loaded, so it has woken even where its object is now inactive.
+        internal static Component Add(GameObject go, Type type, bool wake = true)
         {
             var concrete = Concrete(type);
-            return concrete == null ? null : go.AddComponent(concrete);
+            var c = concrete == null ? null : go.AddComponent(concrete);
+            if (wake && c is MonoBehaviour b && go.m_registered) Engine.Awaken(b);
+            return c;
         }
 
         // The game's own types are those of the assembly that loads the stand-ins.
@@ -65,9 +69,11 @@ namespace UnityEngine
 
         static bool IsBase(Type t) => t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(object);
 
-        // Fills the null serialized references of a component waking on a placeholder object.
+        // Fills the null serialized references of a component waking on a placeholder object. The blank components it makes
+        // wake once all the fields are filled, as a scene's objects are all there before any wakes.
         internal static void Fill(Component c)
         {
+            var made = new List<GameObject>();
             for (var t = c.GetType(); !IsBase(t); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -77,20 +83,27 @@ namespace UnityEngine
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-                    else if (typeof(Object).IsAssignableFrom(ft)) value = Blank(c, f.Name, ft);
+                    else if (typeof(Object).IsAssignableFrom(ft)) value = Blank(c, f.Name, ft, made);
                     if (value != null) f.SetValue(c, value);
                 }
+            bool[] was = made.Select(go => go.activeInHierarchy).ToArray();
+            foreach (var go in made) go.m_active = true;
+            for (int i = 0; i < made.Count; i++) Engine.ActiveChanged(made[i], was[i]);
         }
 
-        static object Blank(Component owner, string name, Type type)
+        static object Blank(Component owner, string name, Type type, List<GameObject> made)
         {
             if (type == typeof(GameObject)) return Child(owner.transform, name);
             if (type == typeof(Transform)) return Child(owner.transform, name).transform;
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
-                return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
+                if (Concrete(type) == null) return null;
+                if (GameOwn(type) && Engine.AllObjects(type, true).FirstOrDefault() is Object found) return found;
+                var go = Child(owner.transform, GameOwn(type) ? type.Name : name);
+                go.SetActive(false);
+                made.Add(go);
+                return Add(go, type, false);
             }
             return Resources.Blank(type, "");
         }
