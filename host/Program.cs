@@ -1,11 +1,14 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
-//        [--tap Scene:Type.Method[=arg]]... [--tap Scene:GUI=Label]... [--screen]
+//        [--tap Scene:[Path/]Type.Method[=arg][@Button]]... [--tap Scene:GUI=Label|TOUCH|TOUCH*]... [--reload Scene] [--screen]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
-// public method on the scene's active object of that Type, as the button wired to it would on a touch (GUI=Label presses
-// the OnGUI button with that label). --screen prints what would be drawn, after each tap and at the end.
+// public method on the scene's active object of that Type, as the button wired to it would on a touch (Path/: the one whose
+// object path ends with Path; @Button: pressing the button object of that name, for a method that asks which button was
+// pressed; GUI=Label presses the OnGUI button with that label; TOUCH touches the screen anywhere, TOUCH* once a second while the
+// scene stays). --reload Scene, after a tap that loads its own scene
+// anew, waits for that load. --screen prints what would be drawn, after each tap and at the end.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;
@@ -32,6 +35,7 @@ static class Program
                 case "--step": Engine.TimeStep = float.Parse(args[++i]); break;
                 case "--scene": first = args[++i]; break;
                 case "--tap": taps.Add(args[++i]); break;
+                case "--reload": taps.Add(">" + args[++i]); break;
                 case "--screen": screen = true; break;
                 default: port = args[i]; break;
             }
@@ -39,8 +43,10 @@ static class Program
         SceneHost.Setup(int.Parse(port));
 
         string reached = null;
+        int loads = 0, loadsAtTap = 0;
         Engine.SceneLoaded += scene =>
         {
+            loads++;
             Console.WriteLine($"[host] scene loaded: {scene} (frame {Time.frameCount}, {Time.realtimeSinceStartup:F1}s)");
             SceneHost.AddControllers(scene);
             if (scene == until) reached = scene;
@@ -53,10 +59,20 @@ static class Program
         string failed = null;
         foreach (string tap in taps)
         {
+            // --reload Scene: the last tap loads its scene anew; wait for that load.
+            if (tap.StartsWith(">"))
+            {
+                while (loads == loadsAtTap && going()) frame();
+                if (!SceneHost.RunUntilReady(tap.Substring(1), going, frame)) { failed = $"reload {tap.Substring(1)}: not reached"; break; }
+                continue;
+            }
             string scene = tap.Split(':')[0];
+            loadsAtTap = loads;
             if (!SceneHost.RunUntilReady(scene, going, frame)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
             Console.WriteLine("[host] tap " + tap);
-            if ((failed = SceneHost.Tap(tap)) != null) break;
+            // A tap whose object is not shown yet (the scene still changing) waits for it while the run goes on.
+            while ((failed = SceneHost.Tap(tap, frame)) != null && failed.Contains(SceneHost.NotActive) && SceneHost.RunUntilReady(scene, going, frame)) { }
+            if (failed != null) break;
             if (!screen) continue;
             SceneHost.RunUntilReady(null, () => going() && clock.Elapsed.TotalSeconds < seconds, frame, 10);
             PrintScreen("after " + tap);

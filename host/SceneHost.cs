@@ -65,9 +65,9 @@ public static class SceneHost
     public static void AddControllers(string scene)
     {
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
-        // Those objects sit in one blank root, as a scene's objects sit in its UI root (the code reaches its siblings through transform.parent),
-        // and wake together once all are there, so that a controller's field of another's type finds that one.
-        var root = Engine.Placeholder(scene);
+        // Those objects sit in the scene's blank root, and wake together once all are there, so that a controller's field of
+        // another's type finds that one.
+        var root = Engine.SceneRoot;
         root.SetActive(false);
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
@@ -125,15 +125,31 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
+    public const string NotActive = "the scene has no active";
+
+    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would
+    // (Scene:Path/Type.Method: the one whose object path, as --screen prints it, ends with Path);
     // Scene:Type.Method@Button presses the button object of that name (below the Type's object; a game button where it is blank),
     // whose click runs the method, for a method that asks which button was pressed (UIButton.current).
-    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
-    public static string Tap(string spec)
+    // Scene:GUI=Label presses the OnGUI button with that label; Scene:TOUCH touches the screen (Input's primary button goes
+    // down for a frame), Scene:TOUCH* once a second while the scene stays (up to a minute). Returns why it could not, or null.
+    public static string Tap(string spec, Action frame = null)
     {
+        frame ??= Engine.RunFrame;
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
         int at = what.IndexOf('@');
         if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
+        if (what == "TOUCH" || what == "TOUCH*")
+        {
+            // TOUCH*: once a second while the scene stays (tapping through screens that wait for a touch).
+            for (int i = 0; i < (what == "TOUCH" ? 1 : 60) && Application.loadedLevelName == spec.Split(':')[0]; i++)
+            {
+                Input.Touch();
+                frame();
+                for (float end = Time.time + 1f; what != "TOUCH" && Time.time < end;) frame();
+            }
+            return null;
+        }
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
@@ -144,15 +160,17 @@ public static class SceneHost
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
-        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1);
+        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
+        int slash = typeName.LastIndexOf('/');
+        if (slash >= 0) { path = typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
         var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
-        if (target == null) return $"tap {spec}: the scene has no active {typeName}";
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith("/" + path));
+        if (target == null) return $"tap {spec}: {NotActive} {typeName}" + (path == null ? "" : " at " + path);
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
         EventDelegate.Callback call = () =>
         {
@@ -162,7 +180,7 @@ public static class SceneHost
         if (button == null) { call(); return null; }
         var go = ((Component)target).transform.Find(button)?.gameObject;
         if (go == null) return $"tap {spec}: {typeName} has no button {button}";
-        var press = go.GetComponents<UIButton>().FirstOrDefault() ?? (UIButton)go.AddComponent(GameType("UIButtonCustom"));
+        var press = go.GetComponents(typeof(UIButton)).OfType<UIButton>().FirstOrDefault() ?? (UIButton)go.AddComponent(GameType("UIButtonCustom"));
         var wired = EventDelegate.Add(press.onClick, call);
         press.OnClick();
         press.onClick.Remove(wired);

@@ -88,11 +88,11 @@ namespace GameServer
             Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
             {
                 card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
-                rarity = Rarity(c), awake = Awakened(c) ? 2 : 1, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
+                rarity = Rarity(c), awake = Awakened(c) ? 1 : 0, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
                 dress_group_mst_id = CardChara(c), series_mst_id = Series(CardChara(c)), def_toughness = Toughness(c, 1), def_performance = Performance(c, 1),
                 max_toughness = Toughness(c, MaxLevel(c)), max_performance = Performance(c, MaxLevel(c)), price_point = SellPrice(c), merg_exp = 100 * Rarity(c),
                 max_level = MaxLevel(c), max_kizuna = 100, grow_type = 1, awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
-                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : 0, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
+                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : c, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
                 combine_group_mst_id = 1, combine_index = CardKind(c), card_type = Awakened(c) ? 4 : 0, deck_image = "card_m_" + c, copyright_group_mst_id = 1,
                 skill_voice_id = CardChara(c), stock_flg = true, album_disp_flg = true,
             }));

@@ -278,7 +278,11 @@ namespace GameServer
             if (tap) res.TapScore = Math.Max(res.TapScore, score);
             else { res.HighScore = Math.Max(res.HighScore, score); res.MaxCombo = Math.Max(res.MaxCombo, combo); res.Best = (Rank)Math.Max((int)res.Best, (int)rank); }
             res.Combo = (MusicalData.ComboStatus)Math.Max((int)res.Combo, c.Int("combo_status"));
-            foreach (var x in reached) c.U.Gain(x.type == AssetData.TYPE.MONEY ? AssetMoney : (int)x.type, x.mstId, x.num, now);
+            // A card beyond the player's card limit goes to the present box (the client then says so).
+            bool overflow = false;
+            foreach (var x in reached)
+                if (x.type == AssetData.TYPE.CARD && c.U.Cards.Count + x.num > CardMax) { overflow = true; PresentApi.Send(c.U, AssetCard, x.mstId, x.num, MusicalName(GroupOf(id))); }
+                else c.U.Gain(x.type == AssetData.TYPE.MONEY ? AssetMoney : (int)x.type, x.mstId, x.num, now);
             int exp = Exp(id), love = new[] { 5, 10, 15, 20, 25 }[(int)rank];
             c.U.Money += Money(id);
             c.U.Exp += exp;
@@ -296,7 +300,7 @@ namespace GameServer
                 mainQuestClearInfoList = quests,
                 musicalFinishResult = new UserStatus.MusicalFinishResult
                 {
-                    loveStoryList = new List<string>(), memberStoryList = new List<string>(), isGotoPresentBox = quests.Count > 0, addExpSumPoint = exp, addExpTotalPoint = c.U.Exp,
+                    loveStoryList = new List<string>(), memberStoryList = new List<string>(), isGotoPresentBox = overflow, addExpSumPoint = exp, addExpTotalPoint = c.U.Exp,
                     addLovelySumPoint = love, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0,
                 },
             };

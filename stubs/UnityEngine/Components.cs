@@ -5,7 +5,10 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"));
+        // In an unwritten scene that has none, the main camera is a blank one (Placeholders.cs).
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"))
+            ?? (Application.loadedLevelName.Length > 0 && GameObject.Find("Main Camera") is GameObject go && go.m_placeholder ? Tagged(go) : null);
+        static Camera Tagged(GameObject go) { go.tag = "MainCamera"; return go.GetComponent<Camera>(); }
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
@@ -26,14 +29,18 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
+        Material m_material;
+        // A renderer of an unwritten scene has a blank material (Placeholders.cs).
+        public Material material { get => m_material ??= gameObject.m_placeholder ? new Material("") : null; set => m_material = value; }
         public int sortingOrder { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
+        Sprite m_sprite;
+        // A sprite renderer of an unwritten scene shows a blank sprite (Placeholders.cs).
+        public Sprite sprite { get => m_sprite ??= gameObject.m_placeholder ? Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero) : null; set => m_sprite = value; }
         public Color color { get; set; } = Color.white;
     }
     public class LineRenderer : Renderer
@@ -44,8 +51,14 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        Mesh m_mesh;
-        public Mesh sharedMesh { get; set; }
+        Mesh m_mesh, m_sharedMesh;
+        // A mesh filter of an unwritten scene holds a blank unit quad (Placeholders.cs).
+        public Mesh sharedMesh
+        {
+            get => m_sharedMesh ??= gameObject.m_placeholder ? new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) },
+                uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) }, triangles = new[] { 0, 2, 1, 2, 3, 1 } } : null;
+            set => m_sharedMesh = value;
+        }
         public Mesh mesh { get => m_mesh ??= sharedMesh ?? (sharedMesh = new Mesh()); set => m_mesh = sharedMesh = value; }
     }
 

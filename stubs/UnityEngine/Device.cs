@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: SystemInfo, Screen, Input (no touches, no keys), QualitySettings, Caching.
+// Stand-in for the Unity engine: SystemInfo, Screen, Input (no touches or keys but a touch the host delivers), QualitySettings, Caching.
 namespace UnityEngine
 {
     public static class SystemInfo
@@ -29,8 +29,11 @@ namespace UnityEngine
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => touches[index];
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
+        // A touch on the screen that the host delivers (Touch): the primary button is down during the next frame.
+        static int s_downFrame = -1;
+        public static void Touch() => s_downFrame = Time.frameCount + 1;
+        public static bool GetMouseButton(int button) => button == 0 && Time.frameCount == s_downFrame;
+        public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == s_downFrame;
         public static bool GetMouseButtonUp(int button) => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;

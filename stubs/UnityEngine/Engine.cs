@@ -64,8 +64,12 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours() => s_objects.SelectMany(g => g.m_components).OfType<MonoBehaviour>().ToList();
         internal static void Register(GameObject go) { s_objects.Add(go); go.m_registered = true; }
 
-        // A root object of the loaded scene, which is not written: a placeholder (Placeholders.cs).
+        // An object of the loaded scene, which is not written: a placeholder (Placeholders.cs).
         public static GameObject Placeholder(string name) => new GameObject(name) { m_placeholder = true };
+        // The blank root that an unwritten scene's objects sit in, named after the scene (Placeholders.cs).
+        static GameObject s_sceneRoot;
+        public static GameObject SceneRoot => s_sceneRoot != null && !s_sceneRoot.m_destroyed && s_sceneRoot.name == Application.loadedLevelName
+            ? s_sceneRoot : s_sceneRoot = Placeholder(Application.loadedLevelName);
         // Names of the objects that the host itself makes for a scene (its controllers): a lookup never makes a blank one,
         // they are there in their own scene only.
         public static readonly HashSet<string> HostObjectNames = new HashSet<string>();

@@ -60,7 +60,12 @@ namespace UnityEngine
         // On a placeholder object a component that is not there is added blank (Placeholders.cs).
         public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c))
             ?? (m_placeholder && !m_destroyed ? Placeholders.Add(this, type) : null);
-        public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
+        // The game's own plural lookup on a placeholder object that holds none gives the blank one GetComponent adds (Placeholders.cs).
+        public T[] GetComponents<T>()
+        {
+            var found = m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
+            return found.Length == 0 && m_placeholder && !m_destroyed && GetComponent(typeof(T)) is T blank ? new[] { blank } : found;
+        }
         public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -116,10 +121,14 @@ namespace UnityEngine
                 var t = rest.Length == 0 ? g.transform : g.transform.Find(rest);
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            // In an unwritten scene a name that no object has is a blank root object (Placeholders.cs).
+            // In an unwritten scene a name that no object has is a blank object, held by a blank parent of its own in the
+            // scene's root (Placeholders.cs).
             string first = path[name.StartsWith("/") ? 1 : 0];
             if (Application.loadedLevelName.Length == 0 || Engine.HostObjectNames.Contains(first) || Engine.Objects().Any(g => g.name == first)) return null;
+            var holder = Engine.Placeholder("(blank)");
+            holder.transform.SetParent(Engine.SceneRoot.transform, false);
             var root = Engine.Placeholder(first);
+            root.transform.SetParent(holder.transform, false);
             return rest.Length == 0 ? root : root.transform.Find(rest).gameObject;
         }
     }

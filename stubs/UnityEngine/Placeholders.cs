@@ -5,13 +5,18 @@
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
 //   abstract), whose own Awake/Start then run as usual (Awake at once, even on an inactive object: it stands for a component
-//   that the scene held since it loaded).
-// - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
-//   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
+//   that the scene held since it loaded). GetComponents<T> there, where the object holds no T, gives that one blank T.
+// - The scene's objects sit in one blank root named after the scene (Engine.SceneRoot), as a scene's objects sit in its
+//   UI roots: the code reaches siblings through transform.parent.
+// - GameObject.Find of a name that no object has gives a blank object of that name, held by a blank parent of its own in
+//   the scene's root, while a scene is loaded; not for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
 // - When a component wakes on a placeholder object, each serialized reference that is still null (public or
 //   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
 //   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
 //   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
+// - Camera.main, where no camera is tagged MainCamera, is a blank root camera "Main Camera"; a blank renderer has a blank
+//   material, a blank sprite renderer a blank sprite, a blank mesh filter a
+//   unit quad.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;

@@ -5,13 +5,10 @@ using UnityEngine;
 namespace Rhythm
 {
 	// 判定エフェクト(TapEffectBox)。判定ごとのエフェクトを指定位置に出して一定時間で消す
-	// エフェクトは判定文字の "text"(Animation) と並んで置かれ、その親ごと動かす
+	// 判定ごと(子の名前はNoteResult、ブレイク成功は BREAK)に、エフェクト "effect" が判定文字の "text"(Animation) と並んで置かれ、その親ごと動かす
 	public class RhythmHitResultContoller : MonoBehaviour
 	{
-		// 添字はNoteResult
-		public EffectWrapper[] m_resultEffect;
-		// ブレイク成功
-		public EffectWrapper m_breakEffect;
+		private const string BREAK = "BREAK";
 		// エフェクトを消すまでの秒数
 		public float hideTime = 0.5f;
 		// タイミング調整中はエフェクトを出さない
@@ -22,7 +19,7 @@ namespace Rhythm
 		public EffectWrapper ResuestEffect(int panelIndex, Vector3 pos, MusicalData.NoteResult result, List<RhythmSkillController.SkillData> skillList,
 			bool isMcMode, bool isBreak, ref RhythmGameData.PutHitTriggerResult hitResult)
 		{
-			EffectWrapper effect = m_resultEffect[(int)result];
+			EffectWrapper effect = Effect(result.ToString());
 			if (m_calibrationFlag)
 			{
 				return effect;
@@ -30,9 +27,14 @@ namespace Rhythm
 			Play(effect, pos);
 			if (isBreak)
 			{
-				Play(m_breakEffect, pos);
+				Play(Effect(BREAK), pos);
 			}
 			return effect;
+		}
+
+		private EffectWrapper Effect(string name)
+		{
+			return transform.Find(name + "/effect").GetComponent<EffectWrapper>();
 		}
 
 		private void Play(EffectWrapper effect, Vector3 pos)
