@@ -73,7 +73,17 @@ public static class SceneHost
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
             go.SetActive(true);
+            AddSceneMain(scene, c);
         }
+    }
+
+    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
+    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
+    static void AddSceneMain(string scene, Component controller)
+    {
+        var main = GameType(scene + "BaseMain");
+        var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
+        if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -99,12 +109,15 @@ public static class SceneHost
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain), no one-shot animation
+    // runs and no request is in flight.
     public static bool Ready(string scene)
     {
         if (Application.loadedLevelName != scene) return false;
         var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
         if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
+        // A user taps what is shown: no one-shot animation is still running.
+        if (UnityEngine.Object.FindObjectsOfType<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once)) return false;
         var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));
         return rm == null || !(bool)rm.GetType().GetMethod("GetIsRequesting", new[] { typeof(bool) }).Invoke(rm, new object[] { false });
     }
@@ -121,7 +134,8 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
+    // Scene:[Path/]Type.Method[=arg] calls the method on the scene's active object of Type (whose path ends with Path, where
+    // several are there), as the button wired to it would;
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
@@ -136,15 +150,17 @@ public static class SceneHost
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
-        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1);
+        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
+        int slash = typeName.LastIndexOf('/');
+        if (slash >= 0) { path = "/" + typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
         var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
-        if (target == null) return $"tap {spec}: the scene has no active {typeName}";
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
+        if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }

@@ -109,6 +109,7 @@ public class HomeBaseMain : SystemCtrlBase
 		m_footerDisp = m_menuCommonDisp.transform.SafeFind("Footer").GetSafeComponent<TweenPositionDisp>();
 		m_colliderPlane = base.transform.SafeFind("ColliderPlane").gameObject;
 		m_footerTutorialMain = base.transform.SafeFind("FooterTutorialPanel").GetSafeComponent<FooterTutorialMain>();
+		m_footerTutorialMain.onFinished = new EventDelegate(OnFinishedFooterTutorial);
 		m_frameFillterCtrl = base.transform.SafeFind("FillterPanel").GetSafeComponent<FrameFillterCtrl>();
 		m_miniTutorialCtrl = base.transform.SafeFind("MiniTutorial").GetSafeComponent<MiniTutorialCtrl>();
 		m_frameNewsCtrl = null;

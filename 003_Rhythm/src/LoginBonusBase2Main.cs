@@ -125,6 +125,9 @@ public class LoginBonusBase2Main : SystemCtrlBase
 			// TweenAlpha.
 			this.m_tweenAlpha = this.transform.GetSafeComponent<TweenAlpha>();
 			this.m_tweenParam = this.transform.GetSafeComponent<TweenParam>();
+			// The fade's and the wait's ends run their callbacks (as OnFinishedTween and OnFinishedTweenStamp describe).
+			EventDelegate.Add(this.m_tweenAlpha.onFinished, this.OnFinishedTween);
+			EventDelegate.Add(this.m_tweenParam.onFinished, this.OnFinishedTweenWait);
 
 			// stamp.
 			this.m_stampBase = this.transform.SafeFind( "MarkEffectBase" ).gameObject;

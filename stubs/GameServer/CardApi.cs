@@ -21,17 +21,17 @@ namespace GameServer
             r.Add("card_data/awake_card_list", Awake);
         }
 
-        // The first cards and decks of a new player: the base card of the first seven cast members plus a second copy of the first, all in deck 0.
+        // The first cards and decks of a new player: the base card of the first seven cast members plus a second copy of the first, all in deck 1 (decks are numbered from 1, as Home shows deck 1).
         public static void GiveStarter(User u, int now)
         {
             foreach (int ch in Enumerable.Range(1, 7).Append(1)) u.AddCard(BaseCard(ch), now);
-            for (int i = 0; i < DeckCount; i++) u.Decks.Add(new Deck { Index = i, Name = "Unit " + (i + 1) });
+            for (int i = 0; i < DeckCount; i++) u.Decks.Add(new Deck { Index = i + 1, Name = "Unit " + (i + 1) });
             for (int i = 0; i < 7; i++) u.Decks[0].Cards[i] = u.Cards[i].DataId;
             u.LeaderCharacter = 1;
             u.LeaderCard = u.Cards[0].DataId;
         }
 
-        // The chosen cast member joins with their rare card, which leads deck 0 in place of that member's base card.
+        // The chosen cast member joins with their rare card, which leads deck 1 in place of that member's base card.
         static List<DeckData> Starter(User u, int ch)
         {
             if (ch < 1 || ch >= Cast.Length) throw ApiError.Bad("unknown character " + ch);
@@ -41,7 +41,7 @@ namespace GameServer
             var rest = deck.Where(id => id != card.DataId && CardChara(u.Card(id)?.MstId ?? 0) != ch).Take(6).ToList();
             deck[0] = card.DataId;
             for (int i = 1; i < 7; i++) deck[i] = i - 1 < rest.Count ? rest[i - 1] : 0;
-            u.MainDeck = 0;
+            u.MainDeck = 1;
             u.LeaderCharacter = ch;
             u.LeaderCard = card.DataId;
             return Decks(u);
@@ -90,9 +90,9 @@ namespace GameServer
                 dataId = card.DataId, stockDataIdList = new List<ulong>(), mstId = m, characterId = ch, levelNum = lv, levelMax = LevelMax(card), limitNum = card.Limit,
                 expNum = card.Exp - grow, expMax = 10 * lv * (lv + 1) - grow, expTotal = card.Exp,
                 toughness = Toughness(m, lv), performance = Performance(m, lv), toughnessMax = Toughness(m, LevelMax(card)), performanceMax = Performance(m, LevelMax(card)),
-                attribute = (CardData.ATTRIBUTE)Attribute(m), rarity = (CardData.RARITY)Rarity(m), awake = Awakened(m) ? 2 : 1, kizunaNum = card.Kizuna,
+                attribute = (CardData.ATTRIBUTE)Attribute(m), rarity = (CardData.RARITY)Rarity(m), awake = Awakened(m) ? (int)CardData.AWAKE_STATE.AWAKE : (int)CardData.AWAKE_STATE.NONE, kizunaNum = card.Kizuna,
                 cost = 5 * Rarity(m), mergExp = 100 * Rarity(m), price = SellPrice(m), awakeAfterId = CardKind(m) == 1 ? AwakeCard(ch) : 0,
-                awakeOriginalId = Awakened(m) ? BaseCard(ch) : 0, storyNewbieMstId = NewbieStory(ch), storyMemberMstId = MemberStory(ch), growType = 1,
+                awakeOriginalId = Awakened(m) ? BaseCard(ch) : m, storyNewbieMstId = NewbieStory(ch), storyMemberMstId = MemberStory(ch), growType = 1,
                 cardType = Awakened(m) ? CardData.CARD_TYPE.AWAKE_ONLY : CardData.CARD_TYPE.NORMAL, flavorText = Cast[ch], illustratorName = "", cvName = "",
                 createDateTime = (ulong)card.CreatedAt, isLock = card.Locked ? 1 : 0, showType = card.ShowType, seriesMstId = Series(ch), exSkillVoiceID = ch,
                 totalNum = u.Pictorial.GetValueOrDefault(m),

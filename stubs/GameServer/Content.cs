@@ -44,7 +44,7 @@ namespace GameServer
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
         public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
-        public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE;
+        public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE, AssetHomeFrame = (int)AssetData.TYPE.HOME_FRAME;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
             (JewelBuy, (int)ItemData.TYPE.JEWEL, "Dream Stone (paid)", "個", 0), (JewelFree, (int)ItemData.TYPE.JEWEL, "Dream Stone", "個", 0),
@@ -68,6 +68,10 @@ namespace GameServer
         public static int FriendMax(int lv) => 20 + lv;
         public const int CardMax = 100;
 
+        // SD commercials: one schedule of lines in MiniDramaScriptWork's script ([chara:id] sets the speaker).
+        public static readonly MasterData.CommonSdCommercialScriptMst[] SdCommercialScript = new[] { "[chara:1]Line 1", "Line 2" }
+            .Select((text, i) => new MasterData.CommonSdCommercialScriptMst { id = i + 1, sd_commercial_schedule_id = 1, index = i + 1, text = text }).ToArray();
+
         // Login bonus: a seven-day cycle, one reward a day, sent to the present box.
         public static readonly (int type, int id, int num)[] LoginRewards =
             { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, RareCard(2), 1) };
@@ -83,6 +87,6 @@ namespace GameServer
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
             .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Append(EventStory).Select(s => "story_" + s))
-            .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01" });
+            .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01", "limited_offer_banner" });
     }
 }

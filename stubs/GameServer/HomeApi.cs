@@ -1,4 +1,5 @@
-// Stand-in for the game server: home_scene/index (the Home screen's UserStatus in pages, isApiFinish on the last), the daily login bonus and the banners.
+// Stand-in for the game server: home_scene/index (the Home screen's UserStatus in pages, isApiFinish on the last), the daily login bonus, the banners,
+// the SD commercials and the commercial story they store, the home frames, the premium status and the limited offer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,12 +11,61 @@ namespace GameServer
     {
         public const int LastPage = 1;
 
+        const int OfferDays = 3;
+
         public static void Register(Router r)
         {
             r.Add("home_scene/index", c => Page(c.U, c.Int("index")));
             r.Add("login_bonus/get_list", c => LoginBonus(c.U));
             r.Add("news_info/banner_list", c => MusicalGroups.Select(g => Banner("jacket_" + g.ToString("00"), PlayerData.BannerInfo.SCENE_ID.RHYTHM_SELECT))
                 .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).ToList());
+            r.Add("common/sdcommercial/list", c => Commercials(c.U));
+            r.Add("common/sdcommercial/end", c => EndCommercial(c.U, c.Long("master_id")));
+            r.Add("story_data/get_commercial_story_data", c => new DramaData.CommercialStory { id = c.U.CommercialStory });
+            r.Add("user_data/get_home_frame_list", c => new UserStatus { homeFrameIdList = c.U.HomeFrames.ToList() });
+            r.Add("user_data/set_home_frame", c => SetFrame(c.U, c.Int("frame_id")));
+            r.Add("purchase/get_premium_status", c => new UserStatus { playerBasic = UserApi.Basic(c.U), playerState = UserApi.State(c.U) });
+        }
+
+        // The SD commercials of the script master (one per schedule, its lines in order) that the player has not seen.
+        static List<SdCommercialData> Commercials(User u) =>
+            SdCommercialScript.GroupBy(l => l.sd_commercial_schedule_id)
+            .Where(g => !u.SeenCommercials.Contains(g.Key))
+            .Select(g => new SdCommercialData { master_id = g.Key, script_list = g.OrderBy(l => l.index).Select(l => l.text).ToList() }).ToList();
+
+        // A commercial seen (to its end or skipped) is not shown again, and stores the commercial story it advertises (its resource id is the schedule's).
+        static bool EndCommercial(User u, long id)
+        {
+            if (!Commercials(u).Any(x => x.master_id == id)) throw ApiError.Bad("no commercial " + id + " to end");
+            u.SeenCommercials.Add(id);
+            u.CommercialStory = (int)id;
+            return true;
+        }
+
+        // The stored commercial story, read through the story viewer, is cleared.
+        public static UserStatus ReadCommercial(User u, int id)
+        {
+            if (id == 0 || id != u.CommercialStory) throw ApiError.Bad("commercial story " + id + " is not stored");
+            u.CommercialStory = 0;
+            return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = 1 }, mainQuestClearInfoList = new List<PlayerData.MainQuestInfo>() };
+        }
+
+        static PlayerData.State SetFrame(User u, int frame)
+        {
+            if (!u.HomeFrames.Contains(frame)) throw ApiError.Bad("frame " + frame + " is not the player's");
+            u.FrameId = frame;
+            return UserApi.State(u);
+        }
+
+        // The limited offer runs with the server's gacha and shop sales; its dialog opens by itself once a day.
+        static LimitedOfferData Offer(User u)
+        {
+            var today = DateTimeOffset.UtcNow.UtcDateTime.AddSeconds(UserApi.ServerTimeDiff).Date;
+            bool open = u.LastOfferDialogDay != today;
+            u.LastOfferDialogDay = today;
+            ulong end = (ulong)(new DateTimeOffset(today).ToUnixTimeSeconds() + OfferDays * 86400L);
+            return new LimitedOfferData { bannerName = "limited_offer_banner", dialogTitle = "Limited offer", gachaMessage = "Gacha sale", shopMessage = "Shop sale",
+                bothMessage = "Gacha and shop sale", gachaOfferEndTime = end, shopOfferEndTime = end - 86400, allOfferEndTime = end, isOpenDialog = open ? 1 : 0 };
         }
 
         static PlayerData.BannerInfo Banner(string asset, PlayerData.BannerInfo.SCENE_ID scene) => new PlayerData.BannerInfo(asset, (int)scene) { info_mt_html = "" };
@@ -46,8 +96,9 @@ namespace GameServer
             if (last)
             {
                 page.loginBonus = LoginBonus(u);
-                page.sdCommercialDataList = new List<SdCommercialData>();
-                page.commercialStroryData = new DramaData.CommercialStory();
+                page.sdCommercialDataList = Commercials(u);
+                page.commercialStroryData = new DramaData.CommercialStory { id = u.CommercialStory };
+                page.limitedOfferData = Offer(u);
                 page.playerAcceptFriends = new List<PlayerData.Friend>();
                 if (u.LeaderCharacter > 0) page.characterTalk = CharacterApi.Talk(u, u.LeaderCharacter);
             }

@@ -88,11 +88,11 @@ namespace GameServer
             Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
             {
                 card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
-                rarity = Rarity(c), awake = Awakened(c) ? 2 : 1, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
+                rarity = Rarity(c), awake = Awakened(c) ? (int)CardData.AWAKE_STATE.AWAKE : (int)CardData.AWAKE_STATE.NONE, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
                 dress_group_mst_id = CardChara(c), series_mst_id = Series(CardChara(c)), def_toughness = Toughness(c, 1), def_performance = Performance(c, 1),
                 max_toughness = Toughness(c, MaxLevel(c)), max_performance = Performance(c, MaxLevel(c)), price_point = SellPrice(c), merg_exp = 100 * Rarity(c),
                 max_level = MaxLevel(c), max_kizuna = 100, grow_type = 1, awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
-                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : 0, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
+                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : c, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
                 combine_group_mst_id = 1, combine_index = CardKind(c), card_type = Awakened(c) ? 4 : 0, deck_image = "card_m_" + c, copyright_group_mst_id = 1,
                 skill_voice_id = CardChara(c), stock_flg = true, album_disp_flg = true,
             }));
@@ -187,7 +187,7 @@ namespace GameServer
                 key_lock_type_id_1 = i > 0 ? AssetItem : 0, key_lock_id_1 = i > 0 ? TreeKey : 0, key_lock_num_1 = i, collection_asset_mst_id = (int)a }));
             Add(M.COLLECTION_TREE_ASSET_MST, CollectionAssets.Select(a => new MasterData.CollectionTreeAssetMst { collection_asset_mst_id = a, type = 1, title = "Memory " + a,
                 contents1 = "Memory " + a, contents2 = "", asset_name = "collection_" + a, explain = "Memory " + a }));
-            Add(M.COMMON_SD_COMMERCIAL_SCRIPT_MST, new[] { 1, 2 }.Select(i => new MasterData.CommonSdCommercialScriptMst { id = i, sd_commercial_schedule_id = 1, index = i, text = "Line " + i }));
+            Add(M.COMMON_SD_COMMERCIAL_SCRIPT_MST, SdCommercialScript);
             Add(M.COMMON_SOCIAL_CONNECTOR_TEXT_MST, new[] { new MasterData.SnsCommentMst { id = 1, scene_id = 1, common_text = "Playing now", ios_text = "", android_text = "" } });
             Add(M.HOME_FRAME_MST, new[] { 1, 2 }.Select(f => new MasterData.HomeFrameMst { id = f, type = f, name = "Frame " + f, unityasset = FrameAsset(f), flavor_text = "Frame " + f }));
             Add(M.TAPGAME_MST, new[] { new MasterData.TapGameMst { id = 1, ap_magni = 1, expectation_magni = 1, score_magni = 1, exp_magni = 1, love_leader_magni = 1,

@@ -22,6 +22,7 @@ namespace GameServer
             });
             r.Add("story_data/finish_story", c =>
             {
+                if (c.Int("story_type") == (int)DramaData.STORY_TYPE.COMMERCIAL) return HomeApi.ReadCommercial(c.U, c.Int("story_id"));
                 int id = Open(c), read = c.U.StoryReads.GetValueOrDefault(id) + 1;
                 c.U.StoryReads[id] = read;
                 if (read == 1) c.U.Gain(AssetItem, JewelFree, StoryRewardNum, Now());

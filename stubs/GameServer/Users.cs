@@ -36,14 +36,18 @@ namespace GameServer
         public ulong LeaderCard, RevolCard, NextDataId = 1, NextPresentId = 1;
         public readonly List<Card> Cards = new List<Card>();
         public readonly List<Deck> Decks = new List<Deck>();
-        public int MainDeck;
+        public int MainDeck = 1;
         public readonly SortedDictionary<int, int> Items = new SortedDictionary<int, int>(), Pictorial = new SortedDictionary<int, int>(), Gifts = new SortedDictionary<int, int>(), StoryReads = new SortedDictionary<int, int>();
         public readonly int[] Lovely = new int[Content.Cast.Length];
         public readonly List<Present> Box = new List<Present>(), Log = new List<Present>();
         public readonly HashSet<long> Collection = new HashSet<long> { Content.CollectionAssets[0] };
         public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
         public int LoginDays;
-        public DateTime LastBonusDay;
+        public DateTime LastBonusDay, LastOfferDialogDay;
+        // Home: the SD commercials seen, the commercial story a seen commercial has stored (0: none), the home frames owned.
+        public readonly HashSet<long> SeenCommercials = new HashSet<long>();
+        public int CommercialStory;
+        public readonly SortedSet<int> HomeFrames = new SortedSet<int> { 1 };
 
         public int SpMax => Content.StaminaMax(Level);
         public int Sp(int now) => Math.Min(SpMax, SpBase + (now - SpBaseTime) / Content.StaminaHealSec);
@@ -65,6 +69,7 @@ namespace GameServer
             {
                 case Content.AssetMoney: Money += num; break;
                 case Content.AssetBackstage: Gifts[assetId] = Gifts.GetValueOrDefault(assetId) + num; break;
+                case Content.AssetHomeFrame: HomeFrames.Add(assetId); break;
                 case Content.AssetCard: for (int i = 0; i < num; i++) AddCard(assetId, now); break;
                 default:
                     if (assetId == Content.JewelFree) JewelFree += num;

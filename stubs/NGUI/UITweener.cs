@@ -219,7 +219,8 @@ public class TweenRotation : UITweener
 // Alpha of the widget or panel on the object, else of the first one below it.
 public class TweenAlpha : UITweener
 {
-	public float from = 1f;
+	// A fade whose range nothing sets (a blank one of an unwritten scene) fades in.
+	public float from = 0f;
 	public float to = 1f;
 	UIRect mRect;
 

@@ -130,16 +130,22 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // No art ships with the program: a load gives a blank placeholder of its type (a prefab where untyped);
-        // a text asset put in the Resources folder beside the program (path + .bytes, .txt or .json) is read.
+        // No art ships with the program: a typed load gives a blank placeholder of its type (a prefab is a placeholder object,
+        // Placeholders.cs). An untyped load takes its type from the blank asset shipped under <program folder>/Resources
+        // (path + .prefab: a prefab; .png: a texture; .bytes/.txt/.json: a text asset, whose text is read), else it is missing.
         internal static Object Blank(Type type, string path)
         {
             string n = path.Split('/').Last();
-            if (type == typeof(TextAsset) || type == typeof(Object))
+            if (type == typeof(Object))
+            {
+                string file = new[] { ".prefab", ".png", ".bytes", ".txt", ".json" }.Select(ext => System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)).FirstOrDefault(System.IO.File.Exists);
+                if (file == null) return null;
+                type = file.EndsWith(".prefab") ? typeof(GameObject) : file.EndsWith(".png") ? typeof(Texture2D) : typeof(TextAsset);
+            }
+            if (type == typeof(TextAsset))
                 foreach (string file in new[] { ".bytes", ".txt", ".json" }.Select(ext => System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ext)))
                     if (System.IO.File.Exists(file)) return new TextAsset(System.IO.File.ReadAllText(file)) { name = n };
-            // A prefab is a blank placeholder (Placeholders.cs); so is an untyped load that is not a text asset.
-            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(n, false) { m_placeholder = true };
+            if (type == typeof(GameObject)) return new GameObject(n, false) { m_placeholder = true };
             if (typeof(Component).IsAssignableFrom(type)) return Placeholders.Add(new GameObject(n, false) { m_placeholder = true }, type);
             if (type.IsAbstract && type != typeof(Texture)) return null;
             var o = type == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(type, true);
