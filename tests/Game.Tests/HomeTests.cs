@@ -45,13 +45,13 @@ public class HomeTests : IDisposable
     User Player => server.World.Users.BySid(Status.sKey.sid);
     int Pages { get { lock (served) return served.Count(s => s == "home_scene/index"); } }
 
-    // Loads Home (through Boot and Title the first time) and runs until its request phase is over: every page served, nothing pending.
+    // Loads Home (through Boot and Title the first time) and runs until its request phase is over (every page served) and its main part is ready.
     void LoadHome()
     {
         int pages = Pages;
         Application.LoadLevel(scenes.Contains("Home") ? "Home" : "Boot");
         Assert.True(Scenes.RunUntil(() => Pages >= pages + HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's requests did not end: " + string.Join(",", scenes));
-        Engine.RunFrames(5);
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30), "Home's main part did not start");
     }
 
     // HomeBaseMain lives in Home's main tree, which only the scene holds; asleep (its Awake needs that tree) it builds its start-up queue from UserStatus.
@@ -87,6 +87,43 @@ public class HomeTests : IDisposable
         Assert.Equal(present.Id, Status.presentBoxList[0].id);
         Assert.True(Status.badgeInfo.present);
         Assert.Equal(new[] { "UpdateDispNews", "UpdateDispLoginBonus" }, FirstTasks());
+    }
+
+    static bool Shows(string text) => SceneHost.Screen().Any(line => line.Contains(text));
+
+    // A user's touch, once Home is ready (no request, no one-shot animation) and what it is for is shown.
+    static void Tap(string tap, Func<bool> shown = null)
+    {
+        Assert.True(Scenes.RunUntil(shown ?? (() => true)) && SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30), "not ready for " + tap);
+        Assert.Null(SceneHost.Tap(tap));
+    }
+
+    [Fact]
+    public void Home_RunsItsPopUpQueue_ThenShowsThePlayersValuesAndTheOffer()
+    {
+        LoadHome();
+        User u = Player;
+        Tap("Home:WebViewWindow.Close");                                       // the day's news
+        Tap("Home:CommonDialogBase/CommonDialogCtrl.OnClickBtn");              // the login bonus's reward
+        Tap("Home:LoginBonusBase2Main.OnClickText", () => Shows("MesWindowMono/MessageStr: label \"Day 1\""));
+        // The SD commercial plays by itself and is reported seen; then the footer tutorial of a new player.
+        Tap("Home:FooterTutorialMain.OnTap", () => Shows("早速"));
+        Assert.True(Scenes.RunUntil(() => Shows("NameBase/LabelLv: label \"" + u.Level + "\"")), string.Join("\n", SceneHost.Screen()));
+        Assert.True(Shows("StoneBase/LabelSt: label \"" + u.Jewel + "\""));
+        Assert.True(Shows("StatusBase/LabelAp: label \"[FFFFFF]" + u.SpMax + "/[FFFFFF]" + u.SpMax + "\""));
+        Assert.True(Shows("FrameTex: texture " + Content.FrameAsset(u.FrameId)));
+        Assert.Contains(1L, u.SeenCommercials);
+        Assert.Equal(1, u.CommercialStory);
+        // The day's limited offer opens its dialog by itself, once.
+        Assert.True(Scenes.RunUntil(() => Shows("label \"Limited offer\"")));
+    }
+
+    [Fact]
+    public void AFooterTap_LoadsTheSceneItsLevelIdNames()
+    {
+        LoadHome();
+        Tap("Home:MenuCommonDisp.OnClickDeckMenu");
+        Assert.True(Scenes.RunUntil(() => scenes.Last() == "CardMain"), string.Join(",", scenes));
     }
 
     [Fact]

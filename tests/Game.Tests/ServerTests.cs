@@ -57,6 +57,24 @@ public class ServerTests : System.IDisposable
     }
 
     [Fact]
+    public void ASeenCommercialIsNotShownAgain_ItsStoryWaitsUntilRead_AndOnlyAnOwnedFrameIsSet()
+    {
+        NewPlayer();
+        long id = Assert.Single(Call<List<SdCommercialData>>("common/sdcommercial/list").data).master_id;
+        Assert.Equal(0, Call<DramaData.CommercialStory>("story_data/get_commercial_story_data").data.id);
+        Assert.True(Call<bool>("common/sdcommercial/end", "master_id", id, "is_skip", 1).data);
+        Assert.Empty(Call<List<SdCommercialData>>("common/sdcommercial/list").data);
+        Assert.NotNull(Call<bool>("common/sdcommercial/end", "master_id", id, "is_skip", 0).err);
+        Assert.Equal(id, Call<DramaData.CommercialStory>("story_data/get_commercial_story_data").data.id);
+        Assert.Null(Call<UserStatus>("story_data/finish_story", "story_type", (int)DramaData.STORY_TYPE.COMMERCIAL, "story_id", id).err);
+        Assert.Equal(0, Call<DramaData.CommercialStory>("story_data/get_commercial_story_data").data.id);
+
+        Assert.Equal(new List<int> { 1 }, Call<UserStatus>("user_data/get_home_frame_list").data.homeFrameIdList);
+        Assert.NotNull(Call<PlayerData.State>("user_data/set_home_frame", "frame_id", 2).err);
+        Assert.Null(Call<PlayerData.State>("user_data/set_home_frame", "frame_id", 1).err);
+    }
+
+    [Fact]
     public void ACreatedAccountLogsInToTheSamePlayer()
     {
         var acc = NewPlayer();
