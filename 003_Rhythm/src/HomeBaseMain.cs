@@ -101,6 +101,8 @@ public class HomeBaseMain : SystemCtrlBase
 		m_homeCardBaseMain = base.transform.SafeFind("BgPanel/HomeCardBase").GetSafeComponent<HomeCardBaseMain>();
 		m_rightAnchor = base.transform.SafeFind("UIPanel/RightAnchor").gameObject;
 		m_bannerTp = base.transform.SafeFind("UIPanel/BannerBase").GetSafeComponent<TweenPosition>();
+		// The banner strip's host sits beside its tween and asks for the banners when it wakes.
+		m_bannerTp.transform.GetSafeComponent<HomeBannerBaseMain>();
 		m_bannerCtrl = base.transform.SafeFind("UIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase").GetSafeComponent<HomeLoopBannerCtrl>();
 		m_newsBase = base.transform.SafeFind("BgPanel/HomeNewsBase").GetSafeComponent<HomeNewsBaseMain>();
 		m_btnTp = base.transform.SafeFind("UIPanel/RightAnchor/BoxBtnBase").GetSafeComponent<TweenPosition>();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 通信の発行と完了待ち。OrderRequest でリクエストを発行し、通信が全て終わると完了コールバックを呼ぶ。
-/// 通信中だけ有効（enabled）になり、通信中表示（子オブジェクト）を出せる。
+/// 通信中だけ有効（enabled）になり、通信中表示（シーンの通信中レイヤー）を出せる。
 /// </summary>
 public class RequestCtrl : MonoBehaviour
 {
@@ -49,11 +49,14 @@ public class RequestCtrl : MonoBehaviour
 		}
 	}
 
+	// The connecting display is the scene's (SceneCtrlBase's connecting layer); the objects below this one are the
+	// part's own content.
 	private void DispConnecting(bool isDisp)
 	{
-		foreach (Transform child in transform)
+		SceneCtrlBase scene = Object.FindObjectOfType(typeof(SceneCtrlBase)) as SceneCtrlBase;
+		if (scene != null)
 		{
-			child.gameObject.SetActive(isDisp);
+			scene.SetConnectingLayer(isDisp);
 		}
 	}
 }
