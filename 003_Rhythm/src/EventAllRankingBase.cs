@@ -10,6 +10,13 @@ public class EventAllRankingBase : MonoBehaviour
 	/// </summary>
 	public class SCORE_PT_RANKING_DATA
 	{
+		public int rank;
+		public long user_id;
+		public string name;
+		public int level;
+		public int point;
+		public int leader_card_mst_id;
+		public bool is_myself;
 	}
 
 	/// <summary>
@@ -17,5 +24,9 @@ public class EventAllRankingBase : MonoBehaviour
 	/// </summary>
 	public class FAVORITE_PT_RANKING_DATA
 	{
+		public int rank;
+		public int char_id;
+		public string name;
+		public int point;
 	}
 }

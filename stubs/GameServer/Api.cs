@@ -67,6 +67,9 @@ namespace GameServer
             StoryApi.Register(this);
             TheatreApi.Register(this);
             PresentApi.Register(this);
+            EventApi.Register(this);
+            BingoApi.Register(this);
+            MissionApi.Register(this);
             CollectionApi.Register(this);
             MasterApi.Register(this);
         }

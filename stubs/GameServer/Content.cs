@@ -30,12 +30,13 @@ namespace GameServer
         public static int LeaderSkillDetail(int card) => Rarity(card) == 2 ? Attribute(card) : 0;
         public static int SellPrice(int card) => 100 * Rarity(card);
 
-        // Stories: main chapter 1 (101..103), per character a newbie, member and lovely story, one event story.
+        // Stories: main chapter 1 (101..103), per character a newbie, member and lovely story, two stories of the drama event (EventId).
         public static readonly int[] MainStories = { 101, 102, 103 };
         public static int NewbieStory(int chara) => 1000 + chara;
         public static int MemberStory(int chara) => 2000 + chara;
         public static int LovelyStory(int chara) => 3000 + chara;
-        public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5;
+        public const int EventId = 2, StoryReward = 1, StoryRewardNum = 5;
+        public static readonly int[] EventStories = { 4001, 4002 };
 
         // Musicals: groups with two difficulties each; perform id = group * 10 + difficulty.
         public static readonly string[] Musicals = { "", "Overture", "Daybreak", "Curtain Call" };
@@ -82,7 +83,7 @@ namespace GameServer
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
-            .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Append(EventStory).Select(s => "story_" + s))
-            .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01" });
+            .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Concat(EventStories).Select(s => "story_" + s))
+            .Concat(new[] { "chapter_01", "login_bonus_bg" }).Concat(Enumerable.Range(1, 4).SelectMany(e => new[] { "event_0" + e, "event_top_bg_" + e, "event_top_copy_" + e, "bingocard_banner_" + e }));
     }
 }

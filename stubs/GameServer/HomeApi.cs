@@ -15,7 +15,7 @@ namespace GameServer
             r.Add("home_scene/index", c => Page(c.U, c.Int("index")));
             r.Add("login_bonus/get_list", c => LoginBonus(c.U));
             r.Add("news_info/banner_list", c => MusicalGroups.Select(g => Banner("jacket_" + g.ToString("00"), PlayerData.BannerInfo.SCENE_ID.RHYTHM_SELECT))
-                .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).ToList());
+                .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).Append(EventApi.Banner(c.U)).ToList());
         }
 
         static PlayerData.BannerInfo Banner(string asset, PlayerData.BannerInfo.SCENE_ID scene) => new PlayerData.BannerInfo(asset, (int)scene) { info_mt_html = "" };

@@ -21,7 +21,7 @@ namespace GameServer
 
     public sealed class Masters
     {
-        public const string Past = "2015-01-01 00:00:00", Future = "2037-12-31 23:59:59", EventEnd = "2015-01-31 23:59:59";
+        public const string Past = "2015-01-01 00:00:00", Future = "2037-12-31 23:59:59";
 
         public readonly SortedDictionary<int, Table> Tables = new SortedDictionary<int, Table>();
         // The version master's own revision (its row id 1), which the client sends back as version_mst_revision.
@@ -144,7 +144,7 @@ namespace GameServer
             Add(M.STORY_NEWBIE, CastIds.Select(c => Story(new MasterData.StoryNewbie { character_mst_id = c }, NewbieStory(c), "Debut of " + Cast[c])));
             Add(M.STORY_MEMBER, CastIds.Select(c => Story(new MasterData.StoryMember { character_mst_id = c, card_group_mst_id = c }, MemberStory(c), Cast[c] + "'s day")));
             Add(M.STORY_LOVELY, CastIds.Select(c => Story(new MasterData.StoryLovely { character_mst_id = c }, LovelyStory(c), "With " + Cast[c])));
-            Add(M.STORY_EVENT, new[] { Story(new MasterData.StoryEvent { event_mst_id = EventId }, EventStory, "Festival") });
+            Add(M.STORY_EVENT, EventStories.Select((s, i) => Story(new MasterData.StoryEvent { event_mst_id = EventId }, s, "Festival " + (i + 1))));
             Add(M.STORY_CLEAR_REWARD, new[] { new MasterData.StoryClearReward { story_clear_reward_mst_id = StoryReward, asset_type = AssetItem, asset_id = JewelFree, asset_num = StoryRewardNum } });
             Add(M.SKILL_TERMS_CONTINUE, Enumerable.Range(1, 3).Select(i => new MasterData.SkillContinueTerms { terms_mst_id = i, type_1 = i, value_1 = 10 * i }));
             Add(M.SKILL_TERMS_PROC, Enumerable.Range(1, 3).Select(i => new MasterData.SkillProcTerms { terms_mst_id = i, type_1 = i, value_1 = 10 * i }));
@@ -152,33 +152,7 @@ namespace GameServer
             Add(M.CHARACTER_LOVELY, CastIds.SelectMany(c => Enumerable.Range(1, CharacterApi.LovelyLvMax).Select(l => new MasterData.CharacterLovely { character_mst_id = c, level = l,
                 exp = CharacterApi.LovelyExp(l), story_mst_id = l == 2 ? LovelyStory(c) : 0 })));
             Add(M.CPK_FILE_VERSION, Cpks.Select((f, i) => new MasterData.CpkVersion { id = i + 1, cpk_file_name = f.name, download_stage = f.stage, bind_on_stage = true, priority = i + 1, sum = sums[f.name] }));
-            // One event with its tables; it has ended, so no event is running.
-            Add(M.EVENT_MANAGER, new[] { new MasterData.EventManager { id = EventId, config_type = 1, config_mst_id = 1, index = 1, title = "Festival", img = "event_01", text = "Festival",
-                event_point_magni = 1, event_item_magni = 1, end_date = EventEnd } });
-            Add(M.EVENT_POINT_REWARD_DROP, new[] { new MasterData.EventPointRewardDrop { id = 1, manager_mst_id = EventId, index = 1, point_range = 100, reward_item_mst_id = 1 } });
-            Add(M.EVENT_POINT_REWARD_ITEM, new[] { new MasterData.EventPointRewardItem { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 10 } });
-            Add(M.EVENT_RANKING_REWARD_RANGE, new[] { new MasterData.EventRankingRewardRange { id = 1, manager_mst_id = EventId, ranking_type = 1, index = 1, rank_min = 1, rank_max = 100,
-                reward_item_mst_id = 1, reward_agree_mst_id = 1 } });
-            Add(M.EVENT_RANKING_REWARD_ITEM, new[] { new MasterData.EventRankingRewardItem { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 50 } });
-            Add(M.EVENT_RANKING_REWARD_AGREE, new[] { new MasterData.EventRankingRewardAgree { id = 1, user_agree_mst_id_1 = 1 } });
-            Add(M.EVENT_STORY_CONFIG, new[] { new MasterData.EventStoryConfig { id = 1, point_name = "Festival pt", point_unityasset = "event_pt_01", point_send_num = 1,
-                complete_reward_mst_id = 1, active_ranking_flg = true } });
-            Add(M.EVENT_STORY_CONTENTS, new[] { 1, 2 }.Select(i => new MasterData.EventStoryContents { id = i, config_mst_id = 1, index = i, before_contents_mst_id = i - 1,
-                after_contents_mst_id = i == 1 ? 2 : 0, clear_reward_mst_id = 1, clear_unlock_mst_id = 1, clear_terms_mst_id = 1 }));
-            Add(M.EVENT_STORY_CLEAR_REWARD, new[] { new MasterData.EventStoryClearReward { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 5 } });
-            Add(M.EVENT_STORY_CLEAR_UNLOCK, new[] { new MasterData.EventStoryClearUnlock { terms_mst_id = 1, type_1 = (int)MasterBase.Terms.Type.EVENT_STORY_OPEN, value_1 = EventStory } });
-            Add(M.EVENT_STORY_CLEAR_TERMS, new[] { new MasterData.EventStoryClearTerms { terms_mst_id = 1, type_1 = (int)MasterBase.Terms.Type.EVENT_STORY_READ, value_1 = EventStory } });
-            Add(M.EVENT_BATTLE_CONFIG, new[] { new MasterData.EventBattleConfig { id = 1, point_name = "Battle pt", point_unityasset = "event_pt_01", point_send_num = 1, item_name = "Cheer",
-                item_unityasset = "event_item_01", item_send_num = 1, random_jacket_unityasset = "jacket_01" } });
-            Add(M.EVENT_POINT_BOOST_MANAGER, new[] { new MasterData.EventPointBoostManager { id = 1, event_manager_mst_id = EventId, boost_group_mst_id = 1, point = 1.5f, ticket = 1,
-                limit = 3, minutes = 30, end_date = EventEnd } });
-            Add(M.EVENT_SPECIAL_EFFECT_CARD, new[] { new MasterData.EventSpecialEffectCard { id = 1, manager_mst_id = EventId, card_mst_id = RareCard(1), score_magni = 1.2f, point_magni = 1.5f,
-                ticket_magni = 1, show_gacha_flg = true, end_date = EventEnd } });
-            Add(M.EVENT_COOP_CONFIG, new[] { new MasterData.EventCoopConfig { id = 1, point_name = "Coop pt", point_unityasset = "event_pt_01", point_asset_type = AssetItem, point_asset_id = JewelFree } });
-            Add(M.EVENT_COOP_RAID_MST, new[] { new MasterData.EventCoopRaidMst { id = 1, manager_mst_id = EventId, point_max = 10000, point_border = 100, person_max = 4, battle_time = 120,
-                encount_max = 3, encount_percent = 50, reward_type = 1, reward_mst_id = 1 } });
-            Add(M.EVENT_COOP_REWARD_DROP, new[] { new MasterData.EventCoopRewardDrop { id = 1, group_mst_id = 1, index = 1, point_range = 1000, reward_item_mst_id = 1 } });
-            Add(M.EVENT_COOP_REWARD_ITEM, new[] { new MasterData.EventCoopRewardItem { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 5 } });
+            Events();
             Add(M.USER_AGREE_MST, new[] { 1, 2, 3 }.Select(i => new MasterData.UserAgree { id = i, name = "Fan of " + Cast[i], character_mst_id = i, rarity = i }));
             Add(M.ASSET_MST, Items.Select((it, i) => new MasterData.AssetMst { asset_id = it.id, type = it.type, count_group = it.id, name = it.name, internal_name = "item_" + it.id,
                 description = it.name, image = "item_s_" + it.id, value = it.value, max_count = 9999, unit = it.unit, priority = i + 1, list_used_flg = true }));
@@ -198,6 +172,47 @@ namespace GameServer
             Add(M.VERSION_MASTER, new[] { new MasterData.VersionMaster { id = 1, name = M.VERSION_MASTER.ToString(), revision = all } }
                 .Concat(Tables.Select(t => new MasterData.VersionMaster { id = t.Key, name = t.Value.Name, revision = t.Value.Revision })).ToList());
             Tables[1].Revision = all;
+        }
+
+        // The events: one running event of each kind the code handles (EventApi.Kinds, ids 1..4), each with its point, ranking and
+        // story rewards and a point boost. Point rewards are three steps (EventApi.Steps); ranks 1, 2-10 and 11-100 are rewarded.
+        void Events()
+        {
+            var kinds = EventApi.Kinds;
+            Add(M.EVENT_MANAGER, kinds.Select((k, i) => new MasterData.EventManager { id = i + 1, config_type = (int)k, config_mst_id = i + 1, index = i + 1,
+                title = k + " Festival", img = "event_0" + (i + 1), text = k + " Festival", event_point_magni = 100, event_item_magni = 100 }));
+            Add(M.EVENT_POINT_REWARD_DROP, kinds.SelectMany((k, i) => EventApi.Steps.Select((p, j) => new MasterData.EventPointRewardDrop { id = i * 10 + j + 1,
+                manager_mst_id = i + 1, index = j + 1, point_range = p, reward_item_mst_id = j + 1 })));
+            Add(M.EVENT_POINT_REWARD_ITEM, EventApi.Steps.Select((p, j) => new MasterData.EventPointRewardItem { id = j + 1, asset_type_1 = j == 2 ? AssetCard : AssetItem,
+                asset_id_1 = j == 2 ? RareCard(3) : j == 1 ? HealItem : JewelFree, asset_num_1 = j == 0 ? 10 : 1 }));
+            var ranks = new[] { (1, 1), (2, 10), (11, 100) };
+            Add(M.EVENT_RANKING_REWARD_RANGE, kinds.SelectMany((k, i) => ranks.Select((r, j) => new MasterData.EventRankingRewardRange { id = i * 10 + j + 1,
+                manager_mst_id = i + 1, ranking_type = (int)EventDataAccessor.RankingType.EVEMT_POINT, index = j + 1, rank_min = r.Item1, rank_max = r.Item2,
+                reward_item_mst_id = j + 1, reward_agree_mst_id = j == 0 ? 1 : 0 })));
+            Add(M.EVENT_RANKING_REWARD_ITEM, ranks.Select((r, j) => new MasterData.EventRankingRewardItem { id = j + 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 100 / (j + 1) }));
+            Add(M.EVENT_RANKING_REWARD_AGREE, new[] { new MasterData.EventRankingRewardAgree { id = 1, user_agree_mst_id_1 = 1 } });
+            Add(M.EVENT_BATTLE_CONFIG, new[] { new MasterData.EventBattleConfig { id = 1, point_name = "Battle pt", point_unityasset = "event_pt_01", point_send_num = 1, item_name = "Cheer",
+                item_unityasset = "event_item_01", item_send_num = 1, random_jacket_unityasset = "jacket_01", active_user_ranking_flg = true } });
+            Add(M.EVENT_STORY_CONFIG, new[] { 2, 3 }.Select(c => new MasterData.EventStoryConfig { id = c, point_name = "Festival pt", point_unityasset = "event_pt_01", point_send_num = 1,
+                complete_reward_mst_id = 1, active_ranking_flg = true }));
+            // The drama event's stories open at points (terms 9000) and in order (3013 names the story read before); reading one is its clear.
+            Add(M.EVENT_STORY_CONTENTS, EventStories.Select((s, i) => new MasterData.EventStoryContents { id = i + 1, config_mst_id = 2, index = i + 1, before_contents_mst_id = i,
+                after_contents_mst_id = i + 1 < EventStories.Length ? i + 2 : 0, clear_reward_mst_id = 1, clear_unlock_mst_id = i + 1, clear_terms_mst_id = i + 1 }));
+            Add(M.EVENT_STORY_CLEAR_REWARD, new[] { new MasterData.EventStoryClearReward { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 5 } });
+            Add(M.EVENT_STORY_CLEAR_UNLOCK, EventStories.Select((s, i) => new MasterData.EventStoryClearUnlock { terms_mst_id = i + 1, type_1 = 3003, value_1 = s }));
+            Add(M.EVENT_STORY_CLEAR_TERMS, EventStories.Select((s, i) => new MasterData.EventStoryClearTerms { terms_mst_id = i + 1, type_1 = 9000, value_1 = EventApi.Steps[0] * i,
+                type_2 = i > 0 ? 3013 : 0, value_2 = i > 0 ? EventStories[i - 1] : 0 }));
+            Add(M.EVENT_POINT_BOOST_MANAGER, kinds.Select((k, i) => new MasterData.EventPointBoostManager { id = i + 1, event_manager_mst_id = i + 1, boost_group_mst_id = 1, point = 1.5f,
+                ticket = 1, limit = 3, minutes = 30 }));
+            Add(M.EVENT_SPECIAL_EFFECT_CARD, kinds.Select((k, i) => new MasterData.EventSpecialEffectCard { id = i + 1, manager_mst_id = i + 1, card_mst_id = RareCard(1), score_magni = 1.2f,
+                point_magni = 1.5f, ticket_magni = 1, show_gacha_flg = true }));
+            Add(M.EVENT_COOP_CONFIG, new[] { new MasterData.EventCoopConfig { id = 4, point_name = "Coop pt", point_unityasset = "event_pt_01", point_asset_type = AssetItem,
+                point_asset_id = JewelFree, active_ranking_flg = true } });
+            Add(M.EVENT_COOP_RAID_MST, new[] { new MasterData.EventCoopRaidMst { id = 4, manager_mst_id = 4, point_max = EventApi.CoopGoal, point_border = 100, person_max = 4,
+                battle_time = 120, encount_max = 3, encount_percent = 50, reward_type = 1, reward_mst_id = 1 } });
+            Add(M.EVENT_COOP_REWARD_DROP, EventApi.Steps.Select((p, j) => new MasterData.EventCoopRewardDrop { id = j + 1, group_mst_id = 4, index = j + 1, point_range = (ulong)p * 10,
+                reward_item_mst_id = 1 }));
+            Add(M.EVENT_COOP_REWARD_ITEM, new[] { new MasterData.EventCoopRewardItem { id = 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 5 } });
         }
 
         static T Story<T>(T s, int id, string title) where T : MasterBase.DramaMst

@@ -50,7 +50,7 @@ namespace GameServer
         public static PlayerData.State State(User u)
         {
             int now = Now(), sp = u.Sp(now);
-            return new PlayerData.State
+            return EventApi.Fill(u, new PlayerData.State
             {
                 level = u.Level, exp = u.Exp, expMax = Content.LevelExp(Math.Min(u.Level + 1, Content.LevelCap)), Sp = sp, SpMax = u.SpMax,
                 // SpTime is the moment of full recovery, which the client counts down to.
@@ -61,7 +61,7 @@ namespace GameServer
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
                 info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
                 premiumData = new PremiumData { memberCardImageName = "", info_mt_html = "" }, systemMst = new PlayerData.SystemMst(),
-            };
+            });
         }
 
         // Each flag says there is something new in that menu: unopened presents, unread open stories, unseen avatars, a collection node the keys can open.

@@ -43,6 +43,11 @@ namespace GameServer
         public readonly HashSet<long> Collection = new HashSet<long> { Content.CollectionAssets[0] };
         public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
         public int LoginDays;
+        public Users Registry;
+        public readonly Dictionary<int, EventApi.Record> Events = new Dictionary<int, EventApi.Record>();
+        // What the player has done, counted for the missions (MissionApi.Count), and the mission and bingo rewards taken.
+        public readonly Dictionary<string, int> Counts = new Dictionary<string, int>();
+        public readonly HashSet<string> Taken = new HashSet<string>();
         public DateTime LastBonusDay;
 
         public int SpMax => Content.StaminaMax(Level);
@@ -83,7 +88,7 @@ namespace GameServer
         // A new account with a fresh session; a given uuid (a device starting over) takes the place of the old account.
         public User Create(string uuid, int now)
         {
-            var u = new User { Id = nextId++, Uuid = string.IsNullOrEmpty(uuid) ? Guid.NewGuid().ToString() : uuid, Money = Content.StartMoney, JewelFree = Content.StartJewel, Tension = Content.TensionLimit, SpBaseTime = now };
+            var u = new User { Registry = this, Id = nextId++, Uuid = string.IsNullOrEmpty(uuid) ? Guid.NewGuid().ToString() : uuid, Money = Content.StartMoney, JewelFree = Content.StartJewel, Tension = Content.TensionLimit, SpBaseTime = now };
             u.PublicId = (100000000 + u.Id * 7919 % 900000000).ToString();
             u.SpBase = u.SpMax;
             if (byUuid.TryGetValue(u.Uuid, out var old) && old.Sid != null) bySid.Remove(old.Sid);
@@ -99,6 +104,8 @@ namespace GameServer
             NewSession(u);
             return u;
         }
+
+        public IEnumerable<User> All => byUuid.Values;
 
         public User BySid(string sid) => sid != null && bySid.TryGetValue(sid, out var u) ? u : null;
 
