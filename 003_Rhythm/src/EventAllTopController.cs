@@ -249,13 +249,13 @@ public class EventAllTopController : SceneCtrlBase
 			{
 			case EVENT_TOP_MODE.SCORE:
 				new TextureAssetCallBack(ref m_bgTex, "event_top_bg_" + EventDataAccessor.Common.eventMstID.ToString(), OnFinishedBgAssetLoad);
-				this.sceneMain.SafeFind( "TypeScoreBase" ).gameObject.SetActive( true );
+				this.sceneMain.SafeFind( "TypeScoreBase" ).GetSafeComponent<TypeScoreBase>().gameObject.SetActive( true );
 				// イベント挑戦限定ビンゴボタンの状態をチェック
 				this.sceneMain.SafeFind( "TypeScoreBase/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo" ).GetSafeComponent<BingoButtonCtrl>().CheckShow();
 				break;
 			case EVENT_TOP_MODE.DRAMA:
 				new TextureAssetCallBack(ref m_bgTex, "event_top_bg_" + EventDataAccessor.Common.eventMstID.ToString(), OnFinishedBgAssetLoad);
-				this.sceneMain.SafeFind( "TypeDramaBase" ).gameObject.SetActive( true );
+				this.sceneMain.SafeFind( "TypeDramaBase" ).GetSafeComponent<TypeDramaBase>().gameObject.SetActive( true );
 				// イベント挑戦限定ビンゴボタンの状態をチェック
 				this.sceneMain.SafeFind( "TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo" ).GetSafeComponent<BingoButtonCtrl>().CheckShow();
 				break;
@@ -263,13 +263,13 @@ public class EventAllTopController : SceneCtrlBase
 				break;
 			case EVENT_TOP_MODE.POINT:
 				new TextureAssetCallBack(ref m_bgTex, "event_top_bg_" + EventDataAccessor.Common.eventMstID.ToString(), OnFinishedBgAssetLoad);
-				this.sceneMain.SafeFind( "TypePointBase" ).gameObject.SetActive( true );
+				this.sceneMain.SafeFind( "TypePointBase" ).GetSafeComponent<TypePointBase>().gameObject.SetActive( true );
 				// イベント挑戦限定ビンゴボタンの状態をチェック
 				this.sceneMain.SafeFind( "TypePointBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo" ).GetSafeComponent<BingoButtonCtrl>().CheckShow();
 				break;
 			case EVENT_TOP_MODE.COOP:
 				new TextureAssetCallBack(ref m_bgTex, "event_top_bg_" + EventDataAccessor.Common.eventMstID.ToString(), OnFinishedBgAssetLoad);
-				this.sceneMain.SafeFind( "TypeCoopBase" ).gameObject.SetActive( true );
+				this.sceneMain.SafeFind( "TypeCoopBase" ).GetSafeComponent<TypeCoopBase>().gameObject.SetActive( true );
 				// イベント挑戦限定ビンゴボタンの状態をチェック
 				this.sceneMain.SafeFind( "TypeCoopBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo" ).GetSafeComponent<BingoButtonCtrl>().CheckShow();
 				//イベントコピーをセットして補完する

@@ -42,6 +42,9 @@ public class PresentBoxSceneController : SceneCtrlBase {
 		//Component設定.
 		this.m_menuCommonDisp = this.sceneMain.SafeFind("MenuCommonDispPanel/MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 		this.m_footer = this.m_menuCommonDisp.transform.SafeFind("Footer").GetSafeComponent<TweenPositionDisp>();
+		// The main tree that the scene holds: the gift list on its panel and the panel switcher above it.
+		this.sceneMain.SafeFind("PresentBoxListPanel").GetSafeComponent<PresentBoxListMain>();
+		this.SceneMainComponent<PresentBoxMain>();
 	}
 
 	protected override void OnRequestScene()

@@ -32,7 +32,9 @@ public class ScrollListBuilder : MonoBehaviour
 		DestroyTargetObject();
 		if (m_template == null)
 		{
-			m_template = GetComponentInChildren<ScrollListBuilderObject>(true);
+			// The template cell is a child; in an unwritten scene Find makes it a blank placeholder child (stubs/UnityEngine/Placeholders.cs).
+			Transform cell = transform.Find(typeof(ScrollListBuilderObject).Name);
+			m_template = cell != null ? cell.GetComponent<ScrollListBuilderObject>() : GetComponentInChildren<ScrollListBuilderObject>(true);
 		}
 		if (m_template != null)
 		{

@@ -69,7 +69,7 @@ public class SystemCtrlObject : MonoBehaviour
 
 	/// <summary>
 	/// A type not registered yet is searched on first access; a missing name is logged and gives
-	/// null.
+	/// null (on a placeholder object, a blank part).
 	/// </summary>
 	public T AccessComponent<T>(string name) where T : Component
 	{
@@ -84,6 +84,12 @@ public class SystemCtrlObject : MonoBehaviour
 		}
 		Component component;
 		if (!table.TryGetValue(name, out component) || component == null)
+		{
+			// In an unwritten scene the part is a blank placeholder child (stubs/UnityEngine/Placeholders.cs); elsewhere Find gives null.
+			Transform child = transform.Find(name);
+			component = table[name] = child == null ? null : child.GetComponent<T>();
+		}
+		if (component == null)
 		{
 			Debug.LogError("AccessComponent: " + typeof(T).Name + " [" + name + "] not found in " + this.name);
 			return null;

@@ -63,7 +63,8 @@ public class SystemTreeCtrlBase : SystemCtrlBase
 			SettingTree();
 		}
 		Transform node;
-		if (!m_nodeTable.TryGetValue(key_, out node))
+		// In an unwritten scene the node is a blank placeholder child (stubs/UnityEngine/Placeholders.cs); elsewhere Find gives null.
+		if (!m_nodeTable.TryGetValue(key_, out node) && (m_nodeTable[key_] = node = transform.Find(key_)) == null)
 		{
 			Debug.LogError("SystemTreeCtrlBase: node not found. [" + key_ + "]");
 		}

@@ -84,6 +84,6 @@ namespace GameServer
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
             .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Concat(EventStories).Select(s => "story_" + s))
-            .Concat(new[] { "chapter_01", "login_bonus_bg" }).Concat(Enumerable.Range(1, 4).SelectMany(e => new[] { "event_0" + e, "event_top_bg_" + e, "event_top_copy_" + e, "bingocard_banner_" + e }));
+            .Concat(new[] { "chapter_01", "login_bonus_bg", "item_money" }).Concat(Enumerable.Range(1, 4).SelectMany(e => new[] { "event_0" + e, "event_top_bg_" + e, "event_top_copy_" + e, "bingocard_banner_" + e, "item_s_event_" + e }));
     }
 }

@@ -15,6 +15,7 @@ namespace GameServer
         // Points at which the point rewards are reached.
         public static readonly int[] Steps = { 100, 500, 2000 };
         public const ulong CoopGoal = 100000;
+        public const int EventMusical = 1;
         const float Boost = 1.5f;
         const int BoostMinutes = 30;
 
@@ -35,6 +36,12 @@ namespace GameServer
                 .OrderByDescending(x => x.pt).ThenBy(x => x.ch).Select((x, i) => new EventAllRankingBase.FAVORITE_PT_RANKING_DATA { rank = i + 1, char_id = x.ch, name = Content.Cast[x.ch], point = x.pt }).ToList());
             r.Add("event_battle/get_char_vote_list", c => Content.CastIds.Select(ch => new CharacterData { characterId = ch, name = Content.Cast[ch], eventPoint = Of(c.U).Votes[ch] }).ToList());
             r.Add("event_story/get_contents_list", c => Stories(c.U));
+            // The musical list as far as the event top needs it: each perform, those of the event musical typed EVENT.
+            r.Add("musical/get_musical_list", c => new UserStatus { musicalGameDataList = Content.MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MusicalGameData
+            {
+                mm_mstID = Content.Perform(g, d), mm_title = Content.Musicals[g], mm_groupID = g, mm_rank = (MusicalData.Rank)d, mm_level = 3 * d + g, mm_needAP = 10 * d,
+                mm_type = g == EventMusical ? MusicalData.Type.EVENT : MusicalData.Type.NORMAL,
+            })).ToList() });
         }
 
         // Players take part in the running events in turn by account: the first in the first kind, the second in the next, and so on.

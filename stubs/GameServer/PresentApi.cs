@@ -1,4 +1,4 @@
-// Stand-in for the game server: present_box/* (PresentBoxData): what the player was sent waits in the box until accepted, then moves to the log.
+// Stand-in for the game server: present_box/* (PresentBoxData): what the player was sent waits in the box until accepted, then moves to the log (status POP, as the history lists it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +34,7 @@ namespace GameServer
 
         static List<PresentBoxData> Page(Call c, List<Present> list) =>
             list.Skip(Math.Max(0, c.Int("offset"))).Take(c.Has("limit") ? c.Int("limit") : 300).Select(p => new PresentBoxData { id = p.Id,
-                status = p.ReceivedAt > 0 ? PresentBoxData.STATUS.USED : PresentBoxData.STATUS.DEFAULT, asset = Asset(p.AssetType, p.AssetId, p.Num), message = p.Message,
+                status = p.ReceivedAt > 0 ? PresentBoxData.STATUS.POP : PresentBoxData.STATUS.DEFAULT, asset = Asset(p.AssetType, p.AssetId, p.Num), message = p.Message,
                 isReceive = p.ReceivedAt > 0, updateDate = Date(Math.Max(p.CreatedAt, p.ReceivedAt)), createDate = Date(p.CreatedAt) }).ToList();
 
         public static AssetData.Asset Asset(int type, int id, int num) => new AssetData.Asset { assetType = type, assetId = id, assetNum = num, assetName = AssetName(type, id) };
