@@ -102,6 +102,9 @@ public class MissionQuestController : MonoBehaviour
 		m_guardMask.SetActive(false);
 		m_menuCommonDisp	= m_sceneBase.Find("MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 		m_menuCommonDisp.SetReturnDelegate(this, "SetReturn");
+		// The list the scene holds, asleep with the scene base until the missions have come (STEP.MAIN).
+		m_sceneBase.gameObject.SetActive(false);
+		m_sceneBase.GetSafeComponent<MissionQuestMenuMain>();
 		m_detailDialogCtrl	= GameObject.Find("DetailDialogBase").GetSafeComponent<CommonDialogCtrl>();
 		m_detailDialogCtrl.gameObject.SetActive(false);
 		m_rewardDialogCtrl	= GameObject.Find("RewardDialogBase").GetSafeComponent<CommonDialogCtrl>();
