@@ -95,7 +95,9 @@ public class SystemCtrlBase : SystemCtrlObject
 			}
 			else
 			{
-				GameObject obj = new GameObject("DialogBuilder");
+				// In an unwritten scene it is a blank placeholder child of the controller (stubs/UnityEngine/Placeholders.cs).
+				Transform found = s_controller != null ? s_controller.transform.Find("DialogBuilder") : null;
+				GameObject obj = found != null ? found.gameObject : new GameObject("DialogBuilder");
 				if (s_controller != null)
 				{
 					obj.transform.parent = s_controller.transform;

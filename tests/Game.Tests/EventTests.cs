@@ -1,0 +1,157 @@
+// Events, bingo, missions and the present box, each from the start (Boot -> Home) through a user's taps against the server
+// stand-in, and the rules they rest on: the event's kind switch, a bingo line's completion, the present box's full check.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class EventTests : IDisposable
+{
+    readonly List<string> scenes = new List<string>();
+    readonly Action<string> onLoad;
+    readonly Server server = Server.Start(0);
+    Action<User> atHome;
+
+    public EventTests()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "eventtests-" + Guid.NewGuid().ToString("N"));
+        PreviewLabs.PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Boot.Reboot();
+        Boot.uuid = string.Empty;
+        Singleton<UserStatus>.Destroy();
+        Singleton<MasterStatus>.Destroy();
+        Engine.TimeStep = 0.02f;
+        // The player's server state is set when Home first loads: the account exists and the screens have not asked for it yet.
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.Last()); };
+        Engine.SceneLoaded += onLoad;
+    }
+
+    public void Dispose()
+    {
+        Engine.SceneLoaded -= onLoad;
+        Engine.Reset();
+        server.Dispose();
+    }
+
+    User Player => server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
+    static string Screen => string.Join("\n", SceneHost.Screen());
+
+    // From the start to Home, then each tap once its scene is ready, as the host runs them; returns the screen once the scene
+    // the last leads to (end) is ready.
+    string Run(string end, params string[] taps)
+    {
+        if (scenes.Count == 0) Application.LoadLevel("Boot");
+        foreach (string tap in taps)
+        {
+            string scene = tap.Split(':')[0];
+            Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60), "not ready: " + scene + " after " + string.Join(",", scenes));
+            Assert.Null(SceneHost.Tap(tap));
+        }
+        Assert.True(SceneHost.RunUntilReady(end, () => true, Engine.RunFrame, 60), "not ready: " + end);
+        return Screen;
+    }
+
+    [Fact]
+    public void PresentBoxListsTheLoginBonusAndReceivesAllIntoTheHistory()
+    {
+        string screen = Run("PresentBox", "Home:HomeController.OnClickPresent");
+        Assert.Contains("TitleLabel: label \"", screen);
+        Assert.Contains("Login bonus day 1", screen);
+        int money = Player.Money;
+        screen = Run("PresentBox", "PresentBox:PresentBoxListMain.OnClickAllReceive");
+        Assert.Contains("受け取り完了", screen);
+        Assert.Empty(Player.Box);
+        Assert.Equal("Login bonus day 1", Player.Log.Single().Message);
+        Assert.Equal(money + Content.LoginRewards[0].num, Player.Money);
+    }
+
+    [Fact]
+    public void PresentBoxKeepsCardsThatDoNotFitTheCardBox()
+    {
+        atHome = u => PresentApi.Send(u, Content.AssetCard, Content.RareCard(5), Content.CardMax + 1, "Too many");
+        Run("PresentBox", "Home:HomeController.OnClickPresent");
+        int cards = Player.Cards.Count;
+        string screen = Run("PresentBox", "PresentBox:PresentBoxListMain.OnClickAllReceive");
+        Assert.Contains("最大所持数を超えるキャストは受け取れませんでした。", screen);
+        Assert.Equal("Too many", Player.Box.Single().Message);
+        Assert.Equal(cards, Player.Cards.Count);
+    }
+
+    [Fact]
+    public void MissionQuestListsTheMissionsAndCollectsOnlyACleared()
+    {
+        atHome = u => u.StoryReads[Content.MainStories[0]] = 1;
+        string screen = Run("MissionQuest", "Home:HomeController.OnClickMissionQuest");
+        Assert.Contains("questTitle: label \"Read a story\"", screen);
+        Assert.Contains("ratioText: label \"0/3\"", screen);
+        var menu = (MissionQuestMenuMain)UnityEngine.Object.FindObjectOfType(typeof(MissionQuestMenuMain));
+        var cells = UnityEngine.Object.FindObjectsOfType<MissionQuestCellData>();
+        MissionQuestCellData Cell(int id) => cells.Single(c => c.GetMissionQuestStatus.mst_id == id);
+        // Only a cleared mission offers its collect button; the uncleared one keeps its detail button.
+        Assert.False(Cell(2).buttonRewardRoot.activeSelf);
+        Assert.True(Cell(1).buttonRewardRoot.activeSelf);
+        int jewel = Player.JewelFree;
+        menu.OnClickGetBtn(Cell(1));
+        menu.OnClickGetReward();
+        Assert.True(Scenes.RunUntil(() => Player.Taken.Count > 0));
+        Assert.Equal(new[] { "mission:1" }, Player.Taken);
+        Assert.Equal(jewel + 10, Player.JewelFree);
+    }
+
+    [Fact]
+    public void BingoShowsTheCardByProgressAndGivesACompletedLinesRewardOnce()
+    {
+        atHome = u => { u.StoryReads[Content.MainStories[0]] = 1; u.Log.Add(new Present { Id = 99, Message = "read" }); };
+        string screen = Run("BingoCardMain", "Home:HomeController.OnClickBingo");
+        Assert.Contains("Line1_Index1/Label: label \"level 1\"", screen);
+        var line = BingoApi.Lines(Player, 1);
+        Assert.Equal(new[] { 1, 0, 0 }, line.Where(l => l.index_type == 0).Select(l => l.is_clear));
+        int jewel = Player.JewelFree;
+        var row = UnityEngine.Object.FindObjectsOfType<BingoCardLineRewardButton>().Single(b => b.lineReward.index_type == 0 && b.lineReward.index == 1);
+        row.OnPressButton();
+        Assert.True(Scenes.RunUntil(() => Player.Taken.Count > 0));
+        SceneHost.RunUntilReady("BingoCardMain", () => true, Engine.RunFrame, 20);
+        row.OnPressButton();
+        SceneHost.RunUntilReady("BingoCardMain", () => true, Engine.RunFrame, 20);
+        Assert.Equal(jewel + 10, Player.JewelFree);
+        Assert.Contains("bingo:1:0:1", Player.Taken);
+    }
+
+    [Fact]
+    public void BingoPanelJumpLoadsItsScene()
+    {
+        Run("BingoCardMain", "Home:HomeController.OnClickBingo");
+        var info = UnityEngine.Object.FindObjectsOfType<BingoCardDetailInfo>().Single(d => d.name == "InfoBase");
+        info.ChangeInfo(Singleton<UserStatus>.GetInstance().BingoCardManager.bingoCardData[0].status_list.First(s => s.SceneId == BingoCardData.SCENE_ID.STORY));
+        info.OnClickMoveScene();
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "StoryMain"), string.Join(",", scenes));
+    }
+
+    [Fact]
+    public void EventTopShowsThePlayersPointsAndRank()
+    {
+        atHome = u => EventApi.AddPoints(u, 100);
+        string screen = Run("EventAllTop", "Home:MenuCommonDisp.FadeToLoadLevel=EVENT_TOP_SCORE");
+        Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"150\"", screen);
+        Assert.Contains("TypeScoreBase/NumRankingLabel: label \"1\"", screen);
+        Assert.Contains("TypeScoreBase/NumTargetEvPtLabel: label \"350\"", screen);
+    }
+
+    // Players take part in the running events in turn: the second account is in the drama event, whose own top shows.
+    [Fact]
+    public void EventKindOfThePlayersEventPicksItsTop()
+    {
+        server.World.Users.Create(null, Api.Now());
+        Run("Home");
+        Assert.Equal(EventDataAccessor.ConfigType.DRAMA, EventDataAccessor.Common.configType);
+        Run("EventAllTop", "Home:MenuCommonDisp.FadeToLoadLevel=EVENT_TOP_DRAMA");
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(TypeDramaBase)));
+        Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TypeScoreBase)));
+        Assert.Equal("Festival 1", Singleton<UserStatus>.GetInstance().eventStoryContents.contents.Single().name);
+    }
+}
