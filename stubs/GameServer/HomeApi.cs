@@ -18,7 +18,7 @@ namespace GameServer
             r.Add("home_scene/index", c => Page(c.U, c.Int("index")));
             r.Add("login_bonus/get_list", c => LoginBonus(c.U));
             r.Add("news_info/banner_list", c => MusicalGroups.Select(g => Banner("jacket_" + g.ToString("00"), PlayerData.BannerInfo.SCENE_ID.RHYTHM_SELECT))
-                .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).ToList());
+                .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).Append(EventApi.Banner(c.U)).ToList());
             r.Add("common/sdcommercial/list", c => Commercials(c.U));
             r.Add("common/sdcommercial/end", c => EndCommercial(c.U, c.Long("master_id")));
             r.Add("story_data/get_commercial_story_data", c => new DramaData.CommercialStory { id = c.U.CommercialStory });
@@ -99,6 +99,7 @@ namespace GameServer
                 page.sdCommercialDataList = Commercials(u);
                 page.commercialStroryData = new DramaData.CommercialStory { id = u.CommercialStory };
                 page.limitedOfferData = Offer(u);
+                page.bingoCardInfoList = BingoApi.Active(u);
                 page.playerAcceptFriends = new List<PlayerData.Friend>();
                 if (u.LeaderCharacter > 0) page.characterTalk = CharacterApi.Talk(u, u.LeaderCharacter);
             }
