@@ -19,7 +19,7 @@ public static class SceneHost
         ["Rhythm"] = new[] { "Rhythm.RhythmController" },
         ["RhythmTest"] = new[] { "Rhythm.RhythmTestController" },
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
-        ["EventReward"] = new[] { "EventRewardMainController" },
+        ["EventReward"] = new[] { "EventRewardMainController", "EventRewardController" },
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
         ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
         ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },

@@ -186,13 +186,15 @@ namespace GameServer
             Add(M.EVENT_POINT_REWARD_ITEM, EventApi.Steps.Select((p, j) => new MasterData.EventPointRewardItem { id = j + 1, asset_type_1 = j == 2 ? AssetCard : AssetItem,
                 asset_id_1 = j == 2 ? RareCard(3) : j == 1 ? HealItem : JewelFree, asset_num_1 = j == 0 ? 10 : 1 }));
             var ranks = new[] { (1, 1), (2, 10), (11, 100) };
-            Add(M.EVENT_RANKING_REWARD_RANGE, kinds.SelectMany((k, i) => ranks.Select((r, j) => new MasterData.EventRankingRewardRange { id = i * 10 + j + 1,
-                manager_mst_id = i + 1, ranking_type = (int)EventDataAccessor.RankingType.EVEMT_POINT, index = j + 1, rank_min = r.Item1, rank_max = r.Item2,
+            // Each event ranks its players by points; the score event (id 1) also ranks the characters by the votes they are given.
+            var rankings = kinds.Select((k, i) => (ev: i + 1, type: EventDataAccessor.RankingType.EVEMT_POINT)).Append((ev: 1, type: EventDataAccessor.RankingType.VOTE_POINT));
+            Add(M.EVENT_RANKING_REWARD_RANGE, rankings.SelectMany((x, i) => ranks.Select((r, j) => new MasterData.EventRankingRewardRange { id = i * 10 + j + 1,
+                manager_mst_id = x.ev, ranking_type = (int)x.type, index = j + 1, rank_min = r.Item1, rank_max = r.Item2,
                 reward_item_mst_id = j + 1, reward_agree_mst_id = j == 0 ? 1 : 0 })));
             Add(M.EVENT_RANKING_REWARD_ITEM, ranks.Select((r, j) => new MasterData.EventRankingRewardItem { id = j + 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 100 / (j + 1) }));
             Add(M.EVENT_RANKING_REWARD_AGREE, new[] { new MasterData.EventRankingRewardAgree { id = 1, user_agree_mst_id_1 = 1 } });
             Add(M.EVENT_BATTLE_CONFIG, new[] { new MasterData.EventBattleConfig { id = 1, point_name = "Battle pt", point_unityasset = "event_pt_01", point_send_num = 1, item_name = "Cheer",
-                item_unityasset = "event_item_01", item_send_num = 1, random_jacket_unityasset = "jacket_01", active_user_ranking_flg = true } });
+                item_unityasset = "event_item_01", item_send_num = 1, random_jacket_unityasset = "jacket_01", active_user_ranking_flg = true, active_char_ranking_flg = true } });
             Add(M.EVENT_STORY_CONFIG, new[] { 2, 3 }.Select(c => new MasterData.EventStoryConfig { id = c, point_name = "Festival pt", point_unityasset = "event_pt_01", point_send_num = 1,
                 complete_reward_mst_id = 1, active_ranking_flg = true }));
             // The drama event's stories open at points (terms 9000) and in order (3013 names the story read before); reading one is its clear.
