@@ -134,18 +134,24 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:[Path/]Type.Method[=arg] calls the method on the scene's active object of Type (whose path ends with Path, where
-    // several are there), as the button wired to it would;
+    // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
+    // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
+    // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
+    // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
+    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
-        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
             for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
+        int at = what.IndexOf('@');
+        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
+        if (what.Length == 0) return Touch(spec, button);
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
@@ -153,7 +159,7 @@ public static class SceneHost
         string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
         int slash = typeName.LastIndexOf('/');
         if (slash >= 0) { path = "/" + typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
-        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var type = GameType(typeName) ?? s_game.GetTypes().Concat(typeof(UIWidget).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
@@ -161,9 +167,30 @@ public static class SceneHost
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
         if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
+        var touched = button == null ? null : ((Component)target).transform.Find(button);
+        if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+        var custom = GameType("UIButtonCustom").GetField("current");
+        if (touched != null)
+        {
+            custom.SetValue(null, touched.gameObject.GetComponent(GameType("UIButtonCustom")));
+            UIButton.current = (UIButton)custom.GetValue(null) ?? touched.GetComponent<UIButton>();
+            UITweener.current = touched.GetComponent<UITweener>();
+        }
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        finally { custom.SetValue(null, null); UIButton.current = null; UITweener.current = null; }
+        return null;
+    }
+
+    // A touch on the object at path (from its root, as the code's own lookups reach it: a blank one on a placeholder).
+    static string Touch(string spec, string path)
+    {
+        string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
+        var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+            .Where(t => t.parent == null && t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+        if (touched == null) return $"tap {spec}: no active object {path}";
+        touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return null;
     }
 
