@@ -105,8 +105,8 @@ namespace GameServer
             return s;
         }
 
-        // The drama event's stories, each of them in the masters' order (the top reads them beside the masters' contents; which are open
-        // it tells by the points, EVENT_STORY_CLEAR_TERMS): a read story is clear.
+        // The drama event's stories, each of them in the masters' order (the top reads them beside the masters' contents): a story is
+        // clear (open to watch) at its points once the one before has been read, and new until it is read itself.
         static DramaData.EventStory Stories(User u)
         {
             var list = new DramaData.EventStory { contents = new List<DramaData.EventStory.Contents>() };
@@ -114,11 +114,12 @@ namespace GameServer
             for (int i = 0; i < Content.EventStories.Length; i++)
             {
                 int story = Content.EventStories[i];
+                bool open = Of(u).Points >= Steps[0] * i && (i == 0 || u.StoryReads.ContainsKey(Content.EventStories[i - 1]));
                 bool read = u.StoryReads.ContainsKey(story);
                 list.contents.Add(new DramaData.EventStory.Contents { name = "Festival " + (i + 1), contentsId = i + 1, termsText = Steps[0] * i + " pt",
-                    assets = new List<AssetData.Asset> { PresentApi.Asset(Content.AssetItem, Content.JewelFree, 5) }, rewardSendFlg = read, clearFlg = read, newFlg = !read });
+                    assets = new List<AssetData.Asset> { PresentApi.Asset(Content.AssetItem, Content.JewelFree, 5) }, rewardSendFlg = read, clearFlg = open, newFlg = !read });
             }
-            list.completeFlg = list.contents.Count == Content.EventStories.Length && list.contents.All(s => s.clearFlg);
+            list.completeFlg = list.contents.All(s => s.clearFlg && !s.newFlg);
             return list;
         }
 

@@ -125,7 +125,8 @@ namespace GameServer
                 add_card_having_price = 10, add_card_having_num = 5 } });
             Add(M.USER_DATA_LV, levels.Select(l => new MasterData.UserDataLv { lv = l, exp = LevelExp(l), stamina_max = StaminaMax(l), friend_max = FriendMax(l), card_max = CardMax,
                 spectator_max = 10, emotional_max = 1000 }));
-            Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MasterData.PerformMst { perform_publicly_mst_id = Perform(g, d), type = 1,
+            Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MasterData.PerformMst { perform_publicly_mst_id = Perform(g, d),
+                type = (int)(g == EventApi.EventMusical ? MusicalData.Type.EVENT : MusicalData.Type.NORMAL),
                 perform_publicly_musical_group_mst_id = g, title = Musicals[g], unityasset = "jacket_" + g.ToString("00"), flavor_text = Musicals[g], rank = d, segment = 1,
                 level = 3 * d + g, attribute = g % 3 + 1, cost = 10 * d, bad_damage_value = 5, boo_damage_value = 10, note_max = 100 * d, story_type_1 = 1,
                 story_mst_id_1 = MainStories[g - 1], performance_border_s = 10000 * d, performance_border_c = 2000 * d, retry_used_jewel_num = 5 })));

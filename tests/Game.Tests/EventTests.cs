@@ -132,26 +132,90 @@ public class EventTests : IDisposable
         Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "StoryMain"), string.Join(",", scenes));
     }
 
+    // Home's event banner leads to the top of the player's event, with its points, rank and next reward.
     [Fact]
-    public void EventTopShowsThePlayersPointsAndRank()
+    public void EventBannerLeadsToTheTopWithThePlayersPointsAndRank()
     {
         atHome = u => EventApi.AddPoints(u, 100);
-        string screen = Run("EventAllTop", "Home:MenuCommonDisp.FadeToLoadLevel=EVENT_TOP_SCORE");
+        string screen = Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
         Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"150\"", screen);
         Assert.Contains("TypeScoreBase/NumRankingLabel: label \"1\"", screen);
         Assert.Contains("TypeScoreBase/NumTargetEvPtLabel: label \"350\"", screen);
     }
 
-    // Players take part in the running events in turn: the second account is in the drama event, whose own top shows.
+    // Players take part in the running events in turn: the second account is in the drama event, whose own top the banner opens.
     [Fact]
     public void EventKindOfThePlayersEventPicksItsTop()
     {
-        server.World.Users.Create(null, Api.Now());
-        Run("Home");
+        Others(1);
+        atHome = u => u.StoryReads[Content.EventStories[0]] = 1;
+        string screen = Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
         Assert.Equal(EventDataAccessor.ConfigType.DRAMA, EventDataAccessor.Common.configType);
-        Run("EventAllTop", "Home:MenuCommonDisp.FadeToLoadLevel=EVENT_TOP_DRAMA");
         Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(TypeDramaBase)));
         Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TypeScoreBase)));
-        Assert.Equal("Festival 1", Singleton<UserStatus>.GetInstance().eventStoryContents.contents.Single().name);
+        Assert.Contains("TypeDramaBase/NameNextDramaLabel: label \"Festival 2\"", screen);
     }
+
+    // The score event ranks the characters by the points their fans give them; a character's cell lists those fans.
+    [Fact]
+    public void EventRankingListsTheCharactersAndACharactersUsers()
+    {
+        atHome = u => { var fan = Others(4).Last(); fan.LeaderCharacter = 2; EventApi.AddPoints(fan, 300); u.Name = "Me"; EventApi.AddPoints(u, 100); };
+        string screen = Run("EventAllRanking", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickRanking");
+        Assert.Contains("CellBase0/NameLabel: label \"Cast 2\"", screen);
+        Assert.Contains("CellBase1/NameLabel: label \"Cast 1\"", screen);
+        Assert.Contains("CellBase1/PointLabel: label \"150pt\"", screen);
+        screen = Run("EventAllRanking", "EventAllRanking:@EventAllRankingController/sceneMain/EventAllRankingBase/ScrollPanel/CellBase1/CellBtn",
+            "EventAllRanking:EventAllRankingController.OnClickMine");
+        Assert.Contains("CellBase0/NameLabel: label \"Me\"", screen);
+        Assert.Contains("CellBase0/CellBgSpr: sprite event_ranking_cell_myself", screen);
+        Assert.DoesNotContain("CellBase1/", screen);
+    }
+
+    // A user ranking is ordered by points, a tie by the earlier account.
+    [Fact]
+    public void UserRankingIsOrderedByPointsThenTheEarlierAccount()
+    {
+        Others(2);
+        atHome = u =>
+        {
+            var more = Others(8);
+            (u.Name, more[3].Name, more[7].Name) = ("Me", "Best", "Later");
+            EventApi.AddPoints(u, 100); EventApi.AddPoints(more[3], 300); EventApi.AddPoints(more[7], 100);
+        };
+        string screen = Run("EventAllRanking", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickRanking");
+        Assert.Contains("CellBase0/NameLabel: label \"Best\"", screen);
+        Assert.Contains("CellBase1/NameLabel: label \"Me\"", screen);
+        Assert.Contains("CellBase2/NameLabel: label \"Later\"", screen);
+    }
+
+    // The rewards list marks those reached: the points and the ending (the last story read at its points); rankings carry no mark.
+    [Fact]
+    public void EventRewardsMarkTheRewardsReached()
+    {
+        Others(1);
+        atHome = u => { u.StoryReads[Content.EventStories[0]] = u.StoryReads[Content.EventStories[1]] = 1; EventApi.AddPoints(u, 100); };
+        string screen = Run("EventReward", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickReward");
+        string Frame(int window, string terms, string mark) => $"ContainerWindow0{window}/FramePrefab(Clone)/LabelTitle: label \"獲得条件：{terms}\"\n"
+            + $"EventRewardController/PanelInfoFrame/ContainerWindow0{window}/FramePrefab(Clone)/SpriteClear: sprite {mark}";
+        Assert.Contains(Frame(0, "100pt", "event_reward_achieve"), screen);
+        Assert.Contains(Frame(0, "500pt", "event_reward_noachieve"), screen);
+        Assert.Contains(Frame(1, "エンディングドラマを読破", "event_reward_achieve"), screen);
+        Assert.Contains("ContainerWindow02/FramePrefab(Clone)/LabelTitle: label \"獲得条件：1～1位\"", screen);
+    }
+
+    // The top's musical button opens the musical choice on the event's musical, whose master puts it on the event tab.
+    [Fact]
+    public void EventTopMusicalButtonOpensSelRhythmOnTheEventMusical()
+    {
+        Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
+        Assert.Null(SceneHost.Tap("EventAllTop:EventAllTopController.OnClickStartPerform"));
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "SelRhythm"));
+        int musical = Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId;
+        Assert.Equal(Content.Perform(EventApi.EventMusical, 1), musical);
+        Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(musical).type);
+    }
+
+    // Accounts made before (or beside) the player's: players join the running events in turn by account.
+    List<User> Others(int n) => Enumerable.Range(0, n).Select(i => server.World.Users.Create(null, Api.Now())).ToList();
 }
