@@ -250,6 +250,7 @@ public class EventDataAccessor
             _tmpData.mc_pointRewardList.Sort((PointReward a, PointReward b) => { return a.index - b.index; });
             _tmpData.mc_rankingRewardList.Sort((RankingReward a, RankingReward b) => { return a.index - b.index; });
             _tmpData.mc_voteRankingRewardList.Sort((RankingReward a, RankingReward b) => { return a.index - b.index; });
+            _tmpData.mc_coopRewardList.Sort((CoopReward a, CoopReward b) => { return a.index - b.index; });
             for (int i = 0; i < _tmpData.mc_pointRewardList.Count; ++i)
                 _tmpData.mc_pointRewardList[i].index = i;
             for (int i = 0; i < _tmpData.mc_rankingRewardList.Count; ++i)
