@@ -19,7 +19,7 @@ public static class SceneHost
         ["Rhythm"] = new[] { "Rhythm.RhythmController" },
         ["RhythmTest"] = new[] { "Rhythm.RhythmTestController" },
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
-        ["EventReward"] = new[] { "EventRewardMainController" },
+        ["EventReward"] = new[] { "EventRewardMainController", "EventRewardController" },
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
         ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
         ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
@@ -69,6 +69,7 @@ public static class SceneHost
         // another's type finds that one.
         var root = Engine.SceneRoot;
         root.SetActive(false);
+        var added = new List<Component>();
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
@@ -76,8 +77,19 @@ public static class SceneHost
             go.transform.SetParent(root.transform, false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
+            added.Add(c);
         }
         root.SetActive(true);
+        foreach (var c in added) AddSceneMain(scene, c);
+    }
+
+    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
+    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
+    static void AddSceneMain(string scene, Component controller)
+    {
+        var main = GameType(scene + "BaseMain");
+        var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
+        if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -103,12 +115,15 @@ public static class SceneHost
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain), no one-shot animation
+    // runs and no request is in flight.
     public static bool Ready(string scene)
     {
         if (Application.loadedLevelName != scene) return false;
         var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
         if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
+        // A user taps what is shown: no one-shot animation is still running.
+        if (UnityEngine.Object.FindObjectsOfType<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once)) return false;
         var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));
         return rm == null || !(bool)rm.GetType().GetMethod("GetIsRequesting", new[] { typeof(bool) }).Invoke(rm, new object[] { false });
     }
@@ -125,20 +140,17 @@ public static class SceneHost
         return true;
     }
 
-    public const string NotActive = "the scene has no active";
-
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would
-    // (Scene:Path/Type.Method: the one whose object path, as --screen prints it, ends with Path);
-    // Scene:Type.Method@Button presses the button object of that name (below the Type's object; a game button where it is blank),
-    // whose click runs the method, for a method that asks which button was pressed (UIButton.current).
+    // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
+    // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
+    // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
+    // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
+    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:TOUCH touches the screen (Input's primary button goes
     // down for a frame), Scene:TOUCH* once a second while the scene stays (up to a minute). Returns why it could not, or null.
     public static string Tap(string spec, Action frame = null)
     {
         frame ??= Engine.RunFrame;
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
-        int at = what.IndexOf('@');
-        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
         if (what == "TOUCH" || what == "TOUCH*")
         {
             // TOUCH*: once a second while the scene stays (tapping through screens that wait for a touch).
@@ -156,34 +168,50 @@ public static class SceneHost
             for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
+        int at = what.IndexOf('@');
+        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
+        if (what.Length == 0) return Touch(spec, button);
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
         string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
         int slash = typeName.LastIndexOf('/');
-        if (slash >= 0) { path = typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
-        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        if (slash >= 0) { path = "/" + typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
+        var type = GameType(typeName) ?? s_game.GetTypes().Concat(typeof(UIWidget).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith("/" + path));
-        if (target == null) return $"tap {spec}: {NotActive} {typeName}" + (path == null ? "" : " at " + path);
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
+        if (target == null) return $"tap {spec}: {NotActive} {typeName}" + (path == null ? "" : " at " + path.Substring(1));
+        var touched = button == null ? null : ((Component)target).transform.Find(button);
+        if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
-        EventDelegate.Callback call = () =>
+        var custom = GameType("UIButtonCustom").GetField("current");
+        if (touched != null)
         {
-            try { method.Invoke(target, values); }
-            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
-        };
-        if (button == null) { call(); return null; }
-        var go = ((Component)target).transform.Find(button)?.gameObject;
-        if (go == null) return $"tap {spec}: {typeName} has no button {button}";
-        var press = go.GetComponents(typeof(UIButton)).OfType<UIButton>().FirstOrDefault() ?? (UIButton)go.AddComponent(GameType("UIButtonCustom"));
-        var wired = EventDelegate.Add(press.onClick, call);
-        press.OnClick();
-        press.onClick.Remove(wired);
+            custom.SetValue(null, touched.gameObject.GetComponent(GameType("UIButtonCustom")));
+            UIButton.current = (UIButton)custom.GetValue(null) ?? touched.GetComponent<UIButton>();
+            UITweener.current = touched.GetComponent<UITweener>();
+        }
+        try { method.Invoke(target, values); }
+        catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        finally { custom.SetValue(null, null); UIButton.current = null; UITweener.current = null; }
+        return null;
+    }
+
+    public const string NotActive = "the scene has no active";
+
+    // A touch on the object at path (from the object its first name names, as the code's own lookups reach it: a blank one on a placeholder).
+    static string Touch(string spec, string path)
+    {
+        string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
+        var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+            .Where(t => t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+        if (touched == null) return $"tap {spec}: no active object {path}";
+        touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return null;
     }
 

@@ -101,6 +101,8 @@ public class HomeBaseMain : SystemCtrlBase
 		m_homeCardBaseMain = base.transform.SafeFind("BgPanel/HomeCardBase").GetSafeComponent<HomeCardBaseMain>();
 		m_rightAnchor = base.transform.SafeFind("UIPanel/RightAnchor").gameObject;
 		m_bannerTp = base.transform.SafeFind("UIPanel/BannerBase").GetSafeComponent<TweenPosition>();
+		// The banner strip's host sits beside its tween and asks for the banners when it wakes.
+		m_bannerTp.transform.GetSafeComponent<HomeBannerBaseMain>();
 		m_bannerCtrl = base.transform.SafeFind("UIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase").GetSafeComponent<HomeLoopBannerCtrl>();
 		m_newsBase = base.transform.SafeFind("BgPanel/HomeNewsBase").GetSafeComponent<HomeNewsBaseMain>();
 		m_btnTp = base.transform.SafeFind("UIPanel/RightAnchor/BoxBtnBase").GetSafeComponent<TweenPosition>();
@@ -109,6 +111,7 @@ public class HomeBaseMain : SystemCtrlBase
 		m_footerDisp = m_menuCommonDisp.transform.SafeFind("Footer").GetSafeComponent<TweenPositionDisp>();
 		m_colliderPlane = base.transform.SafeFind("ColliderPlane").gameObject;
 		m_footerTutorialMain = base.transform.SafeFind("FooterTutorialPanel").GetSafeComponent<FooterTutorialMain>();
+		m_footerTutorialMain.onFinished = new EventDelegate(OnFinishedFooterTutorial);
 		m_frameFillterCtrl = base.transform.SafeFind("FillterPanel").GetSafeComponent<FrameFillterCtrl>();
 		m_miniTutorialCtrl = base.transform.SafeFind("MiniTutorial").GetSafeComponent<MiniTutorialCtrl>();
 		m_frameNewsCtrl = null;

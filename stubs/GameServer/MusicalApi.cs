@@ -61,6 +61,7 @@ namespace GameServer
             });
         }
 
+        static MusicalData.Type TypeOf(int g) => g == EventApi.EventMusical ? MusicalData.Type.EVENT : MusicalData.Type.NORMAL;
         static IEnumerable<int> Ids() => MusicalGroups.SelectMany(g => MusicalRanks.SelectMany(r => MusicalSegments.Select(s => Perform(g, r, s))));
         static int GroupOf(int id) => id / 100;
         static int RankOf(int id) => id / 10 % 10;
@@ -80,7 +81,7 @@ namespace GameServer
 
         public static MasterData.PerformMst Mst(int g, int r, int s) => new MasterData.PerformMst
         {
-            perform_publicly_mst_id = Perform(g, r, s), type = (int)MusicalData.Type.NORMAL, perform_publicly_musical_group_mst_id = g, title = MusicalName(g),
+            perform_publicly_mst_id = Perform(g, r, s), type = (int)TypeOf(g), perform_publicly_musical_group_mst_id = g, title = MusicalName(g),
             unityasset = g.ToString(), flavor_text = MusicalName(g), rank = r, segment = s, level = 3 * r + g % 10, attribute = g % 3 + 1, cost = Cost(Perform(g, r, s)),
             bad_damage_value = 50, boo_damage_value = 100, note_max = NoteCount(Perform(g, r, s)), performance_border_s = Borders(Perform(g, r, s))[3],
             performance_border_c = Borders(Perform(g, r, s))[0], retry_used_jewel_num = 5,
@@ -144,7 +145,7 @@ namespace GameServer
             var rank = RankRewards(id);
             return new MusicalGameData
             {
-                mm_mstID = id, mm_title = MusicalName(GroupOf(id)), mm_groupID = GroupOf(id), mm_type = MusicalData.Type.NORMAL, mm_attribute = (CardData.ATTRIBUTE)(GroupOf(id) % 3 + 1),
+                mm_mstID = id, mm_title = MusicalName(GroupOf(id)), mm_groupID = GroupOf(id), mm_type = TypeOf(GroupOf(id)), mm_attribute = (CardData.ATTRIBUTE)(GroupOf(id) % 3 + 1),
                 mm_sortIndex = id, mm_rank = (MusicalData.Rank)RankOf(id), mm_level = 3 * RankOf(id) + GroupOf(id) % 10, mm_segment = (MusicalData.Segment)SegmentOf(id), mm_needAP = Cost(id),
                 mm_damageList = new[] { 0, 100, 50, 0, 0, 0 }, mm_allComboRewardList = ComboPool, mm_playNumBorderList = new int[0], mm_playNumRewardList = new MusicalData.RewardData[0],
                 mm_mcReward = ComboPool[0], mm_fullComboReward = ComboPool[2], mm_perfectComboReward = ComboPool[3], mm_addExp = Exp(id), mm_addMoney = Money(id),
@@ -258,7 +259,7 @@ namespace GameServer
         // Combo is enumerable without elements, so the reply writes it field by field.
         static Hashtable ComboHash(Combo x) => H("asset_type", x.asset_type, "asset_id", x.asset_id, "asset_num", x.asset_num, "rarity", x.rarity, "boostFlg", x.boostFlg);
 
-        // A play ends: the result is kept, experience (with the levels it brings), money and love points are added, and the rewards reached:
+        // A play ends: the result is kept, experience (with the levels it brings), money, love and event points are added, and the rewards reached:
         // the combo borders' (the tap game's drawn ones), each rank's the first time it is reached, and a main quest's the first time its musical is cleared.
         static object Finish(Call c, bool tap)
         {
@@ -288,6 +289,7 @@ namespace GameServer
             c.U.Exp += exp;
             while (c.U.Level < LevelCap && c.U.Exp >= LevelExp(c.U.Level + 1)) c.U.Level++;
             c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)] += love;
+            int points = TypeOf(GroupOf(id)) == MusicalData.Type.EVENT ? EventApi.AddPoints(c.U, exp) : 0;
             var quests = new List<PlayerData.MainQuestInfo>();
             if (st.Quests < Musicals.Length && GroupOf(id) == FirstGroup + st.Quests && res.Clears > 0)
             {
@@ -301,7 +303,7 @@ namespace GameServer
                 musicalFinishResult = new UserStatus.MusicalFinishResult
                 {
                     loveStoryList = new List<string>(), memberStoryList = new List<string>(), isGotoPresentBox = overflow, addExpSumPoint = exp, addExpTotalPoint = c.U.Exp,
-                    addLovelySumPoint = love, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0,
+                    addLovelySumPoint = love, addEventPoint = points, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0,
                 },
             };
         }
