@@ -232,5 +232,7 @@ public static class SceneHost
         foreach (var drawn in GUI.Drawn) yield return "gui " + drawn;
     }
 
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    // The path from the scene's objects up, without the blank root and holders that only hold them (Engine.SceneRoot).
+    static string PathOf(Transform t) => t.parent == null || t.parent.gameObject == Engine.SceneRoot ? t.name
+        : t.parent.name == "(blank)" && t.parent.parent?.gameObject == Engine.SceneRoot ? t.name : PathOf(t.parent) + "/" + t.name;
 }

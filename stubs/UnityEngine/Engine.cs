@@ -103,12 +103,20 @@ namespace UnityEngine
             }
         }
 
+        // While an Awake runs, the scene is loading: what it hides is hidden as the scene loaded (Placeholders.cs).
+        internal static int s_awaking;
+
         internal static void Awaken(MonoBehaviour b)
         {
             if (b.m_awoken) return;
             b.m_awoken = true;
-            if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
-            Send(b, "Awake", null, false);
+            s_awaking++;
+            try
+            {
+                if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
+                Send(b, "Awake", null, false);
+            }
+            finally { s_awaking--; }
         }
 
         static void Sleep(MonoBehaviour b)

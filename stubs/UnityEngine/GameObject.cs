@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_active = true;
-        internal bool m_placeholder, m_registered;
+        internal bool m_placeholder, m_registered, m_hiddenAtLoad;
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -45,6 +45,7 @@ namespace UnityEngine
             if (m_active == value || m_destroyed) return;
             bool before = activeInHierarchy;
             m_active = value;
+            m_hiddenAtLoad = !value && Engine.s_awaking > 0;
             Engine.ActiveChanged(this, before);
         }
 
@@ -125,10 +126,7 @@ namespace UnityEngine
             // scene's root (Placeholders.cs).
             string first = path[name.StartsWith("/") ? 1 : 0];
             if (Application.loadedLevelName.Length == 0 || Engine.HostObjectNames.Contains(first) || Engine.Objects().Any(g => g.name == first)) return null;
-            var holder = Engine.Placeholder("(blank)");
-            holder.transform.SetParent(Engine.SceneRoot.transform, false);
-            var root = Engine.Placeholder(first);
-            root.transform.SetParent(holder.transform, false);
+            var root = Placeholders.InScene(first);
             return rest.Length == 0 ? root : root.transform.Find(rest).gameObject;
         }
     }

@@ -47,7 +47,8 @@ namespace UnityEngine
             else target.m_keep = true;
         }
 
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        // In an unwritten scene an engine or UI-kit component that no object has is a blank one (Placeholders.cs).
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault() ?? Placeholders.Found(type);
         public static Object[] FindObjectsOfType(Type type) => Engine.AllObjects(type, false);
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
     }

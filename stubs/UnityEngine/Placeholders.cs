@@ -4,12 +4,13 @@
 //   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
-//   abstract), whose own Awake/Start then run as usual (Awake at once, even on an inactive object: it stands for a component
-//   that the scene held since it loaded). GetComponents<T> there, where the object holds no T, gives that one blank T.
+//   abstract), whose own Awake/Start then run as usual (Awake at once even where its object has been hidden since: it
+//   stands for a component that the scene held since it loaded; below an object that the loading hid in an Awake, once shown). GetComponents<T> there, where the object holds no T, gives that one blank T.
 // - The scene's objects sit in one blank root named after the scene (Engine.SceneRoot), as a scene's objects sit in its
 //   UI roots: the code reaches siblings through transform.parent.
 // - GameObject.Find of a name that no object has gives a blank object of that name, held by a blank parent of its own in
-//   the scene's root, while a scene is loaded; not for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
+//   the scene's root, while a scene is loaded (FindObjectOfType of an engine or UI-kit component that no object has, a blank
+//   one on a blank object named after its type); not for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
 // - When a component wakes on a placeholder object, each serialized reference that is still null (public or
 //   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
 //   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
@@ -52,6 +53,18 @@ namespace UnityEngine
             return d;
         }
 
+        // A blank object of the loaded scene, held by a blank parent of its own in the scene's root.
+        internal static GameObject InScene(string name)
+        {
+            var holder = Child(Engine.SceneRoot.transform, "(blank)");
+            return Child(holder.transform, name);
+        }
+
+        // What FindObjectOfType answers where no object has the type: in an unwritten scene, a blank engine or UI-kit component
+        // on a blank object named after its type (the game's own types, its singletons among them, are not made up).
+        internal static Object Found(Type type) =>
+            Application.loadedLevelName.Length == 0 || GameOwn(type) || Concrete(type) == null ? null : Add(InScene(type.Name), type);
+
         // A blank child of parent, named name; a placeholder like its parent.
         internal static GameObject Child(Transform parent, string name)
         {
@@ -60,14 +73,16 @@ namespace UnityEngine
             return go;
         }
 
-        // A blank component stands for one the scene held since it loaded, so it has woken even where its object is now inactive.
+        // A blank component stands for one the scene held since it loaded, so it has woken even where its object has been
+        // hidden since; below an object that the loading itself hid (in an Awake) it sleeps until shown.
         internal static Component Add(GameObject go, Type type, bool wake = true)
         {
             var concrete = Concrete(type);
             var c = concrete == null ? null : go.AddComponent(concrete);
-            if (wake && c is MonoBehaviour b && go.m_registered) Engine.Awaken(b);
+            if (wake && c is MonoBehaviour b && go.m_registered && !HiddenAtLoad(go.transform)) Engine.Awaken(b);
             return c;
         }
+        static bool HiddenAtLoad(Transform t) => t != null && (!t.gameObject.m_active && t.gameObject.m_hiddenAtLoad || HiddenAtLoad(t.parent));
 
         // The game's own types are those of the assembly that loads the stand-ins.
         static bool GameOwn(Type t) => t.Assembly.GetName().Name == "Game";
@@ -93,7 +108,12 @@ namespace UnityEngine
                 }
             bool[] was = made.Select(go => go.activeInHierarchy).ToArray();
             foreach (var go in made) go.m_active = true;
-            for (int i = 0; i < made.Count; i++) Engine.ActiveChanged(made[i], was[i]);
+            for (int i = 0; i < made.Count; i++)
+            {
+                Engine.ActiveChanged(made[i], was[i]);
+                // Below an object not shown now, they have still woken as the scene loaded.
+                if (!made[i].activeInHierarchy && !HiddenAtLoad(made[i].transform)) foreach (var b in made[i].m_components.OfType<MonoBehaviour>().ToList()) Engine.Awaken(b);
+            }
         }
 
         static object Blank(Component owner, string name, Type type, List<GameObject> made)
