@@ -146,20 +146,30 @@ public static class SceneHost
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:TOUCH touches the screen (Input's primary button goes
-    // down for a frame), Scene:TOUCH* once a second while the scene stays (up to a minute). Returns why it could not, or null.
+    // down for a frame). A tap ending in *N runs N times, once a second (*: while the scene stays, up to a minute). Returns
+    // why it could not, or null.
     public static string Tap(string spec, Action frame = null)
     {
         frame ??= Engine.RunFrame;
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
-        if (what == "TOUCH" || what == "TOUCH*")
+        // A tap ending in *N runs N times, once a second; in * alone, once a second while the scene stays (up to a minute).
+        int star = what.LastIndexOf('*');
+        if (star >= 0 && what.Substring(star + 1).All(char.IsDigit))
         {
-            // TOUCH*: once a second while the scene stays (tapping through screens that wait for a touch).
-            for (int i = 0; i < (what == "TOUCH" ? 1 : 60) && Application.loadedLevelName == spec.Split(':')[0]; i++)
+            string once = spec.Substring(0, spec.Length - (what.Length - star)), scene = spec.Split(':')[0];
+            int times = star == what.Length - 1 ? 60 : int.Parse(what.Substring(star + 1));
+            for (int i = 0; i < times && Application.loadedLevelName == scene; i++)
             {
-                Input.Touch();
-                frame();
-                for (float end = Time.time + 1f; what != "TOUCH" && Time.time < end;) frame();
+                string failed = Tap(once, frame);
+                if (failed != null && !failed.Contains(NotActive)) return failed;
+                for (float end = Time.time + 1f; Time.time < end && Application.loadedLevelName == scene;) frame();
             }
+            return null;
+        }
+        if (what == "TOUCH")
+        {
+            Input.Touch();
+            frame();
             return null;
         }
         if (what.StartsWith("GUI="))

@@ -289,6 +289,8 @@ namespace GameServer
             c.U.Exp += exp;
             while (c.U.Level < LevelCap && c.U.Exp >= LevelExp(c.U.Level + 1)) c.U.Level++;
             c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)] += love;
+            // The tap game's love points go to every cast member of the leader's company.
+            if (tap) foreach (int ch in CastIds.Where(ch => ch != Math.Max(1, c.U.LeaderCharacter) && Series(ch) == Series(Math.Max(1, c.U.LeaderCharacter)))) c.U.Lovely[ch] += love;
             int points = TypeOf(GroupOf(id)) == MusicalData.Type.EVENT ? EventApi.AddPoints(c.U, exp) : 0;
             var quests = new List<PlayerData.MainQuestInfo>();
             if (st.Quests < Musicals.Length && GroupOf(id) == FirstGroup + st.Quests && res.Clears > 0)
@@ -303,7 +305,7 @@ namespace GameServer
                 musicalFinishResult = new UserStatus.MusicalFinishResult
                 {
                     loveStoryList = new List<string>(), memberStoryList = new List<string>(), isGotoPresentBox = overflow, addExpSumPoint = exp, addExpTotalPoint = c.U.Exp,
-                    addLovelySumPoint = love, addEventPoint = points, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0,
+                    addLovelySumPoint = love, addEventPoint = points, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0, TapGameResultMemberLovePt = tap ? love : 0,
                 },
             };
         }

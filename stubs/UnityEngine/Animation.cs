@@ -10,7 +10,9 @@ namespace UnityEngine
         readonly List<AnimationState> m_states = new List<AnimationState>();
         AnimationClip m_clip;
 
-        public AnimationClip clip { get => m_clip; set => m_clip = value; }
+        // An animation of an unwritten scene has a blank clip (Placeholders.cs).
+        public AnimationClip clip { get => m_clip ?? (gameObject.m_placeholder ? m_blank ??= new AnimationClip { name = "" } : null); set => m_clip = value; }
+        AnimationClip m_blank;
         public WrapMode wrapMode { get; set; }
         public bool isPlaying => m_states.Any(s => s.playing);
         public bool IsPlaying(string name) => this[name].playing;

@@ -17,7 +17,7 @@
 //   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
 // - Camera.main, where no camera is tagged MainCamera, is a blank root camera "Main Camera"; a blank renderer has a blank
 //   material, a blank sprite renderer a blank sprite, a blank mesh filter a
-//   unit quad.
+//   unit quad, a blank animation a blank clip.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
