@@ -39,7 +39,8 @@ namespace GameServer
         public static readonly int[] EventStories = { 4001, 4002 };
 
         // Musicals: groups (ids from 1001, as the client's CPK names carry them), each in two ranks (EASY, NORMAL) of four parts
-        // (segments FULL, PART_A..C); perform id = group * 100 + rank * 10 + segment. Each group has a sound and a note CPK.
+        // (segments FULL, PART_A..C); perform id = group * 100 + rank * 10 + segment. Each group has a sound and a note CPK
+        // (files <name>_000, as the rhythm test menu names them).
         public static readonly string[] Musicals = { "Overture", "Daybreak", "Curtain Call" };
         public const int FirstGroup = 1001;
         public static IEnumerable<int> MusicalGroups => Enumerable.Range(FirstGroup, Musicals.Length);
@@ -85,7 +86,7 @@ namespace GameServer
 
         // Downloadable files: the CPK files of every stage (stage 0: the musical screen downloads its own) and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
-            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g), 0), (NoteCpk(g), 0) }));
+            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g) + "_000", 0), (NoteCpk(g) + "_000", 0) }));
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)

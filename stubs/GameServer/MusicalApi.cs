@@ -106,9 +106,9 @@ namespace GameServer
         // with its length; the note CPK holds music/m_<group><rank><segment>.json, the chart in the form RhythmController's converter reads.
         public static byte[] Cpk(string name)
         {
-            int g = MusicalGroups.FirstOrDefault(x => name == SoundCpk(x) || name == NoteCpk(x));
+            int g = MusicalGroups.FirstOrDefault(x => name == SoundCpk(x) + "_000" || name == NoteCpk(x) + "_000");
             if (g == 0) return null;
-            var files = name == SoundCpk(g)
+            var files = name == SoundCpk(g) + "_000"
                 ? MusicalSegments.ToDictionary(s => $"hca/m_{g}0{s}_hca.hca", s => $"m_{g}0{s}_hca {HitTime(Perform(g, 1, s), NoteCount(Perform(g, 1, s))) + 2000}")
                 : MusicalRanks.SelectMany(r => MusicalSegments.Select(s => Perform(g, r, s))).ToDictionary(id => $"music/m_{id}.json", Chart);
             using var ms = new MemoryStream();
@@ -136,7 +136,7 @@ namespace GameServer
         static MusicalData.RewardData[] RankRewards(int id) => new[]
         {
             Reward(AssetData.TYPE.MONEY, 0, 1000, 1), Reward(AssetData.TYPE.ITEM, HealItem, 1, 1), Reward(AssetData.TYPE.ITEM, JewelFree, 5, 2),
-            Reward(AssetData.TYPE.CARD, RareCard(GroupOf(id) - 1000), 1, 3),
+            Reward(AssetData.TYPE.ITEM, GachaTicket, 1, 3),
         };
 
         static MusicalGameData Game(User u, int id)

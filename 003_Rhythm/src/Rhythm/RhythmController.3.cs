@@ -334,6 +334,7 @@ namespace Rhythm
 					}
 
 					rpc.Setup(ConfigData.GetInstance(), setTex, loveLevel, OptionMenuData.GetInstance().typeRhythmQuality );
+					rpc.m_autoFlag = Singleton<RhythmTestData>.GetInstance().autoPlay;
 
 		            m_panelCtrlList.Add(rpc);
 		        }

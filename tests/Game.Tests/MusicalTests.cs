@@ -1,0 +1,210 @@
+// Musicals from the start (Boot -> Home -> the footer's musical button) through a user's taps against the server stand-in:
+// choosing one in SelRhythm (its CPKs downloaded, a guest, a team), performing it in Rhythm to its result, the tap
+// mini-game; and the rules they rest on: the judge, score and combo of hits and misses, the AP check and its heal.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GameServer;
+using Rhythm;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class MusicalTests : IDisposable
+{
+    readonly List<string> scenes = new List<string>();
+    readonly List<string> served = new List<string>();
+    readonly Action<string> onLoad;
+    readonly Server server = Server.Start(0);
+    Action<User> atHome;
+    int loadsAtTap;
+
+    // The taps a user makes: the footer's musical button; a part of the first musical (its CPKs are downloaded first, which
+    // reloads the screen); the guest; the team's start.
+    static readonly string[] ToSelRhythm = { "Home:MenuCommonDisp.OnClickMusicSel" };
+    const string Part = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
+    static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload",
+        "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm" };
+    const string Guest = "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
+    const string Start = "SelRhythm:SelRhythmCastingController.ButtonDecideCasting";
+
+    public MusicalTests()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "musicaltests-" + Guid.NewGuid().ToString("N"));
+        PreviewLabs.PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Boot.Reboot();
+        Boot.uuid = string.Empty;
+        Singleton<UserStatus>.Destroy();
+        Singleton<MasterStatus>.Destroy();
+        Singleton<RhythmRamData>.Destroy();
+        Singleton<RhythmTestData>.Destroy();
+        SelRhythmMusicalController.isTapGame = false;
+        Engine.TimeStep = 0.02f;
+        server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(Player); };
+        Engine.SceneLoaded += onLoad;
+    }
+
+    public void Dispose()
+    {
+        Engine.SceneLoaded -= onLoad;
+        Engine.Reset();
+        server.Dispose();
+    }
+
+    User Player => server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
+    static string Screen => string.Join("\n", SceneHost.Screen());
+    bool Served(string api) { lock (served) return served.Contains(api); }
+    static void Shows(params string[] lines) { foreach (string line in lines) Assert.True(Scenes.RunUntil(() => Screen.Contains(line), 60), "not shown: " + line + "\n" + Screen); }
+    static void Frame() { Engine.RunFrame(); Thread.Sleep(1); }
+
+    // From the start to Home, then each tap once its scene is ready, as the host runs them (">Scene": the last tap loaded its
+    // scene anew); returns the screen once the scene that the last leads to (end) is ready.
+    string Run(string end, params string[] taps)
+    {
+        if (scenes.Count == 0) Application.LoadLevel("Boot");
+        foreach (string tap in taps)
+        {
+            if (tap.StartsWith(">")) { Assert.True(Scenes.RunUntil(() => scenes.Count > loadsAtTap, 60)); continue; }
+            string scene = tap.Split(':')[0];
+            Assert.True(SceneHost.RunUntilReady(scene, () => true, Frame, 60), "not ready: " + scene + " after " + string.Join(",", scenes));
+            loadsAtTap = scenes.Count;
+            string failed;
+            while ((failed = SceneHost.Tap(tap, Frame)) != null && failed.Contains(SceneHost.NotActive)) Assert.True(SceneHost.RunUntilReady(scene, () => true, Frame, 60), failed);
+            Assert.Null(failed);
+        }
+        Assert.True(SceneHost.RunUntilReady(end, () => true, Frame, 60), "not ready: " + end);
+        return Screen;
+    }
+
+    // Taps through the result screens (a touch anywhere, the guest's friend request declined, the tips) back to SelRhythm.
+    string Result(string scene) => Run("SelRhythm", scene + ":TOUCH*40", scene + ":RhythmGuiRequestFriendController.OnClickCancel*3", scene + ":TipsController.OnClick*");
+
+    [Fact]
+    public void ChoosingAMusicalListsItsPartsAndGuests_AndStartingSpendsItsAp()
+    {
+        atHome = _ => { var o = server.World.Users.Create(null, Api.Now()); CardApi.GiveStarter(o, Api.Now()); o.Created = true; o.Name = "Guest"; };
+        string screen = Run("SelRhythm", ToSelRhythm);
+        Assert.Contains("LabelSubBarTitleB: label \"Daybreak\"", screen);
+        Assert.Contains("LabelCurrentTitle: label \"Overture\"", screen);
+        Assert.Contains("SpritePartPanel0/SpritePartPanel/LabelAP: label \"AP:4\"", screen);
+        Assert.Contains("SpritePartPanel3/SpritePartPanel/LabelAP: label \"AP:10\"", screen);
+        screen = Run("SelRhythm", Download.Append(Part).ToArray());
+        Assert.Contains("m_FriendPanel(Clone)/ButtonFriend/SpriteBasePanel/LabelFriendName: label \"Guest\"", screen);
+        Assert.Contains("SpriteMusicalTitle/_SpriteBase/LabelPart: label \"Part A\"", screen);
+        User u = Player;
+        int sp = u.Sp(Api.Now()), id = Content.Perform(Content.FirstGroup, 1, 2);
+        Run("Rhythm", Guest, Start);
+        Assert.Equal(id, Singleton<RhythmRamData>.GetInstance().playMusicalId);
+        Assert.True(Scenes.RunUntil(() => Served("musical/spend_by_musical")));
+        Assert.Equal(sp - MusicalApi.Cost(id), u.Sp(Api.Now()));
+    }
+
+    // With no touches every note is missed: the team's toughness runs out, the play continues for the retry's jewels, and
+    // the finish sends no score and no combo; the result shows the experience the server gave.
+    [Fact]
+    public void AMusicalPlayedWithoutTouchesMissesEveryNote_RetriesForJewels_AndShowsTheResult()
+    {
+        Run("SelRhythm", ToSelRhythm.Concat(Download).Append("SelRhythm:SelRhythmMusicalController.ButtonChangeDifficulty").Append(Part)
+            .Append(Guest).Append(Start).ToArray());
+        User u = Player;
+        int jewels = u.Jewel, exp = u.Exp, id = Content.Perform(Content.FirstGroup, 2, 2);
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("label \"コンティニュー\""), 120));
+        Run("Rhythm", "Rhythm:DialogPanelSimple/Dialog/SimpleDialogCtrl.OnClickButton=1");
+        Assert.True(Scenes.RunUntil(() => Served("musical/finish_by_musical"), 120));
+        Assert.True(Served("musical/retry_by_musical"));
+        Assert.Equal(jewels - 5, u.Jewel);
+        Assert.Equal(exp + 20, u.Exp);
+        Shows("ResultGui/SpritePanelScore/LabelScore: label \"0\"", "ResultGui/SpritePanelScore/LabelCombo: label \"0/" + MusicalApi.NoteCount(id) + "\"",
+            "ResultGui/SpritePanelExp/LabelGetExp: label \"+20\"");
+        Assert.Equal(0, u.Items.GetValueOrDefault(Content.GachaTicket));
+        Result("Rhythm");
+        Assert.Equal("SelRhythm", Application.loadedLevelName);
+    }
+
+    // Auto-play (the rhythm test option) hits every note on time: each is judged best, the combo runs through the part, and
+    // the score reaches rank S, whose rewards and the main quest's reach the player.
+    [Fact]
+    public void AutoPlayHitsEveryNote_TheComboAndScoreReachRankS_AndItsRewardsArrive()
+    {
+        Singleton<RhythmTestData>.GetInstance().autoPlay = true;
+        Run("Rhythm", ToSelRhythm.Concat(Download).Append(Part).Append(Guest).Append(Start).ToArray());
+        Assert.True(Scenes.RunUntil(() => Served("musical/finish_by_musical"), 120));
+        User u = Player;
+        int id = Content.Perform(Content.FirstGroup, 1, 2), notes = MusicalApi.NoteCount(id);
+        Shows("ResultGui/SpritePanelScore/LabelCombo: label \"" + notes + "/" + notes + "\"", "ContainerRankCounter/SpriteRank0/LabelRank: label \"" + notes + "\"",
+            "ResultGui/SpritePanelScore/SpriteRank/SpriteRank: sprite rank_s");
+        Assert.True(u.Items.GetValueOrDefault(Content.GachaTicket) >= 1);                    // the rank S reward (a combo's may add more)
+        Assert.Contains(u.Box, p => p.AssetId == Content.JewelFree && p.Num == 10);
+        Assert.Equal(PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM, Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[0].rewardType);
+        Result("Rhythm");
+    }
+
+    // The judge of a tap by its lag from the line, and the combo's score ratio, as the shipped settings give them.
+    [Fact]
+    public void ShippedJudgeSettings_GradeALagAndRaiseTheComboRatio()
+    {
+        ConfigData.Create((System.Collections.Hashtable)Dorbetor.NewJSON.JsonDecode(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "CriSound/Config.json"))));
+        var c = ConfigData.GetInstance();
+        Assert.Equal(MusicalData.NoteResult.BRAVO, c.lag2result(-50));
+        Assert.Equal(MusicalData.NoteResult.GREAT, c.lag2result(100));
+        Assert.Equal(MusicalData.NoteResult.BAD, c.lag2result(-200));
+        Assert.Equal(MusicalData.NoteResult.BOO, c.lag2result(201));
+        Assert.Equal(100, c.ComboNum2Ratio(49));
+        Assert.Equal(110, c.ComboNum2Ratio(50));
+    }
+
+    // Too little AP: the code's own offer to heal with jewels; taken, the server spends them and fills AP, and the part goes on.
+    [Fact]
+    public void TooLittleAp_OffersAHealForJewels_WhichFillsApAndGoesOn()
+    {
+        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); };
+        string screen = Run("SelRhythm", ToSelRhythm.Concat(Download).Append(Part).ToArray());
+        Assert.Contains("label \"ＡＰが不足しています\"", screen);
+        Assert.DoesNotContain("夢石を購入しますか", screen);
+        User u = Player;
+        Assert.Equal(2, u.Sp(Api.Now()));
+        screen = Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
+        Assert.True(Served("user_data/heal_stamina"));
+        Assert.Equal(u.SpMax, u.Sp(Api.Now()));
+        Assert.Equal(Content.StartJewel - MusicalApi.HealJewel, u.Jewel);
+        Assert.False(Served("musical/spend_by_musical"));
+    }
+
+    // Too few jewels to heal: the code's own refusal offers the shop instead; nothing is healed or spent.
+    [Fact]
+    public void TooLittleApAndTooFewJewels_OffersTheShop_AndHealsNothing()
+    {
+        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); u.JewelFree = MusicalApi.HealJewel - 1; };
+        string screen = Run("SelRhythm", ToSelRhythm.Concat(Download).Append(Part).ToArray());
+        Assert.Contains("夢石を購入しますか？", screen);
+        Assert.Contains("label \"購入する\"", screen);
+        Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
+        Assert.False(Served("user_data/heal_stamina"));
+        Assert.Equal(2, Player.Sp(Api.Now()));
+        Assert.Equal(MusicalApi.HealJewel - 1, Player.Jewel);
+    }
+
+    // The tap mini-game: its button on a full part, its mini tutorial closed, the team; AP for the tap game is spent, five
+    // counted taps on the idols end it, its rewards are drawn by the server and shown, and it is finished.
+    [Fact]
+    public void TheTapGameSpendsAp_CountsFiveTapsOnTheIdols_AndShowsItsRewards()
+    {
+        Run("TapGame", ToSelRhythm.Concat(Download).Concat(new[] { "SelRhythm:SelRhythmMusicalController.ButtonTapGame@ButtonTapGame",
+            "SelRhythm:SelMusicalManager/MiniTutorialCtrl/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)", Start }).ToArray());
+        User u = Player;
+        Assert.True(Scenes.RunUntil(() => Served("tap_game/spend_by_tap_game")));
+        Assert.Equal(u.SpMax - MusicalApi.Cost(Content.Perform(Content.FirstGroup, 1, 1)), u.Sp(Api.Now()));
+        // An idol takes a tap again four seconds (of the clock) after the last: tap once a second for 22 seconds.
+        Assert.Null(SceneHost.Tap("TapGame:TapGameController.OnTap*22", () => { Engine.RunFrame(); Thread.Sleep(20); }));
+        Assert.True(Scenes.RunUntil(() => Served("tap_game/finish_by_tap_game"), 60));
+        var drawn = Singleton<UserStatus>.GetInstance().tapGameData.GetTapGameRewardList();
+        Run("TapGame", "TapGame:TOUCH*30", "TapGame:RhythmController/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=0*3");
+        Shows("RewardGui/SpriteRankRewards/SpriteRankReward0/LabelInfo: label \"");
+        Assert.NotEmpty(drawn);
+        Run("SelRhythm", "TapGame:TOUCH*5", "TapGame:TipsController.OnClick*");
+    }
+}
