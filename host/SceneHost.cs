@@ -121,7 +121,8 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
+    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would
+    // (Type@Path: the one whose object path ends with Path, as a touch on one item of a list);
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
@@ -136,15 +137,17 @@ public static class SceneHost
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
-        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1);
-        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
+        int at = typeName.IndexOf('@');
+        if (at >= 0) { path = "/" + typeName.Substring(at + 1); typeName = typeName.Substring(0, at); }
+        var type = GameType(typeName) ?? s_game.GetTypes().Concat(typeof(UIWidget).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
-        if (target == null) return $"tap {spec}: the scene has no active {typeName}";
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
+        if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }

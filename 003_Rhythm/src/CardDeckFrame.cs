@@ -19,7 +19,7 @@ public class CardDeckFrame : MonoBehaviour
 
 	public GameObject CastFrame;
 
-	public GameObject[] CastFramePrefab;
+	public GameObject[] CastFramePrefab = new GameObject[2];
 
 	public GameObject NameLabelFrame;
 

@@ -78,16 +78,16 @@ public class CardListCtrl : MonoBehaviour
 	public GameObject BtnArrowRight;
     public CardListBtn[] DecideBtnList = new CardListBtn[(int)MODE.MAX];
 
-	public UILabel[]	DeckChgLabelList;
-	public UILabel[]	AwakeChgBaseLabelList;
-	public UILabel[]	MergChgBaseLabelList;
-	public UILabel[]	MergChgTgtLabelList;
-	public UILabel[]	TableShowLabelList;
-	public UILabel[]	BuyMultipleLabelList;
+	public UILabel[]	DeckChgLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
+	public UILabel[]	AwakeChgBaseLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
+	public UILabel[]	MergChgBaseLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
+	public UILabel[]	MergChgTgtLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
+	public UILabel[]	TableShowLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
+	public UILabel[]	BuyMultipleLabelList = new UILabel[(int)LABEL_LIST_ID.TICKET_UP + 1];
 
-	public Transform[]	GaugeExpList;
+	public Transform[]	GaugeExpList = new Transform[2];
 	public GameObject	LvUpFrame;
-	public UISprite[]	LvUpNumber;
+	public UISprite[]	LvUpNumber = new UISprite[3];
     public GameObject   SkillLvUpFrame;
 
 	private SimpleDialogCtrl		mDialogCtrl;
@@ -346,7 +346,7 @@ public class CardListCtrl : MonoBehaviour
 
 
 		// サムネイルオブジェクト生成
-		mThumbnailObjList = CardListTable.transform.Find( "Container" ).GetComponentsInChildren<ThumbnailContainer>( true );
+		mThumbnailObjList = Enumerable.Range( 0, TILE_SIZE_WIDTH ).Select( i => CardListTable.transform.Find( "Container/" + i ).GetComponent<ThumbnailContainer>() ).ToArray();
         for ( int _cnt = 0; _cnt < mThumbnailObjList.Length; _cnt++ ) {
             mThumbnailObjList[_cnt].Init( CardThumbnailPrefab );
         	for ( int _index = 0; _index < mThumbnailObjList[_cnt].mCardThumbnail.Length; _index++ ) {

@@ -128,7 +128,7 @@ public class CardShowTypeDialogCtrl : MonoBehaviour
 
 	public Transform m_selectBtnRoot;
 
-	public Transform[] m_selectBtnObjs;
+	public Transform[] m_selectBtnObjs = new Transform[3];
 
 	public CardData m_cardData;
 

@@ -68,8 +68,9 @@ public class SystemCtrlObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A type not registered yet is searched on first access; a missing name is logged and gives
-	/// null.
+	/// A type not registered yet is searched on first access; a name not found among the children is
+	/// taken as a direct child of that name (which an unwritten scene makes blank), else logged and
+	/// gives null.
 	/// </summary>
 	public T AccessComponent<T>(string name) where T : Component
 	{
@@ -83,7 +84,11 @@ public class SystemCtrlObject : MonoBehaviour
 			table = SearchComponent(typeof(T));
 		}
 		Component component;
-		if (!table.TryGetValue(name, out component) || component == null)
+		if ((!table.TryGetValue(name, out component) || component == null) && transform.Find(name) != null)
+		{
+			table[name] = component = transform.Find(name).GetComponent<T>();
+		}
+		if (component == null)
 		{
 			Debug.LogError("AccessComponent: " + typeof(T).Name + " [" + name + "] not found in " + this.name);
 			return null;

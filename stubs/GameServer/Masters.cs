@@ -87,16 +87,18 @@ namespace GameServer
             Add(M.SERIES_MST, new[] { 1, 2 }.Select(s => new MasterData.SeriesMst { series_mst_id = s, name = "Series " + s, bonus_position = s, show_priority = s }));
             Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
             {
-                card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
-                rarity = Rarity(c), awake = Awakened(c) ? 2 : 1, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
+                card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = c.ToString(),
+                rarity = Rarity(c), awake = Awakened(c) ? 1 : 0, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
                 dress_group_mst_id = CardChara(c), series_mst_id = Series(CardChara(c)), def_toughness = Toughness(c, 1), def_performance = Performance(c, 1),
                 max_toughness = Toughness(c, MaxLevel(c)), max_performance = Performance(c, MaxLevel(c)), price_point = SellPrice(c), merg_exp = 100 * Rarity(c),
-                max_level = MaxLevel(c), max_kizuna = 100, grow_type = 1, awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
-                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : 0, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
-                combine_group_mst_id = 1, combine_index = CardKind(c), card_type = Awakened(c) ? 4 : 0, deck_image = "card_m_" + c, copyright_group_mst_id = 1,
+                max_level = MaxLevel(c), max_kizuna = 100, grow_type = MaxLevel(c), awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
+                awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : c, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
+                combine_group_mst_id = 1, combine_index = CardKind(c), card_type = 0, deck_image = "card_bg_" + c, copyright_group_mst_id = 1,
                 skill_voice_id = CardChara(c), stock_flg = true, album_disp_flg = true,
             }));
-            Add(M.CARD_GROW_TYPE, Enumerable.Range(1, 40).Select(l => new MasterData.CardGrowType { grow_type = 1, level = l, toughness = 3 * (l - 1), performance = 4 * (l - 1), exp = 10 * (l - 1) * l }));
+            // Grow type = the card's max level; stats grow in even steps (percent of the way to max), each level needs 20 exp more than the last.
+            Add(M.CARD_GROW_TYPE, new[] { 30, 35, 40 }.SelectMany(g => Enumerable.Range(1, 60).Select(l => new MasterData.CardGrowType { grow_type = g, level = l,
+                toughness = 100f * (l - 1) / (g - 1), performance = 100f * (l - 1) / (g - 1), exp = 20 * (l - 1) })));
             Add(M.CARD_FUTION_SYSTEM, new[] { new MasterData.CardFusionSystem { id = 1, merg_cash_using_flg = true, merg_level_up_cash_base = 10, merg_attribute_exp_bonus = 1.5f,
                 merg_result_success = 80, merg_result_great = 15, merg_result_perfect = 5, merg_bonus_success = 1, merg_bonus_great = 1.5f, merg_bonus_perfect = 2,
                 awake_cash_using_flg = true, awake_level_up_cash_base = 100, awake_level_up_exp_base = 1 } });

@@ -87,6 +87,8 @@ namespace UnityEngine
             go.m_components.Add(c);
             // Assets (a loaded prefab) do not wake; they are not in the scene.
             if (go.activeInHierarchy && go.m_registered && c is MonoBehaviour b) Wake(b);
+            // A scene's component holds its serialized references before it wakes, also on an inactive object.
+            else if (go.m_placeholder && go.m_registered && c is MonoBehaviour) Placeholders.Fill(c);
         }
 
         static void Wake(MonoBehaviour b)
