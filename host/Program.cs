@@ -1,12 +1,12 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
-//        [--tap Scene:Type.Method[=arg]]... [--tap Scene:GUI=Label]... [--screen]
+//        [--tap Scene:Type[@Path].Method[=arg][!Button]]... [--tap Scene:GUI=Label]... [--screen]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
 // public method on the scene's active object of that Type (Type@Path: the one whose path ends with Path), as the button
-// wired to it would on a touch (GUI=Label presses the OnGUI button with that label). --screen prints what would be drawn,
-// after each tap and at the end.
+// wired to it would on a touch (Method!Button: that child button is the one pressed; GUI=Label presses the OnGUI button
+// with that label). --screen prints what would be drawn, after each tap and at the end.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;

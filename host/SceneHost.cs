@@ -122,7 +122,8 @@ public static class SceneHost
     }
 
     // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would
-    // (Type@Path: the one whose object path ends with Path, as a touch on one item of a list);
+    // (Type@Path: the one whose object path ends with Path, as a touch on one item of a list; !Button: the pressed button,
+    // a child of that object, which NGUI names UIButton.current while the handler runs);
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
@@ -133,6 +134,9 @@ public static class SceneHost
             for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
+        string button = null;
+        int bang = what.IndexOf('!');
+        if (bang >= 0) { button = what.Substring(bang + 1); what = what.Substring(0, bang); }
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
@@ -149,8 +153,11 @@ public static class SceneHost
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
         if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+        // NGUI names the pressed button UIButton.current while its handler runs.
+        UIButton.current = button == null ? null : ((Component)target).transform.Find(button)?.GetComponent<UIButton>();
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        finally { UIButton.current = null; }
         return null;
     }
 

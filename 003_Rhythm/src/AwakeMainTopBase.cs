@@ -29,16 +29,16 @@ public class AwakeMainTopBase : MonoBehaviour , CardThumbnailInterface
 		LV_TITLE,
 		LV_SLASH,
 	}
-	public UILabel[] ResultLabelList;     // ラベル
+	public UILabel[] ResultLabelList = new UILabel[(int)LABEL_LIST_ID.LV_SLASH + 1];     // ラベル
 	public UISprite ResultRarity;         // レア度
 	public Transform ResultFriendBase;    // なかよし度
 	public Transform ResultLimitBreakFrame;
 	public Transform ResultLimitLvFrame;
-	public UILabel[] BaseLabelList;       // ラベル
+	public UILabel[] BaseLabelList = new UILabel[(int)LABEL_LIST_ID.LV_SLASH + 1];       // ラベル
 	public UISprite BaseRarity;           // レア度
 	public Transform BaseFriendBase;      // なかよし度
 	public Transform BaseLimitBreakFrame;
-	public UILabel[] OtherLabelList;      // ラベル
+	public UILabel[] OtherLabelList = new UILabel[(int)LABEL_LIST_ID.LV_SLASH + 1];      // ラベル
 	public UISprite OtherRarity;          // レア度
 	public Transform OtherFriendBase;     // なかよし度
 	public Transform OtherLimitBreakFrame;

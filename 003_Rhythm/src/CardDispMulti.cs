@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// View of a combined card: the pictures of every card of its combine group side by side, in the
-/// children Card_0, Card_1, ... Tapping the view closes it.
+/// children Card_0, Card_1, ... (one per card of the group). Tapping the view closes it.
 /// </summary>
 public class CardDispMulti : MonoBehaviour
 {
@@ -18,21 +18,11 @@ public class CardDispMulti : MonoBehaviour
 	{
 		List<int> cardIdList = Singleton<MasterStatus>.GetInstance().GetCardCombineGroupCardIdList(m_cardData.GetCombineGroupMstId());
 		gameObject.SetActive(true);
-		for (int i = 0; ; i++)
+		for (int i = 0; cardIdList != null && i < cardIdList.Count; i++)
 		{
-			Transform slot = transform.FindChild("Card_" + i);
-			if (slot == null)
-			{
-				break;
-			}
-			bool isUse = cardIdList != null && i < cardIdList.Count;
-			slot.gameObject.SetActive(isUse);
-			if (isUse)
-			{
-				UITexture tex = slot.GetSafeComponent<UITexture>();
-				CardData card = Singleton<UserStatus>.GetInstance().GetCloneCardPictorial(cardIdList[i]);
-				new TextureAssetCallBack(ref tex, card.fileIconL);
-			}
+			UITexture tex = transform.SafeFind("Card_" + i).GetSafeComponent<UITexture>();
+			CardData card = Singleton<UserStatus>.GetInstance().GetCloneCardPictorial(cardIdList[i]);
+			new TextureAssetCallBack(ref tex, card.fileIconL);
 		}
 	}
 

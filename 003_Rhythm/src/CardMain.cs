@@ -31,7 +31,7 @@ public class CardMain : MenuBase, CardMainControllerInterface
     #endregion
     public GameObject awakeTutorialRoot = null;
     public GameObject tutorialAwakeCtrlPanelPrefab = null;
-    public TutorialAwakeCtrlPanel tutorialAwakeCtrlPanel = null;
+    [NonSerialized] public TutorialAwakeCtrlPanel tutorialAwakeCtrlPanel = null;
 
     /// <summary>
     /// Controller

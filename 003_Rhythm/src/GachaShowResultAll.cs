@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows every drawn card at once: card i goes to the child Card_i, whose child New is shown for a
-/// card that is new to the user. Slots past the last card are hidden.
+/// card that is new to the user.
 /// </summary>
 public class GachaShowResultAll : MonoBehaviour
 {
@@ -36,16 +36,11 @@ public class GachaShowResultAll : MonoBehaviour
 
 	private void SetCards(List<CardData> _cards, List<bool> _isNew)
 	{
-		for (int i = 0; ; i++)
+		for (int i = 0; i < _cards.Count; i++)
 		{
-			Transform slot = transform.FindChild("Card_" + i);
-			if (slot == null)
-			{
-				break;
-			}
-			bool isUse = i < _cards.Count && _cards[i] != null;
-			slot.gameObject.SetActive(isUse);
-			if (!isUse)
+			Transform slot = transform.SafeFind("Card_" + i);
+			slot.gameObject.SetActive(_cards[i] != null);
+			if (_cards[i] == null)
 			{
 				continue;
 			}

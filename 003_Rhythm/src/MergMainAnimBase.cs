@@ -17,20 +17,10 @@ public class MergMainAnimBase : CardMainAnimBase
 		CardData baseData = Singleton<UserStatus>.GetInstance().GetCardData(_baseDataId);
 		UITexture baseTex = transform.SafeFind("BaseCardTex").GetSafeComponent<UITexture>();
 		new TextureAssetCallBack(ref baseTex, baseData.fileIconL);
-		for (int i = 0; ; i++)
+		for (int i = 0; _materialCardDatas != null && i < _materialCardDatas.Count; i++)
 		{
-			Transform slot = transform.FindChild("MaterialTex_" + i);
-			if (slot == null)
-			{
-				break;
-			}
-			bool isUse = _materialCardDatas != null && i < _materialCardDatas.Count;
-			slot.gameObject.SetActive(isUse);
-			if (isUse)
-			{
-				UITexture tex = slot.GetSafeComponent<UITexture>();
-				new TextureAssetCallBack(ref tex, _materialCardDatas[i].fileIconM);
-			}
+			UITexture tex = transform.SafeFind("MaterialTex_" + i).GetSafeComponent<UITexture>();
+			new TextureAssetCallBack(ref tex, _materialCardDatas[i].fileIconM);
 		}
 		transform.SafeFind("MaxLv").gameObject.SetActive(_isMaxLv);
 		transform.SafeFind("SkillUp").gameObject.SetActive(_isSkillUp);

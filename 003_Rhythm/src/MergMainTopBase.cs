@@ -31,7 +31,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface
 	public Transform ThumbnailListBase;			//カードサムネイルリストベース
 
 	[SerializeField]
-	public UILabel[] LabelList;					//データラベルリスト
+	public UILabel[] LabelList = new UILabel[(int)LABEL_LIST_ID.LV_SLASH + 1];					//データラベルリスト
 
 	enum LABEL_LIST_ID
 	{
@@ -49,7 +49,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface
 	public CardThumbnail[] ThumbList;				//カードサムネイルリスト
 
 	[SerializeField]
-	public Transform[] GaugeExpList;				//ゲージリスト
+	public Transform[] GaugeExpList = new Transform[2];				//ゲージリスト
 
 	enum GAUGE_EXP
 	{
@@ -61,7 +61,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface
 	public GameObject LvUpFrame;					//レベルアップ数値ベース
 
 	[SerializeField]
-	public UISprite[] LvUpNumber;
+	public UISprite[] LvUpNumber = new UISprite[3];
 
 	[SerializeField]
 	public GameObject SkillLvUpFrame;				//スキルレベルアップ数値ベース

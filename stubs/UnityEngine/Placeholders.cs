@@ -7,11 +7,12 @@
 //   abstract), whose own Awake/Start then run as usual.
 // - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
 //   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
-// - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is still null (public or
-//   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
-//   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
-//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty; the null
-//   elements of an array that the component sizes itself get blank objects of their own.
+// - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
+//   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
+//   child named after the field; a field of one of the game's own component types gets the scene's existing object of that type where there is
+//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty; in an array
+//   that the component sizes itself, null elements of an engine or NGUI type get blank objects (the game's own
+//   components in such an array are the code's to fill).
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -74,8 +75,8 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     var ft = f.FieldType;
-                    if (f.GetValue(c) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()))
-                        for (int i = 0; i < sized.Length; i++) sized.SetValue(sized.GetValue(i) ?? Blank(c, f.Name + i, ft.GetElementType(), false), i);
+                    if (f.GetValue(c) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()) && !GameOwn(ft.GetElementType()))
+                        for (int i = 0; i < sized.Length; i++) sized.SetValue(sized.GetValue(i) ?? Blank(c, f.Name + i, ft.GetElementType()), i);
                     if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
@@ -85,14 +86,14 @@ namespace UnityEngine
                 }
         }
 
-        static object Blank(Component owner, string name, Type type, bool one = true)
+        static object Blank(Component owner, string name, Type type)
         {
             if (type == typeof(GameObject)) return Child(owner.transform, name);
             if (type == typeof(Transform)) return Child(owner.transform, name).transform;
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type) && one) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
+                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
                 return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
             }
             return Resources.Blank(type, "");
