@@ -161,8 +161,14 @@ public static class SceneHost
         return null;
     }
 
-    static object Parse(string value, Type type) =>
-        type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    // An argument is a number, text or enum name, or (for a parameter object that a button passes) that object made from one.
+    static object Parse(string value, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, value);
+        if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        var made = type.GetConstructors().First(c => c.GetParameters().Length == 1);
+        return made.Invoke(new[] { Parse(value, made.GetParameters()[0].ParameterType) });
+    }
 
     // The renderer's stand-in, in text: each active label's path and text, each active sprite's and texture's name, the OnGUI texts.
     public static IEnumerable<string> Screen()

@@ -132,7 +132,7 @@ public class CardDetailDisp : MonoBehaviour
     private DetailType m_detailType; //何モード
 
     //ラベルリスト(リンク設定はMAINにする)
-    public UILabel[] LabelList;
+    public UILabel[] LabelList = new UILabel[(int)LABEL_LIST_ID.TALK_POINT_MAX + 1];
     private UILabel m_TitleLabel;
     private UILabel m_RarityUpLabel;
 

@@ -85,12 +85,12 @@ namespace GameServer
             return new OrderData.Merg { afterCard = View(u, b), exp = exp, result = grade, money = u.Money, rewardList = new List<OrderData.ResultRewardData>() };
         }
 
-        // Selling: each card brings its price in money; a locked card or one in a unit is not sold.
+        // Selling (retiring): each card brings its price in gacha points; a locked card or one in a unit is not sold.
         static object Sell(Call c)
         {
             var cards = c.Ids("ids").Select(id => Own(c.U, id)).Distinct().ToList();
             if (cards.Any(x => x.Locked || c.U.Decks.Any(d => d.Cards.Contains(x.DataId)))) throw ApiError.Bad("a card is locked or in a unit");
-            foreach (var x in cards) { c.U.Money += SellPrice(x.MstId); c.U.Cards.Remove(x); }
+            foreach (var x in cards) { c.U.GachaPt += SellPrice(x.MstId); c.U.Cards.Remove(x); }
             return UserApi.State(c.U);
         }
 

@@ -55,7 +55,7 @@ namespace GameServer
                 level = u.Level, exp = u.Exp, expMax = Content.LevelExp(Math.Min(u.Level + 1, Content.LevelCap)), Sp = sp, SpMax = u.SpMax,
                 // SpTime is the moment of full recovery, which the client counts down to.
                 SpTime = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec, SpHealSec = Content.StaminaHealSec,
-                jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, emotional = u.Emotional, tension = u.Tension,
+                jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, gacha = u.GachaPt, emotional = u.Emotional, tension = u.Tension,
                 tensionUsed = Content.TensionUsed, ticket = u.Ticket, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
                 friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
