@@ -73,7 +73,17 @@ public static class SceneHost
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
             go.SetActive(true);
+            AddSceneMain(scene, c);
         }
+    }
+
+    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
+    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
+    static void AddSceneMain(string scene, Component controller)
+    {
+        var main = GameType(scene + "BaseMain");
+        var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
+        if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -99,12 +109,15 @@ public static class SceneHost
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain), no one-shot animation
+    // runs and no request is in flight.
     public static bool Ready(string scene)
     {
         if (Application.loadedLevelName != scene) return false;
         var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
         if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
+        // A user taps what is shown: no one-shot animation is still running.
+        if (UnityEngine.Object.FindObjectsOfType<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once)) return false;
         var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));
         return rm == null || !(bool)rm.GetType().GetMethod("GetIsRequesting", new[] { typeof(bool) }).Invoke(rm, new object[] { false });
     }
@@ -121,29 +134,31 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would
-    // (Type@Path: the one whose object path ends with Path, as a touch on one item of a list; !Button: the pressed button,
-    // a child of that object, which NGUI names UIButton.current while the handler runs);
+    // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
+    // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
+    // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
+    // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
+    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
-        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
             for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
-        string button = null;
-        int bang = what.IndexOf('!');
-        if (bang >= 0) { button = what.Substring(bang + 1); what = what.Substring(0, bang); }
+        int at = what.IndexOf('@');
+        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
+        if (what.Length == 0) return Touch(spec, button);
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
         string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
-        int at = typeName.IndexOf('@');
-        if (at >= 0) { path = "/" + typeName.Substring(at + 1); typeName = typeName.Substring(0, at); }
+        int slash = typeName.LastIndexOf('/');
+        if (slash >= 0) { path = "/" + typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
         var type = GameType(typeName) ?? s_game.GetTypes().Concat(typeof(UIWidget).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
@@ -152,12 +167,30 @@ public static class SceneHost
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
         if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
+        var touched = button == null ? null : ((Component)target).transform.Find(button);
+        if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
-        // NGUI names the pressed button UIButton.current while its handler runs.
-        UIButton.current = button == null ? null : ((Component)target).transform.Find(button)?.GetComponent<UIButton>();
+        var custom = GameType("UIButtonCustom").GetField("current");
+        if (touched != null)
+        {
+            custom.SetValue(null, touched.gameObject.GetComponent(GameType("UIButtonCustom")));
+            UIButton.current = (UIButton)custom.GetValue(null) ?? touched.GetComponent<UIButton>();
+            UITweener.current = touched.GetComponent<UITweener>();
+        }
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
-        finally { UIButton.current = null; }
+        finally { custom.SetValue(null, null); UIButton.current = null; UITweener.current = null; }
+        return null;
+    }
+
+    // A touch on the object at path (from its root, as the code's own lookups reach it: a blank one on a placeholder).
+    static string Touch(string spec, string path)
+    {
+        string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
+        var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+            .Where(t => t.parent == null && t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+        if (touched == null) return $"tap {spec}: no active object {path}";
+        touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return null;
     }
 

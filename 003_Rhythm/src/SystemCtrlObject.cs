@@ -68,9 +68,8 @@ public class SystemCtrlObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A type not registered yet is searched on first access; a name not found among the children is
-	/// taken as a direct child of that name (which an unwritten scene makes blank), else logged and
-	/// gives null.
+	/// A type not registered yet is searched on first access; a missing name is logged and gives
+	/// null (on a placeholder object, a blank part).
 	/// </summary>
 	public T AccessComponent<T>(string name) where T : Component
 	{
@@ -84,9 +83,11 @@ public class SystemCtrlObject : MonoBehaviour
 			table = SearchComponent(typeof(T));
 		}
 		Component component;
-		if ((!table.TryGetValue(name, out component) || component == null) && transform.Find(name) != null)
+		if (!table.TryGetValue(name, out component) || component == null)
 		{
-			table[name] = component = transform.Find(name).GetComponent<T>();
+			// In an unwritten scene the part is a blank placeholder child (stubs/UnityEngine/Placeholders.cs); elsewhere Find gives null.
+			Transform child = transform.Find(name);
+			component = table[name] = child == null ? null : child.GetComponent<T>();
 		}
 		if (component == null)
 		{

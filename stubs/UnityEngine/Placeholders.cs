@@ -9,8 +9,8 @@
 //   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
 // - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
 //   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
-//   child named after the field; a field of one of the game's own component types gets the scene's existing object of that type where there is
-//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty; in an array
+//   child named after the field; a field of one of the game's own component types gets the scene's existing object of
+//   that type where there is one, else a blank child named after the type. Serialized arrays and lists that are null become empty; in an array
 //   that the component sizes itself, null elements of an engine or NGUI type get blank objects (the game's own
 //   components in such an array are the code's to fill).
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
