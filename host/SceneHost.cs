@@ -139,10 +139,17 @@ public static class SceneHost
     // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
-    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
+    // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
+    // Method=True tap drags there). Returns why it could not, or null.
     public static string Tap(string spec)
     {
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
+        if (what.StartsWith("Pointer="))
+        {
+            var xy = what.Substring(8).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
+            return null;
+        }
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class GachaAnimeController : MonoBehaviour {
 	public GachaGrindAnimeController m_gachaAnimeCtrl;
-	public GameObject[] m_animePrefab;
+	public GameObject[] m_animePrefab = new GameObject[3];
 	public GameObject m_skipButton;
 	public GameObject m_skipAllButton;
 	public GachaAnimeBase m_gachaAnimeBase;

@@ -46,7 +46,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface
 	}
 
 	[SerializeField]
-	public CardThumbnail[] ThumbList;				//カードサムネイルリスト
+	public CardThumbnail[] ThumbList = new CardThumbnail[MERG_MATERIAL_LENGTH];				//カードサムネイルリスト
 
 	[SerializeField]
 	public Transform[] GaugeExpList = new Transform[2];				//ゲージリスト

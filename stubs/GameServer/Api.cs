@@ -71,6 +71,7 @@ namespace GameServer
             BingoApi.Register(this);
             MissionApi.Register(this);
             CollectionApi.Register(this);
+            GachaApi.Register(this);
             MasterApi.Register(this);
         }
 

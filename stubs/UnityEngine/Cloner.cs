@@ -23,6 +23,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             var go = Build(srcGo, map);
             go.name = srcGo.name + "(Clone)";
+            if (go.m_placeholder) Placeholders.Prefabs.Add(go);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
                 CopyFields(pair.Key, pair.Value, map);
             go.m_active = false;

@@ -22,7 +22,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
+        // Where the pointer is; the host moves it for a drag (SceneHost.Tap, Scene:Pointer=x,y).
+        public static Vector3 mousePosition { get; set; }
         public static bool touchSupported => false;
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => 0;

@@ -10,9 +10,10 @@
 // - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
 //   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
 //   child named after the field; a field of one of the game's own component types gets the scene's existing object of
-//   that type where there is one, else a blank child named after the type. Serialized arrays and lists that are null become empty; in an array
-//   that the component sizes itself, null elements of an engine or NGUI type get blank objects (the game's own
-//   components in such an array are the code's to fill).
+//   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
+//   named after the type. Serialized arrays and lists that are null
+//   become empty; the null elements of an array that the component sizes itself get blank objects of their own (a field
+//   never reuses them).
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -75,8 +76,8 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     var ft = f.FieldType;
-                    if (f.GetValue(c) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()) && !GameOwn(ft.GetElementType()))
-                        for (int i = 0; i < sized.Length; i++) sized.SetValue(sized.GetValue(i) ?? Blank(c, f.Name + i, ft.GetElementType()), i);
+                    if (f.GetValue(c) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()))
+                        for (int i = 0; i < sized.Length; i++) sized.SetValue(sized.GetValue(i) ?? Element(c, f.Name + i, ft.GetElementType()), i);
                     if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
@@ -86,6 +87,19 @@ namespace UnityEngine
                 }
         }
 
+        // Instances of placeholder prefabs: a prefab's references stay inside it, so their fields get blanks of their own.
+        internal static readonly HashSet<GameObject> Prefabs = new HashSet<GameObject>();
+        static bool InPrefab(Transform t) => t != null && (Prefabs.Contains(t.gameObject) || InPrefab(t.parent));
+
+        // An element of a sized array is an object of its own, never the one that a field of its type reuses.
+        static readonly HashSet<Object> s_elements = new HashSet<Object>();
+        static object Element(Component owner, string name, Type type)
+        {
+            var made = typeof(Component).IsAssignableFrom(type) && GameOwn(type) ? Add(Child(owner.transform, name), type) : Blank(owner, name, type);
+            if (made is Object o) s_elements.Add(o);
+            return made;
+        }
+
         static object Blank(Component owner, string name, Type type)
         {
             if (type == typeof(GameObject)) return Child(owner.transform, name);
@@ -93,7 +107,8 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
+                if (GameOwn(type) && !InPrefab(owner.transform)) return Engine.AllObjects(type, true).FirstOrDefault(o => !s_elements.Contains(o)) ?? Add(Child(owner.transform, type.Name), type);
+                if (GameOwn(type)) return Add(Child(owner.transform, type.Name), type);
                 return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
             }
             return Resources.Blank(type, "");
