@@ -10,7 +10,7 @@ public class GachaLineupRateList : MonoBehaviour
 	/// <summary>
 	/// Rarity panels indexed by GachaRateData.RateType; a type without its own panel uses the first.
 	/// </summary>
-	public GachaRarityRate[] rarityRateList;
+	public GachaRarityRate[] rarityRateList = new GachaRarityRate[(int)GachaRateData.RateType.Max];
 	public GameObject lineupCardPrefab;
 	public UITable cardTable;
 

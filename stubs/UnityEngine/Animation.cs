@@ -20,7 +20,7 @@ namespace UnityEngine
             get
             {
                 var s = m_states.FirstOrDefault(x => x.name == name);
-                if (s == null) m_states.Add(s = new AnimationState(new AnimationClip { name = name }, name, wrapMode));
+                if (s == null) m_states.Add(s = new AnimationState(m_clip != null && m_clip.name == name ? m_clip : new AnimationClip { name = name }, name, wrapMode));
                 return s;
             }
         }

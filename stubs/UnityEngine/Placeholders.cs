@@ -4,7 +4,7 @@
 //   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
-//   abstract), whose own Awake/Start then run as usual.
+//   abstract; an Animation with a blank clip), whose own Awake/Start then run as usual.
 // - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
 //   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
 // - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
@@ -57,10 +57,13 @@ namespace UnityEngine
             return go;
         }
 
+        // A blank component; a blank Animation holds a blank clip, as the scene's one holds its clip asset.
         internal static Component Add(GameObject go, Type type)
         {
             var concrete = Concrete(type);
-            return concrete == null ? null : go.AddComponent(concrete);
+            var c = concrete == null ? null : go.AddComponent(concrete);
+            if (c is Animation a) a.clip = new AnimationClip { name = "" };
+            return c;
         }
 
         // The game's own types are those of the assembly that loads the stand-ins.
