@@ -27,6 +27,10 @@ public static class SceneHost
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
         ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+        ["CharaProfile"] = new[] { "CharaProfileController", "CharaProfileMainBaseMain" },
+        ["CastTreeMenu"] = new[] { "CastTreeMenuBaseMain" },
+        ["GachaTest"] = new[] { "GachaTestController" },
+        ["DialogTest"] = new[] { "DialogTestController" },
     };
 
     // A tap waits until its scene has stayed ready for this many frames.

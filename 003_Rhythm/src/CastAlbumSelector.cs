@@ -19,7 +19,7 @@ public class CastAlbumSelector : MonoBehaviour
     [SerializeField]
     private GameObject _arrowBtnRight;
     [SerializeField]
-    private List<GameObject> _characterList;
+    private List<GameObject> _characterList = new List<GameObject>(new GameObject[(int)CharacterData.ID.MAINCAST_MAX]);
 
     private readonly Subject<int> _onSelectedCharacter = new Subject<int>();
 

@@ -46,11 +46,16 @@ public class CastTreeRewardController : SceneCtrlBase
 	}
 
 	/// <summary>
-	/// The reward lists are built from the collection tree data the boot loaded; the panels wake
-	/// with the scene main.
+	/// The reward lists are built from the collection tree data the boot loaded; the panel of the
+	/// kind the album top chose wakes with the scene main (the mini dramas, OTHER, are the only
+	/// panel the code holds).
 	/// </summary>
 	protected override void OnFinishedRequestScene()
 	{
+		if (s_type == TYPE.OTHER)
+		{
+			sceneMain.SafeFind("RewardMiniDramaBasePanel").GetSafeComponent<RewardMiniDramaBasePanelMain>();
+		}
 		StartSceneMain();
 	}
 }

@@ -160,9 +160,9 @@ namespace GameServer
             Add(M.ASSET_MST, Items.Select((it, i) => new MasterData.AssetMst { asset_id = it.id, type = it.type, count_group = it.id, name = it.name, internal_name = "item_" + it.id,
                 description = it.name, image = "item_s_" + it.id, value = it.value, max_count = 9999, unit = it.unit, priority = i + 1, list_used_flg = true }));
             Add(M.COLLECTION_TREE_MST, CollectionAssets.Select((a, i) => new MasterData.CollectionTreeMst { collection_tree_mst_id = i + 1, tree_index = i + 1,
-                line_child_right = i < CollectionAssets.Length - 1 ? 1 : 0, line_parent_left = i > 0 ? 1 : 0, parent_left = i, group_id = 1, group_id_index = i + 1, disp_type = 1,
+                line_child_right = i < CollectionAssets.Length - 1 ? i + 2 : 0, line_parent_left = i, parent_left = i, group_id = 1, group_id_index = 1, disp_type = 0,
                 key_lock_type_id_1 = i > 0 ? AssetItem : 0, key_lock_id_1 = i > 0 ? TreeKey : 0, key_lock_num_1 = i, collection_asset_mst_id = (int)a }));
-            Add(M.COLLECTION_TREE_ASSET_MST, CollectionAssets.Select(a => new MasterData.CollectionTreeAssetMst { collection_asset_mst_id = a, type = 1, title = "Memory " + a,
+            Add(M.COLLECTION_TREE_ASSET_MST, CollectionAssets.Select(a => new MasterData.CollectionTreeAssetMst { collection_asset_mst_id = a, type = a == 3 ? (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.OTHER : (int)a, title = "Memory " + a,
                 contents1 = "Memory " + a, contents2 = "", asset_name = "collection_" + a, explain = "Memory " + a }));
             Add(M.COMMON_SD_COMMERCIAL_SCRIPT_MST, SdCommercialScript);
             Add(M.COMMON_SOCIAL_CONNECTOR_TEXT_MST, new[] { new MasterData.SnsCommentMst { id = 1, scene_id = 1, common_text = "Playing now", ios_text = "", android_text = "" } });

@@ -12,8 +12,8 @@
 //   child named after the field; a field of one of the game's own component types gets the scene's existing object of
 //   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
 //   named after the type. Serialized arrays and lists that are null
-//   become empty; the null elements of an array that the component sizes itself get blank objects of their own (a field
-//   never reuses them).
+//   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
+//   (a field never reuses them).
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -79,8 +79,9 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     var ft = f.FieldType;
-                    if (f.GetValue(c) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()))
-                        for (int i = 0; i < sized.Length; i++) sized.SetValue(sized.GetValue(i) ?? Element(c, f.Name + i, ft.GetElementType()), i);
+                    var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (f.GetValue(c) is IList sized && et != null && typeof(Object).IsAssignableFrom(et))
+                        for (int i = 0; i < sized.Count; i++) sized[i] = sized[i] ?? Element(c, f.Name + i, et);
                     if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
