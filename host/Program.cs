@@ -1,14 +1,14 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
 //        [--tap Scene:[Path/]Type.Method[=arg][@Button]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label]...
-//        [--tap Scene:Pointer=x,y]... [--screen]
+//        [--tap Scene:Pointer=x,y]... [--tap Scene:Clipboard=text]... [--screen]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
 // public method on the scene's active object of that Type (the one whose path ends with Path, where given), as the button
 // wired to it would on a touch (@Button: that button, the current one during the call; Scene:@Path touches the object at
-// Path; GUI=Label presses the OnGUI button with that label; Pointer=x,y moves the pointer, for a drag). --screen prints
-// what would be drawn, after each tap and at the end.
+// Path; GUI=Label presses the OnGUI button with that label; Pointer=x,y moves the pointer, for a drag; Clipboard=text
+// copies text for a Paste button). --screen prints what would be drawn, after each tap and at the end.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;

@@ -47,6 +47,8 @@ public static class SceneHost
     {
         s_server = "127.0.0.1:" + port;
         LocalSlot();
+        // The dialog test logs in at the server name it was written against; that name points at this machine's stand-in.
+        WWW.Hosts["dev2-server.example"] = s_server;
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
@@ -144,7 +146,8 @@ public static class SceneHost
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
-    // Method=True tap drags there). Returns why it could not, or null.
+    // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button.
+    // Returns why it could not, or null.
     public static string Tap(string spec)
     {
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
@@ -152,6 +155,11 @@ public static class SceneHost
         {
             var xy = what.Substring(8).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
+            return null;
+        }
+        if (what.StartsWith("Clipboard="))
+        {
+            typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, what.Substring(10));
             return null;
         }
         if (what.StartsWith("GUI="))

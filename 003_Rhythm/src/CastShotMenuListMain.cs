@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class CastShotMenuListMain : SystemCtrlBase
 {
 
-	public int	pageThumbnailNum;
+	public int	pageThumbnailNum = 8;
 
 	CastShotMenuController	m_controller;
 	CastShotMenuBaseMain	m_baseMain;

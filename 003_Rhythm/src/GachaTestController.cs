@@ -9,7 +9,7 @@ public class GachaTestController : MonoBehaviour
 	public GachaAnimeController m_animeCtrl;
 	public GameObject m_newCastAnimePrefab;
 	
-	public UIPopupList[] m_popupList;
+	public UIPopupList[] m_popupList = new UIPopupList[6];
 	public Texture dispTexture;
 	
 	private GameObject m_newCastAnime;

@@ -83,7 +83,7 @@ namespace GameServer
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)
-            .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
+            .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bg_", "card_bgcpp_" }.Select(p => p + c)))
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))

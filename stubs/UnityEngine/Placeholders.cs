@@ -13,7 +13,7 @@
 //   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
 //   named after the type. Serialized arrays and lists that are null
 //   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
-//   (a field never reuses them).
+//   (a field never reuses them), children 0, 1, ... of a blank named after the field.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -81,7 +81,7 @@ namespace UnityEngine
                     var ft = f.FieldType;
                     var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     if (f.GetValue(c) is IList sized && et != null && typeof(Object).IsAssignableFrom(et))
-                        for (int i = 0; i < sized.Count; i++) sized[i] = sized[i] ?? Element(c, f.Name + i, et);
+                        for (int i = 0; i < sized.Count; i++) sized[i] = sized[i] ?? Element(c, f.Name, i, et);
                     if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
@@ -97,9 +97,12 @@ namespace UnityEngine
 
         // An element of a sized array is an object of its own, never the one that a field of its type reuses.
         static readonly HashSet<Object> s_elements = new HashSet<Object>();
-        static object Element(Component owner, string name, Type type)
+        // The elements are children of one blank named after the field (a list's items under their container).
+        static object Element(Component owner, string field, int index, Type type)
         {
-            var made = typeof(Component).IsAssignableFrom(type) && GameOwn(type) ? Add(Child(owner.transform, name), type) : Blank(owner, name, type);
+            var items = owner.transform.m_children.FirstOrDefault(t => t.name == field) ?? Child(owner.transform, field).transform;
+            var made = type == typeof(GameObject) ? Child(items, index.ToString()) : type == typeof(Transform) ? Child(items, index.ToString()).transform
+                : typeof(Component).IsAssignableFrom(type) ? Add(Child(items, index.ToString()), type) : Resources.Blank(type, "");
             if (made is Object o) s_elements.Add(o);
             return made;
         }

@@ -14,10 +14,16 @@ namespace UnityEngine
         byte[] m_bytes;
         AssetBundle m_bundle;
 
+        // Server names pointed at another address (the host points a debug scene's server name at this machine), as a hosts
+        // file does; such a server is reached over plain http.
+        public static readonly Dictionary<string, string> Hosts = new Dictionary<string, string>();
+        public static string Resolve(string url) =>
+            Uri.TryCreate(url, UriKind.Absolute, out var u) && Hosts.TryGetValue(u.Host, out var to) ? "http://" + to + u.PathAndQuery : url;
+
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
+            this.url = Resolve(url);
             m_task = Task.Run(() => Fetch(postData, headers));
         }
 
@@ -50,7 +56,7 @@ namespace UnityEngine
         public bool isDone => m_task.IsCompleted;
         public string error { get; private set; }
         public byte[] bytes { get { m_task.Wait(); return m_bytes ?? new byte[0]; } }
-        public AssetBundle assetBundle => m_bundle ??= bytes.Length > 0 && error == null ? new AssetBundle(Path.GetFileNameWithoutExtension(url)) : null;
+        public AssetBundle assetBundle => m_bundle ??= error == null ? new AssetBundle(Path.GetFileNameWithoutExtension(url)) : null;
         public void Dispose() { }
     }
 }

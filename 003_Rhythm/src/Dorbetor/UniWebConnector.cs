@@ -38,7 +38,7 @@ namespace Dorbetor
             {
                 yield return new WaitForSeconds(hdl.delayTime / 1000f);
             }
-            Task<Tuple<int, byte[]>> task = fetch(base_url + hdl.url, hdl);
+            Task<Tuple<int, byte[]>> task = fetch(UnityEngine.WWW.Resolve(base_url + hdl.url), hdl);
             while (!task.IsCompleted)
             {
                 yield return null;
