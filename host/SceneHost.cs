@@ -122,7 +122,9 @@ public static class SceneHost
     }
 
     // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
-    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
+    // Scene:Type.Method@Path does so as the button at Path (below that object) would: that button is the current one
+    // (UIButton.current and the like) during the call. Scene:GUI=Label presses the OnGUI button with that label.
+    // Returns why it could not, or null.
     public static string Tap(string spec)
     {
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
@@ -132,6 +134,9 @@ public static class SceneHost
             for (int i = 0; i < 120 && GUI.Pressed != null; i++) Engine.RunFrame();
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
+        int at = what.IndexOf('@');
+        string button = at < 0 ? null : what.Substring(at + 1);
+        if (at >= 0) what = what.Substring(0, at);
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
@@ -146,10 +151,18 @@ public static class SceneHost
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
         if (target == null) return $"tap {spec}: the scene has no active {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+        var pressed = button == null ? null : ((Component)target).transform.Find(button)?.gameObject.GetComponent(GameType("UIButtonCustom") ?? typeof(UIButton));
+        var currents = pressed == null ? new FieldInfo[0]
+            : Ancestors(pressed.GetType()).Select(t => t.GetField("current", BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly)).Where(f => f != null).ToArray();
+        if (button != null && pressed == null) return $"tap {spec}: no button {button} below the {typeName}";
+        foreach (var f in currents) f.SetValue(null, pressed);
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        finally { foreach (var f in currents) f.SetValue(null, null); }
         return null;
     }
+
+    static IEnumerable<Type> Ancestors(Type t) { for (; t != null; t = t.BaseType) yield return t; }
 
     static object Parse(string value, Type type) =>
         type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);

@@ -14,6 +14,10 @@ public class TitleController : MonoBehaviour
 		MASTER_VERSION,
 		MASTER_UPDATE,
 		PLAYER_STATUS,
+		CPK_CHECK,
+		CPK_DOWNLOAD,
+		CPK_WAIT,
+		CPK_BIND,
 		CHANGE_NEXT_SCENE,
 		STOP,
 	}
@@ -142,6 +146,31 @@ public class TitleController : MonoBehaviour
 			rm.RequestCollectionTreeUnlockList(true, true, true);
 			rm.RequestStoryDataList(true, true, true);
 			rm.RequestCardPictorial(true, true, true);
+			break;
+		case STEP.CPK_CHECK:
+			// 最初のステージの CPK（ドラマのスクリプトなど）で端末にないものを入れ、バインドする（TutorialSkip の CPK_DL と同じ）
+			AdxFileManager.GetInstance(true).UpdateStageTable();
+			AdxFileManager.GetInstance(true).CheckExistCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+			break;
+		case STEP.CPK_DOWNLOAD:
+			if (!AdxFileManager.GetInstance(true).IsFinishCheckExistCpkFileAll())
+			{
+				return;
+			}
+			AdxFileManager.GetInstance(true).StartDownLoadCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+			break;
+		case STEP.CPK_WAIT:
+			if (!AdxFileManager.GetInstance(true).IsFinishInstallCpkFileAll())
+			{
+				return;
+			}
+			AdxFileManager.GetInstance(true).BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+			break;
+		case STEP.CPK_BIND:
+			if (!AdxFileManager.GetInstance(true).IsBindCpkFileAll())
+			{
+				return;
+			}
 			break;
 		case STEP.CHANGE_NEXT_SCENE:
 			Singleton<UserStatus>.GetInstance().isDispHomeInfomation = true;

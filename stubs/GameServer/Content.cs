@@ -35,7 +35,9 @@ namespace GameServer
         public static int NewbieStory(int chara) => 1000 + chara;
         public static int MemberStory(int chara) => 2000 + chara;
         public static int LovelyStory(int chara) => 3000 + chara;
-        public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5;
+        public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5, StoryUnlockJewel = 10;
+        // The CPK that holds the story scripts (a tutorial-stage download).
+        public const string ScriptCpk = "DramaData000";
 
         // Musicals: groups with two difficulties each; perform id = group * 10 + difficulty.
         public static readonly string[] Musicals = { "", "Overture", "Daybreak", "Curtain Call" };
@@ -74,7 +76,7 @@ namespace GameServer
 
         // Downloadable files: the CPK files of every stage and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
-            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.Select(g => ("musical_" + g.ToString("00"), 2)));
+            new[] { ("common_se", 1), ("voice_common", 1), (ScriptCpk, 1), ("bgm_common", 2) }.Concat(MusicalGroups.Select(g => ("musical_" + g.ToString("00"), 2)));
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)

@@ -79,7 +79,7 @@ namespace GameServer
         {
             // Blank placeholder files for every CPK and asset bundle the tables name; a CPK's sum is the byte sum of its file.
             var sums = new Dictionary<string, long>();
-            foreach (var (name, stage) in Cpks) sums[name] = Placeholder(contents, "cpk/Android/" + name + ".cpk");
+            foreach (var (name, stage) in Cpks) sums[name] = name == ScriptCpk ? StoryApi.WriteScriptCpk(Path.Combine(contents, "cpk/Android/" + name + ".cpk")) : Placeholder(contents, "cpk/Android/" + name + ".cpk");
             foreach (var name in Bundles) Placeholder(contents, "AssetBundles/Android/" + name + ".unity3d");
             var levels = Enumerable.Range(1, LevelCap);
 

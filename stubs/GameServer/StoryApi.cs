@@ -1,6 +1,11 @@
-// Stand-in for the game server: story_data/* (the DramaData lists and the story start/finish orders) with what the player has opened and read.
+// Stand-in for the game server: story_data/* (the DramaData lists, the story start/finish orders, jewel unlocks) with what the player has opened and read,
+// and the story scripts in the CPK the client's story scene reads them from.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using static GameServer.Api;
 using static GameServer.Content;
 
@@ -8,7 +13,8 @@ namespace GameServer
 {
     public static class StoryApi
     {
-        const int Main = (int)DramaData.STORY_TYPE.MAIN, Member = (int)DramaData.STORY_TYPE.MEMBER, Lovely = (int)DramaData.STORY_TYPE.LOVELY, Newbie = (int)DramaData.STORY_TYPE.NEWBIE;
+        const int Main = (int)DramaData.STORY_TYPE.MAIN, Member = (int)DramaData.STORY_TYPE.MEMBER, Lovely = (int)DramaData.STORY_TYPE.LOVELY, Newbie = (int)DramaData.STORY_TYPE.NEWBIE,
+            Event = (int)DramaData.STORY_TYPE.EVENT;
 
         public static void Register(Router r)
         {
@@ -25,7 +31,20 @@ namespace GameServer
                 int id = Open(c), read = c.U.StoryReads.GetValueOrDefault(id) + 1;
                 c.U.StoryReads[id] = read;
                 if (read == 1) c.U.Gain(AssetItem, JewelFree, StoryRewardNum, Now());
-                return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = read }, mainQuestClearInfoList = new List<PlayerData.MainQuestInfo>() };
+                return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = read }, mainQuestClearInfoList = read == 1 ? Quests(id) : null };
+            });
+            // A story that is not open and has a jewel price opens for that price (free jewels spent first).
+            r.Add("story_data/unlock_jewel", c =>
+            {
+                int id = c.Int("story_id");
+                var s = Stories(c.U).FirstOrDefault(x => x.id == id && !x.open && x.price > 0);
+                if (s.id == 0) throw ApiError.Bad("story " + id + " cannot be unlocked");
+                if (c.U.Jewel < s.price) throw ApiError.Bad("not enough jewels");
+                int free = Math.Min(c.U.JewelFree, s.price);
+                c.U.JewelFree -= free;
+                c.U.JewelBuy -= s.price - free;
+                c.U.StoryUnlocks.Add(id);
+                return true;
             });
         }
 
@@ -37,37 +56,73 @@ namespace GameServer
             return id;
         }
 
-        // Every story with its type and whether it is open: main chapter in order, a cast member's debut with their first card, their own story with an awakened card, the lovely story at lovely level 2.
-        static IEnumerable<(int id, int type, int ch, bool open)> Stories(User u) =>
-            MainStories.Select((id, i) => (id, Main, 0, i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1])))
+        // Reading a main story clears the main quest of that story: it opens the next one (the last gives jewels). The list ends with the next goal, or null after the last.
+        static List<PlayerData.MainQuestInfo> Quests(int id)
+        {
+            int i = Array.IndexOf(MainStories, id);
+            if (i < 0) return null;
+            return new List<PlayerData.MainQuestInfo> { Quest(i), i + 1 < MainStories.Length ? Quest(i + 1) : null };
+        }
+
+        static PlayerData.MainQuestInfo Quest(int i) => i + 1 < MainStories.Length
+            ? new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "EP." + (i + 2), rewardType = PlayerData.MainQuestInfo.RewardType.UNLOCK_DORAMA, rewardItemID = MainStories[i + 1] }
+            : new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "Dream Stone", rewardType = PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM, rewardItemID = JewelFree,
+                asset = PresentApi.Asset(AssetItem, JewelFree, StoryRewardNum) };
+
+        // Every story with its type, whether it is open and its jewel price: main chapter in order, a cast member's debut with their first card, their own story with
+        // an awakened card, the lovely story at lovely level 2, the event story of an ended event for jewels.
+        static IEnumerable<(int id, int type, int ch, bool open, int price)> Stories(User u) =>
+            MainStories.Select((id, i) => (id, Main, 0, i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1]), 0))
             .Concat(CastIds.SelectMany(ch => new[]
             {
-                (NewbieStory(ch), Newbie, ch, u.Pictorial.ContainsKey(BaseCard(ch)) || u.Pictorial.ContainsKey(RareCard(ch))),
-                (MemberStory(ch), Member, ch, u.Pictorial.ContainsKey(AwakeCard(ch))),
-                (LovelyStory(ch), Lovely, ch, CharacterApi.LovelyLv(u.Lovely[ch]) >= 2),
-            }));
+                (NewbieStory(ch), Newbie, ch, u.Pictorial.ContainsKey(BaseCard(ch)) || u.Pictorial.ContainsKey(RareCard(ch)), 0),
+                (MemberStory(ch), Member, ch, u.Pictorial.ContainsKey(AwakeCard(ch)), 0),
+                (LovelyStory(ch), Lovely, ch, CharacterApi.LovelyLv(u.Lovely[ch]) >= 2, 0),
+            }))
+            .Append((EventStory, Event, 1, u.StoryUnlocks.Contains(EventStory), StoryUnlockJewel));
 
         public static bool Unread(User u) => Stories(u).Any(s => s.open && !u.StoryReads.ContainsKey(s.id));
 
-        static List<DramaData.EpisodeData> Episodes(User u, IEnumerable<(int id, int type, int ch, bool open)> list) => list.Select((s, i) => new DramaData.EpisodeData
+        static List<DramaData.EpisodeData> Episodes(User u, IEnumerable<(int id, int type, int ch, bool open, int price)> list) => list.Select((s, i) => new DramaData.EpisodeData
         {
             readCount = u.StoryReads.GetValueOrDefault(s.id), id = s.id, cardId = s.ch > 0 ? BaseCard(s.ch) : 0, title = "EP." + (i + 1),
-            subtitle = s.ch > 0 ? Cast[s.ch] : "Chapter 1", image = "story_" + s.id, override_story_type = s.type, unlock_list_active_flg = 1, is_unlock = s.open ? 1 : 0, unlock_text = "",
+            subtitle = s.ch > 0 ? Cast[s.ch] : "Chapter 1", image = "story_" + s.id, override_story_type = s.type, unlock_list_active_flg = 1, is_unlock = s.open ? 1 : 0,
+            unlock_asset_num = s.open ? 0 : s.price, unlock_text = "",
         }).ToList();
 
         static DramaData Drama(User u)
         {
             var all = Stories(u).ToList();
-            var none = new List<(int id, int type, int ch, bool open)>();
+            var none = all.Take(0);
             return new DramaData
             {
                 MainDrama = new List<DramaData.ChapterData> { new DramaData.ChapterData { number = 1, text = "Chapter 1", image = "chapter_01", Episode = Episodes(u, all.Where(s => s.type == Main)) } },
-                EventDrama = new List<DramaData.ChapterData>(),
+                EventDrama = new List<DramaData.ChapterData> { new DramaData.ChapterData { number = EventId, text = "Festival", image = "event_01", Episode = Episodes(u, all.Where(s => s.type == Event)) } },
                 MainCharaDrama = CastIds.Select(ch => new DramaData.CharaList { MainEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Newbie)),
                     SubEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Member)), ExtEpisode = Episodes(u, all.Where(s => s.ch == ch && s.type == Lovely)) }).ToList(),
                 OtherCharaDrama = new DramaData.CharaList { MainEpisode = Episodes(u, none), SubEpisode = Episodes(u, none), ExtEpisode = Episodes(u, none) },
                 CollectionDrama = new List<DramaData.EpisodeData>(),
             };
+        }
+
+        // The story scripts, as StorySceneMain reads them through its binder: drama/story/<file>.txt, UTF-16 text of tab-separated rows (CRLF), a row starting with a
+        // number opens a scene. The first scene fades in; the speaker is drawn with Live2D (charaL2D) and speaks one line; a narration line follows.
+        public static IEnumerable<(string path, string text)> Scripts() => Stories(new User()).Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
+            Script(StorySceneView.GetCharaNameID(Math.Max(1, s.ch)), Cast[Math.Max(1, s.ch)], "Story " + s.id)));
+
+        public static string Script(string model, string name, string title) => string.Join("\r\n",
+            "1\t", "fadein\t0\t0.5\tblack", "charaL2D\t" + model + "\tfadein\tM\tidle\tnormal\t0\t0\t1", "text\t" + model + "\t" + name + "\t" + title + ": [PLAYER], welcome to the theatre.",
+            "2\t", "text\t\t\tThe curtain falls.");
+
+        // Writes the script CPK (a zip archive to the CRI stand-in) and returns its byte sum, which the CPK version master carries.
+        public static long WriteScriptCpk(string path)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var zip = ZipFile.Open(path + ".tmp", ZipArchiveMode.Create))
+                foreach (var (file, text) in Scripts())
+                    using (var w = zip.CreateEntry(file).Open()) { byte[] b = Encoding.Unicode.GetBytes(text); w.Write(b, 0, b.Length); }
+            File.Move(path + ".tmp", path, true);
+            return File.ReadAllBytes(path).Sum(b => (long)b);
         }
     }
 }

@@ -41,6 +41,7 @@ namespace GameServer
         public readonly int[] Lovely = new int[Content.Cast.Length];
         public readonly List<Present> Box = new List<Present>(), Log = new List<Present>();
         public readonly HashSet<long> Collection = new HashSet<long> { Content.CollectionAssets[0] };
+        public readonly HashSet<int> StoryUnlocks = new HashSet<int>();
         public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
         public int LoginDays;
         public DateTime LastBonusDay;
