@@ -164,8 +164,11 @@ public static class SceneHost
 
     static IEnumerable<Type> Ancestors(Type t) { for (; t != null; t = t.BaseType) yield return t; }
 
+    // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; else a plain value.
     static object Parse(string value, Type type) =>
-        type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        type.IsEnum ? Enum.Parse(type, value)
+        : type.IsValueType && !type.IsPrimitive && value.Contains(',') ? Activator.CreateInstance(type, value.Split(',').Select(v => (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray())
+        : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
     // The renderer's stand-in, in text: each active label's path and text, each active sprite's and texture's name, the OnGUI texts.
     public static IEnumerable<string> Screen()

@@ -43,7 +43,7 @@ public class FriendTheatreBaseMain : SystemCtrlBase {
 			}
 			// Visitor index is one-based, so index 1 maps to all[0]; an index of zero or beyond
 			// the collected visitors throws here.
-			VisitorMain user = l.all[v.index-1];
+			VisitorMain user = l.Seat(transform.SafeFind("MenuPanel/TheaterMain"), v.index);
 			user.gameObject.SetActive(true);
 			user.Setting(v);
 		}

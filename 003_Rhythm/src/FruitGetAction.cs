@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Pickup of a theatre star: from the tap it rises and shrinks for DURATION seconds, then hides.
-/// IsWorking is true from Begin until then.
+/// IsWorking is true from Begin until then. In the theatre each pickup orders its seat's harvest.
 /// </summary>
 public class FruitGetAction : MonoBehaviour
 {
@@ -25,6 +25,14 @@ public class FruitGetAction : MonoBehaviour
 
 	public void Begin(Vector2 _tap)
 	{
+		// In the theatre the star's seat is ordered for the harvest, which the pickups lead to.
+		TheatreController theatre = Singleton<TheaterComponent>.GetInstance().theatreCtrl;
+		VisitorMain visitor = transform.parent.GetComponent<VisitorMain>();
+		if (theatre != null && visitor != null && visitor.Data != null)
+		{
+			theatre.OrderFruitGetIndexList(visitor.Data.index);
+			theatre.TheaterMode = TheatreController.THEATER_MODE.GET_FRUIT;
+		}
 		m_isWorking = true;
 		m_time = 0f;
 		m_startPos = transform.localPosition;
@@ -47,6 +55,13 @@ public class FruitGetAction : MonoBehaviour
 			transform.localPosition = m_startPos;
 			transform.localScale = m_startScale;
 			gameObject.SetActive(false);
+			// The last pickup sends the harvest (GET_EFFECT) and goes back to the theatre, which renews the spectators.
+			TheatreController theatre = Singleton<TheaterComponent>.GetInstance().theatreCtrl;
+			if (theatre != null && theatre.TheaterMode == TheatreController.THEATER_MODE.GET_FRUIT && !System.Array.Exists(FindObjectsOfType<FruitGetAction>(), a => a.IsWorking()))
+			{
+				theatre.TheaterMode = TheatreController.THEATER_MODE.GET_EFFECT;
+				theatre.TheaterMode = TheatreController.THEATER_MODE.MAIN;
+			}
 		}
 	}
 }

@@ -76,7 +76,7 @@ public class FruitMain : MonoBehaviour
 			m_tex.flip = UIBasicSprite.Flip.Horizontally;
 		}
 		// A clear placeholder texture is shown while the star asset loads.
-		m_tex.mainTexture = (Texture)Resources.Load("DORVELIO/Common/Effect/dot_clear");
+		m_tex.mainTexture = Resources.Load<Texture>("DORVELIO/Common/Effect/dot_clear");
 		new TextureAssetCallBack(ref m_tex, text, OnFinishedLoadStarAsset);
 	}
 

@@ -51,7 +51,7 @@ public class IdolCtrl : MonoBehaviour
 	{
 		if (m_face == null)
 		{
-			m_face = System.Array.Find(GetComponentsInChildren<UISprite>(true), sprite => sprite.name == "Face");
+			m_face = System.Array.Find(GetComponentsInChildren<UISprite>(true), sprite => sprite.name == "Face") ?? transform.SafeFind("Face").GetSafeComponent<UISprite>();
 		}
 		m_face.spriteName = "face_" + (int)type;
 	}

@@ -176,8 +176,10 @@ public class LayoutMain : SystemCtrlBase {
 		// slot in interiorTex, so the order of the children does not matter.
 		for ( int j = 0; j < 12; j++) {
 
-			int idx = int.Parse( avatorTexs[j].name.Split('_')[1]);
-			m_layoutCtrlParam.interiorTex[ idx] = avatorTexs[j];
+			// A slot with no texture in the scene is looked up by that name form (Avator_N).
+			UITexture avatorTex = j < avatorTexs.Length ? avatorTexs[j] : avatorTrans.SafeFind( "Avator_" + j).GetSafeComponent<UITexture>();
+			int idx = int.Parse( avatorTex.name.Split('_')[1]);
+			m_layoutCtrlParam.interiorTex[ idx] = avatorTex;
 		}
 
 		// 情報部分のオブジェクト

@@ -15,6 +15,25 @@ public class TheaterMain : MonoBehaviour
 		public List<VisitorMain> all = new List<VisitorMain>();
 
 		/// <summary>
+		/// The seat of a visitor index (from 1): the lines' seats in order, then seats named Visitor_N under the theatre.
+		/// </summary>
+		public VisitorMain Seat(Transform _theater, int _index)
+		{
+			if (_index <= m_lineSeats)
+			{
+				return all[_index - 1];
+			}
+			VisitorMain seat = _theater.SafeFind("Visitor_" + _index).GetSafeComponent<VisitorMain>();
+			if (!all.Contains(seat))
+			{
+				all.Add(seat);
+			}
+			return seat;
+		}
+
+		private int m_lineSeats;
+
+		/// <summary>
 		/// Only active lines are searched; callers switch the lines on first.
 		/// </summary>
 		public void SettingNoActive(GameObject[] _lines)
@@ -27,6 +46,7 @@ public class TheaterMain : MonoBehaviour
 					all.AddRange(_lines[i].GetComponentsInChildren<VisitorMain>(true));
 				}
 			}
+			m_lineSeats = all.Count;
 		}
 
 		public void AllVisitarDispOff()
@@ -75,11 +95,11 @@ public class TheaterMain : MonoBehaviour
 		}
 		foreach (VisitorData data in visitorList)
 		{
-			if (data.index < 1 || data.index > m_visitarLine.all.Count)
+			if (data.index < 1 || data.index > Singleton<UserStatus>.GetInstance().playerState.spectatorMax)
 			{
 				continue;
 			}
-			VisitorMain visitor = m_visitarLine.all[data.index - 1];
+			VisitorMain visitor = m_visitarLine.Seat(transform, data.index);
 			visitor.gameObject.SetActive(true);
 			visitor.Setting(data);
 		}

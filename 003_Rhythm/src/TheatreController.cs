@@ -402,6 +402,8 @@ public class TheatreController : SceneCtrlBase {
 		Singleton<TheaterComponent>.GetInstance().effectFruitStarCtrl = m_floorObjects.SafeFind( "EffectFruitStar" ).GetSafeComponent<EffectFruitStarCtrl>();
 
 		m_humanMain = m_floorObjects.FindChild( "Human" ).GetSafeComponent<HumanMain>();
+		// The layout panel is shown only in LAYOUT mode (LAYOUT_DISPOFF waits for it to hide), so it starts hidden.
+		trnsMenuBase.SafeFind( "TheaterLayoutMain" ).gameObject.SetActive( false );
 		m_layoutMain = trnsMenuBase.SafeFind( "TheaterLayoutMain" ).GetSafeComponent<LayoutMain>();
 		m_backstageMain = trnsMenuBase.SafeFind( "TheaterBackstageMain" ).GetSafeComponent<BackstageBaseMain>();
 		m_dispBackstage = m_backstageMain.transform.GetSafeComponent<TweenAlphaDisp>();
@@ -508,6 +510,11 @@ public class TheatreController : SceneCtrlBase {
 		m_menuDisp.InitPlayerStateDisp();
 
 		m_theaterMain.Setting();
+		LoadTheaterLayoutToStart();
+		// 舞台にリーダーのSDキャラを立て、そのセリフをコメントに出す
+		IdolCtrl idol = m_idolTheater.transform.SafeFind( "SDChara" ).GetSafeComponent<IdolCtrl>();
+		idol.ChangeIdolModel( Singleton<UserStatus>.GetInstance().playerState.LeaderCharacter, false, string.Empty );
+		m_idolCommentCtrl.Setting( idol );
 		if(Singleton<UserStatus>.GetInstance().playerBasic != null) {
 			Singleton<AppLog>.GetInstance().Log( "\n\tUID = " + Singleton<UserStatus>.GetInstance().playerBasic.id + "\n\n", AppLog.TYPE.INFO );
 

@@ -8,6 +8,11 @@ public class VisitorMain : MonoBehaviour
 {
 	private VisitorData m_data;
 
+	public VisitorData Data
+	{
+		get { return m_data; }
+	}
+
 	public void Setting(VisitorData _data)
 	{
 		m_data = _data;

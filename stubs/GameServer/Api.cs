@@ -66,6 +66,8 @@ namespace GameServer
             ItemApi.Register(this);
             StoryApi.Register(this);
             TheatreApi.Register(this);
+            FriendApi.Register(this);
+            BackstageApi.Register(this);
             PresentApi.Register(this);
             CollectionApi.Register(this);
             MasterApi.Register(this);

@@ -56,7 +56,9 @@ namespace GameServer
 
         // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).
         public static readonly (int id, string name, int price, int lovely)[] Gifts = { (1, "Flowers", 100, 10), (2, "Sweets", 300, 30), (3, "Watch", 1000, 100) };
-        public static readonly (int id, int place, string name)[] Avatars = { (1, 0, "Basic Stage"), (2, 1, "Basic Wall"), (3, 2, "Basic Floor"), (4, 3, "Basic Chair"), (5, 4, "Poster") };
+        // An avatar's price is in stars (EP) when positive, in jewels when negative; a player starts with those that cost nothing.
+        public static readonly (int id, int place, string name, int price)[] Avatars =
+            { (1, 0, "Basic Stage", 0), (2, 1, "Basic Wall", 0), (3, 2, "Basic Floor", 0), (4, 3, "Basic Chair", 0), (5, 4, "Poster", 0), (6, 0, "Grand Stage", 30), (7, 4, "Flower Stand", -5) };
 
         public static readonly string[] NgWords = { "ngword", "forbidden" };
 

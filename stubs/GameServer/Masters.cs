@@ -116,7 +116,7 @@ namespace GameServer
             Add(M.CARD_COMMON_SYSTEM_MST, new[] { new MasterData.CardCommonSystemMst { id = 1, card_buy_limit = 10, limit_break_max = 4, limit_break_n_add_level = 5,
                 limit_break_r_add_level = 5, limit_break_sr_add_level = 5, limit_break_ur_add_level = 5 } });
             Add(M.THEATRE_AVATAR_MST, Avatars.Select(a => new MasterData.TheatreAvatarMst { theatre_avatar_mst_id = a.id, name = a.name, unityasset = "avatar_" + a.id, text = a.name,
-                type = a.place, position = a.place, series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
+                type = a.place, position = a.place, price = Math.Max(0, a.price), jewel = Math.Max(0, -a.price), series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
             Add(M.THEATRE_AVATAR_TERMS, new[] { new MasterBase.Terms { terms_mst_id = 1 } });
             Add(M.BACKSTAGE_PRESENT_MST, Gifts.Select(g => new MasterData.BackstagePresentMst { backstage_present_mst_id = g.id, name = g.name, image = "present_" + g.id,
                 flavor_text = g.name, price = g.price, lovely = g.lovely, priority = g.id, sale_flg = true }));

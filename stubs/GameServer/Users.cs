@@ -42,7 +42,9 @@ namespace GameServer
         public readonly List<Present> Box = new List<Present>(), Log = new List<Present>();
         public readonly HashSet<long> Collection = new HashSet<long> { Content.CollectionAssets[0] };
         public readonly HashSet<int> StoryUnlocks = new HashSet<int>();
-        public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
+        // A player starts with the avatars that cost nothing, already seen; one bought later is new until the layout closes.
+        public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Where(a => a.price == 0).Select(a => a.id)), SeenAvatars = new HashSet<int>(Content.Avatars.Where(a => a.price == 0).Select(a => a.id));
+        public readonly TheatreState Theatre = new TheatreState();
         public int LoginDays;
         public DateTime LastBonusDay;
 
@@ -100,6 +102,9 @@ namespace GameServer
             NewSession(u);
             return u;
         }
+
+        public User ById(long id) => byUuid.Values.FirstOrDefault(u => u.Id == id);
+        public IEnumerable<User> All => byUuid.Values.OrderBy(u => u.Id);
 
         public User BySid(string sid) => sid != null && bySid.TryGetValue(sid, out var u) ? u : null;
 
