@@ -73,7 +73,17 @@ public static class SceneHost
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
             go.SetActive(true);
+            AddSceneMain(scene, c);
         }
+    }
+
+    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
+    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
+    static void AddSceneMain(string scene, Component controller)
+    {
+        var main = GameType(scene + "BaseMain");
+        var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
+        if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -99,12 +109,15 @@ public static class SceneHost
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain), no one-shot animation
+    // runs and no request is in flight.
     public static bool Ready(string scene)
     {
         if (Application.loadedLevelName != scene) return false;
         var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
         if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
+        // A user taps what is shown: no one-shot animation is still running.
+        if (UnityEngine.Object.FindObjectsOfType<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once)) return false;
         var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));
         return rm == null || !(bool)rm.GetType().GetMethod("GetIsRequesting", new[] { typeof(bool) }).Invoke(rm, new object[] { false });
     }
@@ -121,13 +134,15 @@ public static class SceneHost
         return true;
     }
 
-    // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
-    // Scene:Type.Method@Path does so as the button at Path (below that object) would: that button is the current one
-    // (UIButton.current and the like) during the call. Scene:GUI=Label presses the OnGUI button with that label.
-    // Returns why it could not, or null.
+    // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
+    // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
+    // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
+    // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
+    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
+    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
     public static string Tap(string spec)
     {
-        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
@@ -135,34 +150,49 @@ public static class SceneHost
             return GUI.Pressed == null ? null : $"tap {spec}: no OnGUI button labelled '{what.Substring(4)}'";
         }
         int at = what.IndexOf('@');
-        string button = at < 0 ? null : what.Substring(at + 1);
-        if (at >= 0) what = what.Substring(0, at);
+        if (at >= 0) { button = what.Substring(at + 1); what = what.Substring(0, at); }
+        if (what.Length == 0) return Touch(spec, button);
         int eq = what.IndexOf('=');
         if (eq >= 0) { arg = what.Substring(eq + 1); what = what.Substring(0, eq); }
         int dot = what.LastIndexOf('.');
         if (dot < 0) return $"tap {spec}: expected Scene:Type.Method";
-        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1);
-        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        string typeName = what.Substring(0, dot), methodName = what.Substring(dot + 1), path = null;
+        int slash = typeName.LastIndexOf('/');
+        if (slash >= 0) { path = "/" + typeName.Substring(0, slash); typeName = typeName.Substring(slash + 1); }
+        var type = GameType(typeName) ?? s_game.GetTypes().Concat(typeof(UIWidget).Assembly.GetTypes()).FirstOrDefault(t => t.Name == typeName);
         if (type == null) return $"tap {spec}: no type {typeName} in the game";
         var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
-        if (target == null) return $"tap {spec}: the scene has no active {typeName}";
+        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
+        if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
+        var touched = button == null ? null : ((Component)target).transform.Find(button);
+        if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
-        var pressed = button == null ? null : ((Component)target).transform.Find(button)?.gameObject.GetComponent(GameType("UIButtonCustom") ?? typeof(UIButton));
-        var currents = pressed == null ? new FieldInfo[0]
-            : Ancestors(pressed.GetType()).Select(t => t.GetField("current", BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly)).Where(f => f != null).ToArray();
-        if (button != null && pressed == null) return $"tap {spec}: no button {button} below the {typeName}";
-        foreach (var f in currents) f.SetValue(null, pressed);
+        var custom = GameType("UIButtonCustom").GetField("current");
+        if (touched != null)
+        {
+            custom.SetValue(null, touched.gameObject.GetComponent(GameType("UIButtonCustom")));
+            UIButton.current = (UIButton)custom.GetValue(null) ?? touched.GetComponent<UIButton>();
+            UITweener.current = touched.GetComponent<UITweener>();
+        }
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
-        finally { foreach (var f in currents) f.SetValue(null, null); }
+        finally { custom.SetValue(null, null); UIButton.current = null; UITweener.current = null; }
         return null;
     }
 
-    static IEnumerable<Type> Ancestors(Type t) { for (; t != null; t = t.BaseType) yield return t; }
+    // A touch on the object at path (from its root, as the code's own lookups reach it: a blank one on a placeholder).
+    static string Touch(string spec, string path)
+    {
+        string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
+        var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+            .Where(t => t.parent == null && t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+        if (touched == null) return $"tap {spec}: no active object {path}";
+        touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        return null;
+    }
 
     // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; else a plain value.
     static object Parse(string value, Type type) =>

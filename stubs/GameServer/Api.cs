@@ -69,6 +69,9 @@ namespace GameServer
             FriendApi.Register(this);
             BackstageApi.Register(this);
             PresentApi.Register(this);
+            EventApi.Register(this);
+            BingoApi.Register(this);
+            MissionApi.Register(this);
             CollectionApi.Register(this);
             MasterApi.Register(this);
         }

@@ -30,12 +30,13 @@ namespace GameServer
         public static int LeaderSkillDetail(int card) => Rarity(card) == 2 ? Attribute(card) : 0;
         public static int SellPrice(int card) => 100 * Rarity(card);
 
-        // Stories: main chapter 1 (101..103), per character a newbie, member and lovely story, one event story.
+        // Stories: main chapter 1 (101..103), per character a newbie, member and lovely story, two stories of the drama event (EventId).
         public static readonly int[] MainStories = { 101, 102, 103 };
         public static int NewbieStory(int chara) => 1000 + chara;
         public static int MemberStory(int chara) => 2000 + chara;
         public static int LovelyStory(int chara) => 3000 + chara;
-        public const int EventStory = 4001, EventId = 1, StoryReward = 1, StoryRewardNum = 5, StoryUnlockJewel = 10;
+        public const int EventId = 2, StoryReward = 1, StoryRewardNum = 5, StoryUnlockJewel = 10;
+        public static readonly int[] EventStories = { 4001, 4002 };
         // The CPK that holds the story scripts (a tutorial-stage download).
         public const string ScriptCpk = "DramaData000";
 
@@ -46,7 +47,7 @@ namespace GameServer
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
         public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
-        public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE;
+        public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE, AssetHomeFrame = (int)AssetData.TYPE.HOME_FRAME;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
             (JewelBuy, (int)ItemData.TYPE.JEWEL, "Dream Stone (paid)", "個", 0), (JewelFree, (int)ItemData.TYPE.JEWEL, "Dream Stone", "個", 0),
@@ -72,6 +73,10 @@ namespace GameServer
         public static int FriendMax(int lv) => 20 + lv;
         public const int CardMax = 100;
 
+        // SD commercials: one schedule of lines in MiniDramaScriptWork's script ([chara:id] sets the speaker).
+        public static readonly MasterData.CommonSdCommercialScriptMst[] SdCommercialScript = new[] { "[chara:1]Line 1", "Line 2" }
+            .Select((text, i) => new MasterData.CommonSdCommercialScriptMst { id = i + 1, sd_commercial_schedule_id = 1, index = i + 1, text = text }).ToArray();
+
         // Login bonus: a seven-day cycle, one reward a day, sent to the present box.
         public static readonly (int type, int id, int num)[] LoginRewards =
             { (AssetMoney, 0, 3000), (AssetItem, JewelFree, 5), (AssetItem, HealItem, 1), (AssetMoney, 0, 5000), (AssetItem, GachaTicket, 1), (AssetItem, JewelFree, 10), (AssetCard, RareCard(2), 1) };
@@ -86,7 +91,7 @@ namespace GameServer
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))
-            .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Append(EventStory).Select(s => "story_" + s))
-            .Concat(new[] { "chapter_01", "login_bonus_bg", "event_01" });
+            .Concat(MainStories.Concat(CastIds.SelectMany(c => new[] { NewbieStory(c), MemberStory(c), LovelyStory(c) })).Concat(EventStories).Select(s => "story_" + s))
+            .Concat(new[] { "chapter_01", "login_bonus_bg", "item_money", "limited_offer_banner" }).Concat(Enumerable.Range(1, 4).SelectMany(e => new[] { "event_0" + e, "event_top_bg_" + e, "event_top_copy_" + e, "bingocard_banner_" + e, "item_s_event_" + e }));
     }
 }

@@ -28,6 +28,7 @@ namespace GameServer
             });
             r.Add("story_data/finish_story", c =>
             {
+                if (c.Int("story_type") == (int)DramaData.STORY_TYPE.COMMERCIAL) return HomeApi.ReadCommercial(c.U, c.Int("story_id"));
                 int id = Open(c), read = c.U.StoryReads.GetValueOrDefault(id) + 1;
                 c.U.StoryReads[id] = read;
                 if (read == 1) c.U.Gain(AssetItem, JewelFree, StoryRewardNum, Now());
@@ -70,7 +71,8 @@ namespace GameServer
                 asset = PresentApi.Asset(AssetItem, JewelFree, StoryRewardNum) };
 
         // Every story with its type, whether it is open and its jewel price: main chapter in order, a cast member's debut with their first card, their own story with
-        // an awakened card, the lovely story at lovely level 2, the event story of an ended event for jewels.
+        // an awakened card, the lovely story at lovely level 2, the drama event's stories as
+        // that event opens them, or for jewels.
         static IEnumerable<(int id, int type, int ch, bool open, int price)> Stories(User u) =>
             MainStories.Select((id, i) => (id, Main, 0, i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1]), 0))
             .Concat(CastIds.SelectMany(ch => new[]
@@ -79,7 +81,7 @@ namespace GameServer
                 (MemberStory(ch), Member, ch, u.Pictorial.ContainsKey(AwakeCard(ch)), 0),
                 (LovelyStory(ch), Lovely, ch, CharacterApi.LovelyLv(u.Lovely[ch]) >= 2, 0),
             }))
-            .Append((EventStory, Event, 1, u.StoryUnlocks.Contains(EventStory), StoryUnlockJewel));
+            .Concat(EventStories.Select((s, i) => (s, Event, 1, EventApi.StoryOpen(u, i) || u.StoryUnlocks.Contains(s), StoryUnlockJewel)));
 
         public static bool Unread(User u) => Stories(u).Any(s => s.open && !u.StoryReads.ContainsKey(s.id));
 
