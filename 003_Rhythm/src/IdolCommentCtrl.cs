@@ -7,7 +7,8 @@ using UnityEngine;
 /// </summary>
 public class IdolCommentCtrl : MonoBehaviourCtrl
 {
-	public float changeTime;
+	// 切り替えの間隔（カウント値。HomeCommentBaseMain のコメントと同じ）
+	public float changeTime = 180.0f;
 
 	private IdolCtrl m_sdIdol;
 

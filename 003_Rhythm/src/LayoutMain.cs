@@ -937,6 +937,8 @@ public class LayoutMain : SystemCtrlBase {
 		userTheatreDeck.Copy( m_userLayoutClone);
 		MakeRequestParamAvatorData();
 
+		// Back from the confirmation (LAYOUT_CHECK) to LAYOUT, whose leaving to MAIN hides the layout and sends the change.
+		m_menuController.TheaterModeBack();
 		m_menuController.TheaterMode = TheatreController.THEATER_MODE.MAIN;
 
 	}

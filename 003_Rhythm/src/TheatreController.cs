@@ -402,8 +402,6 @@ public class TheatreController : SceneCtrlBase {
 		Singleton<TheaterComponent>.GetInstance().effectFruitStarCtrl = m_floorObjects.SafeFind( "EffectFruitStar" ).GetSafeComponent<EffectFruitStarCtrl>();
 
 		m_humanMain = m_floorObjects.FindChild( "Human" ).GetSafeComponent<HumanMain>();
-		// The layout panel is shown only in LAYOUT mode (LAYOUT_DISPOFF waits for it to hide), so it starts hidden.
-		trnsMenuBase.SafeFind( "TheaterLayoutMain" ).gameObject.SetActive( false );
 		m_layoutMain = trnsMenuBase.SafeFind( "TheaterLayoutMain" ).GetSafeComponent<LayoutMain>();
 		m_backstageMain = trnsMenuBase.SafeFind( "TheaterBackstageMain" ).GetSafeComponent<BackstageBaseMain>();
 		m_dispBackstage = m_backstageMain.transform.GetSafeComponent<TweenAlphaDisp>();

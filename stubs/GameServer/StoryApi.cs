@@ -70,18 +70,21 @@ namespace GameServer
             : new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "Dream Stone", rewardType = PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM, rewardItemID = JewelFree,
                 asset = PresentApi.Asset(AssetItem, JewelFree, StoryRewardNum) };
 
-        // Every story with its type, whether it is open and its jewel price: main chapter in order, a cast member's debut with their first card, their own story with
-        // an awakened card, the lovely story at lovely level 2, the drama event's stories as
-        // that event opens them, or for jewels.
-        static IEnumerable<(int id, int type, int ch, bool open, int price)> Stories(User u) =>
-            MainStories.Select((id, i) => (id, Main, 0, i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1]), 0))
-            .Concat(CastIds.SelectMany(ch => new[]
-            {
-                (NewbieStory(ch), Newbie, ch, u.Pictorial.ContainsKey(BaseCard(ch)) || u.Pictorial.ContainsKey(RareCard(ch)), 0),
-                (MemberStory(ch), Member, ch, u.Pictorial.ContainsKey(AwakeCard(ch)), 0),
-                (LovelyStory(ch), Lovely, ch, CharacterApi.LovelyLv(u.Lovely[ch]) >= 2, 0),
-            }))
-            .Concat(EventStories.Select((s, i) => (s, Event, 1, EventApi.StoryOpen(u, i) || u.StoryUnlocks.Contains(s), StoryUnlockJewel)));
+        // Every story with its type and cast member: main chapter 1, per cast member a debut, their own and a lovely story, the drama event's stories.
+        static IEnumerable<(int id, int type, int ch)> All => MainStories.Select(id => (id, Main, 0))
+            .Concat(CastIds.SelectMany(ch => new[] { (NewbieStory(ch), Newbie, ch), (MemberStory(ch), Member, ch), (LovelyStory(ch), Lovely, ch) }))
+            .Concat(EventStories.Select(id => (id, Event, 1)));
+
+        // Each story with whether it is open to the player and its jewel price: the main chapter in order, a debut with the member's first card, their own story with
+        // an awakened card, the lovely story at lovely level 2, an event story as the drama event opens it, or for jewels.
+        static IEnumerable<(int id, int type, int ch, bool open, int price)> Stories(User u) => All.Select(s => (s.id, s.type, s.ch, s.type switch
+        {
+            Main => Array.IndexOf(MainStories, s.id) is int i && (i == 0 || u.StoryReads.ContainsKey(MainStories[i - 1])),
+            Newbie => u.Pictorial.ContainsKey(BaseCard(s.ch)) || u.Pictorial.ContainsKey(RareCard(s.ch)),
+            Member => u.Pictorial.ContainsKey(AwakeCard(s.ch)),
+            Lovely => CharacterApi.LovelyLv(u.Lovely[s.ch]) >= 2,
+            _ => EventApi.StoryOpen(u, Array.IndexOf(EventStories, s.id)) || u.StoryUnlocks.Contains(s.id),
+        }, s.type == Event ? StoryUnlockJewel : 0));
 
         public static bool Unread(User u) => Stories(u).Any(s => s.open && !u.StoryReads.ContainsKey(s.id));
 
@@ -109,7 +112,7 @@ namespace GameServer
 
         // The story scripts, as StorySceneMain reads them through its binder: drama/story/<file>.txt, UTF-16 text of tab-separated rows (CRLF), a row starting with a
         // number opens a scene. The first scene fades in; the speaker is drawn with Live2D (charaL2D) and speaks one line; a narration line follows.
-        public static IEnumerable<(string path, string text)> Scripts() => Stories(new User()).Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
+        public static IEnumerable<(string path, string text)> Scripts() => All.Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
             Script(StorySceneView.GetCharaNameID(Math.Max(1, s.ch)), Cast[Math.Max(1, s.ch)], "Story " + s.id)));
 
         public static string Script(string model, string name, string title) => string.Join("\r\n",
@@ -120,6 +123,7 @@ namespace GameServer
         public static long WriteScriptCpk(string path)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.Delete(path + ".tmp");
             using (var zip = ZipFile.Open(path + ".tmp", ZipArchiveMode.Create))
                 foreach (var (file, text) in Scripts())
                     using (var w = zip.CreateEntry(file).Open()) { byte[] b = Encoding.Unicode.GetBytes(text); w.Write(b, 0, b.Length); }

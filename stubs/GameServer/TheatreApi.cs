@@ -89,7 +89,8 @@ namespace GameServer
 
         static TheatreDeckData Deck(User u) => new TheatreDeckData(u.Theatre.Deck[0], u.Theatre.Deck[1], u.Theatre.Deck[2], u.Theatre.Deck[3], u.Theatre.Deck.Skip(4).ToArray());
 
-        // Places the avatars the call names after buying those in buy_list (an id once per unit): all of a place's kind, each placed unit owned, the price paid.
+        // Places the avatars the call names after buying those in buy_list (an id once per unit; a bought one is not new): all of a place's kind, each placed unit
+        // owned, the price paid.
         static object ChangeDeck(Call c)
         {
             User u = c.U;
@@ -110,6 +111,7 @@ namespace GameServer
             int free = Math.Min(u.JewelFree, jewels);
             u.JewelFree -= free; u.JewelBuy -= jewels - free;
             foreach (var a in buy) if (!u.Avatars.Add(a.id)) u.Theatre.Units[a.id] = u.Theatre.Units.GetValueOrDefault(a.id) + 1;
+            u.SeenAvatars.UnionWith(buy.Select(a => a.id));
             deck.CopyTo(u.Theatre.Deck, 0);
             return Lists(u, new UserStatus { playerState = UserApi.State(u) });
         }
