@@ -154,6 +154,11 @@ public class SceneCtrlBase : SystemCtrlBase
 			{
 				m_step = STEP.MAIN;
 			}
+			// The update runs from the frame after the scene requests: a scene may start its main part from it (FriendTheatre).
+			else if (OnUpdateScene())
+			{
+				m_step = STEP.END;
+			}
 			break;
 		case STEP.MAIN:
 			if (OnUpdateScene())

@@ -23,9 +23,9 @@ namespace GameServer
 
     public static class TheatreApi
     {
-        // Seats for spectators; a star ripens this long after its harvest; coins and stars (EP) of a star by rarity; the cheer reward in coins.
-        public const int InteriorSlots = 12, Seats = 10, RipenSec = 600, CoinsPerStar = 100, EpPerStar = 10, CheerCoins = 200;
-        public static readonly (int id, string name)[] StampKinds = { (1, "Bravo"), (2, "Encore"), (3, "Bouquet") };
+        // Seats for spectators; a star ripens this long after its harvest; coins and stars (EP) of a star by rarity; the cheer reward in gacha points.
+        public const int InteriorSlots = 12, Seats = 10, RipenSec = 600, CoinsPerStar = 100, EpPerStar = 10, CheerGachaPoints = 10;
+        public static readonly (int id, string name)[] StampKinds = { (0, "Cheer"), (1, "Bravo"), (2, "Encore") };
 
         public static void Register(Router r)
         {
@@ -143,7 +143,7 @@ namespace GameServer
             }
         }
 
-        // A friend's theatre is cheered once a day with a stamp, which stays on their theatre; the cheer gives coins and the friend's thanks.
+        // A friend's theatre is cheered once a day with a stamp, which stays on their theatre; the cheer gives gacha points and the friend's thanks.
         static object Cheer(Call c)
         {
             User u = c.U, f = Friend(c, "friend_uid");
@@ -152,8 +152,8 @@ namespace GameServer
             if (f.Theatre.CheeredBy.GetValueOrDefault(u.Id) == FriendApi.Day()) throw ApiError.Bad("already cheered today");
             f.Theatre.CheeredBy[u.Id] = FriendApi.Day();
             f.Theatre.Stamps.Add(new CheerStampData { stamp_mst_id = stamp, stamp_pos_x = (float)Convert.ToDouble(c.P["stamp_pos_x"] ?? 0.0), stamp_pos_y = (float)Convert.ToDouble(c.P["stamp_pos_y"] ?? 0.0) });
-            u.Money += CheerCoins;
-            return new OrderData.TheatreCheerRewardData { assets = new List<AssetData.Asset> { PresentApi.Asset(AssetMoney, 0, CheerCoins) }, friendlyLevel = f.Theatre.CheeredBy.Count,
+            u.GachaPoint += CheerGachaPoints;
+            return new OrderData.TheatreCheerRewardData { assets = new List<AssetData.Asset> { PresentApi.Asset((int)AssetData.TYPE.GACHA, 0, CheerGachaPoints) }, friendlyLevel = f.Theatre.CheeredBy.Count,
                 talkText = "Thank you for the cheer, " + (u.Name.Length > 0 ? u.Name : "Manager") + "!", voice = "sv_" + f.LeaderCharacter.ToString("00") + "003" };
         }
     }

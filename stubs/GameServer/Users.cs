@@ -31,7 +31,7 @@ namespace GameServer
         public long Id;
         public string Uuid, Sid, PublicId, Name = "", NameReal = "", MyselfComment = "", ThxComment = "", Comment = "";
         public bool Created;
-        public int TutorialMain, TutorialMini, Level = 1, Exp, Money, JewelFree, JewelBuy, Tension, Ticket, Emotional, LeaderCharacter, FrameId = 1;
+        public int TutorialMain, TutorialMini, Level = 1, Exp, Money, JewelFree, JewelBuy, Tension, Ticket, Emotional, GachaPoint, LeaderCharacter, FrameId = 1;
         public int SpBase, SpBaseTime;
         public ulong LeaderCard, RevolCard, NextDataId = 1, NextPresentId = 1;
         public readonly List<Card> Cards = new List<Card>();

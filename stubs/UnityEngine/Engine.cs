@@ -87,6 +87,8 @@ namespace UnityEngine
             go.m_components.Add(c);
             // Assets (a loaded prefab) do not wake; they are not in the scene.
             if (go.activeInHierarchy && go.m_registered && c is MonoBehaviour b) Wake(b);
+            // A placeholder's serialized fields are there before it wakes, as a scene's are on load.
+            else if (go.m_placeholder && c is MonoBehaviour asleep) Placeholders.Fill(asleep);
         }
 
         static void Wake(MonoBehaviour b)
