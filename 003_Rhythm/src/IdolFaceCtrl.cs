@@ -17,7 +17,7 @@ public class IdolFaceCtrl : MonoBehaviour
 	{
 		if (m_face == null)
 		{
-			m_face = System.Array.Find(GetComponentsInChildren<UISprite>(true), sprite => sprite.name == "Face");
+			m_face = Utility.FindChild(transform, "Face").GetComponent<UISprite>();
 		}
 		m_face.spriteName = "face_" + (int)type;
 	}

@@ -23,7 +23,7 @@ namespace GameServer
             }));
             r.Add("user_data/create_user", c =>
             {
-                if (!c.U.Created) CardApi.GiveStarter(c.U, Now());
+                if (!c.U.Created) { CardApi.GiveStarter(c.U, Now()); BackstageApi.GiveStarter(c.U); }
                 c.U.Created = true;
                 return true;
             });

@@ -13,8 +13,20 @@ namespace GameServer
                 listUsedFlg = true, flavorText = it.name, unit = it.unit, value = it.value, num = Count(c.U, it.id) }).ToList());
             r.Add("backstage/get_present_list", c => Gifts.Select(g => new GiftData.GiftItem { stdId = g.id, uid = g.id, salable = true, isopen = true, name = g.name,
                 iconType = g.id, unlockText = "", price = g.price, isYumeiro = true, isGenesis = true, priority = g.id, num = c.U.Gifts.GetValueOrDefault(g.id),
-                favList = CastIds.Select(ch => new GiftData.GiftItem.favData { charaID = ch, type = (GiftData.GiftItem.FAVTYPE)((ch + g.id) % 3 + 1), value = 1.0 + 0.5 * ((ch + g.id) % 3) }).ToList(),
+                favList = CastIds.Select(ch => new GiftData.GiftItem.favData { charaID = ch, type = (GiftData.GiftItem.FAVTYPE)BackstageApi.Fav(ch, g.id).type, value = BackstageApi.Fav(ch, g.id).value }).ToList(),
                 sendCharaIDs = new List<int>() }).ToList());
+            // Uses num of an item: its count falls and its effect applies with the item's value: stamina for a heal item, visits for a staff pass.
+            r.Add("item_data/use_item", c =>
+            {
+                var it = Items.FirstOrDefault(i => i.id == c.Int("item_id"));
+                int num = System.Math.Max(1, c.Int("num")), now = Api.Now();
+                if (it.id == 0 || Count(c.U, it.id) < num) throw ApiError.Bad("no such item held");
+                if (it.type == (int)ItemData.TYPE.HEAL) { c.U.SpBase = c.U.Sp(now) + it.value * num; c.U.SpBaseTime = now; }
+                else if (it.type == (int)ItemData.TYPE.STAFF && BackstageApi.VisitsLeft(c.U) + it.value * num <= BackstageApi.Visits) c.U.Theatre.VisitsUsed -= it.value * num;
+                else throw ApiError.Bad("the item cannot be used now");
+                c.U.Items[it.id] -= num;
+                return UserApi.State(c.U);
+            });
         }
 
         public static int Count(User u, int id) => id == JewelFree ? u.JewelFree : id == JewelBuy ? u.JewelBuy : u.Items.GetValueOrDefault(id);

@@ -110,13 +110,15 @@ namespace GameServer
             };
         }
 
-        // The story scripts, as StorySceneMain reads them through its binder: drama/story/<file>.txt, UTF-16 text of tab-separated rows (CRLF), a row starting with a
+        // The story scripts, as StorySceneMain reads them through its binder: drama/story/<file>.txt (and the gift reactions, drama/gift/pd_*), UTF-16 text of tab-separated rows (CRLF), a row starting with a
         // number opens a scene. The first scene fades in; the speaker is drawn with Live2D (charaL2D) and speaks one line; a narration line follows.
         public static IEnumerable<(string path, string text)> Scripts() => All.Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
-            Script(StorySceneView.GetCharaNameID(Math.Max(1, s.ch)), Cast[Math.Max(1, s.ch)], "Story " + s.id)));
+            Script(StorySceneView.GetCharaNameID(Math.Max(1, s.ch)), Cast[Math.Max(1, s.ch)], "Story " + s.id + ": [PLAYER], welcome to the theatre.")))
+            .Concat(CastIds.SelectMany(ch => new[] { 1, 2, 3 }.Select(f => ("drama/gift/" + DramaData.GetScriptFileName(DramaData.STORY_TYPE.BACKSTAGE, BackstageApi.ScriptId(ch, f)) + ".txt",
+                Script(StorySceneView.GetCharaNameID(ch), Cast[ch], "A present for me? Thank you, [PLAYER]!")))));
 
-        public static string Script(string model, string name, string title) => string.Join("\r\n",
-            "1\t", "fadein\t0\t0.5\tblack", "charaL2D\t" + model + "\tfadein\tM\tidle\tnormal\t0\t0\t1", "text\t" + model + "\t" + name + "\t" + title + ": [PLAYER], welcome to the theatre.",
+        public static string Script(string model, string name, string line) => string.Join("\r\n",
+            "1\t", "fadein\t0\t0.5\tblack", "charaL2D\t" + model + "\tfadein\tM\tidle\tnormal\t0\t0\t1", "text\t" + model + "\t" + name + "\t" + line,
             "2\t", "text\t\t\tThe curtain falls.");
 
         // Writes the script CPK (a zip archive to the CRI stand-in) and returns its byte sum, which the CPK version master carries.

@@ -18,7 +18,7 @@ namespace GameServer
         public readonly Dictionary<int, int> Units = new Dictionary<int, int>();
         public readonly List<CheerStampData> Stamps = new List<CheerStampData>();
         public readonly int[] Deck = new[] { 1, 2, 3, 4, 5 }.Concat(new int[TheatreApi.InteriorSlots - 1]).ToArray();
-        public int Visits, GiftsSeen;
+        public int Visits, GiftsSeen, VisitsUsed;
     }
 
     public static class TheatreApi

@@ -57,7 +57,7 @@ namespace GameServer
                 SpTime = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec, SpHealSec = Content.StaminaHealSec,
                 jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, emotional = u.Emotional, tension = u.Tension,
                 tensionUsed = Content.TensionUsed, ticket = u.Ticket, gacha = u.GachaPoint, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
-                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
+                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = BackstageApi.Visits, giftSendNum = BackstageApi.VisitsLeft(u), spectatorMax = 10, emotionalMax = 1000,
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
                 info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
                 premiumData = new PremiumData { memberCardImageName = "", info_mt_html = "" }, systemMst = new PlayerData.SystemMst(),
