@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PrivateTopListMain : SystemCtrlBase
 {
-    public int pageThumbnailNum;
+    public int pageThumbnailNum = 10;   // カード一覧の1ページの枚数（シーンの値。下の例と同じ10枚）
 
     public GameObject cardDetailDispPrefab;
 

@@ -68,6 +68,7 @@ namespace GameServer
             TheatreApi.Register(this);
             FriendApi.Register(this);
             BackstageApi.Register(this);
+            ChatApi.Register(this);
             PresentApi.Register(this);
             EventApi.Register(this);
             BingoApi.Register(this);

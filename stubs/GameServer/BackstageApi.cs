@@ -9,8 +9,8 @@ namespace GameServer
 {
     public static class BackstageApi
     {
-        // The visits (the TP the doors spend; a staff pass gives some back), and what a new player starts with: presents and a staff pass.
-        public const int Visits = 5, StartPresents = 3, StartPasses = 1;
+        // The visits (the TP the doors spend; a staff pass gives some back), and what a new player starts with: presents, a staff pass and a talk item.
+        public const int Visits = 5, StartPresents = 3, StartPasses = 1, StartTalkItems = 1;
 
         public static void Register(Router r)
         {
@@ -33,6 +33,7 @@ namespace GameServer
         {
             u.Gifts[Gifts[0].id] = StartPresents;
             u.Items[StaffPass] = StartPasses;
+            u.Items[TalkItem] = StartTalkItems;
         }
 
         public static int VisitsLeft(User u) => Math.Max(0, Visits - u.Theatre.VisitsUsed);

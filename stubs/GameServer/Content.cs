@@ -17,8 +17,11 @@ namespace GameServer
         public static int RareCard(int chara) => BaseCard(chara) + 2;
         public static IEnumerable<int> CardIds => CastIds.SelectMany(c => new[] { BaseCard(c), AwakeCard(c), RareCard(c) });
         public static int CardChara(int card) => (card - 10000) / 10;
+        // A private (UR) card per character, given for chapter 1's last main quest; it can be a private partner (PrivateTop, TheaTalk).
+        public static int PrivateCard(int chara) => BaseCard(chara) + 3;
+        public static IEnumerable<int> PrivateCards => CastIds.Select(PrivateCard);
         public static int CardKind(int card) => (card - 10000) % 10;
-        public static int Rarity(int card) => CardKind(card) == 3 ? 2 : 1;
+        public static int Rarity(int card) => CardKind(card) == 4 ? (int)CardData.RARITY.UR : CardKind(card) == 3 ? 2 : 1;
         public static bool Awakened(int card) => CardKind(card) == 2;
         public static int Attribute(int card) => CardChara(card) % 3 + 1;
         public static int MaxLevel(int card) => Rarity(card) == 2 ? 40 : Awakened(card) ? 35 : 30;
@@ -46,7 +49,7 @@ namespace GameServer
         public static int Perform(int group, int difficulty) => group * 10 + difficulty;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
-        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1, StaffPass = 5001;
+        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1, StaffPass = 5001, TalkItem = 9001, TalkReset = 10001;
         public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE, AssetHomeFrame = (int)AssetData.TYPE.HOME_FRAME;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
@@ -54,6 +57,7 @@ namespace GameServer
             (HealItem, (int)ItemData.TYPE.HEAL, "Stamina Drink", "個", 50), (GachaTicket, (int)ItemData.TYPE.GACHA_TICKET, "Audition Ticket", "枚", 1),
             (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1),
             (StaffPass, (int)ItemData.TYPE.STAFF, "Staff Pass", "枚", 3),
+            (TalkItem, (int)ItemData.TYPE.CHAT_ITEM, "Talk Ticket", "枚", 10), (TalkReset, (int)ItemData.TYPE.CHAT_RESET, "Rewind Clock", "個", 1),
         };
 
         // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).
@@ -88,7 +92,7 @@ namespace GameServer
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)
-            .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
+            .Concat(CardIds.Concat(PrivateCards).SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g.ToString("00")))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))

@@ -15,7 +15,8 @@ namespace GameServer
                 iconType = g.id, unlockText = "", price = g.price, isYumeiro = true, isGenesis = true, priority = g.id, num = c.U.Gifts.GetValueOrDefault(g.id),
                 favList = CastIds.Select(ch => new GiftData.GiftItem.favData { charaID = ch, type = (GiftData.GiftItem.FAVTYPE)BackstageApi.Fav(ch, g.id).type, value = BackstageApi.Fav(ch, g.id).value }).ToList(),
                 sendCharaIDs = new List<int>() }).ToList());
-            // Uses num of an item: its count falls and its effect applies with the item's value: stamina for a heal item, visits for a staff pass.
+            // Uses num of an item: its count falls and its effect applies with the item's value: stamina for a heal item, visits for a staff pass, talk points
+            // for the private partner (a talk item), a finished talk from its start (a talk reset).
             r.Add("item_data/use_item", c =>
             {
                 var it = Items.FirstOrDefault(i => i.id == c.Int("item_id"));
@@ -23,6 +24,8 @@ namespace GameServer
                 if (it.id == 0 || Count(c.U, it.id) < num) throw ApiError.Bad("no such item held");
                 if (it.type == (int)ItemData.TYPE.HEAL) { c.U.SpBase = c.U.Sp(now) + it.value * num; c.U.SpBaseTime = now; }
                 else if (it.type == (int)ItemData.TYPE.STAFF && BackstageApi.VisitsLeft(c.U) + it.value * num <= BackstageApi.Visits) c.U.Theatre.VisitsUsed -= it.value * num;
+                else if (it.type == (int)ItemData.TYPE.CHAT_ITEM && c.U.Card(c.U.RevolCard) is Card partner) partner.Kizuna += it.value * num;
+                else if (it.type == (int)ItemData.TYPE.CHAT_RESET && ChatApi.Read(c.U) >= ChatApi.Sentences) c.U.Theatre.Chats[c.U.RevolCard] = 0;
                 else throw ApiError.Bad("the item cannot be used now");
                 c.U.Items[it.id] -= num;
                 return UserApi.State(c.U);

@@ -85,7 +85,7 @@ namespace GameServer
 
             Add(M.COMMON_NG_WORD, NgWords.Select((w, i) => new MasterData.NgWord { id = i + 1, word = w, type = 1 }));
             Add(M.SERIES_MST, new[] { 1, 2 }.Select(s => new MasterData.SeriesMst { series_mst_id = s, name = "Series " + s, bonus_position = s, show_priority = s }));
-            Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
+            Add(M.CARD_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardMst
             {
                 card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
                 rarity = Rarity(c), awake = Awakened(c) ? (int)CardData.AWAKE_STATE.AWAKE : (int)CardData.AWAKE_STATE.NONE, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
@@ -104,8 +104,9 @@ namespace GameServer
             Add(M.CARD_COPYRIGHT_GROUP, new[] { new MasterData.CardCopyrightGroup { group_mst_id = 1, name = "(c) stand-in" } });
             var revol = new MasterData.CardRevolMst { awaking_original_id = BaseCard(1), revol_card_mst_id = RareCard(1), half_index = 15 };
             for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(revol, k * 10);
-            Add(M.CARD_REVOL_MST, new[] { revol });
-            Add(M.CARD_SKILL_MST, CardIds.Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
+            Add(M.CARD_REVOL_MST, PrivateCards.Select(p => { var r = new MasterData.CardRevolMst { awaking_original_id = p, revol_card_mst_id = p, half_index = revol.half_index };
+                for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(r, k * 10); return r; }).Prepend(revol));
+            Add(M.CARD_SKILL_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
             Add(M.CARD_SKILL_DETAIL, Enumerable.Range(1, Skills.Length - 1).Select(d => new MasterData.CardSkillDetail { card_skill_detail_mst_id = d, name = Skills[d], max_lv = 10,
                 type = d, value = SkillValue(d), count = 3, target_terms_mst_id = d, proc_terms_mst_id = d, continue_terms_mst_id = d, grow_value_max = 10, text = Skills[d] }));
             Add(M.CARD_SKILL_GROW_TYPE, new[] { 1, 2 }.SelectMany(r => Enumerable.Range(1, 10).Select(l => new MasterData.CardSkillGrowType { rarity = r, level = l, grow = 1 + 0.05f * (l - 1) })));

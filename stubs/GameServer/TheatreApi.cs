@@ -8,7 +8,7 @@ using static GameServer.Content;
 
 namespace GameServer
 {
-    // A player's theatre and friends: the avatars placed (stage, wall, floor, chair, then the interior slots; 0 is empty), the extra units of owned avatars,
+    // A player's theatre side: friends, backstage visits, private talks (sentences answered by partner card), and the avatars placed (stage, wall, floor, chair, then the interior slots; 0 is empty), the extra units of owned avatars,
     // when each spectator's star was last harvested, the cheers received, and the friend relations that FriendApi keeps.
     public sealed class TheatreState
     {
@@ -16,6 +16,7 @@ namespace GameServer
         public readonly HashSet<long> Friends = new HashSet<long>(), Sent = new HashSet<long>();
         public readonly Dictionary<long, int> CheeredBy = new Dictionary<long, int>(), Harvested = new Dictionary<long, int>();
         public readonly Dictionary<int, int> Units = new Dictionary<int, int>();
+        public readonly Dictionary<ulong, int> Chats = new Dictionary<ulong, int>();
         public readonly List<CheerStampData> Stamps = new List<CheerStampData>();
         public readonly int[] Deck = new[] { 1, 2, 3, 4, 5 }.Concat(new int[TheatreApi.InteriorSlots - 1]).ToArray();
         public int Visits, GiftsSeen, VisitsUsed;

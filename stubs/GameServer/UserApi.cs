@@ -59,7 +59,7 @@ namespace GameServer
                 tensionUsed = Content.TensionUsed, ticket = u.Ticket, gacha = u.GachaPoint, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
                 friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = BackstageApi.Visits, giftSendNum = BackstageApi.VisitsLeft(u), spectatorMax = 10, emotionalMax = 1000,
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
-                info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
+                info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard }, chatType = u.RevolCard != 0 ? PlayerData.PRIVATE_CHAT_TYPE.CARD : PlayerData.PRIVATE_CHAT_TYPE.NONE, chatIndex = ChatApi.Read(u),
                 premiumData = new PremiumData { memberCardImageName = "", info_mt_html = "" }, systemMst = new PlayerData.SystemMst(),
             });
         }
