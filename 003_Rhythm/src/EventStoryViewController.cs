@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// ドラマ1話だけを見るシーン(EventStoryView)。見るドラマは遷移前に static で指定する
-/// ドラマが終わる(SceneMode が FINISH になる)と前の画面に戻る
+/// ドラマの開始を通信してから、再生する EventStoryView を起こす。ドラマが終わる(SceneMode が FINISH になる)と前の画面に戻る
 /// </summary>
 public class EventStoryViewController : MonoBehaviour
 {
@@ -21,6 +21,7 @@ public class EventStoryViewController : MonoBehaviour
 	public SCENE_MODE SceneMode = SCENE_MODE.PLAY;
 
 	private FadeCtrl m_fadeFillter;
+	private EventStoryView m_view;
 	private bool m_isReturn;
 
 	private void Awake()
@@ -31,10 +32,17 @@ public class EventStoryViewController : MonoBehaviour
 	private void Start()
 	{
 		m_fadeFillter.In();
+		// The story is ordered first: the view reads the order (the first-read reward) when it wakes.
+		MonoSingleton<RequestManager>.GetInstance().RequestOrderStartStory(StoryType, StoryID);
 	}
 
 	private void Update()
 	{
+		if (m_view == null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting())
+		{
+			m_view = transform.SafeFind("EventStoryView").GetSafeComponent<EventStoryView>();
+			m_view.gameObject.SetActive(true);
+		}
 		if (SceneMode == SCENE_MODE.FINISH && !m_isReturn)
 		{
 			m_isReturn = true;
