@@ -1,11 +1,12 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
-//        [--tap Scene:Type.Method[=arg]]... [--tap Scene:GUI=Label]... [--screen]
+//        [--tap Scene:Type.Method[=arg][@Path]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label]... [--screen] [--link URL]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
 // public method on the scene's active object of that Type, as the button wired to it would on a touch (GUI=Label presses
-// the OnGUI button with that label). --screen prints what would be drawn, after each tap and at the end.
+// the OnGUI button with that label; @Path names the object touched). --screen prints what would be drawn, after each tap
+// and at the end. --link opens the app with a link (a campaign URL scheme), as the device hands it to the app on launch.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ static class Program
                 case "--scene": first = args[++i]; break;
                 case "--tap": taps.Add(args[++i]); break;
                 case "--screen": screen = true; break;
+                case "--link": AtomLib.SetUrlSchemeInfoAtPlayerPrefs(args[++i]); break;
                 default: port = args[i]; break;
             }
         }

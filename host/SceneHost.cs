@@ -123,9 +123,17 @@ public static class SceneHost
 
     // Scene:Type.Method[=arg] calls the method on the scene's active object of Type, as the button wired to it would;
     // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
+    // Scene:@Path touches that object. A trailing @Path names the object touched (its path as Screen prints it): the method runs on the Type nearest it up
+    // its parents, with it as NGUI's current button and tween, as the scene's wiring on that object would call it.
     public static string Tap(string spec)
     {
-        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null;
+        string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, path = null;
+        int at = what.IndexOf('@');
+        if (at >= 0) { path = what.Substring(at + 1); what = what.Substring(0, at); }
+        var touched = path == null ? null : UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(t => PathOf(t) == path);
+        if (path != null && touched == null) return $"tap {spec}: no active object {path}";
+        // Scene:@Path alone is the touch NGUI sends to that object (its own OnClick receivers, as the code wires them itself).
+        if (what.Length == 0 && touched != null) { touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); return null; }
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
@@ -143,11 +151,19 @@ public static class SceneHost
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && m.GetParameters().Length >= (arg == null ? 0 : 1))
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
-        var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        var targets = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList();
+        var target = targets.OrderBy(c => Depth(touched, c.transform)).FirstOrDefault();
         if (target == null) return $"tap {spec}: the scene has no active {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+        if (touched != null)
+        {
+            UIButtonCustom.current = touched.GetComponent<UIButtonCustom>();
+            UIButton.current = UIButtonCustom.current ?? touched.GetComponent<UIButton>();
+            UITweener.current = touched.GetComponent<UITweener>();
+        }
         try { method.Invoke(target, values); }
         catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+        finally { UIButtonCustom.current = null; UIButton.current = null; UITweener.current = null; }
         return null;
     }
 
@@ -166,6 +182,14 @@ public static class SceneHost
             if (shown != null) yield return $"{PathOf(w.transform)}: {shown}";
         }
         foreach (var drawn in GUI.Drawn) yield return "gui " + drawn;
+    }
+
+    // How far up from the touched object t is (any t when nothing is touched).
+    static int Depth(Transform touched, Transform t)
+    {
+        int d = 0;
+        for (var p = touched; p != null; p = p.parent, d++) if (p == t) return d;
+        return touched == null ? 0 : int.MaxValue;
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

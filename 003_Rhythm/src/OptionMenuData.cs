@@ -22,7 +22,8 @@ public class OptionMenuData : Singleton<OptionMenuData>
 	// タイミング調整の結果
 	public int numRhythmTimingOffset;
 
-	private const string KEY = "OptionMenuData_";
+	// RequestManager reads the AP-recovery switch as "OptionPnoteByApRecover", so every value is kept under "Option" + its name.
+	private const string KEY = "Option";
 
 	public void InitData()
 	{
@@ -37,24 +38,24 @@ public class OptionMenuData : Singleton<OptionMenuData>
 	/// </summary>
 	public void UpdateData()
 	{
-		swPnoteByNotice = GetBool("swPnoteByNotice", swPnoteByNotice);
-		swPnoteByApRecover = GetBool("swPnoteByApRecover", swPnoteByApRecover);
+		swPnoteByNotice = GetBool("PnoteByNotice", swPnoteByNotice);
+		swPnoteByApRecover = GetBool("PnoteByApRecover", swPnoteByApRecover);
 		for (int i = 0; i < swRhythmEffect.Length; i++)
 		{
-			swRhythmEffect[i] = GetBool("swRhythmEffect" + i, swRhythmEffect[i]);
+			swRhythmEffect[i] = GetBool("RhythmEffect" + i, swRhythmEffect[i]);
 		}
-		numRhythmTimingOffset = PlayerPrefs.GetInt(KEY + "numRhythmTimingOffset", numRhythmTimingOffset);
+		numRhythmTimingOffset = PlayerPrefs.GetInt(KEY + "RhythmTimingOffset", numRhythmTimingOffset);
 	}
 
 	public void SaveData()
 	{
-		PlayerPrefs.SetInt(KEY + "swPnoteByNotice", swPnoteByNotice ? 1 : 0);
-		PlayerPrefs.SetInt(KEY + "swPnoteByApRecover", swPnoteByApRecover ? 1 : 0);
+		PlayerPrefs.SetInt(KEY + "PnoteByNotice", swPnoteByNotice ? 1 : 0);
+		PlayerPrefs.SetInt(KEY + "PnoteByApRecover", swPnoteByApRecover ? 1 : 0);
 		for (int i = 0; i < swRhythmEffect.Length; i++)
 		{
-			PlayerPrefs.SetInt(KEY + "swRhythmEffect" + i, swRhythmEffect[i] ? 1 : 0);
+			PlayerPrefs.SetInt(KEY + "RhythmEffect" + i, swRhythmEffect[i] ? 1 : 0);
 		}
-		PlayerPrefs.SetInt(KEY + "numRhythmTimingOffset", numRhythmTimingOffset);
+		PlayerPrefs.SetInt(KEY + "RhythmTimingOffset", numRhythmTimingOffset);
 		PlayerPrefs.Save();
 	}
 

@@ -29,6 +29,7 @@ namespace GameServer
         public User U;
         public World W;
         public string Host;
+        public IDictionary<string, string> Headers;
 
         public bool Has(string k) => P.ContainsKey(k) && P[k] != null;
         public string Str(string k) => Has(k) ? Convert.ToString(P[k], CultureInfo.InvariantCulture) : "";
@@ -38,11 +39,13 @@ namespace GameServer
         public List<long> Ids(string k) => Has(k) && P[k] is IEnumerable e && !(P[k] is string) ? e.Cast<object>().Select(o => Convert.ToInt64(Convert.ToDouble(o, CultureInfo.InvariantCulture))).ToList() : new List<long>();
     }
 
-    // How a route's reply is wrapped: the standard {data, err} envelope, or its own.
+    // How a route's reply is wrapped: the standard {data, err} envelope, or its own; a page (a web view's) is plain text
+    // with its parameters in the query and answers 404 when refused; Decrypt reads the path's parameters (default X_OR).
     public sealed class Route
     {
         public string Name;
-        public bool Session = true;
+        public bool Session = true, Page;
+        public Func<string, string> Decrypt;
         public Handler Run;
         public Func<object, Hashtable> Ok = data => Api.H("data", data, "err", null);
         public Func<ApiError, Hashtable> Fail = e => Api.H("data", null, "err", e.Response());
@@ -69,6 +72,8 @@ namespace GameServer
             PresentApi.Register(this);
             CollectionApi.Register(this);
             MasterApi.Register(this);
+            ShopApi.Register(this);
+            NewsApi.Register(this);
         }
 
         public Route Add(string name, Handler run)
@@ -79,8 +84,8 @@ namespace GameServer
             return r;
         }
 
-        // Answers one API path (below the base), or null when no route knows it.
-        public byte[] Handle(string path, string host)
+        // Answers one API path (below the base), or null when no route knows it (or refuses its page).
+        public byte[] Handle(string path, string host, string query = "", IDictionary<string, string> headers = null)
         {
             Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
             if (route == null)
@@ -94,19 +99,23 @@ namespace GameServer
             {
                 try
                 {
-                    var c = new Call { W = world, Host = host, P = cipher.Length == 0 ? new Hashtable() : (wire.Decode(wire.Decrypt(cipher)) as Hashtable ?? new Hashtable()) };
+                    var c = new Call { W = world, Host = host, Headers = headers ?? new Dictionary<string, string>(), P = route.Page ? Api.Query(query)
+                        : cipher.Length == 0 ? new Hashtable() : (wire.Decode((route.Decrypt ?? wire.Decrypt)(cipher)) as Hashtable ?? new Hashtable()) };
                     if (route.Session)
                     {
                         c.U = world.Users.BySid(c.Str("sid"));
                         if (c.U == null) throw ApiError.Session();
                         if (c.Long("login") == 1 && c.Long("version_mst_revision") != 0 && c.Long("version_mst_revision") != world.Masters.Revision) throw ApiError.Revision();
                     }
-                    reply = route.Ok(route.Run(c));
+                    object data = route.Run(c);
                     Log?.Invoke(route.Name + (c.U != null ? " (user " + c.U.Id + ")" : ""));
+                    if (route.Page) return Encoding.UTF8.GetBytes((string)data);
+                    reply = route.Ok(data);
                 }
                 catch (ApiError e)
                 {
                     Log?.Invoke(route.Name + " -> error " + e.Code + ": " + e.Message);
+                    if (route.Page) return null;
                     reply = route.Fail(e);
                 }
             }
@@ -116,6 +125,18 @@ namespace GameServer
 
     public static class Api
     {
+        // A page's query string as parameters.
+        public static Hashtable Query(string query)
+        {
+            var h = new Hashtable();
+            foreach (var kv in query.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = kv.IndexOf('=');
+                if (eq > 0) h[Uri.UnescapeDataString(kv.Substring(0, eq))] = Uri.UnescapeDataString(kv.Substring(eq + 1));
+            }
+            return h;
+        }
+
         // A Hashtable from key, value pairs (the envelopes, and replies that have no client class).
         public static Hashtable H(params object[] kv)
         {

@@ -43,13 +43,13 @@ namespace GameServer
         public static int Perform(int group, int difficulty) => group * 10 + difficulty;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
-        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
+        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1, Badge = 5001;
         public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
             (JewelBuy, (int)ItemData.TYPE.JEWEL, "Dream Stone (paid)", "個", 0), (JewelFree, (int)ItemData.TYPE.JEWEL, "Dream Stone", "個", 0),
             (HealItem, (int)ItemData.TYPE.HEAL, "Stamina Drink", "個", 50), (GachaTicket, (int)ItemData.TYPE.GACHA_TICKET, "Audition Ticket", "枚", 1),
-            (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1),
+            (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1), (Badge, (int)ItemData.TYPE.NONE, "Dream Badge", "個", 0),
         };
 
         // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).

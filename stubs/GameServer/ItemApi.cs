@@ -1,4 +1,4 @@
-// Stand-in for the game server: item_data/* (ItemData) and the backstage presents held for the cast (GiftData.GiftItem).
+// Stand-in for the game server: item_data/* (ItemData; using an item takes it and applies its effect) and the backstage presents held for the cast (GiftData.GiftItem).
 using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Content;
@@ -15,6 +15,19 @@ namespace GameServer
                 iconType = g.id, unlockText = "", price = g.price, isYumeiro = true, isGenesis = true, priority = g.id, num = c.U.Gifts.GetValueOrDefault(g.id),
                 favList = CastIds.Select(ch => new GiftData.GiftItem.favData { charaID = ch, type = (GiftData.GiftItem.FAVTYPE)((ch + g.id) % 3 + 1), value = 1.0 + 0.5 * ((ch + g.id) % 3) }).ToList(),
                 sendCharaIDs = new List<int>() }).ToList());
+            r.Add("item_data/use_item", c =>
+            {
+                var it = Items.FirstOrDefault(i => i.id == c.Int("item_id"));
+                int n = c.Int("num");
+                if (it.id == 0 || n < 1 || c.U.Items.GetValueOrDefault(it.id) < n) throw new ApiError(3201, 4, "使用できません", "アイテムが足りません。");
+                switch ((ItemData.TYPE)it.type)
+                {
+                    case ItemData.TYPE.HEAL: UserApi.AddSp(c.U, it.value * n); break;
+                    default: throw ApiError.Bad(it.name + " cannot be used here");
+                }
+                c.U.Items[it.id] -= n;
+                return UserApi.State(c.U);
+            });
         }
 
         public static int Count(User u, int id) => id == JewelFree ? u.JewelFree : id == JewelBuy ? u.JewelBuy : u.Items.GetValueOrDefault(id);

@@ -120,9 +120,9 @@ namespace GameServer
             Add(M.THEATRE_AVATAR_TERMS, new[] { new MasterBase.Terms { terms_mst_id = 1 } });
             Add(M.BACKSTAGE_PRESENT_MST, Gifts.Select(g => new MasterData.BackstagePresentMst { backstage_present_mst_id = g.id, name = g.name, image = "present_" + g.id,
                 flavor_text = g.name, price = g.price, lovely = g.lovely, priority = g.id, sale_flg = true }));
-            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = CardMax, friend_limit = FriendMax(LevelCap),
-                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = 10, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
-                add_card_having_price = 10, add_card_having_num = 5 } });
+            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = ShopApi.CardLimit, friend_limit = FriendMax(LevelCap),
+                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = UserApi.HealJewel, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
+                add_card_having_price = ShopApi.CardBoxPrice, add_card_having_num = ShopApi.CardBoxStep } });
             Add(M.USER_DATA_LV, levels.Select(l => new MasterData.UserDataLv { lv = l, exp = LevelExp(l), stamina_max = StaminaMax(l), friend_max = FriendMax(l), card_max = CardMax,
                 spectator_max = 10, emotional_max = 1000 }));
             Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MasterData.PerformMst { perform_publicly_mst_id = Perform(g, d), type = 1,

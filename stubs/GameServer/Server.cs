@@ -61,18 +61,20 @@ namespace GameServer
                         string[] lines = head.Split("\r\n");
                         string[] req = lines[0].Split(' ');
                         string host = null; int length = 0; bool close = req.Length > 2 && req[2] == "HTTP/1.0";
+                        var headers = new System.Collections.Generic.Dictionary<string, string>();
                         for (int i = 1; i < lines.Length; i++)
                         {
                             int colon = lines[i].IndexOf(':');
                             if (colon <= 0) continue;
                             string name = lines[i].Substring(0, colon).Trim().ToLowerInvariant(), value = lines[i].Substring(colon + 1).Trim();
+                            headers[name] = value;
                             if (name == "host") host = value;
                             else if (name == "content-length") length = int.Parse(value);
                             else if (name == "connection") close = value.ToLowerInvariant() == "close";
                         }
                         var body = new byte[length];
                         for (int got = 0; got < length;) { int n = await s.ReadAsync(body, got, length - got); if (n <= 0) return; got += n; }
-                        var (status, reply) = Handle(req.Length > 1 ? req[1] : "/", host ?? "127.0.0.1:" + Port);
+                        var (status, reply) = Handle(req.Length > 1 ? req[1] : "/", host ?? "127.0.0.1:" + Port, headers);
                         string text = status == 200 ? "OK" : status == 404 ? "Not Found" : "Internal Server Error";
                         byte[] top = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + text + "\r\nContent-Type: " + (status == 200 ? "application/octet-stream" : "text/plain")
                             + "\r\nContent-Length: " + reply.Length + "\r\nConnection: " + (close ? "close" : "keep-alive") + "\r\n\r\n");
@@ -97,7 +99,7 @@ namespace GameServer
             return sb.ToString(0, sb.Length - 4);
         }
 
-        (int, byte[]) Handle(string target, string host)
+        (int, byte[]) Handle(string target, string host, System.Collections.Generic.IDictionary<string, string> headers)
         {
             int q = target.IndexOf('?');
             string path = Uri.UnescapeDataString(q < 0 ? target : target.Substring(0, q));
@@ -105,7 +107,7 @@ namespace GameServer
             {
                 try
                 {
-                    byte[] reply = router.Handle(path.Substring(ApiBase.Length).TrimStart('/'), host);
+                    byte[] reply = router.Handle(path.Substring(ApiBase.Length).TrimStart('/'), host, q < 0 ? "" : target.Substring(q + 1), headers);
                     return reply == null ? (404, Array.Empty<byte>()) : (200, reply);
                 }
                 catch (Exception e)

@@ -8,7 +8,7 @@ namespace GameServer
 {
     public static class UserApi
     {
-        public const int ServerTimeDiff = 9 * 60 * 60;
+        public const int ServerTimeDiff = 9 * 60 * 60, HealJewel = 10;
 
         public static void Register(Router r)
         {
@@ -23,6 +23,7 @@ namespace GameServer
             r.Add("user_data/entry_player_name", c => { c.U.Name = Name(c); return Basic(c.U); });
             r.Add("user_data/entry_player_name_real", c => { c.U.NameReal = Name(c); return Basic(c.U); });
             r.Add("user_data/entry_player_name_both", c => { c.U.Name = c.U.NameReal = Name(c); return Basic(c.U); });
+            r.Add("user_data/heal_stamina", c => { ShopApi.SpendJewel(c.U, HealJewel); AddSp(c.U, c.U.SpMax); return State(c.U); });
             r.Add("user_data/set_leader_char", c =>
             {
                 int chara = c.Int("char_id");
@@ -30,6 +31,14 @@ namespace GameServer
                 c.U.LeaderCharacter = chara;
                 return true;
             });
+        }
+
+        // AP counted from now: what has recovered so far plus the gain, which may go over the max.
+        public static void AddSp(User u, int gain)
+        {
+            int now = Now();
+            u.SpBase = u.Sp(now) + gain;
+            u.SpBaseTime = now;
         }
 
         // A name is not empty and holds no word of the NG word table.
@@ -44,7 +53,7 @@ namespace GameServer
         {
             id = u.Id, name = u.Name, nameReal = u.NameReal, canChangeName = true, serverTimeNow = Now(), serverTimeDiff = ServerTimeDiff,
             myselfComment = u.MyselfComment, thxComment = u.ThxComment, comment = u.Comment, tutorialMainCounter = u.TutorialMain, tutorialMiniFlag = u.TutorialMini,
-            publicId = u.PublicId, assetVersion = 1, cardSlotLimit = Content.CardMax,
+            publicId = u.PublicId, assetVersion = 1, cardSlotLimit = Content.CardMax, inviteFlg = true,
         };
 
         public static PlayerData.State State(User u)
@@ -57,10 +66,10 @@ namespace GameServer
                 SpTime = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec, SpHealSec = Content.StaminaHealSec,
                 jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, emotional = u.Emotional, tension = u.Tension,
                 tensionUsed = Content.TensionUsed, ticket = u.Ticket, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
-                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
+                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, cardAdd = u.CardAdd, premiumEnable = true, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
                 info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
-                premiumData = new PremiumData { memberCardImageName = "", info_mt_html = "" }, systemMst = new PlayerData.SystemMst(),
+                premiumData = ShopApi.Premium(u), systemMst = new PlayerData.SystemMst(),
             };
         }
 

@@ -44,9 +44,16 @@ namespace GameServer
         public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
         public int LoginDays;
         public DateTime LastBonusDay;
+        // The shops and purchases (ShopApi), the campaigns and offer wall id (NewsApi).
+        public int CardAdd, Premium, PremiumChara, PremiumUntil;
+        public string NoahId;
+        public readonly Dictionary<int, int> ShopBought = new Dictionary<int, int>();
+        public readonly List<int> CanceledOrders = new List<int>();
+        public readonly HashSet<string> Receipts = new HashSet<string>(), Serials = new HashSet<string>();
 
         public int SpMax => Content.StaminaMax(Level);
-        public int Sp(int now) => Math.Min(SpMax, SpBase + (now - SpBaseTime) / Content.StaminaHealSec);
+        // A heal may lift AP over its max, where it stays until spent.
+        public int Sp(int now) => SpBase >= SpMax ? SpBase : Math.Min(SpMax, SpBase + (now - SpBaseTime) / Content.StaminaHealSec);
         public int Jewel => JewelFree + JewelBuy;
 
         public Card Card(ulong id) => Cards.FirstOrDefault(c => c.DataId == id);
