@@ -130,7 +130,10 @@ public static class SceneHost
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, path = null;
         int at = what.IndexOf('@');
         if (at >= 0) { path = what.Substring(at + 1); what = what.Substring(0, at); }
-        var touched = path == null ? null : UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(t => PathOf(t) == path);
+        // The touched object is found from its root down, as the code's own lookups would (on a placeholder, Find makes it).
+        string root = path?.Split('/')[0], below = path?.Substring(root.Length).TrimStart('/');
+        var touched = path == null ? null : UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+            .Where(t => t.parent == null && t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
         if (path != null && touched == null) return $"tap {spec}: no active object {path}";
         // Scene:@Path alone is the touch NGUI sends to that object (its own OnClick receivers, as the code wires them itself).
         if (what.Length == 0 && touched != null) { touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver); return null; }

@@ -170,6 +170,7 @@ public class ItemShopController : MonoBehaviour
 		Boot.DebugInit();
 
 		// ショップ種別の引き渡し
+		m_itemBase.gameObject.SetActive(false);	// off until STEP.MAIN turns it on, so its lists wake with the shop data
 		ItemShopMainBaseMain		main			= m_itemBase.Find("ItemShopMainBase").GetComponent<ItemShopMainBaseMain>();
 		// The shop type is handed over in Awake, before any request, so the main view and the list
 		// requests use the same type.

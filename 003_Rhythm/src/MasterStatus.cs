@@ -85,10 +85,10 @@ public class MasterStatus : Singleton<MasterStatus>
 		return (int)(utc - new DateTime(1970, 1, 1)).TotalSeconds;
 	}
 
-	// id が一致し now に有効な行
+	// id が一致し now に有効な行（id 0 は now に有効な行のどれか：RequestOrderAddCardHavingShopItem）
 	private static T FindSystem<T>(List<T> list, int now, int id) where T : MasterBase.System
 	{
-		return list.Find(m => m.id == id && IsActive(m, now));
+		return list.Find(m => (id == 0 || m.id == id) && IsActive(m, now));
 	}
 	#endregion
 

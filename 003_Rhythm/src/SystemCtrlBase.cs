@@ -95,7 +95,9 @@ public class SystemCtrlBase : SystemCtrlObject
 			}
 			else
 			{
-				GameObject obj = new GameObject("DialogBuilder");
+				// In an unwritten scene the dialog is a blank part of it under the controller (Find makes it there).
+				Transform part = s_controller != null ? s_controller.transform.Find("DialogBuilder") : null;
+				GameObject obj = part != null ? part.gameObject : new GameObject("DialogBuilder");
 				if (s_controller != null)
 				{
 					obj.transform.parent = s_controller.transform;

@@ -85,6 +85,12 @@ public class SystemCtrlObject : MonoBehaviour
 		Component component;
 		if (!table.TryGetValue(name, out component) || component == null)
 		{
+			// In an unwritten scene the part is a blank child of that name (Transform.Find makes it on a placeholder).
+			Transform part = transform.Find(name);
+			component = table[name] = part == null ? null : part.GetComponent<T>();
+		}
+		if (component == null)
+		{
 			Debug.LogError("AccessComponent: " + typeof(T).Name + " [" + name + "] not found in " + this.name);
 			return null;
 		}

@@ -14,9 +14,19 @@ namespace GameServer
         {
             r.Add("home_scene/index", c => Page(c.U, c.Int("index")));
             r.Add("login_bonus/get_list", c => LoginBonus(c.U));
+            // The frames a player has: the first always, the second while a member (ShopApi.Premium).
+            r.Add("user_data/get_home_frame_list", c => new UserStatus { homeFrameIdList = Frames(c.U) });
+            r.Add("user_data/set_home_frame", c =>
+            {
+                if (!Frames(c.U).Contains(c.Int("frame_id"))) throw ApiError.Bad("no frame " + c.Int("frame_id"));
+                c.U.FrameId = c.Int("frame_id");
+                return UserApi.State(c.U);
+            });
             r.Add("news_info/banner_list", c => MusicalGroups.Select(g => Banner("jacket_" + g.ToString("00"), PlayerData.BannerInfo.SCENE_ID.RHYTHM_SELECT))
                 .Append(Banner("story_" + MainStories[0], PlayerData.BannerInfo.SCENE_ID.DRAMA)).ToList());
         }
+
+        static List<int> Frames(User u) => ShopApi.Premium(u).premiumStatus > 0 ? new List<int> { 1, 2 } : new List<int> { 1 };
 
         static PlayerData.BannerInfo Banner(string asset, PlayerData.BannerInfo.SCENE_ID scene) => new PlayerData.BannerInfo(asset, (int)scene) { info_mt_html = "" };
 

@@ -72,7 +72,8 @@ public static class Purchase
             var pack = new PurchasePremiumPackTypeData((Hashtable)lists["premium"]);
             foreach (var item in items) prices[item.purchase_item_data_id.ToString()] = item.price;
             foreach (var item in pack.premium_item_mst_list) prices[item.premium_item_mst_id.ToString()] = items.Where(i => i.purchase_item_data_id == item.android_item_mst_id).Select(i => i.price).FirstOrDefault();
-            Listed(type, PURCHASE_LIST_REQUEST.COMPLETED, items, pack, 0);
+            // The jewel list leaves out the premium pack's product.
+            Listed(type, PURCHASE_LIST_REQUEST.COMPLETED, type == PURCHASE_TYPE.PREMIUM ? items : items.Where(i => pack.premium_item_mst_list.All(p => p.android_item_mst_id != i.purchase_item_data_id)).ToArray(), pack, 0);
         };
         hdl.error = (code, h) => Listed(type, PURCHASE_LIST_REQUEST.NETERROR, new PurchaseItemTypeData[0], null, code);
         Dorbetor.Http.connect(hdl);
