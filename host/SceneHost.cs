@@ -99,10 +99,12 @@ public static class SceneHost
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain) and no request is in flight.
+    // The scene is loaded, its controller's main part has started (SceneCtrlBase.StartSceneMain), no request is in flight
+    // and no one-shot tween is midway (a user touches once the screen has settled).
     public static bool Ready(string scene)
     {
         if (Application.loadedLevelName != scene) return false;
+        if (UnityEngine.Object.FindObjectsOfType(typeof(UITweener)).Cast<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once && t.tweenFactor > 0f && t.tweenFactor < 1f)) return false;
         var started = GameType("SceneCtrlBase").GetField("m_isStartSceneMain", BindingFlags.Instance | BindingFlags.NonPublic);
         if (UnityEngine.Object.FindObjectsOfType(GameType("SceneCtrlBase")).Any(c => !(bool)started.GetValue(c))) return false;
         var rm = UnityEngine.Object.FindObjectOfType(GameType("RequestManager"));

@@ -57,6 +57,7 @@ public class MenuDialogBaseCtrl : MonoBehaviour {
 			m_menuCommonDisp = GameObject.Find("MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 		}
 		if (m_shopDialogCtrl == null) {
+			this.transform.parent.parent.SafeFind("ShopDialog").gameObject.SetActive(false);	// shut until OpenJewelShop opens it
 			m_shopDialogCtrl = this.transform.parent.parent.SafeFind("ShopDialog").GetSafeComponent<ShopDialogCtrl>();
 		}
 		if (m_profileCtrl == null) {

@@ -69,6 +69,7 @@ public class ShopAllTopController : SceneCtrlBase, PaymentVerifyInterface, Purch
 		base.DialogBuilder().PartsAllActive(false);
 		SetGuardFadeOut(Color.white);
 		m_menuCommonDisp = Extensions.GetSafeComponent<MenuCommonDisp>(Extensions.SafeFind(sceneMain, "MenuCommonDispPanel/MenuCommonDisp"));
+		Extensions.SafeFind(sceneMain, "PremiumDlg").gameObject.SetActive(false);	// shut until OnClickBtnPremium opens it
 		m_premiumDlgCtrl = Extensions.GetSafeComponent<PremiumDlgCtrl>(Extensions.SafeFind(sceneMain, "PremiumDlg"));
 		// Without premium, both premium buttons and the badge are hidden and the goods-shop and
 		// heal buttons move into the freed space.

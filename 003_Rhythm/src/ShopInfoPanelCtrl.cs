@@ -10,6 +10,7 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 	private UILabel m_titleLabel;
 	private UILabel m_msgLabel;
 	private EventDelegate.Callback m_closeCallback;
+	private bool m_closing;
 
 	public void Begin(string _title, string _message, EventDelegate.Callback _callback)
 	{
@@ -35,11 +36,12 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 
 	public void OnFinishedScale()
 	{
-		// Only the end of the closing tween, at scale zero, counts as closed.
-		if (transform.localScale != Vector3.zero)
+		// Only the end of the close (reverse) tween hides it; the open's end is ignored.
+		if (!m_closing)
 		{
 			return;
 		}
+		m_closing = false;
 		gameObject.SetActive(false);
 		if (m_closeCallback != null)
 		{
@@ -51,11 +53,12 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 
 	public void OnClickDecide()
 	{
+		m_closing = true;
 		m_scale.PlayReverse();
 	}
 
 	public void OnClickCancel()
 	{
-		m_scale.PlayReverse();
+		OnClickDecide();
 	}
 }

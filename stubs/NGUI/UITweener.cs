@@ -190,6 +190,10 @@ public class TweenScale : UITweener
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
+	// A blank TweenScale on an unwritten scene's object (stubs/UnityEngine/Placeholders.cs) is the pop-in the game's
+	// dialogs have, from nothing to full size: their close handlers wait for the zero scale it ends at in reverse.
+	void Awake() { if (gameObject.m_placeholder) from = Vector3.zero; }
+
 	public Vector3 value
 	{
 		get { return transform.localScale; }

@@ -1,9 +1,9 @@
 // Stand-in for the billing SDK. Its product and premium-pack lists come from the game server, as the real SDK's do (it
 // takes the session id; its endpoint is not in the game's code, so the server stand-in names it purchase/get_product_list).
 // No store is reachable, so every purchase fails unpaid; only a test's own call (TestOnlySetPaid) makes purchases go
-// through, with a receipt the game then sends to the server. The age check keeps the birth year and month it is given and
-// applies the monthly limit the game's age-limit message states (under 13: 5000 yen, under 20: 20000 yen). Answers come on
-// a later frame through the GameObject given to init.
+// through, with a receipt the game then sends to the server. The age check keeps the birth year and month it is given, and
+// the yen paid each month, on the device (PlayerPrefs), and applies the monthly limit the game's age-limit message states
+// (under 13: 5000 yen, under 20: 20000 yen). Answers come on a later frame through the GameObject given to init.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,12 +32,11 @@ public static class Purchase
     }
 
     private static Receiver receiver;
-    private static int ageYear, ageMonth;
     private static bool paid;
-    // Yen by product id (premium items by their own id too), from the last lists; yen paid per month.
+    // Yen by product id (premium items by their own id too), from the last lists.
     private static readonly Dictionary<string, float> prices = new Dictionary<string, float>();
-    private static readonly Dictionary<string, float> spent = new Dictionary<string, float>();
     private static string transaction;
+    private const string AgeYear = "PurchaseAgeYear", AgeMonth = "PurchaseAgeMonth", Spent = "PurchaseSpent";
 
     /// <summary>For tests only: purchases go through as if paid. Nothing in the program calls this.</summary>
     public static void TestOnlySetPaid(bool isPaid) { paid = isPaid; }
@@ -88,8 +87,8 @@ public static class Purchase
     public static void buyProduct(string sid, string productId, PURCHASE_TYPE type)
     {
         float price = prices.TryGetValue(productId, out float p) ? p : 0f;
-        string month = DateTime.Now.ToString("yyyy-MM");
-        if (spent.GetValueOrDefault(month) + price > AgeLimit())
+        string month = Spent + DateTime.Now.ToString("yyyy-MM");
+        if (PlayerPrefs.GetFloat(month) + price > AgeLimit())
         {
             Answer(cb => cb.OnCouldBuyPaymentFailed(COULD_BUY_PAYMENT_FAILED.AGE_LIMIT, 0, string.Empty, string.Empty));
             return;
@@ -100,7 +99,7 @@ public static class Purchase
             Answer(cb => cb.OnPaymentTransaction(PAYMENT_TRANSACTION.FAILED));
             return;
         }
-        spent[month] = spent.GetValueOrDefault(month) + price;
+        PlayerPrefs.SetFloat(month, PlayerPrefs.GetFloat(month) + price);
         transaction = Dorbetor.NewJSON.JsonEncode(new Hashtable { { "orderId", Guid.NewGuid().ToString("N") }, { "productId", productId }, { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() } });
         Answer(cb => cb.OnPaymentTransaction(PAYMENT_TRANSACTION.PURCHASED));
     }
@@ -108,9 +107,10 @@ public static class Purchase
     // The monthly limit in yen for the kept birth year and month (none kept: no limit).
     private static float AgeLimit()
     {
-        if (ageYear <= 0) return float.MaxValue;
+        int year = PlayerPrefs.GetInt(AgeYear), month = PlayerPrefs.GetInt(AgeMonth);
+        if (year <= 0) return float.MaxValue;
         DateTime today = DateTime.Today;
-        int age = today.Year - ageYear - (today.Month < ageMonth ? 1 : 0);
+        int age = today.Year - year - (today.Month < month ? 1 : 0);
         return age < 13 ? 5000f : age < 20 ? 20000f : float.MaxValue;
     }
 
@@ -123,15 +123,18 @@ public static class Purchase
 
     public static void findAgeLimitUserData(string sid)
     {
-        int year = ageYear, month = ageMonth;
+        int year = PlayerPrefs.GetInt(AgeYear), month = PlayerPrefs.GetInt(AgeMonth);
         AGE_LIMIT_REQUEST status = year > 0 ? AGE_LIMIT_REQUEST.COMPLETED : AGE_LIMIT_REQUEST.FIRST;
         Answer(cb => cb.OnFindAgeLimitRequest(status, year, month, 0));
     }
 
     public static void updateAgeLimitUserData(string sid, string year, string month)
     {
-        int.TryParse(year, out ageYear);
-        int.TryParse(month, out ageMonth);
+        int y, m;
+        int.TryParse(year, out y);
+        int.TryParse(month, out m);
+        PlayerPrefs.SetInt(AgeYear, y);
+        PlayerPrefs.SetInt(AgeMonth, m);
         Answer(cb => cb.OnUpdateAgeLimitRequest(AGE_LIMIT_UPDATE.COMPLETED, 0));
     }
 }
