@@ -95,9 +95,9 @@ public class SystemCtrlBase : SystemCtrlObject
 			}
 			else
 			{
-				// In an unwritten scene the dialog is a blank part of it under the controller (Find makes it there).
-				Transform part = s_controller != null ? s_controller.transform.Find("DialogBuilder") : null;
-				GameObject obj = part != null ? part.gameObject : new GameObject("DialogBuilder");
+				// In an unwritten scene it is a blank placeholder child of the controller (stubs/UnityEngine/Placeholders.cs).
+				Transform found = s_controller != null ? s_controller.transform.Find("DialogBuilder") : null;
+				GameObject obj = found != null ? found.gameObject : new GameObject("DialogBuilder");
 				if (s_controller != null)
 				{
 					obj.transform.parent = s_controller.transform;

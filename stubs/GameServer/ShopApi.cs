@@ -45,7 +45,6 @@ namespace GameServer
                 c.U.CardAdd += CardBoxStep * n;
                 return true;
             });
-            r.Add("purchase/get_premium_status", c => new UserStatus { playerBasic = UserApi.Basic(c.U), playerState = UserApi.State(c.U) });
             r.Add("purchase/cancel_buy_payment", c => { c.U.CanceledOrders.Add(c.Int("purchase_item_data_id")); return true; });
             r.Add("purchase/get_product_list", Products);
             var receipt = r.Add("purchase/receive_android", Receive);
@@ -121,6 +120,7 @@ namespace GameServer
             {
                 c.U.Premium = 1; c.U.PremiumChara = chara; c.U.PremiumUntil = Math.Max(c.U.PremiumUntil, Now()) + PremiumDays * 86400;
                 PresentApi.Send(c.U, AssetItem, JewelFree, 50, "Membership bonus");
+                c.U.Gain(AssetHomeFrame, 2, 1, Now());
             }
             else if (!already) { c.U.JewelBuy += pack.jewels; c.U.JewelFree += pack.bonus; }
             return new PaymentVerifyTypeData { purchase_item_data_id = pack.id, name = pack.name, price = pack.yen, asset_type_id = AssetItem, asset_id = JewelBuy, asset_count = pack.jewels,

@@ -11,7 +11,6 @@ using Xunit;
 [Collection("Engine")]
 public class ShopTests : IDisposable
 {
-    const string Shop = "ShopAllTopController/sceneMain/MenuCommonDispPanel/MenuCommonDisp/ShopDialog";
     readonly Server server = Server.Start(0);
     readonly Action<string> onLoad;
 
@@ -62,7 +61,7 @@ public class ShopTests : IDisposable
     // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
     static void BuyJewels(int pack)
     {
-        string buy = "ShopAllTop:JewelDialogCtrl.OnClickBuy@" + Shop + "/JewelDialogBase/ItemBase" + pack + "/BuyBtn" + pack;
+        string buy = "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase" + pack + "/BuyBtn" + pack;
         Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", buy, "ShopAllTop:AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheck");
         Assert.Contains("1980年　1月", Screen);
         Tap("ShopAllTop:AgeCheckInfoDialogCtrl.OnClickDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheckInfo", buy);
