@@ -38,11 +38,13 @@ public class ShopTests : IDisposable
     static UserStatus Status => Singleton<UserStatus>.GetInstance();
     User Player => server.World.Users.BySid(Status.sKey.sid);
 
-    // From the start to Home, then each tap once its scene is ready, as the host runs them.
-    void Start(params string[] taps)
+    // From the start to Home (then the server may change the player, as play elsewhere would), then the shop top.
+    void Start(Action<User> before = null)
     {
         Application.LoadLevel("Boot");
-        Tap(taps.Prepend("Home:MenuCommonDisp.OnClickShopBtn").ToArray());
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60), "Home not reached: " + Application.loadedLevelName);
+        before?.Invoke(Player);
+        Tap("Home:MenuCommonDisp.OnClickShopBtn");
     }
 
     static void Tap(params string[] taps)
@@ -56,6 +58,74 @@ public class ShopTests : IDisposable
     }
 
     static string Screen => string.Join("\n", SceneHost.Screen());
+
+    static bool Shown(string path) => GameObject.Find(path) != null;
+
+    [Fact]
+    public void ShopTop_ShowsTheShopsAndSales_ExpandsTheCardBox_HealsAp_AndLoadsTheGoodsShop()
+    {
+        Start(u => u.SpBase = 2);
+        Assert.Equal(2, Status.GetItemShopList(ItemShopData.ShopType.BADGE).Count);
+        Assert.True(Shown("ShopAllTopController/sceneMain/MainPanel/ItemShopBtn/ButtonImage/SaleSpr"));
+        Assert.Equal(NewsApi.PremiumNews, Status.playerState.premiumData.premiumInfoId);
+        Assert.Contains("ショップ", Screen);
+
+        Tap("ShopAllTop:ShopAllTopController.OnClickAppendCardBox", "ShopAllTop:@ShopAllTopController/ExpandCardBoxDialog/_btnExpand");
+        Assert.Contains("キャスト所持枠数：100→[1e8c1e]105", Screen);
+        Assert.Equal((ShopApi.CardBoxStep, Content.StartJewel - ShopApi.CardBoxPrice), (Player.CardAdd, Player.Jewel));
+        Assert.Equal(Content.CardMax + ShopApi.CardBoxStep, Status.playerState.CardMax);
+
+        // The heal button is marked obsolete in the code, but the scene still wires it.
+        Tap("ShopAllTop:ShopAllTopController.OnClickHealAp", "ShopAllTop:@ShopAllTopController/DialogBuilder/DecideBtnBase");
+        int max = Player.SpMax;
+        Assert.Contains("ＡＰ：2→[1e8c1e]" + (2 + max), Screen);
+        Assert.Equal((2 + max, 40 - UserApi.HealJewel), (Player.Sp(Api.Now()), Player.Jewel));
+
+        Tap("ShopAllTop:ShopAllTopController.OnClickGoodsShop");
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "GoodsShop"));
+    }
+
+    [Fact]
+    public void ItemShop_ListsItemsAndCommercials_BuyingTakesTheJewelPriceAndAddsTheItem()
+    {
+        Start();
+        Tap("ShopAllTop:ShopAllTopController.OnClickItemShop", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn/ButtonImage");
+        Assert.Contains("Stamina Drink + Collection Key", Screen);
+        Assert.Contains("AdTex: texture item_s_" + Content.GachaTicket, Screen);
+        Assert.Contains("所持夢石：　[000000]50→[009cff]45", Screen);
+        Tap("ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
+        Assert.Equal((Content.StartJewel - 5, 1, 1), (Player.Jewel, Player.Items[Content.HealItem], Player.ShopBought[1]));
+        Assert.Equal(1, Status.GetItemStockNumByMstId(Content.HealItem));
+        Assert.Contains("0_ItemFrameBase(Clone)/RestNumBase/RestNumLabel: label \"4\"", Screen);
+    }
+
+    // Too few jewels or badges: the code's own shortage dialog or a disabled button, and nothing is taken. A line's
+    // limit: the bought-out line's button is disabled, and the server refuses one more.
+    [Fact]
+    public void ItemShop_PriceAndStockCheck()
+    {
+        Start(u => u.JewelFree = 24);
+        Tap("ShopAllTop:ShopAllTopController.OnClickItemShop", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/BuyBtn/ButtonImage");
+        Assert.Contains("このアイテムは有償夢石で購入できます", Screen);
+        Tap("ItemShop:JewelBuyCheckDialog/CommonDialogCtrl.OnClickBtn@CancelBtn", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/2_ItemFrameBase(Clone)/BuyBtn/ButtonImage",
+            "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
+        Assert.Equal((4, 1), (Player.Jewel, Player.ShopBought[3]));
+        Assert.Contains("2_ItemFrameBase(Clone)/BuyBtn/ButtonImage: sprite layout_button_black", Screen);
+        Tap("ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn/ButtonImage");
+        Assert.Contains("夢石が足りません", Screen);
+        Tap("ItemShop:JewelBuyCheckDialog/CommonDialogCtrl.OnClickBtn@CancelBtn");
+        Assert.Equal((4, 1), (Player.Jewel, Player.ShopBought.Count));
+
+        MonoSingleton<RequestManager>.GetInstance().RequestOrderBuyItemShopItem(3);
+        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
+        Assert.Equal("売り切れ", SystemDialogController.GetInstance().title);
+        SystemDialogController.GetInstance().OnClickBtn(0);
+        Assert.Equal(1, Player.ShopBought[3]);
+
+        Tap("ItemShop:ItemShopController.SetReturn", "ShopAllTop:ShopAllTopController.OnClickBadgeShop");
+        Assert.Contains("ドリームバッジ", Screen);
+        Assert.Contains("[FF0000]0[-] / 5", Screen);
+    }
 
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
     // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
