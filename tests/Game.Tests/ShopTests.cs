@@ -127,6 +127,48 @@ public class ShopTests : IDisposable
         Assert.Contains("[FF0000]0[-] / 5", Screen);
     }
 
+    // The offer comes from the billing SDK's list, which RequestManager does not count, so the screen is awaited.
+    static void OpenPremium()
+    {
+        Tap("ShopAllTop:ShopAllTopController.OnClickBtnPremium");
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("BannerTex: texture membership_pack_01"), 10));
+        SceneHost.RunUntilReady(null, () => true, Engine.RunFrame, 10);
+    }
+
+    // A non-member sees the offer; choosing a cast member and the age, the unpaid purchase fails with the code's message
+    // and the order is cancelled. A member (as the server says after a paid purchase) sees the member card and picks
+    // among the home frames the server says the member has.
+    [Fact]
+    public void Premium_OfferFailsUnpaid_MemberPicksAHomeFrame()
+    {
+        Start();
+        OpenPremium();
+        Tap("ShopAllTop:PremiumItemDlgCtrl.OnClickBuy@ItemList/ScrollViewPanel/0/BuyBtn/ButtonImage", "ShopAllTop:PremiumCharaSelectDlgCtrl.OnClickChara@CharaBtnBase/CharaBtn_2",
+            "ShopAllTop:PremiumCharaSelectDlgCtrl.OnClickDecide", "ShopAllTop:PremiumDlg/AgeCheckDialog2Base/AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:PremiumDlgCtrl.OnFinishedAgeCheck",
+            "ShopAllTop:PremiumDlg/AgeCheckInfoDialogBase/AgeCheckInfoDialogCtrl.OnClickDecide", "ShopAllTop:PremiumDlgCtrl.OnFinishedAgeCheckInfo");
+        Assert.Contains("夢石の購入に失敗しました。", Screen);
+        Tap("ShopAllTop:PremiumDlg/ShopInfoPanel/ShopInfoDialogBase/ShopInfoPanelCtrl.OnClickDecide");
+        Assert.Equal(new[] { 201 }, Player.CanceledOrders);
+        Assert.Equal(0, Player.Premium);
+
+        Purchase.TestOnlySetPaid(true);
+        try
+        {
+            OpenPremium();
+            Tap("ShopAllTop:PremiumItemDlgCtrl.OnClickBuy@ItemList/ScrollViewPanel/0/BuyBtn/ButtonImage",
+                "ShopAllTop:PremiumCharaSelectDlgCtrl.OnClickChara@CharaBtnBase/CharaBtn_2", "ShopAllTop:PremiumCharaSelectDlgCtrl.OnClickDecide");
+            Assert.True(Scenes.RunUntil(() => Screen.Contains("ブロンズメンバー　　30日間"), 10));
+        }
+        finally { Purchase.TestOnlySetPaid(false); }
+        Assert.Equal((1, 3), (Player.Premium, Player.PremiumChara));
+        Assert.Equal(new[] { 1, 2 }, Player.HomeFrames);
+        Tap("ShopAllTop:PremiumDlg/ShopInfoPanel/ShopInfoDialogBase/ShopInfoPanelCtrl.OnClickDecide", "ShopAllTop:ShopAllTopController.OnClickBtnPremium");
+        Assert.Contains("あと30日", Screen);
+        Tap("ShopAllTop:PremiumMemberCardDlgCtrl.OnClickBtnFrameChange", "ShopAllTop:PremiumMemberCardDlgCtrl.OnClickFrameIcon@FrameChangePanel/ListPagePanel/PageBase_0/page_1",
+            "ShopAllTop:PremiumMemberCardDlgCtrl.OnClickBtnFrameChangeDecide");
+        Assert.Equal((2, 2), (Player.FrameId, Status.homeSceneData.frameId));
+    }
+
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
     // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
     static void BuyJewels(int pack)
@@ -148,6 +190,22 @@ public class ShopTests : IDisposable
         Assert.Equal((Content.StartJewel, 0), (Player.JewelFree, Player.JewelBuy));
         Assert.Equal(Content.StartJewel, Status.playerState.jewel);
         Assert.False(GameObject.Find("MenuCommonDisp").transform.Find("ShopDialog").gameObject.activeSelf);
+    }
+
+    // The age the billing stand-in keeps sets the monthly limit the code's own message states: a 10-year-old may not
+    // buy a 9800 yen pack (the order is cancelled), but may try a 980 yen one (which then fails unpaid).
+    [Fact]
+    public void AgeLimit_ChildCannotBuyOverTheMonthlyLimit()
+    {
+        Start();
+        Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop");
+        PurchaseService.setAge(DateTime.Today.Year - 10, DateTime.Today.Month);
+        Tap("ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase2/BuyBtn2");
+        Assert.Contains("1ヶ月あたりの限度額は13歳未満が5000円", Screen);
+        Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide", "ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase1/BuyBtn1");
+        Assert.Contains("夢石の購入に失敗しました。", Screen);
+        Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide");
+        Assert.Equal(new[] { ShopApi.Packs[2].id, ShopApi.Packs[1].id }, Player.CanceledOrders);
     }
 
     [Fact]
