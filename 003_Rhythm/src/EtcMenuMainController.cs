@@ -17,6 +17,11 @@ public class EtcMenuMainController : SceneCtrlBase
 	/// </summary>
 	private static readonly string[] MODE_OBJECT_NAME = { "OptionMenu", "FriendMenu" };
 
+	/// <summary>
+	/// The screen's own controller on that child, in the same order; an unwritten scene's blank child gets it here.
+	/// </summary>
+	private static readonly System.Type[] MODE_CONTROLLER = { typeof(OptionMenuController), typeof(FriendMainController) };
+
 	protected override void OnFinishedRequestScene()
 	{
 		MODE_TYPE mode = Singleton<EtcMenuData>.GetInstance().currentModeType;
@@ -26,6 +31,10 @@ public class EtcMenuMainController : SceneCtrlBase
 			if (child != null)
 			{
 				child.gameObject.SetActive(i == (int)mode);
+				if (i == (int)mode)
+				{
+					child.gameObject.GetComponent(MODE_CONTROLLER[i]);
+				}
 			}
 		}
 		StartSceneMain();

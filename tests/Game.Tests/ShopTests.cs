@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -167,6 +168,39 @@ public class ShopTests : IDisposable
         Tap("ShopAllTop:PremiumMemberCardDlgCtrl.OnClickBtnFrameChange", "ShopAllTop:PremiumMemberCardDlgCtrl.OnClickFrameIcon@FrameChangePanel/ListPagePanel/PageBase_0/page_1",
             "ShopAllTop:PremiumMemberCardDlgCtrl.OnClickBtnFrameChangeDecide");
         Assert.Equal((2, 2), (Player.FrameId, Status.homeSceneData.frameId));
+    }
+
+    // The options screen reads the kept values when it opens and keeps them when it closes (here, for the timing
+    // calibration, which opens the Rhythm scene in its calibration mode); the next start reads them back, and the AP
+    // recovery notice switch is kept under the name RequestManager reads.
+    [Fact]
+    public void Options_KeptWhenLeft_ReadBackOnTheNextStart_CalibrationOpensRhythm()
+    {
+        Application.LoadLevel("Boot");
+        Tap("Home:MenuDialogBaseCtrl.OnClickBtnOption");
+        Assert.Contains("オプション", Screen);
+        var data = Singleton<OptionMenuData>.GetInstance();
+        Assert.True(data.swPnoteByApRecover && data.swRhythmEffect[1]);
+        data.swPnoteByApRecover = data.swRhythmEffect[1] = false;
+        UIProgressBar.current = new GameObject("SliderBGM").AddComponent<UISlider>();
+        UIProgressBar.current.value = 0.25f;
+        AdxSoundManager.GetInstance().SetVolumeUISliderBGM();
+        UIProgressBar.current = null;
+        Tap("EtcMenu:OptionMenuController.OnClickTiming");
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "Rhythm" && Rhythm.RhythmRamData.GetInstance().calibrationType == 0));
+        Assert.Equal(1, (int)typeof(Rhythm.RhythmController).GetField("m_calibrationMode", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(UnityEngine.Object.FindObjectOfType(typeof(Rhythm.RhythmController))));
+
+        Engine.Reset();
+        Boot.Reboot();
+        Singleton<OptionMenuData>.Destroy();
+        Application.LoadLevel("Boot");
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60));
+        data = Singleton<OptionMenuData>.GetInstance();
+        Assert.False(data.swPnoteByApRecover || data.swRhythmEffect[1]);
+        Assert.True(data.swPnoteByNotice && data.swRhythmEffect[0]);
+        Assert.Equal(0.25f, AdxSoundManager.GetInstance().m_volumeBGM);
+        Assert.Equal(0, PlayerPrefs.GetInt("OptionPnoteByApRecover", 1));
     }
 
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
