@@ -203,6 +203,82 @@ public class ShopTests : IDisposable
         Assert.Equal(0, PlayerPrefs.GetInt("OptionPnoteByApRecover", 1));
     }
 
+    // Home's notice button opens the news page in the web view: the server's page makes it ready. With the session gone
+    // (another device logged in) the page is refused, and the view shows its error title with the HTTP status.
+    [Fact]
+    public void WebView_NewsPageReady_RefusedPageShowsTheError()
+    {
+        Application.LoadLevel("Boot");
+        Tap("Home:HomeController.OpenEventNotification");
+        var loading = ((WebViewWindow)UnityEngine.Object.FindObjectOfType(typeof(WebViewWindow))).transform.Find("WebViewFrame/LoadingLabel").gameObject;
+        Assert.True(Scenes.RunUntil(() => WebGUI.isReady(), 10));
+        Engine.RunFrame();
+        Assert.False(loading.activeSelf);
+        Tap("Home:WebViewWindow.Close");
+        server.World.Users.Login(Player.Uuid);
+        Tap("Home:HomeController.OpenEventNotification");
+        Assert.True(Scenes.RunUntil(() => WebGUI.isError(), 10));
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("TitleLabel: label \"通信エラー 404\"")));
+    }
+
+    const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
+
+    static string Out(Action act)
+    {
+        var was = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { act(); } finally { Console.SetOut(was); }
+        return w.ToString();
+    }
+
+    // The menu's invite dialog gets the player's code from the server, and the invite button opens the portal with it.
+    // A campaign link the app was opened with is registered once Home's start-up pop-ups are done: the reward reaches the
+    // present box, and the same link again is refused as used.
+    [Fact]
+    public void InviteCodeFromTheServer_CampaignLinkRegisteredOnce()
+    {
+        // A new process: no invite code fetched yet.
+        typeof(InviteDialogCtrl).GetField("m_atomInviteMng", Static).SetValue(null, null);
+        typeof(AtomInviteManager).GetField("mInviCode", Static).SetValue(null, null);
+        AtomLib.SetUrlSchemeInfoAtPlayerPrefs("ycast.atom://campaign?cid=ycast_cp_test&serial=ABC123");
+        Application.LoadLevel("Boot");
+        Tap("Home:MenuDialogBaseCtrl.OnClickBtnInvite");
+        string opened = Out(() => Tap("Home:InviteDialogCtrl.OnClickInviteFriend"));
+        Assert.Contains("OpenURL: https://invite.portal.example/external/inviteCreate?data=code=INV" + Player.PublicId + "&f=html", opened);
+
+        Tap("Home:WebViewWindow.Close", "Home:CommonDialogBase/CommonDialogCtrl.OnClickBtn", "Home:LoginBonusBase2Main.OnClickText");
+        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
+        Assert.Equal("Login Campaign", SystemDialogController.GetInstance().title);
+        Assert.Contains(Player.Box, p => p.Message == "Login Campaign" && p.AssetId == Content.JewelFree);
+        Assert.False(PlayerPrefs.HasKey("URLScheme"));
+
+        SystemDialogController.GetInstance().OnClickBtn(0);
+
+        // The app opened again with the same link (a new start, the same day: no pop-ups before it).
+        Engine.Reset();
+        Boot.Reboot();
+        Singleton<UserStatus>.Destroy();
+        AtomLib.SetUrlSchemeInfoAtPlayerPrefs("ycast.atom://campaign?cid=ycast_cp_test&serial=ABC123");
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().message == "既に使用されたキャンペーンコードです。", 30));
+        Assert.Single(Player.Box, p => p.Message == "Login Campaign");
+    }
+
+    // The offer wall answers every request with Failure: after the retries the connection is failed, Home's banner strip
+    // adds no offer-wall banner, and no offer-wall id is ever sent to the server.
+    [Fact]
+    public void OfferWall_FailsAndHomeShowsNoOfferBanners()
+    {
+        Application.LoadLevel("Boot");
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60));
+        Assert.True(Scenes.RunUntil(() => GaiaNoahHandler.instance.mConnectResult == NoahUnity.Noah.ResultState.Failure, 10));
+        var banners = (System.Collections.Generic.List<PlayerData.BannerInfo>)typeof(HomeLoopBannerCtrl).GetField("m_infoList", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(UnityEngine.Object.FindObjectOfType(typeof(HomeLoopBannerCtrl)));
+        Assert.DoesNotContain(banners, b => b.scene_id == (int)PlayerData.BannerInfo.SCENE_ID.NOAH_WALL || b.scene_id == (int)PlayerData.BannerInfo.SCENE_ID.NOAH_WIDGET);
+        Assert.Null(Player.NoahId);
+    }
+
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
     // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
     static void BuyJewels(int pack)
