@@ -24,6 +24,7 @@ public class ShopTests : IDisposable
         Boot.uuid = string.Empty;
         Singleton<UserStatus>.Destroy();
         Singleton<MasterStatus>.Destroy();
+        PurchaseService.destroy();
         Engine.TimeStep = 0.02f;
         onLoad = scene => Scenes.AddController(scene, server.Port);
         Engine.SceneLoaded += onLoad;
@@ -277,6 +278,44 @@ public class ShopTests : IDisposable
             .GetValue(UnityEngine.Object.FindObjectOfType(typeof(HomeLoopBannerCtrl)));
         Assert.DoesNotContain(banners, b => b.scene_id == (int)PlayerData.BannerInfo.SCENE_ID.NOAH_WALL || b.scene_id == (int)PlayerData.BannerInfo.SCENE_ID.NOAH_WIDGET);
         Assert.Null(Player.NoahId);
+    }
+
+    // Push approval and the device token run where the code calls them (the tutorial-skip runner); the local "AP
+    // recovered" notice is set for the moment the server's recovery time gives, and a heal that fills AP clears it.
+    [Fact]
+    public void Push_ApprovedAndRegistered_ApNoticeAtTheRecoveryTime_ClearedByAFullHeal()
+    {
+        Application.LoadLevel("TutorialSkip");
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60));
+        Assert.True(pNoteSupport.CheckPushStatus(pNoteSupport.STATUS.REGIST));
+
+        Player.SpBase = 0;
+        Player.SpBaseTime = Api.Now();
+        var rm = MonoSingleton<RequestManager>.GetInstance();
+        rm.RequestPlayerState(true);
+        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
+        pNoteSupport.localSetMessageTheatreAP(Status.playerState.SpTime);
+        var due = Ralnezo.RalnezoLocalNotification.Pending[7].Key;
+        Assert.Equal(Player.SpBaseTime + Player.SpMax * Content.StaminaHealSec, Status.playerState.SpTime);
+        Assert.InRange((due - DateTime.Now).TotalSeconds, Status.playerState.SpTime - Status.playerBasic.now() - 2, Status.playerState.SpTime - Status.playerBasic.now());
+        rm.RequestOrderHealStamina();
+        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
+        Assert.Empty(Ralnezo.RalnezoLocalNotification.Pending);
+        // The program ends here: the flag the runner left for its next title does not outlive it.
+        typeof(TitleController).GetField("s_isSkipTitleMain", Static).SetValue(null, false);
+    }
+
+    // The debug scenes, started on their own: the common menu test shows the header of the player its test login made and
+    // its title; the premium dialog test opens the dialog on load (with that player still logged in, it shows the offer).
+    [Fact]
+    public void DebugScenes_MenuCommonDispTestAndPremiumDlgTest()
+    {
+        Application.LoadLevel("MenuCommonDispTest");
+        Assert.True(SceneHost.RunUntilReady("MenuCommonDispTest", () => true, Engine.RunFrame, 60));
+        Assert.Contains("TitleLabel: label \"MenuCommonDispTest\"", Screen);
+        Assert.Contains("StoneBase/LabelSt: label \"" + Player.Jewel + "\"", Screen);
+        Application.LoadLevel("PremiumDlgTest");
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("BannerTex: texture membership_pack_01"), 20));
     }
 
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
