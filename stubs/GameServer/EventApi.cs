@@ -105,7 +105,8 @@ namespace GameServer
             return s;
         }
 
-        // The drama event's stories: each opens at its points after the one before has been read; a read story is clear.
+        // The drama event's stories, each of them in the masters' order (the top reads them beside the masters' contents): a story is
+        // clear (open to watch) at its points once the one before has been read, and new until it is read itself.
         static DramaData.EventStory Stories(User u)
         {
             var list = new DramaData.EventStory { contents = new List<DramaData.EventStory.Contents>() };
@@ -114,12 +115,11 @@ namespace GameServer
             {
                 int story = Content.EventStories[i];
                 bool open = Of(u).Points >= Steps[0] * i && (i == 0 || u.StoryReads.ContainsKey(Content.EventStories[i - 1]));
-                if (!open) break;
                 bool read = u.StoryReads.ContainsKey(story);
                 list.contents.Add(new DramaData.EventStory.Contents { name = "Festival " + (i + 1), contentsId = i + 1, termsText = Steps[0] * i + " pt",
-                    assets = new List<AssetData.Asset> { PresentApi.Asset(Content.AssetItem, Content.JewelFree, 5) }, rewardSendFlg = read, clearFlg = read, newFlg = !read });
+                    assets = new List<AssetData.Asset> { PresentApi.Asset(Content.AssetItem, Content.JewelFree, 5) }, rewardSendFlg = read, clearFlg = open, newFlg = !read });
             }
-            list.completeFlg = list.contents.Count == Content.EventStories.Length && list.contents.All(s => s.clearFlg);
+            list.completeFlg = list.contents.All(s => s.clearFlg && !s.newFlg);
             return list;
         }
 
