@@ -10,7 +10,6 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 	private UILabel m_titleLabel;
 	private UILabel m_msgLabel;
 	private EventDelegate.Callback m_closeCallback;
-	private bool m_closing;
 
 	public void Begin(string _title, string _message, EventDelegate.Callback _callback)
 	{
@@ -36,12 +35,11 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 
 	public void OnFinishedScale()
 	{
-		// Only the end of the close (reverse) tween hides it; the open's end is ignored.
-		if (!m_closing)
+		// Only the end of the closing tween, at scale zero, counts as closed.
+		if (transform.localScale != Vector3.zero)
 		{
 			return;
 		}
-		m_closing = false;
 		gameObject.SetActive(false);
 		if (m_closeCallback != null)
 		{
@@ -53,12 +51,11 @@ public class ShopInfoPanelCtrl : MonoBehaviour
 
 	public void OnClickDecide()
 	{
-		m_closing = true;
 		m_scale.PlayReverse();
 	}
 
 	public void OnClickCancel()
 	{
-		OnClickDecide();
+		m_scale.PlayReverse();
 	}
 }
