@@ -1,4 +1,4 @@
-// Stand-in for the game server: item_data/* (ItemData) and the backstage presents held for the cast (GiftData.GiftItem).
+// Stand-in for the game server: item_data/* (ItemData; using an item takes it and applies its effect) and the backstage presents held for the cast (GiftData.GiftItem).
 using System.Collections.Generic;
 using System.Linq;
 using static GameServer.Content;
@@ -20,14 +20,17 @@ namespace GameServer
             r.Add("item_data/use_item", c =>
             {
                 var it = Items.FirstOrDefault(i => i.id == c.Int("item_id"));
-                int num = System.Math.Max(1, c.Int("num")), now = Api.Now();
-                if (it.id == 0 || Count(c.U, it.id) < num) throw ApiError.Bad("no such item held");
-                if (it.type == (int)ItemData.TYPE.HEAL) { c.U.SpBase = c.U.Sp(now) + it.value * num; c.U.SpBaseTime = now; }
-                else if (it.type == (int)ItemData.TYPE.STAFF && BackstageApi.VisitsLeft(c.U) + it.value * num <= BackstageApi.Visits) c.U.Theatre.VisitsUsed -= it.value * num;
-                else if (it.type == (int)ItemData.TYPE.CHAT_ITEM && c.U.Card(c.U.RevolCard) is Card partner) partner.Kizuna += it.value * num;
-                else if (it.type == (int)ItemData.TYPE.CHAT_RESET && ChatApi.Read(c.U) >= ChatApi.Sentences) c.U.Theatre.Chats[c.U.RevolCard] = 0;
-                else throw ApiError.Bad("the item cannot be used now");
-                c.U.Items[it.id] -= num;
+                int n = c.Int("num");
+                if (it.id == 0 || n < 1 || c.U.Items.GetValueOrDefault(it.id) < n) throw new ApiError(3201, 4, "使用できません", "アイテムが足りません。");
+                switch ((ItemData.TYPE)it.type)
+                {
+                    case ItemData.TYPE.HEAL: UserApi.AddSp(c.U, it.value * n); break;
+                    case ItemData.TYPE.STAFF when BackstageApi.VisitsLeft(c.U) + it.value * n <= BackstageApi.Visits: c.U.Theatre.VisitsUsed -= it.value * n; break;
+                    case ItemData.TYPE.CHAT_ITEM when c.U.Card(c.U.RevolCard) is Card partner: partner.Kizuna += it.value * n; break;
+                    case ItemData.TYPE.CHAT_RESET when ChatApi.Read(c.U) >= ChatApi.Sentences: c.U.Theatre.Chats[c.U.RevolCard] = 0; break;
+                    default: throw ApiError.Bad(it.name + " cannot be used here");
+                }
+                c.U.Items[it.id] -= n;
                 return UserApi.State(c.U);
             });
         }
