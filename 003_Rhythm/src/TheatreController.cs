@@ -508,6 +508,11 @@ public class TheatreController : SceneCtrlBase {
 		m_menuDisp.InitPlayerStateDisp();
 
 		m_theaterMain.Setting();
+		LoadTheaterLayoutToStart();
+		// 舞台にリーダーのSDキャラを立て、そのセリフをコメントに出す
+		IdolCtrl idol = m_idolTheater.transform.SafeFind( "SDChara" ).GetSafeComponent<IdolCtrl>();
+		idol.ChangeIdolModel( Singleton<UserStatus>.GetInstance().playerState.LeaderCharacter, false, string.Empty );
+		m_idolCommentCtrl.Setting( idol );
 		if(Singleton<UserStatus>.GetInstance().playerBasic != null) {
 			Singleton<AppLog>.GetInstance().Log( "\n\tUID = " + Singleton<UserStatus>.GetInstance().playerBasic.id + "\n\n", AppLog.TYPE.INFO );
 

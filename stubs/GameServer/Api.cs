@@ -69,6 +69,9 @@ namespace GameServer
             ItemApi.Register(this);
             StoryApi.Register(this);
             TheatreApi.Register(this);
+            FriendApi.Register(this);
+            BackstageApi.Register(this);
+            ChatApi.Register(this);
             PresentApi.Register(this);
             EventApi.Register(this);
             BingoApi.Register(this);

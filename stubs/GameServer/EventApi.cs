@@ -107,6 +107,8 @@ namespace GameServer
 
         // The drama event's stories, each of them in the masters' order (the top reads them beside the masters' contents): a story is
         // clear (open to watch) at its points once the one before has been read, and new until it is read itself.
+        public static bool StoryOpen(User u, int i) => KindOf(u) == Kind.DRAMA && Of(u).Points >= Steps[0] * i && (i == 0 || u.StoryReads.ContainsKey(Content.EventStories[i - 1]));
+
         static DramaData.EventStory Stories(User u)
         {
             var list = new DramaData.EventStory { contents = new List<DramaData.EventStory.Contents>() };
@@ -114,7 +116,7 @@ namespace GameServer
             for (int i = 0; i < Content.EventStories.Length; i++)
             {
                 int story = Content.EventStories[i];
-                bool open = Of(u).Points >= Steps[0] * i && (i == 0 || u.StoryReads.ContainsKey(Content.EventStories[i - 1]));
+                bool open = StoryOpen(u, i);
                 bool read = u.StoryReads.ContainsKey(story);
                 list.contents.Add(new DramaData.EventStory.Contents { name = "Festival " + (i + 1), contentsId = i + 1, termsText = Steps[0] * i + " pt",
                     assets = new List<AssetData.Asset> { PresentApi.Asset(Content.AssetItem, Content.JewelFree, 5) }, rewardSendFlg = read, clearFlg = open, newFlg = !read });

@@ -65,10 +65,12 @@ namespace GameServer
                 // SpTime is the moment of full recovery, which the client counts down to.
                 SpTime = sp >= u.SpMax ? now : u.SpBaseTime + (u.SpMax - u.SpBase) * Content.StaminaHealSec, SpHealSec = Content.StaminaHealSec,
                 jewel = u.Jewel, jewelFree = u.JewelFree, jewelBuy = u.JewelBuy, money = u.Money, emotional = u.Emotional, tension = u.Tension,
-                tensionUsed = Content.TensionUsed, ticket = u.Ticket, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
-                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, cardAdd = u.CardAdd, premiumEnable = true, giftMaxSendNum = 5, spectatorMax = 10, emotionalMax = 1000,
+                tensionUsed = Content.TensionUsed, ticket = u.Ticket, gacha = u.GachaPoint, leaderCardDataId = u.LeaderCard, leaderCharacter = u.LeaderCharacter,
+                friendMax = Content.FriendMax(u.Level), cardMax = Content.CardMax, cardAdd = u.CardAdd, premiumEnable = true, giftMaxSendNum = BackstageApi.Visits,
+                giftSendNum = BackstageApi.VisitsLeft(u), spectatorMax = 10, emotionalMax = 1000,
                 lovelyRanking = Content.CastIds.OrderByDescending(ch => u.Lovely[ch]).ThenBy(ch => ch).Select(ch => CharacterApi.View(u, ch)).ToList(),
                 info_mt_html = "", eventCharacterList = new List<CharacterData>(), revolCardIdList = new List<ulong> { u.RevolCard },
+                chatType = u.RevolCard != 0 ? PlayerData.PRIVATE_CHAT_TYPE.CARD : PlayerData.PRIVATE_CHAT_TYPE.NONE, chatIndex = ChatApi.Read(u),
                 premiumData = ShopApi.Premium(u), systemMst = new PlayerData.SystemMst(),
             });
         }
