@@ -213,10 +213,13 @@ public static class SceneHost
         return null;
     }
 
-    // An argument is a number, text or enum name, or (for a parameter object that a button passes) that object made from one.
+    // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; a parameter object that a button passes
+    // as that object made from one value; else a plain value.
     static object Parse(string value, Type type)
     {
         if (type.IsEnum) return Enum.Parse(type, value);
+        if (type.IsValueType && !type.IsPrimitive && value.Contains(','))
+            return Activator.CreateInstance(type, value.Split(',').Select(v => (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
         if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         var made = type.GetConstructors().First(c => c.GetParameters().Length == 1);
         return made.Invoke(new[] { Parse(value, made.GetParameters()[0].ParameterType) });

@@ -90,7 +90,7 @@ namespace GameServer
         {
             var cards = c.Ids("ids").Select(id => Own(c.U, id)).Distinct().ToList();
             if (cards.Any(x => x.Locked || c.U.Decks.Any(d => d.Cards.Contains(x.DataId)))) throw ApiError.Bad("a card is locked or in a unit");
-            foreach (var x in cards) { c.U.GachaPt += SellPrice(x.MstId); c.U.Cards.Remove(x); }
+            foreach (var x in cards) { c.U.GachaPoint += SellPrice(x.MstId); c.U.Cards.Remove(x); }
             return UserApi.State(c.U);
         }
 

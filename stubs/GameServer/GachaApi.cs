@@ -128,8 +128,8 @@ namespace GameServer
             int usedPt = 0;
             if (b.type == (int)AssetData.TYPE.GACHA)
             {
-                if (u.GachaPt < b.cost) throw new ApiError(2003, 4, "ポイント不足", "ガチャptが不足しています。");
-                u.GachaPt -= usedPt = b.cost;
+                if (u.GachaPoint < b.cost) throw new ApiError(2003, 4, "ポイント不足", "ガチャptが不足しています。");
+                u.GachaPoint -= usedPt = b.cost;
             }
             else if (b.asset == JewelFree || b.asset == JewelBuy)
             {

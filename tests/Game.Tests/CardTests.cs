@@ -148,8 +148,8 @@ public class CardTests : IDisposable
             "CardMain:CardListCtrl.PressCardDecide", Thumb(7), Thumb(8), "CardMain:CardListCtrl.PressCardDecide", "CardMain:SimpleDialogCtrl.OnClickButton=1");
         Assert.DoesNotContain(u.Cards, c => c.Locked);
         Assert.Single(u.Cards, c => c.MstId == Content.BaseCard(1));
-        Assert.Equal(Content.SellPrice(Content.BaseCard(1)), u.GachaPt);
-        Assert.Equal(u.GachaPt, Status.playerState.gacha);
+        Assert.Equal(Content.SellPrice(Content.BaseCard(1)), u.GachaPoint);
+        Assert.Equal(u.GachaPoint, Status.playerState.gacha);
 
         // The special display: the awakened card (the strongest, first in the list) shown in its look before awakening.
         screen = Run("CardMain", "CardMain:@CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn", "CardMain:CardMain.PressOpenTableShow",
