@@ -222,6 +222,12 @@ public class CardTests : IDisposable
         Assert.True(screen.Contains("CardNewbieAnimePrefab(Clone)/CharaN: texture card_c_" + shown.mstId), screen);
         Assert.True(Served("story_data/start_story"));
         Assert.Contains(Player.Cards, c => c.MstId == shown.mstId);
+
+        // A touch on the card starts its newbie story; read to its end, the story is reported finished.
+        Run("GachaMain", "GachaMain:CardNewbieScene.PressEndAnimation");
+        for (int i = 0; i < 10 && !Served("story_data/finish_story"); i++) Run("GachaMain", "GachaMain:StorySceneMain.TapTextArea");
+        Assert.True(Served("story_data/finish_story"), Screen);
+        Assert.Contains(Content.NewbieStory(Content.CardChara(shown.mstId)), Player.StoryReads.Keys);
     }
 
     [Fact]
@@ -229,7 +235,9 @@ public class CardTests : IDisposable
     {
         atHome = u => u.TutorialMain = (int)PlayerData.TutorialMainID.MAIN007;
         string screen = Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum", "CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0");
-        Assert.Contains("_header/CompStatus/StatusLabel: label \"1/3\"", screen);
+        // Cast 1's cards of the master (album-visible), of which the player holds one.
+        int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1);
+        Assert.True(screen.Contains("_header/CompStatus/StatusLabel: label \"1/" + all + "\""), screen);
 
         Application.LoadLevel("Home");
         screen = Run("CastTreeReward", "Home:MenuDialogBaseCtrl.OnClickBtnAlbum", "AlbumTop:AlbumTopController.OnClickOther");
