@@ -234,13 +234,13 @@ public class CardTests : IDisposable
     public void Albums_CastAlbumShowsACharactersCompletion_AlbumTopOpensTheRewardGallery()
     {
         atHome = u => u.TutorialMain = (int)PlayerData.TutorialMainID.MAIN007;
-        string screen = Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum", "CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0");
-        // Cast 1's cards of the master (album-visible), of which the player holds one.
+        Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum", "CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0");
+        // Cast 1's cards of the master (album-visible), of which the player holds one; shown once the still list has faded in.
         int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1);
-        Assert.True(screen.Contains("_header/CompStatus/StatusLabel: label \"1/" + all + "\""), screen);
+        Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"1/" + all + "\"")), Screen);
 
         Application.LoadLevel("Home");
-        screen = Run("CastTreeReward", "Home:MenuDialogBaseCtrl.OnClickBtnAlbum", "AlbumTop:AlbumTopController.OnClickOther");
+        string screen = Run("CastTreeReward", "Home:MenuDialogBaseCtrl.OnClickBtnAlbum", "AlbumTop:AlbumTopController.OnClickOther");
         Assert.Contains("RewardMiniDramaBasePanel/InfoPanel/InfoBaseSpr/InfoLabel: label \"Memory 3\"", screen);
         Assert.Contains("ListPanel/0/TitleLabel: label \"[000000]ちびキャス劇場 No.1\"", screen);
     }
