@@ -27,6 +27,10 @@ public static class SceneHost
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
         ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+        ["CharaProfile"] = new[] { "CharaProfileController", "CharaProfileMainBaseMain" },
+        ["CastTreeMenu"] = new[] { "CastTreeMenuBaseMain" },
+        ["GachaTest"] = new[] { "GachaTestController" },
+        ["DialogTest"] = new[] { "DialogTestController" },
     };
 
     // A tap waits until its scene has stayed ready for this many frames.
@@ -43,6 +47,8 @@ public static class SceneHost
     {
         s_server = "127.0.0.1:" + port;
         LocalSlot();
+        // The dialog test logs in at the server name it was written against; that name points at this machine's stand-in.
+        WWW.Hosts["dev2-server.example"] = s_server;
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
@@ -139,10 +145,23 @@ public static class SceneHost
     // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
-    // Scene:GUI=Label presses the OnGUI button with that label. Returns why it could not, or null.
+    // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
+    // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button.
+    // Returns why it could not, or null.
     public static string Tap(string spec)
     {
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
+        if (what.StartsWith("Pointer="))
+        {
+            var xy = what.Substring(8).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
+            return null;
+        }
+        if (what.StartsWith("Clipboard="))
+        {
+            typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, what.Substring(10));
+            return null;
+        }
         if (what.StartsWith("GUI="))
         {
             GUI.Press(what.Substring(4));
@@ -194,11 +213,17 @@ public static class SceneHost
         return null;
     }
 
-    // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; else a plain value.
-    static object Parse(string value, Type type) =>
-        type.IsEnum ? Enum.Parse(type, value)
-        : type.IsValueType && !type.IsPrimitive && value.Contains(',') ? Activator.CreateInstance(type, value.Split(',').Select(v => (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray())
-        : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; a parameter object that a button passes
+    // as that object made from one value; else a plain value.
+    static object Parse(string value, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, value);
+        if (type.IsValueType && !type.IsPrimitive && value.Contains(','))
+            return Activator.CreateInstance(type, value.Split(',').Select(v => (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+        if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        var made = type.GetConstructors().First(c => c.GetParameters().Length == 1);
+        return made.Invoke(new[] { Parse(value, made.GetParameters()[0].ParameterType) });
+    }
 
     // The renderer's stand-in, in text: each active label's path and text, each active sprite's and texture's name, the OnGUI texts.
     public static IEnumerable<string> Screen()

@@ -77,6 +77,7 @@ namespace GameServer
             BingoApi.Register(this);
             MissionApi.Register(this);
             CollectionApi.Register(this);
+            GachaApi.Register(this);
             MasterApi.Register(this);
             ShopApi.Register(this);
             NewsApi.Register(this);

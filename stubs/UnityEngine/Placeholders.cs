@@ -4,13 +4,16 @@
 //   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
-//   abstract), whose own Awake/Start then run as usual.
+//   abstract; an Animation with a blank clip), whose own Awake/Start then run as usual.
 // - GameObject.Find of a name that no object has gives a blank root object of that name while a scene is loaded; not
 //   for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
-// - When a component wakes on a placeholder object, each serialized reference that is still null (public or
-//   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
-//   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
-//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
+// - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
+//   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
+//   child named after the field; a field of one of the game's own component types gets the scene's existing object of
+//   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
+//   named after the type. Serialized arrays and lists that are null
+//   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
+//   (a field never reuses them), children 0, 1, ... of a blank named after the field.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -54,10 +57,13 @@ namespace UnityEngine
             return go;
         }
 
+        // A blank component; a blank Animation holds a blank clip, as the scene's one holds its clip asset.
         internal static Component Add(GameObject go, Type type)
         {
             var concrete = Concrete(type);
-            return concrete == null ? null : go.AddComponent(concrete);
+            var c = concrete == null ? null : go.AddComponent(concrete);
+            if (c is Animation a) a.clip = new AnimationClip { name = "" };
+            return c;
         }
 
         // The game's own types are those of the assembly that loads the stand-ins.
@@ -72,14 +78,33 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (f.GetValue(c) is IList sized && et != null && typeof(Object).IsAssignableFrom(et))
+                        for (int i = 0; i < sized.Count; i++) sized[i] = sized[i] ?? Element(c, f.Name, i, et);
+                    if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                     else if (typeof(Object).IsAssignableFrom(ft)) value = Blank(c, f.Name, ft);
                     if (value != null) f.SetValue(c, value);
                 }
+        }
+
+        // Instances of placeholder prefabs: a prefab's references stay inside it, so their fields get blanks of their own.
+        internal static readonly HashSet<GameObject> Prefabs = new HashSet<GameObject>();
+        static bool InPrefab(Transform t) => t != null && (Prefabs.Contains(t.gameObject) || InPrefab(t.parent));
+
+        // An element of a sized array is an object of its own, never the one that a field of its type reuses.
+        static readonly HashSet<Object> s_elements = new HashSet<Object>();
+        // The elements are children of one blank named after the field (a list's items under their container).
+        static object Element(Component owner, string field, int index, Type type)
+        {
+            var items = owner.transform.m_children.FirstOrDefault(t => t.name == field) ?? Child(owner.transform, field).transform;
+            var made = type == typeof(GameObject) ? Child(items, index.ToString()) : type == typeof(Transform) ? Child(items, index.ToString()).transform
+                : typeof(Component).IsAssignableFrom(type) ? Add(Child(items, index.ToString()), type) : Resources.Blank(type, "");
+            if (made is Object o) s_elements.Add(o);
+            return made;
         }
 
         static object Blank(Component owner, string name, Type type)
@@ -89,7 +114,8 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
+                if (GameOwn(type) && !InPrefab(owner.transform)) return Engine.AllObjects(type, true).FirstOrDefault(o => !s_elements.Contains(o)) ?? Add(Child(owner.transform, type.Name), type);
+                if (GameOwn(type)) return Add(Child(owner.transform, type.Name), type);
                 return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
             }
             return Resources.Blank(type, "");
