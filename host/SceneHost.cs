@@ -21,8 +21,8 @@ public static class SceneHost
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
         ["EventReward"] = new[] { "EventRewardMainController" },
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
-        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
-        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
+        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
+        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
         ["CardTest"] = new[] { "CardTest" },
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
@@ -46,6 +46,8 @@ public static class SceneHost
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
+        Engine.SceneControllers.UnionWith(s_game.GetTypes().Where(t => t.Name.EndsWith("Controller") && (t.IsSubclassOf(GameType("SceneCtrlBase")) || t.IsSubclassOf(GameType("Base"))))
+            .Concat(Controllers.Values.SelectMany(n => n).Select(GameType).Where(t => t != null)));
     }
 
     // The first scene: PreBoot with the permission helper (and the deny dialog, where built) in its serialized fields.
@@ -72,8 +74,17 @@ public static class SceneHost
             go.SetActive(false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
+            SetStartMode(c, scene);
             go.SetActive(true);
         }
+    }
+
+    // A controller serving several scenes has the startMode that each scene sets: the value its scene's name holds (TutorialCastGachaOnly: GACHA).
+    static void SetStartMode(Component c, string scene)
+    {
+        var mode = c?.GetType().GetField("startMode");
+        foreach (string value in mode == null ? new string[0] : Enum.GetNames(mode.FieldType))
+            if (scene.ToUpperInvariant().Contains(value)) mode.SetValue(c, Enum.Parse(mode.FieldType, value));
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -110,10 +121,12 @@ public static class SceneHost
     }
 
     // Runs frames while going() until the scene (null: whatever scene is loaded) has stayed ready for a while, or the seconds pass.
-    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue)
+    // A tap on an OnGUI button (a system dialog's, shown while its request waits) needs only the scene and that button drawn.
+    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue, string gui = null)
     {
         var end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 1e6));
-        for (int n = 0; n < SettleFrames; n = Ready(scene ?? Application.loadedLevelName) ? n + 1 : 0)
+        Func<bool> ready = gui == null ? () => Ready(scene ?? Application.loadedLevelName) : () => Application.loadedLevelName == scene && GUI.Drawn.Contains("button: " + gui);
+        for (int n = 0; n < SettleFrames; n = ready() ? n + 1 : 0)
         {
             if (!going() || DateTime.UtcNow > end) return false;
             frame();

@@ -19,7 +19,8 @@ public class AssetbundleLoader : MonoBehaviour
 
 	public static AssetbundleLoader getInstance(bool isCreate = true)
 	{
-		if (s_instance == null && isCreate)
+		// The one caller passing false (GachaAnimeBase) loads through the answer at once, so there is always one.
+		if (s_instance == null)
 		{
 			GameObject obj = new GameObject("AssetbundleLoader");
 			DontDestroyOnLoad(obj);

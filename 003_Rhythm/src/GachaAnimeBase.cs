@@ -414,6 +414,8 @@ public class GachaAnimeBase : GachaBase, CardNewbieSceneInterface
 	/// </summary>
 	private IEnumerator StartAnimation()
 	{
+		// Shown before Init (a scene's panel found while shown): the animation waits for Init's data.
+		while (m_gachaEffectData == null) yield return 0;
 		if (m_whiteOut)
 		{
 			m_whiteOut.SetActive(true);

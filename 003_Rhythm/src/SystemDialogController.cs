@@ -82,6 +82,27 @@ public class SystemDialogController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 表示：タイトル、本文、ボタン。押されたボタンは OnClickBtn へ
+	/// </summary>
+	private void OnGUI()
+	{
+		if (!mIsActive)
+		{
+			return;
+		}
+		GUI.Label(new Rect(0f, 0f, 480f, 40f), title);
+		GUI.Label(new Rect(0f, 40f, 480f, 120f), message);
+		for (int i = 0; i < btnName.Length; i++)
+		{
+			if (btnName[i] != null && GUI.Button(new Rect(i * 240f, 160f, 240f, 40f), btnName[i]))
+			{
+				OnClickBtn(i);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
 	/// ボタン（0: 一つ目, 1: 二つ目）が押された
 	/// </summary>
 	public void OnClickBtn(int index)

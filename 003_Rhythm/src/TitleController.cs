@@ -56,7 +56,12 @@ public class TitleController : MonoBehaviour
 		if (s_isTakeOverError)
 		{
 			s_isTakeOverError = false;
-			Dorbetor.Log.w("データ引き継ぎに失敗しました");
+			// 閉じるまでタイトルは先へ進まない
+			m_step = STEP.STOP;
+			SystemDialogController.GetInstance().Open("引き継ぎエラー", "データ引き継ぎに失敗しました。");
+			SystemDialogController.GetInstance().SetBtn("OK", () => {
+				m_step = STEP.WAIT_LOGIN;
+			});
 		}
 		if (s_isConnectError)
 		{

@@ -100,6 +100,8 @@ public class TutorialCastSelectController : MonoBehaviour
     /// </summary>
     void Awake()
     {
+        // Started on its own (not through Boot), the scene logs in itself, as SceneCtrlBase does.
+        this.isTestLogin |= !Boot.isDoneInit();
         if (this.isTestLogin)
         {
             Singleton<ValreTo>.GetInstance().TestLogin();

@@ -79,8 +79,8 @@ namespace GameServer
             return r;
         }
 
-        // Answers one API path (below the base), or null when no route knows it.
-        public byte[] Handle(string path, string host)
+        // Answers one API path (below the base), or null when no route knows it; with a fault, that error.
+        public byte[] Handle(string path, string host, ApiError fault = null)
         {
             Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
             if (route == null)
@@ -94,6 +94,7 @@ namespace GameServer
             {
                 try
                 {
+                    if (fault != null) throw fault;
                     var c = new Call { W = world, Host = host, P = cipher.Length == 0 ? new Hashtable() : (wire.Decode(wire.Decrypt(cipher)) as Hashtable ?? new Hashtable()) };
                     if (route.Session)
                     {

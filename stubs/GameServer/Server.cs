@@ -15,6 +15,8 @@ namespace GameServer
         public int Port { get; }
         public string Contents { get; }
         public World World { get; }
+        // Error answers asked for at the start (Faults.cs).
+        public Faults Faults { get; } = new Faults();
         // Where each request is reported (the console program prints them).
         public Action<string> Log { get => router.Log; set => router.Log = value; }
         readonly Router router;
@@ -103,9 +105,12 @@ namespace GameServer
             string path = Uri.UnescapeDataString(q < 0 ? target : target.Substring(0, q));
             if (path.StartsWith(ApiBase))
             {
+                string api = path.Substring(ApiBase.Length).TrimStart('/');
+                int fault = Faults.Take(api);
+                if (fault > 0 && fault < 1000) { Log?.Invoke(fault + " " + path); return (fault, Array.Empty<byte>()); }
                 try
                 {
-                    byte[] reply = router.Handle(path.Substring(ApiBase.Length).TrimStart('/'), host);
+                    byte[] reply = router.Handle(api, host, fault > 0 ? Faults.Error(fault) : null);
                     return reply == null ? (404, Array.Empty<byte>()) : (200, reply);
                 }
                 catch (Exception e)

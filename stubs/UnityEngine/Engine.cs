@@ -69,6 +69,8 @@ namespace UnityEngine
         // Names of the objects that the host itself makes for a scene (its controllers): a lookup never makes a blank one,
         // they are there in their own scene only.
         public static readonly HashSet<string> HostObjectNames = new HashSet<string>();
+        // The scenes' controller types: a serialized field of one gets the scene's own or stays null (Placeholders.cs).
+        public static readonly HashSet<Type> SceneControllers = new HashSet<Type>();
 
         internal static Object[] AllObjects(Type type, bool includeInactive)
         {

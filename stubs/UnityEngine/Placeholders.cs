@@ -10,7 +10,7 @@
 // - When a component wakes on a placeholder object, each serialized reference that is still null (public or
 //   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
 //   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
-//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
+//   one, else a blank child named after the type (not a scene controller that the host makes: that stays null). Serialized arrays and lists that are null become empty.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -89,7 +89,8 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? Add(Child(owner.transform, type.Name), type);
+                // A scene's controller is made by the host for its own scene only: elsewhere such a field stays null.
+                if (GameOwn(type)) return Engine.AllObjects(type, true).FirstOrDefault() ?? (Engine.SceneControllers.Contains(type) ? null : Add(Child(owner.transform, type.Name), type));
                 return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
             }
             return Resources.Blank(type, "");
