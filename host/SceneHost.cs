@@ -27,6 +27,8 @@ public static class SceneHost
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
         ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+        ["TutorialTheatre"] = new[] { "TutorialTheatreController", "TutorialMenuBaseMain" },
+        ["TutorialHome"] = new[] { "TutorialMenuHomeMain" },
     };
 
     // A tap waits until its scene has stayed ready for this many frames.
@@ -46,8 +48,8 @@ public static class SceneHost
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
-        Engine.SceneControllers.UnionWith(s_game.GetTypes().Where(t => t.Name.EndsWith("Controller") && (t.IsSubclassOf(GameType("SceneCtrlBase")) || t.IsSubclassOf(GameType("Base"))))
-            .Concat(Controllers.Values.SelectMany(n => n).Select(GameType).Where(t => t != null)));
+        Engine.SceneControllers.UnionWith(s_game.GetTypes().Where(t => t.Name.EndsWith("Controller") && (t.IsSubclassOf(GameType("SceneCtrlBase")) || t.IsSubclassOf(GameType("Base"))
+            || Controllers.Values.Any(n => n.Contains(t.FullName)))));
     }
 
     // The first scene: PreBoot with the permission helper (and the deny dialog, where built) in its serialized fields.
@@ -67,15 +69,19 @@ public static class SceneHost
     public static void AddControllers(string scene)
     {
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
+        // A scene's own main component that is no controller sits on the first controller's scene main, waking with it.
+        Transform main = null;
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
+            if (main != null && !Engine.SceneControllers.Contains(GameType(name))) { Add(main.gameObject, name); continue; }
             var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
             go.SetActive(false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
             SetStartMode(c, scene);
             go.SetActive(true);
+            main = main ?? c?.GetType().GetField("sceneMain")?.GetValue(c) as Transform;
         }
     }
 

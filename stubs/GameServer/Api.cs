@@ -69,6 +69,7 @@ namespace GameServer
             PresentApi.Register(this);
             CollectionApi.Register(this);
             MasterApi.Register(this);
+            TutorialApi.Register(this);
         }
 
         public Route Add(string name, Handler run)

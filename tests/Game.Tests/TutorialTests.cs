@@ -1,0 +1,193 @@
+// The tutorials (cast select, rhythm, awakening, theatre tour, gift, mini/footer, the tutorial-skip runner) and the server's
+// error answers, run through the program's own scene loads against the server stand-in; then the rules they rest on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class TutorialTests : IDisposable
+{
+    readonly List<string> scenes = new List<string>();
+    readonly List<string> served = new List<string>();
+    readonly Action<string> onLoad;
+    readonly Server server = Server.Start(0);
+
+    public TutorialTests()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "tutorialtests-" + Guid.NewGuid().ToString("N"));
+        PreviewLabs.PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Boot.Reboot();
+        Boot.uuid = string.Empty;
+        Singleton<UserStatus>.Destroy();
+        Singleton<MasterStatus>.Destroy();
+        // A new process: no tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
+        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+        Engine.TimeStep = 0.02f;
+        server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
+        Engine.SceneLoaded += onLoad;
+    }
+
+    public void Dispose()
+    {
+        Engine.SceneLoaded -= onLoad;
+        Engine.Reset();
+        server.Dispose();
+    }
+
+    static UserStatus Status => Singleton<UserStatus>.GetInstance();
+    static RequestManager Rm => MonoSingleton<RequestManager>.GetInstance();
+    static SystemDialogController Dialog => SystemDialogController.GetInstance();
+    User Player => server.World.Users.BySid(Status.sKey.sid);
+    int Served(string api) { lock (served) return served.Count(s => s == api); }
+
+    // Taps the system dialog's button as a user would, once it is drawn in the scene.
+    void TapDialog(string scene, string button)
+    {
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == scene && GUI.Drawn.Contains("button: " + button)), $"no '{button}' in {scene}: {string.Join(",", scenes)}");
+        Assert.Null(SceneHost.Tap(scene + ":GUI=" + button));
+    }
+
+    [Fact]
+    public void ErrorAnswers_FromTheStart_Maintenance_FailedRequestRetried_TakeOverError_VersionUpToTheStore()
+    {
+        foreach (string fault in new[] { "503", "500:common/login_check", "1101:common/login_check", "1004:common/login_check" }) server.Faults.Add(fault);
+        Application.LoadLevel("Boot");
+
+        TapDialog("Title", "タイトルへ");
+        Assert.Contains("label: メンテナンス", GUI.Drawn);
+        TapDialog("Title", "リトライ");
+        Assert.Equal("通信エラー", Dialog.title);
+        TapDialog("Title", "タイトルへ");
+        Assert.Equal("再入力", Dialog.btnName[0]);
+        TapDialog("Title", "OK");
+        Assert.Equal("引き継ぎエラー", Dialog.title);
+        var output = Console.Out;
+        var console = new StringWriter();
+        Console.SetOut(console);
+        try { TapDialog("Title", "更新する"); }
+        finally { Console.SetOut(output); }
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/", console.ToString());
+        Assert.True(Dialog.IsActiveDialog());
+        Assert.Equal(new[] { "Boot", "Title", "Boot", "Title", "Boot", "Title" }, scenes);
+        Assert.Equal(3, Served("500") + Served("common/login_check"));
+    }
+
+    // Mistake to try: a date change answered in the middle of Home's screen (its login bonus fetching the present box) goes back to Home, not Boot.
+    [Fact]
+    public void DateChange_InTheMiddleOfHome_GoesBackToHome()
+    {
+        server.Faults.Add("1102:present_box/get_list");
+        Application.LoadLevel("Boot");
+        TapDialog("Home", "HOMEへ");
+        Assert.Equal("日付変更", Dialog.title);
+        Assert.True(Scenes.RunUntil(() => scenes.Count(s => s == "Home") == 2 && !Rm.GetIsRequesting()));
+        Assert.Equal(new[] { "Boot", "Title", "Home", "Home" }, scenes);
+        Assert.False(Dialog.IsActiveDialog());
+    }
+
+    [Fact]
+    public void TutorialSkip_StepsThroughEveryFlag_ThenHome()
+    {
+        var labels = new List<string>();
+        Application.LoadLevel("TutorialSkip");
+        Assert.True(Scenes.RunUntil(() =>
+        {
+            var label = GameObject.Find("TutorialSkip")?.GetComponent<TutorialSkip>()?.stateLabel;
+            if (label != null && label.text.Length > 0 && (labels.Count == 0 || labels.Last() != label.text)) labels.Add(label.text);
+            return scenes.Contains("Home") && !Rm.GetIsRequesting();
+        }, 60), "Home not reached: " + string.Join(",", scenes));
+        User u = Player;
+        Assert.Equal((int)PlayerData.TutorialMainID.MAIN007, u.TutorialMain);
+        Assert.Equal("UID:" + u.Id, u.Name);
+        Assert.Equal(1, u.LeaderCharacter);
+        Assert.Contains(u.Cards, c => c.MstId == Content.AwakeCard(1));
+        Assert.Equal(7, labels.Count(l => l.Contains("RequestOrderUpdateTutorialMain")));
+        Assert.EndsWith("LoadLevel(Home)", labels.Last());
+        Assert.True(pNoteSupport.CheckPushStatus(pNoteSupport.STATUS.REGIST));
+        Assert.True(AdxFileManager.GetInstance(true).IsBindCpkFileAll());
+    }
+
+    // Logs a new player in as a scene started on its own does (ValreTo.TestLogin), and asks its basic data.
+    void LogIn()
+    {
+        SceneHost.Setup(server.Port);
+        Singleton<ValreTo>.GetInstance().TestLogin();
+        Assert.True(Scenes.RunUntil(() => Status.sKey != null && !Rm.GetIsRequesting()));
+        Rm.RequestPlayerBasic(true);
+        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
+    }
+
+    void StepTo(PlayerData.TutorialMainID id)
+    {
+        Rm.RequestOrderUpdateTutorialMain(id);
+        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
+    }
+
+    [Fact]
+    public void TutorialMainSteps_OnlyGoForward_EveryStepUpToTheCounterIsDone_AwakeDoneAtMain007OrAtMain006WithItsMiniSeen()
+    {
+        LogIn();
+        Assert.Equal(PlayerData.TutorialMainID.NONE, Status.GetNowTutorialMain());
+        StepTo(PlayerData.TutorialMainID.MAIN003);
+        StepTo(PlayerData.TutorialMainID.MAIN002);
+        Assert.Equal(PlayerData.TutorialMainID.MAIN003, Status.GetNowTutorialMain());
+        Assert.Equal(3, Player.TutorialMain);
+        Assert.True(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN002));
+        Assert.False(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
+
+        StepTo(PlayerData.TutorialMainID.MAIN006);
+        Assert.False(Status.IsCompleteAwakeTutorial());
+        Rm.RequestOrderUpdateTutorialMini((PlayerData.TutorialMiniID)MiniTutorialCtrl.TYPE.CAST_AWAKE_TUTORIAL_FIX);
+        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
+        Assert.True(Status.IsCompleteAwakeTutorial());
+        Assert.False(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.CAST_AWAKE_TUTORIAL_FIX));
+        Assert.True(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.THEATRE));
+    }
+
+    // Each error of a request in a scene (no controller of its own: "Sample"), and what the dialog's first button then does.
+    [Theory]
+    [InlineData("Sample", 200, 0, 0, null, null, "recon")]
+    [InlineData("Sample", 500, 0, 0, "通信エラー", "リトライ", "recon")]
+    [InlineData("Sample", 503, 0, 0, "メンテナンス", "タイトルへ", "Boot")]
+    [InlineData("Title", 503, 0, 0, "メンテナンス", "タイトルへ", "Boot")]
+    [InlineData("Title", -1, 1003, 3, "メンテナンス", "タイトルへ", "Boot")]
+    [InlineData("Sample", -1, 1004, 3, null, "更新する", "store")]
+    [InlineData("Title", -1, 1004, 3, null, null, "version-up")]
+    [InlineData("Sample", -1, 1101, 3, "e", "再入力", "none")]
+    [InlineData("Title", -1, 1102, 3, "e", "再接続", "Boot")]
+    [InlineData("Sample", -1, 1102, 3, "e", "再接続", "Boot")]
+    [InlineData("Sample", -1, 2001, 2, "e", "リトライ", "recon")]
+    [InlineData("Sample", -1, 2001, 3, "e", "タイトルへ", "Boot")]
+    [InlineData("Sample", -1, 2001, 4, "e", "OK", "none")]
+    [InlineData("Sample", -1, 2001, 1, "e", "HOMEへ", "Home")]
+    public void GetErrorResponce_EachErrorTakesItsBranch(string scene, int http, int code, int type, string title, string button, string after)
+    {
+        Application.LoadLevel(scene);
+        Engine.RunFrames(3);
+        int recon = 0;
+        var err = code == 0 ? null : new RequestManager.ErrorResponse { code = code, type = type, title = "e", msg = "m" };
+        Assert.True(Rm.GetErrorResponce(err, http, () => recon++, true, "test/method"));
+        Engine.RunFrames(3);
+        Assert.Equal(button != null, Dialog.IsActiveDialog());
+        if (title != null) Assert.Equal(title, Dialog.title);
+        var output = Console.Out;
+        var console = new StringWriter();
+        Console.SetOut(console);
+        try
+        {
+            if (button != null) Assert.Null(SceneHost.Tap(scene + ":GUI=" + button));
+            Engine.RunFrames(150);
+        }
+        finally { Console.SetOut(output); }
+        Assert.Equal(after == "recon" ? 1 : 0, recon);
+        Assert.Equal(after == "Boot" || after == "Home" ? after : scene, scenes.Skip(1).FirstOrDefault() ?? scene);
+        Assert.Equal(after == "store", console.ToString().Contains("OpenURL: https://play.google.com/store/apps/"));
+        Assert.Equal(after == "version-up" || after == "store", Rm.isVersionUpMode);
+    }
+}
