@@ -190,4 +190,34 @@ public class TutorialTests : IDisposable
         Assert.Equal(after == "store", console.ToString().Contains("OpenURL: https://play.google.com/store/apps/"));
         Assert.Equal(after == "version-up" || after == "store", Rm.isVersionUpMode);
     }
+
+    static bool Shows(string text) => SceneHost.Screen().Any(line => line.Contains(text));
+
+    // A user's touch, once the scene is ready and what it is for is shown.
+    static void Tap(string tap, string shown = null)
+    {
+        string scene = tap.Split(':')[0];
+        Assert.True(Scenes.RunUntil(() => shown == null || Shows(shown)) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30), "not ready for " + tap);
+        Assert.Null(SceneHost.Tap(tap));
+    }
+
+    [Fact]
+    public void FooterTutorial_ShowsOnTheFirstHomeVisit_IsMarkedByUpdateTutorialMini_AndNotShownAgain()
+    {
+        Application.LoadLevel("Boot");
+        Tap("Home:WebViewWindow.Close");
+        Tap("Home:CommonDialogBase/CommonDialogCtrl.OnClickBtn");
+        Tap("Home:LoginBonusBase2Main.OnClickText", "Day 1");
+        Tap("Home:FooterTutorialMain.OnTap", "早速");
+        Assert.True(Scenes.RunUntil(() => (Player.TutorialMini & 1 << (int)MiniTutorialCtrl.TYPE.FOOTER) != 0 && !Rm.GetIsRequesting()));
+        Assert.False(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.FOOTER));
+
+        HomeApi.ReadCommercial(Player, Player.CommercialStory);     // as the story viewer's reading does: the next visit opens Home itself
+        Application.LoadLevel("Home");
+        Tap("Home:WebViewWindow.Close");
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30));
+        Assert.True(Shows("NameBase/LabelLv"));
+        Assert.False(Shows("早速"));
+        Assert.Equal(1, Served("user_data/update_tutorial_mini"));
+    }
 }
