@@ -164,10 +164,10 @@ public class HomeTests : IDisposable
         Assert.True(Scenes.RunUntil(() => { Assert.True(Rm.GetIsRequesting() || Pages == pages + HomeApi.LastPage + 1); return !Rm.GetIsRequesting(); }));
         Engine.RunFrames(20);
         Assert.Equal(pages + HomeApi.LastPage + 1, Pages);
-        // playerBasic came anew on page 0 only; bingo has no flag and no payload, so it stays; the flagged, empty campaign boost is cleared.
+        // playerBasic came anew on page 0 only; bingo has no flag and is taken from the page that carries it; the flagged, empty campaign boost is cleared.
         Assert.NotSame(basic, Status.playerBasic);
         Assert.Equal(basic.id, Status.playerBasic.id);
-        Assert.Same(kept, Status.bingoCardInfoList);
+        Assert.Equal(BingoApi.Active(Player).Select(b => b.manager_mst_id), Status.bingoCardInfoList.Select(b => b.manager_mst_id));
         Assert.Null(Status.campaignBoostData);
     }
 
