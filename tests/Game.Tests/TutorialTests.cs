@@ -197,7 +197,7 @@ public class TutorialTests : IDisposable
     static void Tap(string tap, string shown = null)
     {
         string scene = tap.Split(':')[0];
-        Assert.True(Scenes.RunUntil(() => shown == null || Shows(shown)) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30), "not ready for " + tap);
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == scene && (shown == null || Shows(shown)), 60) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30), "not ready for " + tap);
         Assert.Null(SceneHost.Tap(tap));
     }
 
