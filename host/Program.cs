@@ -56,8 +56,7 @@ static class Program
         foreach (string tap in taps)
         {
             string scene = tap.Split(':')[0];
-            string gui = tap.Contains(":GUI=") ? tap.Substring(tap.IndexOf(":GUI=") + 5) : null;
-            if (!SceneHost.RunUntilReady(scene, going, frame, gui: gui)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
+            if (!SceneHost.RunUntilReady(scene, going, frame, tap: tap)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
             Console.WriteLine("[host] tap " + tap);
             if ((failed = SceneHost.Tap(tap)) != null) break;
             if (!screen) continue;

@@ -140,17 +140,32 @@ public static class SceneHost
     }
 
     // Runs frames while going() until the scene (null: whatever scene is loaded) has stayed ready for a while, or the seconds pass.
-    // A tap on an OnGUI button (a system dialog's, shown while its request waits) needs only the scene and that button drawn.
-    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue, string gui = null)
+    // For a tap: one that names its button (Type.Method@Button) also waits until that button is shown, as a user touches only
+    // what is on the screen; one on an OnGUI button (a system dialog's, shown while its request waits) needs only the scene and that button drawn.
+    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue, string tap = null)
     {
         var end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 1e6));
-        Func<bool> ready = gui == null ? () => Ready(scene ?? Application.loadedLevelName) : () => Application.loadedLevelName == scene && GUI.Drawn.Contains("button: " + gui);
+        string gui = tap != null && tap.Contains(":GUI=") ? "button: " + tap.Substring(tap.IndexOf(":GUI=") + 5) : null;
+        Func<bool> ready = gui == null ? () => Ready(scene ?? Application.loadedLevelName) && Shown(tap) : () => Application.loadedLevelName == scene && GUI.Drawn.Contains(gui);
         for (int n = 0; n < SettleFrames; n = ready() ? n + 1 : 0)
         {
             if (!going() || DateTime.UtcNow > end) return false;
             frame();
         }
         return true;
+    }
+
+    static bool Shown(string tap)
+    {
+        string what = tap == null ? "" : tap.Substring(tap.IndexOf(':') + 1);
+        int at = what.IndexOf('@');
+        string head = at < 0 ? "" : what.Substring(0, at).Split('=')[0];
+        if (head.LastIndexOf('.') < 0) return true;
+        string typeName = head.Substring(0, head.LastIndexOf('.'));
+        typeName = typeName.Substring(typeName.LastIndexOf('/') + 1);
+        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() as Component;
+        return target == null || target.transform.Find(what.Substring(at + 1))?.gameObject.activeInHierarchy != false;
     }
 
     // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends

@@ -49,8 +49,9 @@ public class TutorialTests : IDisposable
     // Taps the system dialog's button as a user would, once it is drawn in the scene.
     void TapDialog(string scene, string button)
     {
-        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == scene && GUI.Drawn.Contains("button: " + button)), $"no '{button}' in {scene}: {string.Join(",", scenes)}");
-        Assert.Null(SceneHost.Tap(scene + ":GUI=" + button));
+        string tap = scene + ":GUI=" + button;
+        Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30, tap), $"no '{button}' in {scene}: {string.Join(",", scenes)}");
+        Assert.Null(SceneHost.Tap(tap));
     }
 
     [Fact]
@@ -197,7 +198,7 @@ public class TutorialTests : IDisposable
     static void Tap(string tap, string shown = null)
     {
         string scene = tap.Split(':')[0];
-        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == scene && (shown == null || Shows(shown)), 60) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30), "not ready for " + tap);
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == scene && (shown == null || Shows(shown)), 60) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 30, tap), "not ready for " + tap);
         Assert.Null(SceneHost.Tap(tap));
     }
 
