@@ -36,6 +36,8 @@ public class TutorialTheatreController : SceneCtrlBase
 		m_dragHitFruit = m_theaterMain.transform.GetSafeComponent<DragHitFruit>();
 		m_dragHitFruit.SetEnable(false);
 		Singleton<TheaterComponent>.GetInstance().theaterTheatreCtrl = m_theaterMain;
+		// The stars the tour has the user collect fly off with the theatre's own pickup effect.
+		Singleton<TheaterComponent>.GetInstance().effectFruitStarCtrl = m_theaterMain.transform.SafeFind("FloorObjects/EffectFruitStar").GetSafeComponent<EffectFruitStarCtrl>();
 	}
 
 	protected override void OnRequestScene()

@@ -221,4 +221,27 @@ public class TutorialTests : IDisposable
         Assert.False(Shows("早速"));
         Assert.Equal(1, Served("user_data/update_tutorial_mini"));
     }
+
+    // The theatre tour's messages (each tapped in full, then on), then the stars dragged off the visitors.
+    void TapTour(int messages)
+    {
+        for (int i = 0; i < 2 * messages; i++) Tap("TutorialTheatre:TutorialMenuBaseMain.OnTapEvent@TapArea");
+    }
+
+    [Fact]
+    public void TheatreTour_WhileItsMiniTutorialIsPending_StepsToFinish_ThenTheTheatre_AndTheTheatreAgainIsNoTour()
+    {
+        Application.LoadLevel("Boot");
+        Tap("Home:MenuCommonDisp.OnClickTheatre");
+        TapTour(4);
+        Assert.True(Shows("観客をなぞってみて"));
+        foreach (var star in UnityEngine.Object.FindObjectsOfType<FruitMain>()) star.CallHit(Vector2.zero);
+        TapTour(2);
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Theatre") && !Rm.GetIsRequesting()));
+        Assert.NotEqual(0, Player.TutorialMini & 1 << (int)MiniTutorialCtrl.TYPE.THEATRE);
+
+        Tap("Theatre:MenuCommonDisp.OnClickTheatre");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(s => s == "Theatre") == 2));
+        Assert.Equal(new[] { "Boot", "Title", "Home", "TutorialTheatre", "Theatre", "Theatre" }, scenes);
+    }
 }
