@@ -222,26 +222,43 @@ public class TutorialTests : IDisposable
         Assert.Equal(1, Served("user_data/update_tutorial_mini"));
     }
 
-    // The theatre tour's messages (each tapped in full, then on), then the stars dragged off the visitors.
-    void TapTour(int messages)
+    // From the start to the theatre through its tour: Home's theatre button while the theatre mini tutorial is pending, the
+    // tour's messages (each tapped in full, then on), the stars dragged off the visitors, the last messages.
+    void TourToTheatre()
     {
-        for (int i = 0; i < 2 * messages; i++) Tap("TutorialTheatre:TutorialMenuBaseMain.OnTapEvent@TapArea");
+        Application.LoadLevel("Boot");
+        Tap("Home:MenuCommonDisp.OnClickTheatre");
+        for (int i = 0; i < 8; i++) Tap("TutorialTheatre:TutorialMenuBaseMain.OnTapEvent@TapArea");
+        Assert.True(Shows("観客をなぞってみて"));
+        foreach (var star in UnityEngine.Object.FindObjectsOfType<FruitMain>()) star.CallHit(Vector2.zero);
+        for (int i = 0; i < 4; i++) Tap("TutorialTheatre:TutorialMenuBaseMain.OnTapEvent@TapArea");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Theatre") && !Rm.GetIsRequesting()));
     }
 
     [Fact]
     public void TheatreTour_WhileItsMiniTutorialIsPending_StepsToFinish_ThenTheTheatre_AndTheTheatreAgainIsNoTour()
     {
-        Application.LoadLevel("Boot");
-        Tap("Home:MenuCommonDisp.OnClickTheatre");
-        TapTour(4);
-        Assert.True(Shows("観客をなぞってみて"));
-        foreach (var star in UnityEngine.Object.FindObjectsOfType<FruitMain>()) star.CallHit(Vector2.zero);
-        TapTour(2);
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Theatre") && !Rm.GetIsRequesting()));
+        TourToTheatre();
         Assert.NotEqual(0, Player.TutorialMini & 1 << (int)MiniTutorialCtrl.TYPE.THEATRE);
-
         Tap("Theatre:MenuCommonDisp.OnClickTheatre");
         Assert.True(Scenes.RunUntil(() => scenes.Count(s => s == "Theatre") == 2));
         Assert.Equal(new[] { "Boot", "Title", "Home", "TutorialTheatre", "Theatre", "Theatre" }, scenes);
+    }
+
+    [Fact]
+    public void LayoutMiniTutorial_ShowsOnTheFirstLayout_ClosingItMarksIt_NotShownAgain()
+    {
+        TourToTheatre();
+        Tap("Theatre:TheatreController.OnClickLayout");
+        Assert.True(Shows("レイアウト変更の使い方"));
+        Tap("Theatre:MiniTutorialCtrl.OnClickDecide");
+        Tap("Theatre:MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)");    // the page's close animation ends
+        Assert.True(Scenes.RunUntil(() => (Player.TutorialMini & 1 << (int)MiniTutorialCtrl.TYPE.THEATER_LAYOUT) != 0 && !Rm.GetIsRequesting()));
+        Engine.RunFrames(5);
+        Assert.False(Shows("レイアウト変更の使い方"));
+        Tap("Theatre:MenuCommonDisp.OnClickTheatre");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(s => s == "Theatre") == 2));
+        Tap("Theatre:TheatreController.OnClickLayout");
+        Assert.False(Shows("レイアウト変更の使い方"));
     }
 }
