@@ -27,7 +27,8 @@ public class FadeCtrl : MonoBehaviour
 		tween.from = from;
 		tween.to = to;
 		tween.delay = delay;
-		tween.onFinished.Clear();
+		// A callback is heard once, at the end of the fade that is running then: a fade begun over another keeps the
+		// earlier one's callback (the cast-select tutorial's scene base fades in with its callback, then its controller without).
 		if (cb != null)
 		{
 			EventDelegate.Add(tween.onFinished, cb, true);
