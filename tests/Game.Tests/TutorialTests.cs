@@ -261,4 +261,33 @@ public class TutorialTests : IDisposable
         Tap("Theatre:TheatreController.OnClickLayout");
         Assert.False(Shows("レイアウト変更の使い方"));
     }
+
+    // Taps until the condition holds (a message window needs one tap to show its text in full and one to go on).
+    static void TapUntil(string tap, Func<bool> done)
+    {
+        for (int i = 0; i < 20 && !done(); i++)
+        {
+            string scene = tap.Split(':')[0];
+            if (SceneHost.RunUntilReady(scene, () => !done(), Engine.RunFrame, 30, tap)) Assert.Null(SceneHost.Tap(tap));
+        }
+        Assert.True(done(), "not done by " + tap);
+    }
+
+    [Fact]
+    public void CastSelect_GachaOnlyDrawsTheStarters_DeckOnlyBuildsTheTeam_ThenSelRhythmsTutorial()
+    {
+        const string G = "TutorialCastGachaOnly", D = "TutorialCastDeckOnly";
+        Application.LoadLevel(G);
+        Tap(G + ":TutorialCastSelectBaseMain.OnClickToStartGacha");
+        Tap(G + ":GachaGrindAnimeController.OnPress=True");                 // the peel of the draw: a finger down, dragged, up
+        Assert.Null(SceneHost.Tap(G + ":Pointer=400,400"));
+        Tap(G + ":GachaGrindAnimeController.OnPress=False");
+        Tap(G + ":GachaAnimeController.RequestAllSKip");
+        Assert.True(Scenes.RunUntil(() => Shows("Card10/Card_6: texture card_m_")));
+        TapUntil(G + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains(D));
+        Assert.True(Scenes.RunUntil(() => Shows("7人のキャストで構成された")));
+        TapUntil(D + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains("SelRhythm"));
+        Assert.Equal(new[] { G, D, "SelRhythm" }, scenes);
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN005));
+    }
 }
