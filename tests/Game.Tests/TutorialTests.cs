@@ -290,4 +290,31 @@ public class TutorialTests : IDisposable
         Assert.Equal(new[] { G, D, "SelRhythm" }, scenes);
         Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN005));
     }
+
+    [Fact]
+    public void AwakeTutorial_AfterMain006_LeadsThroughAnAwakening_ThenTutorialHome()
+    {
+        const string C = "CardMain";
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
+        StepTo(PlayerData.TutorialMainID.MAIN006);      // as the rhythm tutorial's end sends it (RhythmController, tutorial mode 2)
+        Tap("Home:MenuCommonDisp.OnClickDeckMenu");
+        Assert.True(Scenes.RunUntil(() => Shows("ここは「キャスト」")));
+        Func<TutorialAwakeCtrlPanel.TutorialStep> step = () => (TutorialAwakeCtrlPanel.TutorialStep)typeof(TutorialAwakeCtrlPanel)
+            .GetField("tutorialStep", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType(typeof(TutorialAwakeCtrlPanel)));
+        TapUntil(C + ":TutorialAwakeCtrlPanel.OnClickTapArea", () => step() == TutorialAwakeCtrlPanel.TutorialStep.CastTopSelectWait);
+        Tap(C + ":CardMain.PressOpenAwakeShow");
+        TapUntil(C + ":TutorialAwakeCtrlPanel.OnClickTapArea", () => step() == TutorialAwakeCtrlPanel.TutorialStep.AwakeSelectWait);
+        CardThumbnail pair = null;      // the starter's two copies of the first cast member's card
+        Assert.True(Scenes.RunUntil(() => (pair = UnityEngine.Object.FindObjectsOfType<CardThumbnail>().FirstOrDefault(t => t.ThumbnailCardData?.mstId == Content.BaseCard(1) && t.transform.parent.parent.name == "Container")) != null));
+        pair.PressSelectThumbnail();
+        Tap(C + ":CardListCtrl.PressCardDecide");
+        Tap(C + ":AwakeMainTopBase.OnClickDecide");
+        Tap(C + ":SimpleDialogCtrl.OnClickButton=1");
+        Assert.True(Scenes.RunUntil(() => Shows("大・変・身")));
+        TapUntil(C + ":TutorialAwakeCtrlPanel.OnClickTapArea", () => scenes.Contains("TutorialHome"));
+        Assert.Contains(Player.Cards, c => c.MstId == Content.AwakeCard(1));
+        Assert.True(Scenes.RunUntil(() => Shows("TutorialMenuHomeMain/RightAnchor/BoxBtnBase/Bg: texture my_base_button")));
+        Assert.Equal(new[] { "Boot", "Title", "Home", C, "TutorialHome" }, scenes);
+    }
 }
