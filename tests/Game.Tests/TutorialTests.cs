@@ -317,4 +317,25 @@ public class TutorialTests : IDisposable
         Assert.True(Scenes.RunUntil(() => Shows("TutorialMenuHomeMain/RightAnchor/BoxBtnBase/Bg: texture my_base_button")));
         Assert.Equal(new[] { "Boot", "Title", "Home", C, "TutorialHome" }, scenes);
     }
+
+    [Fact]
+    public void GiftTutorial_AfterMain007_SendsTheTutorialGift_AndMarksMain008()
+    {
+        Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, the runner's last flag, then Home
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
+        int love = Player.Lovely[2];
+        // As the backstage's door does in its tutorial (BackstageBaseMain.OnFinishedFadeToGift): the character, the room, the flag.
+        GiftMainController.SetGiftCharaID(2);
+        GiftMainController.SetGiftRoomType(GiftMainController.GIFTROOM_TYPE.GIFTROOM_GAKUYA);
+        GiftMainController.SetTutorialEnable(true);
+        Application.LoadLevel("GiftMain");
+        Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
+        TapUntil("GiftMain:GiftMainController.OnClickText", () => step() == "gift_MAIN_TUTORIAL_4");
+        Tap("GiftMain:GiftMain.OnClickID=0");
+        Tap("GiftMain:GiftMain.PressChangeSubMode");
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN008 && !Rm.GetIsRequesting()));
+        Assert.Equal(1, Served("backstage/send_present_tutorial"));
+        Assert.Equal(love + TutorialApi.GreatGiftLove, Player.Lovely[2]);
+        Assert.Equal(GiftData.GiftResult.RESULT_TYPE._GREAT, Status.giftResult.result);
+    }
 }
