@@ -79,13 +79,13 @@ namespace GameServer
         {
             // Blank placeholder files for every CPK and asset bundle the tables name; a CPK's sum is the byte sum of its file.
             var sums = new Dictionary<string, long>();
-            foreach (var (name, stage) in Cpks) sums[name] = Placeholder(contents, "cpk/Android/" + name + ".cpk");
+            foreach (var (name, stage) in Cpks) sums[name] = name == ScriptCpk ? StoryApi.WriteScriptCpk(Path.Combine(contents, "cpk/Android/" + name + ".cpk")) : Placeholder(contents, "cpk/Android/" + name + ".cpk");
             foreach (var name in Bundles) Placeholder(contents, "AssetBundles/Android/" + name + ".unity3d");
             var levels = Enumerable.Range(1, LevelCap);
 
             Add(M.COMMON_NG_WORD, NgWords.Select((w, i) => new MasterData.NgWord { id = i + 1, word = w, type = 1 }));
             Add(M.SERIES_MST, new[] { 1, 2 }.Select(s => new MasterData.SeriesMst { series_mst_id = s, name = "Series " + s, bonus_position = s, show_priority = s }));
-            Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
+            Add(M.CARD_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardMst
             {
                 card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
                 rarity = Rarity(c), awake = Awakened(c) ? (int)CardData.AWAKE_STATE.AWAKE : (int)CardData.AWAKE_STATE.NONE, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
@@ -104,8 +104,9 @@ namespace GameServer
             Add(M.CARD_COPYRIGHT_GROUP, new[] { new MasterData.CardCopyrightGroup { group_mst_id = 1, name = "(c) stand-in" } });
             var revol = new MasterData.CardRevolMst { awaking_original_id = BaseCard(1), revol_card_mst_id = RareCard(1), half_index = 15 };
             for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(revol, k * 10);
-            Add(M.CARD_REVOL_MST, new[] { revol });
-            Add(M.CARD_SKILL_MST, CardIds.Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
+            Add(M.CARD_REVOL_MST, PrivateCards.Select(p => { var r = new MasterData.CardRevolMst { awaking_original_id = p, revol_card_mst_id = p, half_index = revol.half_index };
+                for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(r, k * 10); return r; }).Prepend(revol));
+            Add(M.CARD_SKILL_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
             Add(M.CARD_SKILL_DETAIL, Enumerable.Range(1, Skills.Length - 1).Select(d => new MasterData.CardSkillDetail { card_skill_detail_mst_id = d, name = Skills[d], max_lv = 10,
                 type = d, value = SkillValue(d), count = 3, target_terms_mst_id = d, proc_terms_mst_id = d, continue_terms_mst_id = d, grow_value_max = 10, text = Skills[d] }));
             Add(M.CARD_SKILL_GROW_TYPE, new[] { 1, 2 }.SelectMany(r => Enumerable.Range(1, 10).Select(l => new MasterData.CardSkillGrowType { rarity = r, level = l, grow = 1 + 0.05f * (l - 1) })));
@@ -116,13 +117,13 @@ namespace GameServer
             Add(M.CARD_COMMON_SYSTEM_MST, new[] { new MasterData.CardCommonSystemMst { id = 1, card_buy_limit = 10, limit_break_max = 4, limit_break_n_add_level = 5,
                 limit_break_r_add_level = 5, limit_break_sr_add_level = 5, limit_break_ur_add_level = 5 } });
             Add(M.THEATRE_AVATAR_MST, Avatars.Select(a => new MasterData.TheatreAvatarMst { theatre_avatar_mst_id = a.id, name = a.name, unityasset = "avatar_" + a.id, text = a.name,
-                type = a.place, position = a.place, series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
+                type = a.place, position = a.place, price = Math.Max(0, a.price), jewel = Math.Max(0, -a.price), series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
             Add(M.THEATRE_AVATAR_TERMS, new[] { new MasterBase.Terms { terms_mst_id = 1 } });
             Add(M.BACKSTAGE_PRESENT_MST, Gifts.Select(g => new MasterData.BackstagePresentMst { backstage_present_mst_id = g.id, name = g.name, image = "present_" + g.id,
                 flavor_text = g.name, price = g.price, lovely = g.lovely, priority = g.id, sale_flg = true }));
-            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = CardMax, friend_limit = FriendMax(LevelCap),
-                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = 10, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
-                add_card_having_price = 10, add_card_having_num = 5 } });
+            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = ShopApi.CardLimit, friend_limit = FriendMax(LevelCap),
+                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = UserApi.HealJewel, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
+                add_card_having_price = ShopApi.CardBoxPrice, add_card_having_num = ShopApi.CardBoxStep } });
             Add(M.USER_DATA_LV, levels.Select(l => new MasterData.UserDataLv { lv = l, exp = LevelExp(l), stamina_max = StaminaMax(l), friend_max = FriendMax(l), card_max = CardMax,
                 spectator_max = 10, emotional_max = 1000 }));
             Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => new[] { 1, 2 }.Select(d => new MasterData.PerformMst { perform_publicly_mst_id = Perform(g, d),
