@@ -314,7 +314,7 @@ public class TutorialTests : IDisposable
         Assert.True(Scenes.RunUntil(() => Shows("大・変・身")));
         TapUntil(C + ":TutorialAwakeCtrlPanel.OnClickTapArea", () => scenes.Contains("TutorialHome"));
         Assert.Contains(Player.Cards, c => c.MstId == Content.AwakeCard(1));
-        Assert.True(Scenes.RunUntil(() => Shows("TutorialMenuHomeMain/RightAnchor/BoxBtnBase/Bg: texture my_base_button")));
+        Assert.True(Scenes.RunUntil(() => Shows("RightAnchor/BoxBtnBase/Bg: texture my_base_button")));
         Assert.Equal(new[] { "Boot", "Title", "Home", C, "TutorialHome" }, scenes);
     }
 
