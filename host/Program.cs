@@ -59,7 +59,7 @@ static class Program
         foreach (string tap in taps)
         {
             string scene = tap.Split(':')[0];
-            if (!SceneHost.RunUntilReady(scene, going, frame)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
+            if (!SceneHost.RunUntilReady(scene, going, frame, tap: tap)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
             Console.WriteLine("[host] tap " + tap);
             if ((failed = SceneHost.Tap(tap)) != null) break;
             if (!screen) continue;

@@ -21,8 +21,8 @@ public static class SceneHost
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
         ["EventReward"] = new[] { "EventRewardMainController", "EventRewardController" },
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
-        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
-        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
+        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
+        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
         ["CardTest"] = new[] { "CardTest" },
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
@@ -31,6 +31,8 @@ public static class SceneHost
         ["CastTreeMenu"] = new[] { "CastTreeMenuBaseMain" },
         ["GachaTest"] = new[] { "GachaTestController" },
         ["DialogTest"] = new[] { "DialogTestController" },
+        ["TutorialTheatre"] = new[] { "TutorialTheatreController", "TutorialMenuBaseMain" },
+        ["TutorialHome"] = new[] { "TutorialMenuHomeMain" },
     };
 
     // A tap waits until its scene has stayed ready for this many frames.
@@ -52,6 +54,8 @@ public static class SceneHost
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
+        Engine.SceneControllers.UnionWith(s_game.GetTypes().Where(t => t.Name.EndsWith("Controller") && (t.IsSubclassOf(GameType("SceneCtrlBase")) || t.IsSubclassOf(GameType("Base"))
+            || Controllers.Values.Any(n => n.Contains(t.FullName)))));
     }
 
     // The first scene: PreBoot with the permission helper (and the deny dialog, where built) in its serialized fields.
@@ -71,25 +75,38 @@ public static class SceneHost
     public static void AddControllers(string scene)
     {
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
+        // A listed component that is no controller is, like "<Scene>BaseMain", the scene's main part on the first controller's main tree.
+        Component first = null;
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
+            if (first != null && !Engine.SceneControllers.Contains(GameType(name)) && AddSceneMain(first, GameType(name))) continue;
             var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
             go.SetActive(false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
+            SetStartMode(c, scene);
             go.SetActive(true);
-            AddSceneMain(scene, c);
+            AddSceneMain(c, GameType(scene + "BaseMain"));
+            first = first ?? c;
         }
     }
 
-    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
-    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
-    static void AddSceneMain(string scene, Component controller)
+    // The scene's main part sits on its controller's main tree (SystemCtrlBase.SceneMainComponent), which wakes when the
+    // controller starts it (SceneCtrlBase.StartSceneMain). False when the controller has no such tree.
+    static bool AddSceneMain(Component controller, Type main)
     {
-        var main = GameType(scene + "BaseMain");
         var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
         if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
+        return tree != null;
+    }
+
+    // A controller serving several scenes has the startMode that each scene sets: the value its scene's name holds (TutorialCastGachaOnly: GACHA).
+    static void SetStartMode(Component c, string scene)
+    {
+        var mode = c?.GetType().GetField("startMode");
+        foreach (string value in mode == null ? new string[0] : Enum.GetNames(mode.FieldType))
+            if (scene.ToUpperInvariant().Contains(value)) mode.SetValue(c, Enum.Parse(mode.FieldType, value));
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -129,15 +146,32 @@ public static class SceneHost
     }
 
     // Runs frames while going() until the scene (null: whatever scene is loaded) has stayed ready for a while, or the seconds pass.
-    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue)
+    // For a tap: one that names its button (Type.Method@Button) also waits until that button is shown, as a user touches only
+    // what is on the screen; one on an OnGUI button (a system dialog's, shown while its request waits) needs only the scene and that button drawn.
+    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue, string tap = null)
     {
         var end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 1e6));
-        for (int n = 0; n < SettleFrames; n = Ready(scene ?? Application.loadedLevelName) ? n + 1 : 0)
+        string gui = tap != null && tap.Contains(":GUI=") ? "button: " + tap.Substring(tap.IndexOf(":GUI=") + 5) : null;
+        Func<bool> ready = gui == null ? () => Ready(scene ?? Application.loadedLevelName) && Shown(tap) : () => Application.loadedLevelName == scene && GUI.Drawn.Contains(gui);
+        for (int n = 0; n < SettleFrames; n = ready() ? n + 1 : 0)
         {
             if (!going() || DateTime.UtcNow > end) return false;
             frame();
         }
         return true;
+    }
+
+    static bool Shown(string tap)
+    {
+        string what = tap == null ? "" : tap.Substring(tap.IndexOf(':') + 1);
+        int at = what.IndexOf('@');
+        string head = at < 0 ? "" : what.Substring(0, at).Split('=')[0];
+        if (head.LastIndexOf('.') < 0) return true;
+        string typeName = head.Substring(0, head.LastIndexOf('.'));
+        typeName = typeName.Substring(typeName.LastIndexOf('/') + 1);
+        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() as Component;
+        return target == null || target.transform.Find(what.Substring(at + 1))?.gameObject.activeInHierarchy != false;
     }
 
     // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends

@@ -81,6 +81,7 @@ namespace GameServer
             MasterApi.Register(this);
             ShopApi.Register(this);
             NewsApi.Register(this);
+            TutorialApi.Register(this);
         }
 
         public Route Add(string name, Handler run)
@@ -91,8 +92,8 @@ namespace GameServer
             return r;
         }
 
-        // Answers one API path (below the base), or null when no route knows it (or refuses its page).
-        public byte[] Handle(string path, string host, string query = "", IDictionary<string, string> headers = null)
+        // Answers one API path (below the base), or null when no route knows it (or refuses its page); with a fault, that error.
+        public byte[] Handle(string path, string host, string query = "", IDictionary<string, string> headers = null, ApiError fault = null)
         {
             Route route = routes.FirstOrDefault(r => path == r.Name || path.StartsWith(r.Name + "/"));
             if (route == null)
@@ -106,6 +107,7 @@ namespace GameServer
             {
                 try
                 {
+                    if (fault != null) throw fault;
                     var c = new Call { W = world, Host = host, Headers = headers ?? new Dictionary<string, string>(), P = route.Page ? Api.Query(query)
                         : cipher.Length == 0 ? new Hashtable() : (wire.Decode((route.Decrypt ?? wire.Decrypt)(cipher)) as Hashtable ?? new Hashtable()) };
                     if (route.Session)

@@ -11,7 +11,7 @@
 //   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
 //   child named after the field; a field of one of the game's own component types gets the scene's existing object of
 //   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
-//   named after the type. Serialized arrays and lists that are null
+//   named after the type (not a scene controller that the host makes: that stays null). Serialized arrays and lists that are null
 //   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
 //   (a field never reuses them), children 0, 1, ... of a blank named after the field.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
@@ -114,8 +114,10 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
-                if (GameOwn(type) && !InPrefab(owner.transform)) return Engine.AllObjects(type, true).FirstOrDefault(o => !s_elements.Contains(o)) ?? Add(Child(owner.transform, type.Name), type);
-                if (GameOwn(type)) return Add(Child(owner.transform, type.Name), type);
+                // A scene's controller is made by the host for its own scene only: elsewhere such a field stays null.
+                if (GameOwn(type))
+                    return (InPrefab(owner.transform) ? null : Engine.AllObjects(type, true).FirstOrDefault(o => !s_elements.Contains(o)))
+                        ?? (Engine.SceneControllers.Contains(type) ? null : Add(Child(owner.transform, type.Name), type));
                 return Concrete(type) == null ? null : Add(Child(owner.transform, name), type);
             }
             return Resources.Blank(type, "");
