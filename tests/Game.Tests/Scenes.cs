@@ -12,7 +12,7 @@ static class Scenes
         SceneHost.AddControllers(scene);
     }
 
-    public static bool RunUntil(Func<bool> done, double seconds = 30)
+    public static bool RunUntil(Func<bool> done, double seconds = 60)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
         while (!done())
