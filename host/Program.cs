@@ -1,15 +1,17 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
 //        [--tap Scene:[Path/]Type.Method[=arg][@Button][*[N]]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label|TOUCH[*[N]]]...
-//        [--reload Scene] [--screen]
+//        [--tap Scene:Pointer=x,y]... [--tap Scene:Clipboard=text]... [--reload Scene] [--screen] [--link URL]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
 // public method on the scene's active object of that Type (the one whose path ends with Path, where given), as the button
 // wired to it would on a touch (@Button: that button, the current one during the call; Scene:@Path touches the object at
-// Path; GUI=Label presses the OnGUI button with that label; TOUCH touches the screen anywhere; *N repeats a tap N times once
-// a second, * while the scene stays). A tap whose object is not shown yet waits for it. --reload Scene, after a tap that loads its own scene
+// Path; GUI=Label presses the OnGUI button with that label; Pointer=x,y moves the pointer, for a drag; Clipboard=text
+// copies text for a Paste button; TOUCH touches the screen anywhere; *N repeats a tap N times once a second, * while the
+// scene stays). A tap whose object is not shown yet waits for it. --reload Scene, after a tap that loads its own scene
 // anew, waits for that load. --screen prints what would be drawn, after each tap and at the end.
+// --link opens the app with a link (a campaign URL scheme), as the device hands it to the app at launch.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
 using System.Collections.Generic;
@@ -38,6 +40,7 @@ static class Program
                 case "--tap": taps.Add(args[++i]); break;
                 case "--reload": taps.Add(">" + args[++i]); break;
                 case "--screen": screen = true; break;
+                case "--link": AtomLib.SetUrlSchemeInfoAtPlayerPrefs(args[++i]); break;
                 default: port = args[i]; break;
             }
         }
@@ -68,7 +71,7 @@ static class Program
                 continue;
             }
             string scene = tap.Split(':')[0];
-            if (!SceneHost.RunUntilReady(scene, going, frame)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
+            if (!SceneHost.RunUntilReady(scene, going, frame, tap: tap)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
             Console.WriteLine("[host] tap " + tap);
             loadsAtTap = loads;
             // A tap whose object is not shown yet (the scene still changing) waits for it while the run goes on.

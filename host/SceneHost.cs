@@ -21,12 +21,18 @@ public static class SceneHost
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
         ["EventReward"] = new[] { "EventRewardMainController", "EventRewardController" },
         ["PresentBox"] = new[] { "PresentBoxSceneController" },
-        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController" },
-        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController" },
+        ["TutorialCastGachaOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
+        ["TutorialCastDeckOnly"] = new[] { "TutorialCastSelectController", "TutorialCastSelectBaseMain" },
         ["CardTest"] = new[] { "CardTest" },
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
         ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+        ["CharaProfile"] = new[] { "CharaProfileController", "CharaProfileMainBaseMain" },
+        ["CastTreeMenu"] = new[] { "CastTreeMenuBaseMain" },
+        ["GachaTest"] = new[] { "GachaTestController" },
+        ["DialogTest"] = new[] { "DialogTestController" },
+        ["TutorialTheatre"] = new[] { "TutorialTheatreController", "TutorialMenuBaseMain" },
+        ["TutorialHome"] = new[] { "TutorialMenuHomeMain" },
     };
 
     // A tap waits until its scene has stayed ready for this many frames.
@@ -43,9 +49,13 @@ public static class SceneHost
     {
         s_server = "127.0.0.1:" + port;
         LocalSlot();
+        // The dialog test logs in at the server name it was written against; that name points at this machine's stand-in.
+        WWW.Hosts["dev2-server.example"] = s_server;
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));
+        Engine.SceneControllers.UnionWith(s_game.GetTypes().Where(t => t.Name.EndsWith("Controller") && (t.IsSubclassOf(GameType("SceneCtrlBase")) || t.IsSubclassOf(GameType("Base"))
+            || Controllers.Values.Any(n => n.Contains(t.FullName)))));
     }
 
     // The first scene: PreBoot with the permission helper (and the deny dialog, where built) in its serialized fields.
@@ -67,29 +77,42 @@ public static class SceneHost
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
         // Those objects sit in the scene's blank root, and wake together once all are there, so that a controller's field of
         // another's type finds that one.
+        // A listed component that is no controller is, like "<Scene>BaseMain", the scene's main part on the first controller's main tree.
         var root = Engine.SceneRoot;
         root.SetActive(false);
         var added = new List<Component>();
+        Component first = null;
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
+            if (first != null && !Engine.SceneControllers.Contains(GameType(name)) && AddSceneMain(first, GameType(name))) continue;
             var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
             go.transform.SetParent(root.transform, false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
+            SetStartMode(c, scene);
             added.Add(c);
+            first = first ?? c;
         }
         root.SetActive(true);
-        foreach (var c in added) AddSceneMain(scene, c);
+        foreach (var c in added) AddSceneMain(c, GameType(scene + "BaseMain"));
     }
 
-    // The scene's main part, "<Scene>BaseMain", sits on its controller's main tree (SystemCtrlBase.SceneMainComponent),
-    // which wakes when the controller starts it (SceneCtrlBase.StartSceneMain).
-    static void AddSceneMain(string scene, Component controller)
+    // The scene's main part sits on its controller's main tree (SystemCtrlBase.SceneMainComponent), which wakes when the
+    // controller starts it (SceneCtrlBase.StartSceneMain). False when the controller has no such tree.
+    static bool AddSceneMain(Component controller, Type main)
     {
-        var main = GameType(scene + "BaseMain");
         var tree = GameType("SceneCtrlBase").IsInstanceOfType(controller) ? (Transform)GameType("SceneCtrlBase").GetField("sceneMain").GetValue(controller) : null;
         if (main != null && tree != null && tree.gameObject.GetComponents(main).Length == 0) tree.gameObject.AddComponent(main);
+        return tree != null;
+    }
+
+    // A controller serving several scenes has the startMode that each scene sets: the value its scene's name holds (TutorialCastGachaOnly: GACHA).
+    static void SetStartMode(Component c, string scene)
+    {
+        var mode = c?.GetType().GetField("startMode");
+        foreach (string value in mode == null ? new string[0] : Enum.GetNames(mode.FieldType))
+            if (scene.ToUpperInvariant().Contains(value)) mode.SetValue(c, Enum.Parse(mode.FieldType, value));
     }
 
     // The Local slot of Boot.ip_addr_tbl gets the server stand-in's address (at start-up, for a test login too); Boot's scene sets IPAddrType = Local.
@@ -129,10 +152,14 @@ public static class SceneHost
     }
 
     // Runs frames while going() until the scene (null: whatever scene is loaded) has stayed ready for a while, or the seconds pass.
-    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue)
+    // For a tap: one that names its button (Type.Method@Button) also waits until that button is shown, as a user touches only
+    // what is on the screen; one on an OnGUI button (a system dialog's, shown while its request waits) needs only the scene and that button drawn.
+    public static bool RunUntilReady(string scene, Func<bool> going, Action frame, double seconds = double.MaxValue, string tap = null)
     {
         var end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 1e6));
-        for (int n = 0; n < SettleFrames; n = Ready(scene ?? Application.loadedLevelName) ? n + 1 : 0)
+        string gui = tap != null && tap.Contains(":GUI=") ? "button: " + tap.Substring(tap.IndexOf(":GUI=") + 5) : null;
+        Func<bool> ready = gui == null ? () => Ready(scene ?? Application.loadedLevelName) && Shown(tap) : () => Application.loadedLevelName == scene && GUI.Drawn.Contains(gui);
+        for (int n = 0; n < SettleFrames; n = ready() ? n + 1 : 0)
         {
             if (!going() || DateTime.UtcNow > end) return false;
             frame();
@@ -140,18 +167,43 @@ public static class SceneHost
         return true;
     }
 
+    static bool Shown(string tap)
+    {
+        string what = tap == null ? "" : tap.Substring(tap.IndexOf(':') + 1);
+        int at = what.IndexOf('@');
+        string head = at < 0 ? "" : what.Substring(0, at).Split('=')[0];
+        if (head.LastIndexOf('.') < 0) return true;
+        string typeName = head.Substring(0, head.LastIndexOf('.'));
+        typeName = typeName.Substring(typeName.LastIndexOf('/') + 1);
+        var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() as Component;
+        return target == null || target.transform.Find(what.Substring(at + 1))?.gameObject.activeInHierarchy != false;
+    }
+
     // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
     // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
     // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
-    // Scene:GUI=Label presses the OnGUI button with that label; Scene:TOUCH touches the screen (Input's primary button goes
-    // down for a frame). A tap ending in *N runs N times, once a second (*: while the scene stays, up to a minute). Returns
-    // why it could not, or null.
+    // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
+    // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button; Scene:TOUCH
+    // touches the screen (Input's primary button goes down for a frame). A tap ending in *N runs N times, once a second
+    // (*: while the scene stays, up to a minute). Returns why it could not, or null.
     public static string Tap(string spec, Action frame = null)
     {
         frame ??= Engine.RunFrame;
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
+        if (what.StartsWith("Pointer="))
+        {
+            var xy = what.Substring(8).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
+            return null;
+        }
+        if (what.StartsWith("Clipboard="))
+        {
+            typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, what.Substring(10));
+            return null;
+        }
         // A tap ending in *N runs N times, once a second; in * alone, once a second while the scene stays (up to a minute).
         int star = what.LastIndexOf('*');
         if (star >= 0 && what.Substring(star + 1).All(char.IsDigit))
@@ -225,8 +277,17 @@ public static class SceneHost
         return null;
     }
 
-    static object Parse(string value, Type type) =>
-        type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    // An enum by name; a vector (Vector2, Vector3) as its numbers separated by commas; a parameter object that a button passes
+    // as that object made from one value; else a plain value.
+    static object Parse(string value, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, value);
+        if (type.IsValueType && !type.IsPrimitive && value.Contains(','))
+            return Activator.CreateInstance(type, value.Split(',').Select(v => (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+        if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        var made = type.GetConstructors().First(c => c.GetParameters().Length == 1);
+        return made.Invoke(new[] { Parse(value, made.GetParameters()[0].ParameterType) });
+    }
 
     // The renderer's stand-in, in text: each active label's path and text, each active sprite's and texture's name, the OnGUI texts.
     public static IEnumerable<string> Screen()

@@ -17,8 +17,11 @@ namespace GameServer
         public static int RareCard(int chara) => BaseCard(chara) + 2;
         public static IEnumerable<int> CardIds => CastIds.SelectMany(c => new[] { BaseCard(c), AwakeCard(c), RareCard(c) });
         public static int CardChara(int card) => (card - 10000) / 10;
+        // A private (UR) card per character, given for chapter 1's last main quest; it can be a private partner (PrivateTop, TheaTalk).
+        public static int PrivateCard(int chara) => BaseCard(chara) + 3;
+        public static IEnumerable<int> PrivateCards => CastIds.Select(PrivateCard);
         public static int CardKind(int card) => (card - 10000) % 10;
-        public static int Rarity(int card) => CardKind(card) == 3 ? 2 : 1;
+        public static int Rarity(int card) => CardKind(card) == 4 ? (int)CardData.RARITY.UR : CardKind(card) == 3 ? 2 : 1;
         public static bool Awakened(int card) => CardKind(card) == 2;
         public static int Attribute(int card) => CardChara(card) % 3 + 1;
         public static int MaxLevel(int card) => Rarity(card) == 2 ? 40 : Awakened(card) ? 35 : 30;
@@ -35,8 +38,10 @@ namespace GameServer
         public static int NewbieStory(int chara) => 1000 + chara;
         public static int MemberStory(int chara) => 2000 + chara;
         public static int LovelyStory(int chara) => 3000 + chara;
-        public const int EventId = 2, StoryReward = 1, StoryRewardNum = 5;
+        public const int EventId = 2, StoryReward = 1, StoryRewardNum = 5, StoryUnlockJewel = 10;
         public static readonly int[] EventStories = { 4001, 4002 };
+        // The CPK that holds the story scripts (a tutorial-stage download).
+        public const string ScriptCpk = "DramaData000";
 
         // Musicals: groups (ids from 1001, as the client's CPK names carry them), each in two ranks (EASY, NORMAL) of four parts
         // (segments FULL, PART_A..C); perform id = group * 100 + rank * 10 + segment. Each group has a sound and a note CPK
@@ -51,18 +56,23 @@ namespace GameServer
         public static string NoteCpk(int group) => "RhythmDL_note_" + group;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
-        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1;
+        public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1, Badge = 5001,
+            StaffPass = 5002, TalkItem = 9001, TalkReset = 10001;
         public const int AssetItem = (int)AssetData.TYPE.ITEM, AssetCard = (int)AssetData.TYPE.CARD, AssetMoney = (int)AssetData.TYPE.MONEY, AssetBackstage = (int)AssetData.TYPE.BACKSTAGE, AssetHomeFrame = (int)AssetData.TYPE.HOME_FRAME;
         public static readonly (int id, int type, string name, string unit, int value)[] Items =
         {
             (JewelBuy, (int)ItemData.TYPE.JEWEL, "Dream Stone (paid)", "個", 0), (JewelFree, (int)ItemData.TYPE.JEWEL, "Dream Stone", "個", 0),
             (HealItem, (int)ItemData.TYPE.HEAL, "Stamina Drink", "個", 50), (GachaTicket, (int)ItemData.TYPE.GACHA_TICKET, "Audition Ticket", "枚", 1),
-            (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1),
+            (TreeKey, (int)ItemData.TYPE.TREE_KEY, "Collection Key", "個", 1), (Badge, (int)ItemData.TYPE.NONE, "Dream Badge", "個", 0),
+            (StaffPass, (int)ItemData.TYPE.STAFF, "Staff Pass", "枚", 3),
+            (TalkItem, (int)ItemData.TYPE.CHAT_ITEM, "Talk Ticket", "枚", 10), (TalkReset, (int)ItemData.TYPE.CHAT_RESET, "Rewind Clock", "個", 1),
         };
 
         // Backstage presents (gifts for the cast) and theatre avatars (id, place, name).
         public static readonly (int id, string name, int price, int lovely)[] Gifts = { (1, "Flowers", 100, 10), (2, "Sweets", 300, 30), (3, "Watch", 1000, 100) };
-        public static readonly (int id, int place, string name)[] Avatars = { (1, 0, "Basic Stage"), (2, 1, "Basic Wall"), (3, 2, "Basic Floor"), (4, 3, "Basic Chair"), (5, 4, "Poster") };
+        // An avatar's price is in stars (EP) when positive, in jewels when negative; a player starts with those that cost nothing.
+        public static readonly (int id, int place, string name, int price)[] Avatars =
+            { (1, 0, "Basic Stage", 0), (2, 1, "Basic Wall", 0), (3, 2, "Basic Floor", 0), (4, 3, "Basic Chair", 0), (5, 4, "Poster", 0), (6, 0, "Grand Stage", 30), (7, 4, "Flower Stand", -5) };
 
         public static readonly string[] NgWords = { "ngword", "forbidden" };
 
@@ -86,11 +96,11 @@ namespace GameServer
 
         // Downloadable files: the CPK files of every stage (stage 0: the musical screen downloads its own) and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
-            new[] { ("common_se", 1), ("voice_common", 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g) + "_000", 0), (NoteCpk(g) + "_000", 0) }));
+            new[] { ("common_se", 1), ("voice_common", 1), (ScriptCpk, 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g) + "_000", 0), (NoteCpk(g) + "_000", 0) }));
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)
-            .Concat(CardIds.SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bgcpp_" }.Select(p => p + c)))
+            .Concat(CardIds.Concat(PrivateCards).SelectMany(c => new[] { "card_s_", "card_m_", "card_l_", "card_c_", "card_bg_", "card_bgcpp_" }.Select(p => p + c)))
             .Concat(CastIds.SelectMany(c => new[] { "pchara_s_", "pchara_name_" }.Select(p => p + c.ToString("00"))))
             .Concat(Avatars.Select(a => "avatar_" + a.id)).Concat(MusicalGroups.Select(g => "jacket_" + g))
             .Concat(Items.Select(i => "item_s_" + i.id)).Concat(Gifts.Select(g => "present_" + g.id)).Concat(CollectionAssets.Select(a => "collection_" + a))

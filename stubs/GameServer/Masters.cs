@@ -79,24 +79,26 @@ namespace GameServer
         {
             // Blank placeholder files for every CPK and asset bundle the tables name (a musical's CPKs hold its sound and chart); a CPK's sum is the byte sum of its file.
             var sums = new Dictionary<string, long>();
-            foreach (var (name, stage) in Cpks) sums[name] = Placeholder(contents, "cpk/Android/" + name + ".cpk", MusicalApi.Cpk(name));
+            foreach (var (name, stage) in Cpks) sums[name] = name == ScriptCpk ? StoryApi.WriteScriptCpk(Path.Combine(contents, "cpk/Android/" + name + ".cpk")) : Placeholder(contents, "cpk/Android/" + name + ".cpk", MusicalApi.Cpk(name));
             foreach (var name in Bundles) Placeholder(contents, "AssetBundles/Android/" + name + ".unity3d");
             var levels = Enumerable.Range(1, LevelCap);
 
             Add(M.COMMON_NG_WORD, NgWords.Select((w, i) => new MasterData.NgWord { id = i + 1, word = w, type = 1 }));
             Add(M.SERIES_MST, new[] { 1, 2 }.Select(s => new MasterData.SeriesMst { series_mst_id = s, name = "Series " + s, bonus_position = s, show_priority = s }));
-            Add(M.CARD_MST, CardIds.Select(c => new MasterData.CardMst
+            Add(M.CARD_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardMst
             {
-                card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = "card_" + c,
+                card_mst_id = c, name = Cast[CardChara(c)], sub_name = Awakened(c) ? "Awakened" : Rarity(c) == 2 ? "Spotlight" : "Debut", image = c.ToString(),
                 rarity = Rarity(c), awake = Awakened(c) ? (int)CardData.AWAKE_STATE.AWAKE : (int)CardData.AWAKE_STATE.NONE, attribute = Attribute(c), character_mst_id = CardChara(c), card_group_mst_id = CardChara(c),
                 dress_group_mst_id = CardChara(c), series_mst_id = Series(CardChara(c)), def_toughness = Toughness(c, 1), def_performance = Performance(c, 1),
                 max_toughness = Toughness(c, MaxLevel(c)), max_performance = Performance(c, MaxLevel(c)), price_point = SellPrice(c), merg_exp = 100 * Rarity(c),
-                max_level = MaxLevel(c), max_kizuna = 100, grow_type = 1, awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
+                max_level = MaxLevel(c), max_kizuna = 100, grow_type = MaxLevel(c), awaking_id = CardKind(c) == 1 ? AwakeCard(CardChara(c)) : 0,
                 awaking_original_id = Awakened(c) ? BaseCard(CardChara(c)) : c, story_newbie_mst_id = NewbieStory(CardChara(c)), story_member_mst_id = MemberStory(CardChara(c)),
-                combine_group_mst_id = 1, combine_index = CardKind(c), card_type = Awakened(c) ? 4 : 0, deck_image = "card_m_" + c, copyright_group_mst_id = 1,
+                combine_group_mst_id = 1, combine_index = CardKind(c), card_type = 0, deck_image = "card_bg_" + c, copyright_group_mst_id = 1,
                 skill_voice_id = CardChara(c), stock_flg = true, album_disp_flg = true,
             }));
-            Add(M.CARD_GROW_TYPE, Enumerable.Range(1, 40).Select(l => new MasterData.CardGrowType { grow_type = 1, level = l, toughness = 3 * (l - 1), performance = 4 * (l - 1), exp = 10 * (l - 1) * l }));
+            // Grow type = the card's max level; stats grow in even steps (percent of the way to max), each level needs 20 exp more than the last.
+            Add(M.CARD_GROW_TYPE, new[] { 30, 35, 40 }.SelectMany(g => Enumerable.Range(1, 60).Select(l => new MasterData.CardGrowType { grow_type = g, level = l,
+                toughness = 100f * (l - 1) / (g - 1), performance = 100f * (l - 1) / (g - 1), exp = 20 * (l - 1) })));
             Add(M.CARD_FUTION_SYSTEM, new[] { new MasterData.CardFusionSystem { id = 1, merg_cash_using_flg = true, merg_level_up_cash_base = 10, merg_attribute_exp_bonus = 1.5f,
                 merg_result_success = 80, merg_result_great = 15, merg_result_perfect = 5, merg_bonus_success = 1, merg_bonus_great = 1.5f, merg_bonus_perfect = 2,
                 awake_cash_using_flg = true, awake_level_up_cash_base = 100, awake_level_up_exp_base = 1 } });
@@ -104,8 +106,9 @@ namespace GameServer
             Add(M.CARD_COPYRIGHT_GROUP, new[] { new MasterData.CardCopyrightGroup { group_mst_id = 1, name = "(c) stand-in" } });
             var revol = new MasterData.CardRevolMst { awaking_original_id = BaseCard(1), revol_card_mst_id = RareCard(1), half_index = 15 };
             for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(revol, k * 10);
-            Add(M.CARD_REVOL_MST, new[] { revol });
-            Add(M.CARD_SKILL_MST, CardIds.Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
+            Add(M.CARD_REVOL_MST, PrivateCards.Select(p => { var r = new MasterData.CardRevolMst { awaking_original_id = p, revol_card_mst_id = p, half_index = revol.half_index };
+                for (int k = 1; k <= 30; k++) typeof(MasterData.CardRevolMst).GetField("kizuna_" + k).SetValue(r, k * 10); return r; }).Prepend(revol));
+            Add(M.CARD_SKILL_MST, CardIds.Concat(PrivateCards).Select(c => new MasterData.CardSkillMst { card_skill_mst_id = c, card_mst_id = c, card_skill_detail_mst_id = SkillDetail(c), priority = 1 }));
             Add(M.CARD_SKILL_DETAIL, Enumerable.Range(1, Skills.Length - 1).Select(d => new MasterData.CardSkillDetail { card_skill_detail_mst_id = d, name = Skills[d], max_lv = 10,
                 type = d, value = SkillValue(d), count = 3, target_terms_mst_id = d, proc_terms_mst_id = d, continue_terms_mst_id = d, grow_value_max = 10, text = Skills[d] }));
             Add(M.CARD_SKILL_GROW_TYPE, new[] { 1, 2 }.SelectMany(r => Enumerable.Range(1, 10).Select(l => new MasterData.CardSkillGrowType { rarity = r, level = l, grow = 1 + 0.05f * (l - 1) })));
@@ -116,13 +119,13 @@ namespace GameServer
             Add(M.CARD_COMMON_SYSTEM_MST, new[] { new MasterData.CardCommonSystemMst { id = 1, card_buy_limit = 10, limit_break_max = 4, limit_break_n_add_level = 5,
                 limit_break_r_add_level = 5, limit_break_sr_add_level = 5, limit_break_ur_add_level = 5 } });
             Add(M.THEATRE_AVATAR_MST, Avatars.Select(a => new MasterData.TheatreAvatarMst { theatre_avatar_mst_id = a.id, name = a.name, unityasset = "avatar_" + a.id, text = a.name,
-                type = a.place, position = a.place, series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
+                type = a.place, position = a.place, price = Math.Max(0, a.price), jewel = Math.Max(0, -a.price), series_mst_id = 1, priority = a.id, main_terms_mst_id = 1, sale_flg = true }));
             Add(M.THEATRE_AVATAR_TERMS, new[] { new MasterBase.Terms { terms_mst_id = 1 } });
             Add(M.BACKSTAGE_PRESENT_MST, Gifts.Select(g => new MasterData.BackstagePresentMst { backstage_present_mst_id = g.id, name = g.name, image = "present_" + g.id,
                 flavor_text = g.name, price = g.price, lovely = g.lovely, priority = g.id, sale_flg = true }));
-            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = CardMax, friend_limit = FriendMax(LevelCap),
-                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = MusicalApi.HealJewel, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
-                add_card_having_price = 10, add_card_having_num = 5 } });
+            Add(M.USER_DATA_SYSTEM, new[] { new MasterData.UserDataSystem { id = 1, level_limit = LevelCap, card_limit = ShopApi.CardLimit, friend_limit = FriendMax(LevelCap),
+                stamina_recover_time = StaminaHealSec, stamina_heal_jewel_num = UserApi.HealJewel, tension_limit = TensionLimit, tension_used = TensionUsed, present_limit = 300,
+                add_card_having_price = ShopApi.CardBoxPrice, add_card_having_num = ShopApi.CardBoxStep } });
             Add(M.USER_DATA_LV, levels.Select(l => new MasterData.UserDataLv { lv = l, exp = LevelExp(l), stamina_max = StaminaMax(l), friend_max = FriendMax(l), card_max = CardMax,
                 spectator_max = 10, emotional_max = 1000 }));
             Add(M.PERFORM_MST, MusicalGroups.SelectMany(g => MusicalRanks.SelectMany(r => MusicalSegments.Select(sg => MusicalApi.Mst(g, r, sg)))));
@@ -151,9 +154,9 @@ namespace GameServer
             Add(M.ASSET_MST, Items.Select((it, i) => new MasterData.AssetMst { asset_id = it.id, type = it.type, count_group = it.id, name = it.name, internal_name = "item_" + it.id,
                 description = it.name, image = "item_s_" + it.id, value = it.value, max_count = 9999, unit = it.unit, priority = i + 1, list_used_flg = true }));
             Add(M.COLLECTION_TREE_MST, CollectionAssets.Select((a, i) => new MasterData.CollectionTreeMst { collection_tree_mst_id = i + 1, tree_index = i + 1,
-                line_child_right = i < CollectionAssets.Length - 1 ? 1 : 0, line_parent_left = i > 0 ? 1 : 0, parent_left = i, group_id = 1, group_id_index = i + 1, disp_type = 1,
+                line_child_right = i < CollectionAssets.Length - 1 ? i + 2 : 0, line_parent_left = i, parent_left = i, group_id = 1, group_id_index = 1, disp_type = 0,
                 key_lock_type_id_1 = i > 0 ? AssetItem : 0, key_lock_id_1 = i > 0 ? TreeKey : 0, key_lock_num_1 = i, collection_asset_mst_id = (int)a }));
-            Add(M.COLLECTION_TREE_ASSET_MST, CollectionAssets.Select(a => new MasterData.CollectionTreeAssetMst { collection_asset_mst_id = a, type = 1, title = "Memory " + a,
+            Add(M.COLLECTION_TREE_ASSET_MST, CollectionAssets.Select(a => new MasterData.CollectionTreeAssetMst { collection_asset_mst_id = a, type = a == 3 ? (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.OTHER : (int)a, title = "Memory " + a,
                 contents1 = "Memory " + a, contents2 = "", asset_name = "collection_" + a, explain = "Memory " + a }));
             Add(M.COMMON_SD_COMMERCIAL_SCRIPT_MST, SdCommercialScript);
             Add(M.COMMON_SOCIAL_CONNECTOR_TEXT_MST, new[] { new MasterData.SnsCommentMst { id = 1, scene_id = 1, common_text = "Playing now", ios_text = "", android_text = "" } });

@@ -1,5 +1,5 @@
 // Stand-in for the game server: musical/* (the musical list with the player's results, boosts, ranking, guest actors, AP spend,
-// retry and finish), event_battle/get_battle_user_list, tap_game/* and user_data/heal_stamina; and the musicals' master rows
+// retry and finish), event_battle/get_battle_user_list and tap_game/*; and the musicals' master rows
 // and CPK files (each group's sound CPK lists its streams' lengths, its note CPK holds a chart for each rank and part).
 using System;
 using System.Collections;
@@ -17,7 +17,7 @@ namespace GameServer
 {
     public static class MusicalApi
     {
-        public const int HealJewel = 10, FirstNote = 2000;
+        public const int FirstNote = 2000;
 
         // One player's results on one musical.
         sealed class Result { public int Plays, Clears, HighScore, TapScore, MaxCombo; public Rank Best; public MusicalData.ComboStatus Combo; }
@@ -52,13 +52,6 @@ namespace GameServer
             r.Add("musical/finish_by_musical", c => Finish(c, false));
             r.Add("tap_game/spend_by_tap_game", SpendTap);
             r.Add("tap_game/finish_by_tap_game", c => Finish(c, true));
-            r.Add("user_data/heal_stamina", c =>
-            {
-                if (c.U.Jewel < HealJewel) throw new ApiError(2003, 4, "夢石", "夢石が足りません。");
-                Pay(c.U, HealJewel);
-                SetSp(c.U, c.U.SpMax, Now());
-                return UserApi.State(c.U);
-            });
         }
 
         static MusicalData.Type TypeOf(int g) => g == EventApi.EventMusical ? MusicalData.Type.EVENT : MusicalData.Type.NORMAL;

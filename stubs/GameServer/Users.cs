@@ -31,7 +31,7 @@ namespace GameServer
         public long Id;
         public string Uuid, Sid, PublicId, Name = "", NameReal = "", MyselfComment = "", ThxComment = "", Comment = "";
         public bool Created;
-        public int TutorialMain, TutorialMini, Level = 1, Exp, Money, JewelFree, JewelBuy, Tension, Ticket, Emotional, LeaderCharacter, FrameId = 1;
+        public int TutorialMain, TutorialMini, Level = 1, Exp, Money, JewelFree, JewelBuy, Tension, Ticket, Emotional, GachaPoint, LeaderCharacter, FrameId = 1;
         public int SpBase, SpBaseTime;
         public ulong LeaderCard, RevolCard, NextDataId = 1, NextPresentId = 1;
         public readonly List<Card> Cards = new List<Card>();
@@ -41,7 +41,10 @@ namespace GameServer
         public readonly int[] Lovely = new int[Content.Cast.Length];
         public readonly List<Present> Box = new List<Present>(), Log = new List<Present>();
         public readonly HashSet<long> Collection = new HashSet<long> { Content.CollectionAssets[0] };
-        public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Select(a => a.id)), SeenAvatars = new HashSet<int>();
+        public readonly HashSet<int> StoryUnlocks = new HashSet<int>();
+        // A player starts with the avatars that cost nothing, already seen; one bought later is new until the layout closes.
+        public readonly HashSet<int> Avatars = new HashSet<int>(Content.Avatars.Where(a => a.price == 0).Select(a => a.id)), SeenAvatars = new HashSet<int>(Content.Avatars.Where(a => a.price == 0).Select(a => a.id));
+        public readonly TheatreState Theatre = new TheatreState();
         public int LoginDays;
         public Users Registry;
         public readonly Dictionary<int, EventApi.Record> Events = new Dictionary<int, EventApi.Record>();
@@ -53,9 +56,16 @@ namespace GameServer
         public readonly HashSet<long> SeenCommercials = new HashSet<long>();
         public int CommercialStory;
         public readonly SortedSet<int> HomeFrames = new SortedSet<int> { 1 };
+        // The shops and purchases (ShopApi), the campaigns and offer wall id (NewsApi).
+        public int CardAdd, Premium, PremiumChara, PremiumUntil;
+        public string NoahId;
+        public readonly Dictionary<int, int> ShopBought = new Dictionary<int, int>();
+        public readonly List<int> CanceledOrders = new List<int>();
+        public readonly HashSet<string> Receipts = new HashSet<string>(), Serials = new HashSet<string>();
 
         public int SpMax => Content.StaminaMax(Level);
-        public int Sp(int now) => Math.Min(SpMax, SpBase + (now - SpBaseTime) / Content.StaminaHealSec);
+        // A heal may lift AP over its max, where it stays until spent.
+        public int Sp(int now) => SpBase >= SpMax ? SpBase : Math.Min(SpMax, SpBase + (now - SpBaseTime) / Content.StaminaHealSec);
         public int Jewel => JewelFree + JewelBuy;
 
         public Card Card(ulong id) => Cards.FirstOrDefault(c => c.DataId == id);
@@ -110,6 +120,7 @@ namespace GameServer
             return u;
         }
 
+        public User ById(long id) => byUuid.Values.FirstOrDefault(u => u.Id == id);
         public IEnumerable<User> All => byUuid.Values;
 
         public User BySid(string sid) => sid != null && bySid.TryGetValue(sid, out var u) ? u : null;

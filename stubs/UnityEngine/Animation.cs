@@ -10,9 +10,7 @@ namespace UnityEngine
         readonly List<AnimationState> m_states = new List<AnimationState>();
         AnimationClip m_clip;
 
-        // An animation of an unwritten scene has a blank clip (Placeholders.cs).
-        public AnimationClip clip { get => m_clip ?? (gameObject.m_placeholder ? m_blank ??= new AnimationClip { name = "" } : null); set => m_clip = value; }
-        AnimationClip m_blank;
+        public AnimationClip clip { get => m_clip; set => m_clip = value; }
         public WrapMode wrapMode { get; set; }
         public bool isPlaying => m_states.Any(s => s.playing);
         public bool IsPlaying(string name) => this[name].playing;
@@ -22,7 +20,7 @@ namespace UnityEngine
             get
             {
                 var s = m_states.FirstOrDefault(x => x.name == name);
-                if (s == null) m_states.Add(s = new AnimationState(new AnimationClip { name = name }, name, wrapMode));
+                if (s == null) m_states.Add(s = new AnimationState(m_clip != null && m_clip.name == name ? m_clip : new AnimationClip { name = name }, name, wrapMode));
                 return s;
             }
         }

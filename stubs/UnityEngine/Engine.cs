@@ -73,6 +73,8 @@ namespace UnityEngine
         // Names of the objects that the host itself makes for a scene (its controllers): a lookup never makes a blank one,
         // they are there in their own scene only.
         public static readonly HashSet<string> HostObjectNames = new HashSet<string>();
+        // The scenes' controller types: a serialized field of one gets the scene's own or stays null (Placeholders.cs).
+        public static readonly HashSet<Type> SceneControllers = new HashSet<Type>();
 
         internal static Object[] AllObjects(Type type, bool includeInactive)
         {
@@ -91,6 +93,8 @@ namespace UnityEngine
             go.m_components.Add(c);
             // Assets (a loaded prefab) do not wake; they are not in the scene.
             if (go.activeInHierarchy && go.m_registered && c is MonoBehaviour b) Wake(b);
+            // A placeholder's serialized fields are there before it wakes, as a scene's are on load.
+            else if (go.m_placeholder && !Placeholders.Making(go) && c is MonoBehaviour asleep) Placeholders.Fill(asleep);
         }
 
         static void Wake(MonoBehaviour b)

@@ -4,20 +4,24 @@
 //   object reached from them, are placeholder objects. PreBoot, which the host builds itself, is not.
 // - On a placeholder object, Transform.Find/FindChild of a path that is not there makes the missing blank children, and
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
-//   abstract), whose own Awake/Start then run as usual (Awake at once even where its object has been hidden since: it
-//   stands for a component that the scene held since it loaded; below an object that the loading hid in an Awake, once shown). GetComponents<T> there, where the object holds no T, gives that one blank T.
+//   abstract; an Animation with a blank clip), whose own Awake/Start then run as usual (Awake at once even where its
+//   object has been hidden since: it stands for a component that the scene held since it loaded; below an object that the
+//   loading hid in an Awake, once shown). GetComponents<T> there, where the object holds no T, gives that one blank T.
 // - The scene's objects sit in one blank root named after the scene (Engine.SceneRoot), as a scene's objects sit in its
 //   UI roots: the code reaches siblings through transform.parent.
 // - GameObject.Find of a name that no object has gives a blank object of that name, held by a blank parent of its own in
 //   the scene's root, while a scene is loaded (FindObjectOfType of an engine or UI-kit component that no object has, a blank
 //   one on a blank object named after its type); not for the name of an object that the host makes itself (a scene's controller, Engine.HostObjectNames).
-// - When a component wakes on a placeholder object, each serialized reference that is still null (public or
-//   [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a child named after the
-//   field; a field of one of the game's own component types gets the scene's existing object of that type where there is
-//   one, else a blank child named after the type. Serialized arrays and lists that are null become empty.
+// - When a component wakes on a placeholder object (or is added to an inactive one), each serialized reference that is
+//   still null (public or [SerializeField] fields of a UnityEngine.Object type) gets a blank object of its type, as a
+//   child named after the field; a field of one of the game's own component types gets the scene's existing object of
+//   that type where there is one (not in an instance of a prefab, whose references stay inside it), else a blank child
+//   named after the type (not a scene controller that the host makes: that stays null). Serialized arrays and lists that are null
+//   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
+//   (a field never reuses them), children 0, 1, ... of a blank named after the field. The blank components made for
+//   the fields wake once all the fields are filled.
 // - Camera.main, where no camera is tagged MainCamera, is a blank root camera "Main Camera"; a blank renderer has a blank
-//   material, a blank sprite renderer a blank sprite, a blank mesh filter a
-//   unit quad, a blank animation a blank clip.
+//   material, a blank sprite renderer a blank sprite, a blank mesh filter a unit quad.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
 // - Objects that the code creates itself (new GameObject, AddComponent on its own objects) keep Unity's rules.
 using System;
@@ -74,11 +78,13 @@ namespace UnityEngine
         }
 
         // A blank component stands for one the scene held since it loaded, so it has woken even where its object has been
-        // hidden since; below an object that the loading itself hid (in an Awake) it sleeps until shown.
+        // hidden since; below an object that the loading itself hid (in an Awake) it sleeps until shown. A blank Animation
+        // holds a blank clip, as the scene's one holds its clip asset.
         internal static Component Add(GameObject go, Type type, bool wake = true)
         {
             var concrete = Concrete(type);
             var c = concrete == null ? null : go.AddComponent(concrete);
+            if (c is Animation a) a.clip = new AnimationClip { name = "" };
             if (wake && c is MonoBehaviour b && go.m_registered && !HiddenAtLoad(go.transform)) Engine.Awaken(b);
             return c;
         }
@@ -98,8 +104,11 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (f.GetValue(c) is IList sized && et != null && typeof(Object).IsAssignableFrom(et))
+                        for (int i = 0; i < sized.Count; i++) sized[i] = sized[i] ?? Element(c, f.Name, i, et);
+                    if (f.GetValue(c) != null) continue;
                     object value = null;
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
@@ -116,6 +125,26 @@ namespace UnityEngine
             }
         }
 
+        // The blanks being made for a component's fields: they are filled as they wake, once the component's fields all are.
+        static readonly HashSet<GameObject> s_making = new HashSet<GameObject>();
+        internal static bool Making(GameObject go) => s_making.Contains(go);
+
+        // Instances of placeholder prefabs: a prefab's references stay inside it, so their fields get blanks of their own.
+        internal static readonly HashSet<GameObject> Prefabs = new HashSet<GameObject>();
+        static bool InPrefab(Transform t) => t != null && (Prefabs.Contains(t.gameObject) || InPrefab(t.parent));
+
+        // An element of a sized array is an object of its own, never the one that a field of its type reuses.
+        static readonly HashSet<Object> s_elements = new HashSet<Object>();
+        // The elements are children of one blank named after the field (a list's items under their container).
+        static object Element(Component owner, string field, int index, Type type)
+        {
+            var items = owner.transform.m_children.FirstOrDefault(t => t.name == field) ?? Child(owner.transform, field).transform;
+            var made = type == typeof(GameObject) ? Child(items, index.ToString()) : type == typeof(Transform) ? Child(items, index.ToString()).transform
+                : typeof(Component).IsAssignableFrom(type) ? Add(Child(items, index.ToString()), type) : Resources.Blank(type, "");
+            if (made is Object o) s_elements.Add(o);
+            return made;
+        }
+
         static object Blank(Component owner, string name, Type type, List<GameObject> made)
         {
             if (type == typeof(GameObject)) return Child(owner.transform, name);
@@ -123,12 +152,20 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // One of the game's own components is one object of the scene, named after its type, as the code finds it by name.
+                // A scene's controller is made by the host for its own scene only: elsewhere such a field stays null.
                 if (Concrete(type) == null) return null;
-                if (GameOwn(type) && Engine.AllObjects(type, true).FirstOrDefault() is Object found) return found;
+                if (GameOwn(type))
+                {
+                    var found = InPrefab(owner.transform) ? null : Engine.AllObjects(type, true).FirstOrDefault(o => !s_elements.Contains(o));
+                    if (found != null || Engine.SceneControllers.Contains(type)) return found;
+                }
                 var go = Child(owner.transform, GameOwn(type) ? type.Name : name);
                 go.SetActive(false);
                 made.Add(go);
-                return Add(go, type, false);
+                // Its own fields are filled as it wakes, after this component's.
+                s_making.Add(go);
+                try { return Add(go, type, false); }
+                finally { s_making.Remove(go); }
             }
             return Resources.Blank(type, "");
         }

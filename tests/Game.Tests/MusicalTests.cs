@@ -170,7 +170,7 @@ public class MusicalTests : IDisposable
         screen = Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.True(Served("user_data/heal_stamina"));
         Assert.Equal(u.SpMax, u.Sp(Api.Now()));
-        Assert.Equal(Content.StartJewel - MusicalApi.HealJewel, u.Jewel);
+        Assert.Equal(Content.StartJewel - UserApi.HealJewel, u.Jewel);
         Assert.False(Served("musical/spend_by_musical"));
     }
 
@@ -178,14 +178,14 @@ public class MusicalTests : IDisposable
     [Fact]
     public void TooLittleApAndTooFewJewels_OffersTheShop_AndHealsNothing()
     {
-        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); u.JewelFree = MusicalApi.HealJewel - 1; };
+        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); u.JewelFree = UserApi.HealJewel - 1; };
         string screen = Run("SelRhythm", ToSelRhythm.Concat(Download).Append(Part).ToArray());
         Assert.Contains("夢石を購入しますか？", screen);
         Assert.Contains("label \"購入する\"", screen);
         Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.False(Served("user_data/heal_stamina"));
         Assert.Equal(2, Player.Sp(Api.Now()));
-        Assert.Equal(MusicalApi.HealJewel - 1, Player.Jewel);
+        Assert.Equal(UserApi.HealJewel - 1, Player.Jewel);
     }
 
     // The tap mini-game: its button on a full part, its mini tutorial closed, the team; AP for the tap game is spent, five
