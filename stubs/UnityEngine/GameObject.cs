@@ -65,7 +65,7 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             var found = m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
-            return found.Length == 0 && m_placeholder && !m_destroyed && GetComponent(typeof(T)) is T blank ? new[] { blank } : found;
+            return found.Length == 0 && m_placeholder && !m_destroyed && Placeholders.GameOwn(typeof(T)) && GetComponent(typeof(T)) is T blank ? new[] { blank } : found;
         }
         public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
 

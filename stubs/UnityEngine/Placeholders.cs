@@ -6,7 +6,7 @@
 //   GetComponent<T> (and GetComponentInChildren<T>) of a T that is not there adds a blank T (a concrete type where T is
 //   abstract; an Animation with a blank clip), whose own Awake/Start then run as usual (Awake at once even where its
 //   object has been hidden since: it stands for a component that the scene held since it loaded; below an object that the
-//   loading hid in an Awake, once shown). GetComponents<T> there, where the object holds no T, gives that one blank T.
+//   loading hid in an Awake, once shown). GetComponents<T> there, where the object holds none of a game's own T, gives that one blank T (an engine or UI-kit T, a tweener say, gives none).
 // - The scene's objects sit in one blank root named after the scene (Engine.SceneRoot), as a scene's objects sit in its
 //   UI roots: the code reaches siblings through transform.parent.
 // - GameObject.Find of a name that no object has gives a blank object of that name, held by a blank parent of its own in
@@ -91,7 +91,7 @@ namespace UnityEngine
         static bool HiddenAtLoad(Transform t) => t != null && (!t.gameObject.m_active && t.gameObject.m_hiddenAtLoad || HiddenAtLoad(t.parent));
 
         // The game's own types are those of the assembly that loads the stand-ins.
-        static bool GameOwn(Type t) => t.Assembly.GetName().Name == "Game";
+        internal static bool GameOwn(Type t) => t.Assembly.GetName().Name == "Game";
 
         static bool IsBase(Type t) => t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(object);
 
@@ -115,17 +115,20 @@ namespace UnityEngine
                     else if (typeof(Object).IsAssignableFrom(ft)) value = Blank(c, f.Name, ft, made);
                     if (value != null) f.SetValue(c, value);
                 }
+            // Their own fields are there before any of them wakes, as a scene's are on load.
+            foreach (var b in made.SelectMany(go => go.m_components.OfType<MonoBehaviour>()).ToList()) Fill(b);
             bool[] was = made.Select(go => go.activeInHierarchy).ToArray();
             foreach (var go in made) go.m_active = true;
             for (int i = 0; i < made.Count; i++)
             {
                 Engine.ActiveChanged(made[i], was[i]);
-                // Below an object not shown now, they have still woken as the scene loaded.
-                if (!made[i].activeInHierarchy && !HiddenAtLoad(made[i].transform)) foreach (var b in made[i].m_components.OfType<MonoBehaviour>().ToList()) Engine.Awaken(b);
+                // Below an object not shown now, they have still woken as the scene loaded (with their owner: a scene still
+                // being put together wakes them as it is shown).
+                if (!made[i].activeInHierarchy && !HiddenAtLoad(made[i].transform) && ((MonoBehaviour)c).m_awoken) foreach (var b in made[i].m_components.OfType<MonoBehaviour>().ToList()) Engine.Awaken(b);
             }
         }
 
-        // The blanks being made for a component's fields: they are filled as they wake, once the component's fields all are.
+        // The blanks being made for a component's fields: they are filled once the component's fields all are.
         static readonly HashSet<GameObject> s_making = new HashSet<GameObject>();
         internal static bool Making(GameObject go) => s_making.Contains(go);
 
@@ -162,7 +165,7 @@ namespace UnityEngine
                 var go = Child(owner.transform, GameOwn(type) ? type.Name : name);
                 go.SetActive(false);
                 made.Add(go);
-                // Its own fields are filled as it wakes, after this component's.
+                // Its own fields are filled once this component's all are.
                 s_making.Add(go);
                 try { return Add(go, type, false); }
                 finally { s_making.Remove(go); }

@@ -157,7 +157,8 @@ public class MusicalTests : IDisposable
         Assert.Equal(110, c.ComboNum2Ratio(50));
     }
 
-    // Too little AP: the code's own offer to heal with jewels; taken, the server spends them and fills AP, and the part goes on.
+    // Too little AP: the code's own offer to heal with jewels; taken, the server spends them and adds a full AP (12→62, as
+    // the shop's heal dialog has it), and the part goes on.
     [Fact]
     public void TooLittleAp_OffersAHealForJewels_WhichFillsApAndGoesOn()
     {
@@ -169,7 +170,7 @@ public class MusicalTests : IDisposable
         Assert.Equal(2, u.Sp(Api.Now()));
         screen = Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.True(Served("user_data/heal_stamina"));
-        Assert.Equal(u.SpMax, u.Sp(Api.Now()));
+        Assert.Equal(2 + u.SpMax, u.Sp(Api.Now()));
         Assert.Equal(Content.StartJewel - UserApi.HealJewel, u.Jewel);
         Assert.False(Served("musical/spend_by_musical"));
     }

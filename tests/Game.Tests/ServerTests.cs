@@ -140,7 +140,7 @@ public class ServerTests : System.IDisposable
         var groups = Table<List<MasterData.PerformMusicalGroup>>(MasterManager.MASTER_TYPE.PERFORM_MUSICAL_GROUP);
         Assert.All(Table<List<MasterData.PerformMst>>(MasterManager.MASTER_TYPE.PERFORM_MST), p => Assert.Contains(groups, g => g.group_mst_id == p.perform_publicly_musical_group_mst_id));
         var cpks = Table<List<MasterData.CpkVersion>>(MasterManager.MASTER_TYPE.CPK_FILE_VERSION);
-        Assert.All(groups, g => Assert.Contains(cpks, f => f.cpk_file_name == g.sound_cpk));
+        Assert.All(groups, g => Assert.Contains(cpks, f => f.cpk_file_name == g.sound_cpk + "_000"));
         Assert.Contains(Table<List<MasterData.HomeFrameMst>>(MasterManager.MASTER_TYPE.HOME_FRAME_MST), f => f.id == 1);
         Assert.Equal(System.Net.HttpStatusCode.OK, http.GetAsync("http://127.0.0.1:" + server.Port + "/contents/asset/cpk/Android/" + cpks[0].cpk_file_name + ".cpk").Result.StatusCode);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, http.GetAsync("http://127.0.0.1:" + server.Port + "/contents/asset/cpk/Android/none.cpk").Result.StatusCode);
