@@ -1,14 +1,16 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
-//        [--tap Scene:[Path/]Type.Method[=arg][@Button]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label]...
-//        [--tap Scene:Pointer=x,y]... [--tap Scene:Clipboard=text]... [--screen] [--link URL]
+//        [--tap Scene:[Path/]Type.Method[=arg][@Button][*[N]]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label|TOUCH[*[N]]]...
+//        [--tap Scene:Pointer=x,y]... [--tap Scene:Clipboard=text]... [--reload Scene] [--screen] [--link URL]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).
 // --tap waits until Scene is loaded, its controller's main part has started and no request is in flight, then calls the
 // public method on the scene's active object of that Type (the one whose path ends with Path, where given), as the button
 // wired to it would on a touch (@Button: that button, the current one during the call; Scene:@Path touches the object at
 // Path; GUI=Label presses the OnGUI button with that label; Pointer=x,y moves the pointer, for a drag; Clipboard=text
-// copies text for a Paste button). --screen prints what would be drawn, after each tap and at the end.
+// copies text for a Paste button; TOUCH touches the screen anywhere; *N repeats a tap N times once a second, * while the
+// scene stays). A tap whose object is not shown yet waits for it. --reload Scene, after a tap that loads its own scene
+// anew, waits for that load. --screen prints what would be drawn, after each tap and at the end.
 // --link opens the app with a link (a campaign URL scheme), as the device hands it to the app at launch.
 // The game server stand-in's port comes from the first argument or GAME_SERVER_PORT (default 8080).
 using System;
@@ -36,6 +38,7 @@ static class Program
                 case "--step": Engine.TimeStep = float.Parse(args[++i]); break;
                 case "--scene": first = args[++i]; break;
                 case "--tap": taps.Add(args[++i]); break;
+                case "--reload": taps.Add(">" + args[++i]); break;
                 case "--screen": screen = true; break;
                 case "--link": AtomLib.SetUrlSchemeInfoAtPlayerPrefs(args[++i]); break;
                 default: port = args[i]; break;
@@ -44,8 +47,10 @@ static class Program
         SceneHost.Setup(int.Parse(port));
 
         string reached = null;
+        int loads = 0, loadsAtTap = 0;
         Engine.SceneLoaded += scene =>
         {
+            loads++;
             Console.WriteLine($"[host] scene loaded: {scene} (frame {Time.frameCount}, {Time.realtimeSinceStartup:F1}s)");
             SceneHost.AddControllers(scene);
             if (scene == until) reached = scene;
@@ -58,10 +63,20 @@ static class Program
         string failed = null;
         foreach (string tap in taps)
         {
+            // --reload Scene: the last tap loads its scene anew; wait for that load.
+            if (tap.StartsWith(">"))
+            {
+                while (loads == loadsAtTap && going()) frame();
+                if (!SceneHost.RunUntilReady(tap.Substring(1), going, frame)) { failed = $"reload {tap.Substring(1)}: not reached"; break; }
+                continue;
+            }
             string scene = tap.Split(':')[0];
             if (!SceneHost.RunUntilReady(scene, going, frame, tap: tap)) { failed = $"tap {tap}: scene {scene} was not reached with its main part started"; break; }
             Console.WriteLine("[host] tap " + tap);
-            if ((failed = SceneHost.Tap(tap)) != null) break;
+            loadsAtTap = loads;
+            // A tap whose object is not shown yet (the scene still changing) waits for it while the run goes on.
+            while ((failed = SceneHost.Tap(tap, frame)) != null && failed.Contains(SceneHost.NotActive) && SceneHost.RunUntilReady(scene, going, frame)) { }
+            if (failed != null) break;
             if (!screen) continue;
             SceneHost.RunUntilReady(null, () => going() && clock.Elapsed.TotalSeconds < seconds, frame, 10);
             PrintScreen("after " + tap);

@@ -15,7 +15,7 @@ public static class SceneHost
         ["Boot"] = new[] { "Boot" },
         ["TutorialSkip"] = new[] { "TutorialSkip" },
         ["SelRhythm"] = new[] { "Rhythm.SelMusicalManager", "Rhythm.SelRhythmMusicalController" },
-        ["TapGame"] = new[] { "Rhythm.TapGameController" },
+        ["TapGame"] = new[] { "Rhythm.RhythmController", "Rhythm.TapGameController" },
         ["Rhythm"] = new[] { "Rhythm.RhythmController" },
         ["RhythmTest"] = new[] { "Rhythm.RhythmTestController" },
         ["EtcMenu"] = new[] { "EtcMenuMainController" },
@@ -75,21 +75,27 @@ public static class SceneHost
     public static void AddControllers(string scene)
     {
         // Each controller sits on a blank object named after it: the code finds some by that name (GameObject.Find("TitleController")).
+        // Those objects sit in the scene's blank root, and wake together once all are there, so that a controller's field of
+        // another's type finds that one.
         // A listed component that is no controller is, like "<Scene>BaseMain", the scene's main part on the first controller's main tree.
+        var root = Engine.SceneRoot;
+        root.SetActive(false);
+        var added = new List<Component>();
         Component first = null;
         foreach (var name in Controllers.TryGetValue(scene, out var n) ? n : new[] { scene + "Controller" })
         {
             if (GameType(name) == null) { Console.WriteLine($"[host] {name} is not in the build: not added"); continue; }
             if (first != null && !Engine.SceneControllers.Contains(GameType(name)) && AddSceneMain(first, GameType(name))) continue;
             var go = Engine.Placeholder(name.Substring(name.LastIndexOf('.') + 1));
-            go.SetActive(false);
+            go.transform.SetParent(root.transform, false);
             var c = Add(go, name);
             if (name == "Boot") PointBootAtServer(c);
             SetStartMode(c, scene);
-            go.SetActive(true);
-            AddSceneMain(c, GameType(scene + "BaseMain"));
+            added.Add(c);
             first = first ?? c;
         }
+        root.SetActive(true);
+        foreach (var c in added) AddSceneMain(c, GameType(scene + "BaseMain"));
     }
 
     // The scene's main part sits on its controller's main tree (SystemCtrlBase.SceneMainComponent), which wakes when the
@@ -180,10 +186,12 @@ public static class SceneHost
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
-    // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button.
-    // Returns why it could not, or null.
-    public static string Tap(string spec)
+    // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button; Scene:TOUCH
+    // touches the screen (Input's primary button goes down for a frame). A tap ending in *N runs N times, once a second
+    // (*: while the scene stays, up to a minute). Returns why it could not, or null.
+    public static string Tap(string spec, Action frame = null)
     {
+        frame ??= Engine.RunFrame;
         string what = spec.Substring(spec.IndexOf(':') + 1), arg = null, button = null;
         if (what.StartsWith("Pointer="))
         {
@@ -194,6 +202,26 @@ public static class SceneHost
         if (what.StartsWith("Clipboard="))
         {
             typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, what.Substring(10));
+            return null;
+        }
+        // A tap ending in *N runs N times, once a second; in * alone, once a second while the scene stays (up to a minute).
+        int star = what.LastIndexOf('*');
+        if (star >= 0 && what.Substring(star + 1).All(char.IsDigit))
+        {
+            string once = spec.Substring(0, spec.Length - (what.Length - star)), scene = spec.Split(':')[0];
+            int times = star == what.Length - 1 ? 60 : int.Parse(what.Substring(star + 1));
+            for (int i = 0; i < times && Application.loadedLevelName == scene; i++)
+            {
+                string failed = Tap(once, frame);
+                if (failed != null && !failed.Contains(NotActive)) return failed;
+                for (float end = Time.time + 1f; Time.time < end && Application.loadedLevelName == scene;) frame();
+            }
+            return null;
+        }
+        if (what == "TOUCH")
+        {
+            Input.Touch();
+            frame();
             return null;
         }
         if (what.StartsWith("GUI="))
@@ -219,7 +247,7 @@ public static class SceneHost
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
-        if (target == null) return $"tap {spec}: the scene has no active {typeName}" + (path == null ? "" : " at " + path.Substring(1));
+        if (target == null) return $"tap {spec}: {NotActive} {typeName}" + (path == null ? "" : " at " + path.Substring(1));
         var touched = button == null ? null : ((Component)target).transform.Find(button);
         if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
@@ -236,12 +264,14 @@ public static class SceneHost
         return null;
     }
 
-    // A touch on the object at path (from its root, as the code's own lookups reach it: a blank one on a placeholder).
+    public const string NotActive = "the scene has no active";
+
+    // A touch on the object at path (from the object its first name names, as the code's own lookups reach it: a blank one on a placeholder).
     static string Touch(string spec, string path)
     {
         string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
         var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
-            .Where(t => t.parent == null && t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+            .Where(t => t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
         if (touched == null) return $"tap {spec}: no active object {path}";
         touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return null;
@@ -273,5 +303,7 @@ public static class SceneHost
         foreach (var drawn in GUI.Drawn) yield return "gui " + drawn;
     }
 
-    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    // The path from the scene's objects up, without the blank root and holders that only hold them (Engine.SceneRoot).
+    static string PathOf(Transform t) => t.parent == null || t.parent.gameObject == Engine.SceneRoot ? t.name
+        : t.parent.name == "(blank)" && t.parent.parent?.gameObject == Engine.SceneRoot ? t.name : PathOf(t.parent) + "/" + t.name;
 }

@@ -79,6 +79,7 @@ namespace GameServer
             CollectionApi.Register(this);
             GachaApi.Register(this);
             MasterApi.Register(this);
+            MusicalApi.Register(this);
             ShopApi.Register(this);
             NewsApi.Register(this);
             TutorialApi.Register(this);

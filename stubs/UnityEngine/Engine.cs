@@ -64,8 +64,12 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours() => s_objects.SelectMany(g => g.m_components).OfType<MonoBehaviour>().ToList();
         internal static void Register(GameObject go) { s_objects.Add(go); go.m_registered = true; }
 
-        // A root object of the loaded scene, which is not written: a placeholder (Placeholders.cs).
+        // An object of the loaded scene, which is not written: a placeholder (Placeholders.cs).
         public static GameObject Placeholder(string name) => new GameObject(name) { m_placeholder = true };
+        // The blank root that an unwritten scene's objects sit in, named after the scene (Placeholders.cs).
+        static GameObject s_sceneRoot;
+        public static GameObject SceneRoot => s_sceneRoot != null && !s_sceneRoot.m_destroyed && s_sceneRoot.name == Application.loadedLevelName
+            ? s_sceneRoot : s_sceneRoot = Placeholder(Application.loadedLevelName);
         // Names of the objects that the host itself makes for a scene (its controllers): a lookup never makes a blank one,
         // they are there in their own scene only.
         public static readonly HashSet<string> HostObjectNames = new HashSet<string>();
@@ -90,22 +94,33 @@ namespace UnityEngine
             // Assets (a loaded prefab) do not wake; they are not in the scene.
             if (go.activeInHierarchy && go.m_registered && c is MonoBehaviour b) Wake(b);
             // A placeholder's serialized fields are there before it wakes, as a scene's are on load.
-            else if (go.m_placeholder && c is MonoBehaviour asleep) Placeholders.Fill(asleep);
+            else if (go.m_placeholder && !Placeholders.Making(go) && c is MonoBehaviour asleep) Placeholders.Fill(asleep);
         }
 
         static void Wake(MonoBehaviour b)
         {
-            if (!b.m_awoken)
-            {
-                b.m_awoken = true;
-                if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
-                Send(b, "Awake", null, false);
-            }
+            Awaken(b);
             if (b.m_enabled && !b.m_onEnabled && !b.m_destroyed && b.m_gameObject.activeInHierarchy)
             {
                 b.m_onEnabled = true;
                 Send(b, "OnEnable", null, false);
             }
+        }
+
+        // While an Awake runs, the scene is loading: what it hides is hidden as the scene loaded (Placeholders.cs).
+        internal static int s_awaking;
+
+        internal static void Awaken(MonoBehaviour b)
+        {
+            if (b.m_awoken) return;
+            b.m_awoken = true;
+            s_awaking++;
+            try
+            {
+                if (b.m_gameObject.m_placeholder) Placeholders.Fill(b);
+                Send(b, "Awake", null, false);
+            }
+            finally { s_awaking--; }
         }
 
         static void Sleep(MonoBehaviour b)

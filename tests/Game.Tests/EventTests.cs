@@ -212,7 +212,7 @@ public class EventTests : IDisposable
         Assert.Null(SceneHost.Tap("EventAllTop:EventAllTopController.OnClickStartPerform"));
         Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "SelRhythm"));
         int musical = Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId;
-        Assert.Equal(Content.Perform(EventApi.EventMusical, 1), musical);
+        Assert.Equal(Content.Perform(EventApi.EventMusical, 1, 1), musical);
         Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(musical).type);
     }
 
