@@ -1,6 +1,6 @@
 // Plays Unity's part: builds the first scene (PreBoot), runs the player loop and adds each loaded scene's controller.
 // Usage: dotnet run --project host -- [port] [--frames N] [--seconds S] [--until Scene] [--step dt] [--scene Name]
-//        [--tap Scene:[Path/]Type.Method[=arg][@Button][*[N]]]... [--tap Scene:@Path]... [--tap Scene:GUI=Label|TOUCH[*[N]]]...
+//        [--tap Scene:[Path/]Type.Method[=arg][@Button][*[N]]]... [--tap Scene:@Path[+Tag]]... [--tap Scene:GUI=Label|TOUCH[*[N]]]...
 //        [--tap Scene:Pointer=x,y]... [--tap Scene:Clipboard=text]... [--reload Scene] [--screen] [--link URL]
 // --scene starts at that scene instead of PreBoot, as a developer plays one scene (the debug scenes) in the editor.
 // Scenes are not written: each scene's objects are the engine's blank placeholders (stubs/UnityEngine/Placeholders.cs).

@@ -185,6 +185,8 @@ public static class SceneHost
     // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
     // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
+    // Scene:@Path+Tag brings the object under a collider tagged Tag (as a scroll brings a page under the scene's view
+    // collider): its trigger is entered (OnTriggerEnter).
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
     // Method=True tap drags there); Scene:Clipboard=text copies text, as the user does before a Paste button; Scene:TOUCH
     // touches the screen (Input's primary button goes down for a frame). A tap ending in *N runs N times, once a second
@@ -269,11 +271,19 @@ public static class SceneHost
     // A touch on the object at path (from the object its first name names, as the code's own lookups reach it: a blank one on a placeholder).
     static string Touch(string spec, string path)
     {
+        string tag = path.Contains('+') ? path.Substring(path.IndexOf('+') + 1) : null;
+        if (tag != null) path = path.Substring(0, path.IndexOf('+'));
         string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
         var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
             .Where(t => t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
         if (touched == null) return $"tap {spec}: no active object {path}";
-        touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        if (tag == null) touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        else
+        {
+            var view = new GameObject(tag) { tag = tag };
+            touched.gameObject.SendMessage("OnTriggerEnter", view.AddComponent<BoxCollider>(), SendMessageOptions.DontRequireReceiver);
+            UnityEngine.Object.Destroy(view);
+        }
         return null;
     }
 

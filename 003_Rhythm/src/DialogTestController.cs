@@ -68,5 +68,9 @@ public class DialogTestController : MonoBehaviour {
             playerState.jewel = _jewelCount;
             playerState.cardAdd = _addedCardCount;
         }
+        // The dialog's subjects are made by their accessors, which Open and the expand request use.
+        _dialog.OnDisplayDialogAsObservable();
+        _dialog.OnConnectingAsObservable();
+        _dialog.Open();
     }
 }

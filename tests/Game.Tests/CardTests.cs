@@ -238,6 +238,10 @@ public class CardTests : IDisposable
         // Cast 1's cards of the master (album-visible), of which the player holds one; shown once the still list has faded in.
         int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1);
         Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"1/" + all + "\"")), Screen);
+        // The first page comes under the list's view collider: its slots show, the held card as its still.
+        Run("CastAlbum", "CastAlbum:@CastAlbumController/CastAlbumStillList/_scrollView/page_0+GUI");
+        int held = Player.Cards.First(c => Content.CardChara(c.MstId) == 1).MstId;
+        Assert.True(Scenes.RunUntil(() => Shows("page_0/card_0/_thumbTexture: texture tsd_" + held.ToString("D6"))), Screen);
 
         Application.LoadLevel("Home");
         string screen = Run("CastTreeReward", "Home:MenuDialogBaseCtrl.OnClickBtnAlbum", "AlbumTop:AlbumTopController.OnClickOther");
@@ -305,6 +309,22 @@ public class CardTests : IDisposable
         Scenes.RunUntil(() => false, 0.5);
         Assert.DoesNotContain("err:", Screen);
         Assert.True(test.cardTexture6.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DialogTest_OpensTheExpandCardBoxDialogWithItsOverriddenValues()
+    {
+        // A developer who has played (the device holds an account) plays the scene, its inspector set to override the state.
+        Run("Home");
+        Boot.Reboot();
+        Application.LoadLevel("DialogTest");
+        Engine.RunFrame();
+        var test = GameObject.Find("DialogTestController").GetComponent<DialogTestController>();
+        foreach (var (field, value) in new (string, object)[] { ("_overwriteUserStatus", true), ("_jewelCount", 30), ("_addedCardCount", 20) })
+            typeof(DialogTestController).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(test, value);
+        Run("DialogTest", "DialogTest:DialogTestController.OnClickOpen@_btnOpen");
+        int max = Content.CardMax + Player.CardAdd + 20;
+        Assert.True(Scenes.RunUntil(() => Shows("キャスト所持枠：" + max + "枚→") && Shows("夢石：30個→")), Screen);
     }
 
     // ---- the rules the jobs rest on
