@@ -43,14 +43,14 @@ namespace GameServer
         // The CPK that holds the story scripts (a tutorial-stage download).
         public const string ScriptCpk = "DramaData000";
 
-        // Musicals: groups (ids from 1001, as the client's CPK names carry them), each in two ranks (EASY, NORMAL) of four parts
+        // Musicals: groups (ids from 1001, as the client's CPK names carry them), each in three ranks (EASY, NORMAL, HARD: SelRhythm's tutorial steps through them) of four parts
         // (segments FULL, PART_A..C); perform id = group * 100 + rank * 10 + segment. Each group has a sound and a note CPK
         // (files <name>_000, as the rhythm test menu names them).
         public static readonly string[] Musicals = { "Overture", "Daybreak", "Curtain Call" };
         public const int FirstGroup = 1001;
         public static IEnumerable<int> MusicalGroups => Enumerable.Range(FirstGroup, Musicals.Length);
         public static string MusicalName(int group) => Musicals[group - FirstGroup];
-        public static readonly int[] MusicalRanks = { 1, 2 }, MusicalSegments = { 1, 2, 3, 4 };
+        public static readonly int[] MusicalRanks = { 1, 2, 3 }, MusicalSegments = { 1, 2, 3, 4 };
         public static int Perform(int group, int rank, int segment) => group * 100 + rank * 10 + segment;
         public static string SoundCpk(int group) => "RhythmDL_sound_" + group;
         public static string NoteCpk(int group) => "RhythmDL_note_" + group;

@@ -120,8 +120,9 @@ namespace UnityEngine
             for (int i = 0; i < made.Count; i++)
             {
                 Engine.ActiveChanged(made[i], was[i]);
-                // Below an object not shown now, they have still woken as the scene loaded.
-                if (!made[i].activeInHierarchy && !HiddenAtLoad(made[i].transform)) foreach (var b in made[i].m_components.OfType<MonoBehaviour>().ToList()) Engine.Awaken(b);
+                // Below an object not shown now, they have still woken as the scene loaded (with their owner: a scene still
+                // being put together wakes them as it is shown).
+                if (!made[i].activeInHierarchy && !HiddenAtLoad(made[i].transform) && ((MonoBehaviour)c).m_awoken) foreach (var b in made[i].m_components.OfType<MonoBehaviour>().ToList()) Engine.Awaken(b);
             }
         }
 

@@ -338,4 +338,40 @@ public class TutorialTests : IDisposable
         Assert.Equal(love + TutorialApi.GreatGiftLove, Player.Lovely[2]);
         Assert.Equal(GiftData.GiftResult.RESULT_TYPE._GREAT, Status.giftResult.result);
     }
+
+    // SelRhythm's tutorial (mode 2, as the cast select's finish loads it at MAIN005): its messages, each tapped in full, then on;
+    // the difficulty up to HARD; the first part (its CPKs downloaded first, which reloads the screen and the tutorial); the guest;
+    // the team; then Rhythm in its tutorial mode.
+    [Fact]
+    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ToRhythmsTutorial()
+    {
+        const string S = "SelRhythm:", Msg = S + "SelRhythmTutorialContoroller.OnClickTutorialScreen", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
+        Rm.RequestOrderCreateCardDeck(1);             // as the cast select does: the starter team, MAIN005, SelRhythm in tutorial mode 2
+        StepTo(PlayerData.TutorialMainID.MAIN005);
+        Rhythm.RhythmRamData.GetInstance().tutorialType = 2;
+        Application.LoadLevel("SelRhythm");
+        foreach (string load in new[] { "download", "play" })
+        {
+            Tap(Msg, "ここで今遊べる");
+            for (int i = 0; i < 5; i++) Tap(Msg);
+            Tap(S + "SelRhythmMusicalController.ButtonChangeDifficulty");
+            Tap(S + "SelRhythmMusicalController.ButtonChangeDifficulty");
+            Assert.True(Scenes.RunUntil(() => Shows("説明役も切り替わってる")));
+            for (int i = 0; i < 16; i++) Tap(Msg);
+            Assert.True(Shows("LabelDifficultyRank: label \"EASY\""));
+            Tap(Part);
+            if (load == "download") foreach (string tap in new[] { "SimpleDialogCtrl.OnClickButton=1", "SelMusicalManager.StartDownload", "SelMusicalManager.FinishDownload" }) Tap(S + tap);
+            Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "SelRhythm") == 2));
+        }
+        Tap(Msg, "ここからは俺がキミをエスコート");
+        for (int i = 0; i < 3; i++) Tap(Msg);
+        Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
+        Tap(Msg, "チームを選ぼう");
+        for (int i = 0; i < 9; i++) Tap(Msg);
+        Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[chara:4]"), 120));   // Rhythm's tutorial mode 2
+        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+    }
 }
