@@ -54,6 +54,8 @@ namespace GameServer
         public static int Perform(int group, int rank, int segment) => group * 100 + rank * 10 + segment;
         public static string SoundCpk(int group) => "RhythmDL_sound_" + group;
         public static string NoteCpk(int group) => "RhythmDL_note_" + group;
+        // The fixed musical of the rhythm tutorial and the timing calibration (m_900101, m_900111): its CPKs come with stage 1.
+        public const int TutorialGroup = 9001;
 
         // Items (asset ids): jewels, stamina drink, gacha ticket, collection keys; money, cards and presents are asset types (AssetData.TYPE) of their own.
         public const int JewelBuy = (int)ItemData.JEWEL_MST.BUY, JewelFree = (int)ItemData.JEWEL_MST.FREE, HealItem = 2001, GachaTicket = 3001, TreeKey = (int)ItemData.TREE_KEY_ID.COMMON_1, Badge = 5001,
@@ -96,7 +98,7 @@ namespace GameServer
 
         // Downloadable files: the CPK files of every stage (stage 0: the musical screen downloads its own) and the asset bundles the tables name.
         public static IEnumerable<(string name, int stage)> Cpks =>
-            new[] { ("common_se", 1), ("voice_common", 1), (ScriptCpk, 1), ("bgm_common", 2) }.Concat(MusicalGroups.SelectMany(g => new[] { (SoundCpk(g) + "_000", 0), (NoteCpk(g) + "_000", 0) }));
+            new[] { ("common_se", 1), ("voice_common", 1), (ScriptCpk, 1), ("bgm_common", 2) }.Concat(MusicalGroups.Append(TutorialGroup).SelectMany(g => new[] { SoundCpk(g), NoteCpk(g) }.Select(n => (n + "_000", g == TutorialGroup ? 1 : 0))));
         public static string FrameAsset(int frame) => "home_frame_" + frame.ToString("00");
         public static IEnumerable<string> Bundles =>
             new[] { 1, 2 }.Select(FrameAsset)

@@ -99,7 +99,7 @@ namespace GameServer
         // with its length; the note CPK holds music/m_<group><rank><segment>.json, the chart in the form RhythmController's converter reads.
         public static byte[] Cpk(string name)
         {
-            int g = MusicalGroups.FirstOrDefault(x => name == SoundCpk(x) + "_000" || name == NoteCpk(x) + "_000");
+            int g = MusicalGroups.Append(TutorialGroup).FirstOrDefault(x => name == SoundCpk(x) + "_000" || name == NoteCpk(x) + "_000");
             if (g == 0) return null;
             var files = name == SoundCpk(g) + "_000"
                 ? MusicalSegments.ToDictionary(s => $"hca/m_{g}0{s}_hca.hca", s => $"m_{g}0{s}_hca {HitTime(Perform(g, 1, s), NoteCount(Perform(g, 1, s))) + 2000}")

@@ -14,6 +14,7 @@ public class ShopTests : IDisposable
 {
     readonly Server server = Server.Start(0);
     readonly Action<string> onLoad;
+    int loads, loadsAtTap;
 
     public ShopTests()
     {
@@ -26,7 +27,7 @@ public class ShopTests : IDisposable
         Singleton<MasterStatus>.Destroy();
         PurchaseService.destroy();
         Engine.TimeStep = 0.02f;
-        onLoad = scene => Scenes.AddController(scene, server.Port);
+        onLoad = scene => { loads++; Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -49,17 +50,24 @@ public class ShopTests : IDisposable
         Tap("Home:MenuCommonDisp.OnClickShopBtn");
     }
 
-    static void Tap(params string[] taps)
+    // As the host runs taps: one whose object is not shown yet waits for it; ">Scene": the last tap loaded its scene anew.
+    void Tap(params string[] taps)
     {
         foreach (string tap in taps)
         {
-            Assert.True(SceneHost.RunUntilReady(tap.Split(':')[0], () => true, Engine.RunFrame, 60), "not ready for " + tap + " in " + Application.loadedLevelName);
-            Assert.Null(SceneHost.Tap(tap));
+            if (tap.StartsWith(">")) { Assert.True(Scenes.RunUntil(() => loads > loadsAtTap, 60)); continue; }
+            string scene = tap.Split(':')[0], failed;
+            Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60), "not ready for " + tap + " in " + Application.loadedLevelName);
+            loadsAtTap = loads;
+            while ((failed = SceneHost.Tap(tap)) != null && failed.Contains(SceneHost.NotActive) && SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60)) { }
+            Assert.True(failed == null, failed);
         }
         SceneHost.RunUntilReady(null, () => true, Engine.RunFrame, 10);
     }
 
     static string Screen => string.Join("\n", SceneHost.Screen());
+
+    const string MusicalPart = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
 
     static bool Shown(string path) => GameObject.Find(path) != null;
 
@@ -130,7 +138,7 @@ public class ShopTests : IDisposable
     }
 
     // The offer comes from the billing SDK's list, which RequestManager does not count, so the screen is awaited.
-    static void OpenPremium()
+    void OpenPremium()
     {
         Tap("ShopAllTop:ShopAllTopController.OnClickBtnPremium");
         Assert.True(Scenes.RunUntil(() => Screen.Contains("BannerTex: texture membership_pack_01"), 10));
@@ -171,9 +179,31 @@ public class ShopTests : IDisposable
         Assert.Equal((2, 2), (Player.FrameId, Status.homeSceneData.frameId));
     }
 
+    // Too little AP for a musical part, with AP recovery items held: SelRhythm offers them, and one used (the dialog's
+    // list of heal items, its use button) raises the server's AP by the item's value and shows AP and the count before
+    // and after; the part then goes on.
+    [Fact]
+    public void ItemUse_FromSelRhythm_HealItemRaisesApAndItsCountFalls()
+    {
+        Start(u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); });
+        int heal = Content.Items.First(i => i.id == Content.HealItem).value;
+        Tap("ShopAllTop:ShopAllTopController.OnClickItemShop", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn/ButtonImage",
+            "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn", "ItemShop:MenuCommonDisp.OnClickMusicSel", MusicalPart, "SelRhythm:SimpleDialogCtrl.OnClickButton=1",
+            "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm", MusicalPart);
+        Assert.Contains("AP回復薬で回復する", Screen);
+        Tap("SelRhythm:SimpleDialogCtrl.OnClickButton=1");
+        Assert.Contains("ItemContentsBase(Clone)/NameLabel: label \"Stamina Drink\"", Screen);
+        Tap("SelRhythm:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/ItemContentsBase(Clone)/UseBtn_0/ButtonImage");
+        Assert.Contains("ＡＰ：2→[F08C00]" + (2 + heal), Screen);
+        Assert.Contains("Stamina Drink：1→[47A8EA]0", Screen);
+        Assert.Equal((2 + heal, 0), (Player.Sp(Api.Now()), Player.Items[Content.HealItem]));
+        Tap("SelRhythm:ItemUseDialogCtrl.OnClickDecide", "SelRhythm:ItemUseDialogCtrl.OnFinishedCloseTweenItemUse");
+        Assert.Contains("TitleFrame/TitleLabel: label \"友情出演選択\"", Screen);
+    }
+
     // The options screen reads the kept values when it opens and keeps them when it closes (here, for the timing
-    // calibration, which opens the Rhythm scene in its calibration mode); the next start reads them back, and the AP
-    // recovery notice switch is kept under the name RequestManager reads.
+    // calibration, which opens the Rhythm scene in its calibration mode, whose saved offset brings it back to the options);
+    // the next start reads them back, and the AP recovery notice switch is kept under the name RequestManager reads.
     [Fact]
     public void Options_KeptWhenLeft_ReadBackOnTheNextStart_CalibrationOpensRhythm()
     {
@@ -188,9 +218,9 @@ public class ShopTests : IDisposable
         AdxSoundManager.GetInstance().SetVolumeUISliderBGM();
         UIProgressBar.current = null;
         Tap("EtcMenu:OptionMenuController.OnClickTiming");
-        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "Rhythm" && Rhythm.RhythmRamData.GetInstance().calibrationType == 0));
-        Assert.Equal(1, (int)typeof(Rhythm.RhythmController).GetField("m_calibrationMode", BindingFlags.Instance | BindingFlags.NonPublic)
-            .GetValue(UnityEngine.Object.FindObjectOfType(typeof(Rhythm.RhythmController))));
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("SimpleDialogCtrl/TitleLabel: label \"タイミング手動調整\"")));
+        Tap("Rhythm:RhythmController.OnClickButtonCalibCursor@ButtonR", "Rhythm:SimpleDialogCtrl.OnClickButton=2");
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "EtcMenu"));
 
         Engine.Reset();
         Boot.Reboot();
@@ -200,6 +230,7 @@ public class ShopTests : IDisposable
         data = Singleton<OptionMenuData>.GetInstance();
         Assert.False(data.swPnoteByApRecover || data.swRhythmEffect[1]);
         Assert.True(data.swPnoteByNotice && data.swRhythmEffect[0]);
+        Assert.Equal(1, data.numRhythmTimingOffset);
         Assert.Equal(0.25f, AdxSoundManager.GetInstance().m_volumeBGM);
         Assert.Equal(0, PlayerPrefs.GetInt("OptionPnoteByApRecover", 1));
     }
@@ -320,7 +351,7 @@ public class ShopTests : IDisposable
 
     // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
     // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
-    static void BuyJewels(int pack)
+    void BuyJewels(int pack)
     {
         string buy = "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase" + pack + "/BuyBtn" + pack;
         Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", buy, "ShopAllTop:AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheck");
