@@ -146,6 +146,7 @@ namespace GameServer
                 used.Add(PresentApi.Asset(AssetItem, b.asset, b.cost));
             }
             int now = Now();
+            MissionApi.Add(u, MissionApi.Gacha);
             var got = new List<OrderData.GachaResultData.GetBox>();
             for (int i = 0; i < b.draws; i++)
             {

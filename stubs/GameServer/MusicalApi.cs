@@ -285,6 +285,7 @@ namespace GameServer
             // The tap game's love points go to every cast member of the leader's company.
             if (tap) foreach (int ch in CastIds.Where(ch => ch != Math.Max(1, c.U.LeaderCharacter) && Series(ch) == Series(Math.Max(1, c.U.LeaderCharacter)))) c.U.Lovely[ch] += love;
             int points = TypeOf(GroupOf(id)) == MusicalData.Type.EVENT ? EventApi.AddPoints(c.U, exp) : 0;
+            if (!tap) MissionApi.Add(c.U, MissionApi.Musical);
             var quests = new List<PlayerData.MainQuestInfo>();
             if (st.Quests < Musicals.Length && GroupOf(id) == FirstGroup + st.Quests && res.Clears > 0)
             {

@@ -180,6 +180,7 @@ public class CardTests : IDisposable
         Assert.Equal(u.Jewel, Status.playerState.jewel);
         Card got = u.Cards.Last();
         Assert.Equal(9, u.Cards.Count);
+        Assert.Equal(1, MissionApi.Count(u, MissionApi.Gacha));
         Assert.Contains(got.MstId, Content.CardIds.Where(c => !Content.Awakened(c)));
         Assert.Contains("TransResultSingle/1/texCardImage: texture card_bgcpp_" + got.MstId, screen);
     }

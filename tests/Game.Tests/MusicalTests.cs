@@ -118,6 +118,7 @@ public class MusicalTests : IDisposable
         Assert.True(Served("musical/retry_by_musical"));
         Assert.Equal(jewels - 5, u.Jewel);
         Assert.Equal(exp + 20, u.Exp);
+        Assert.Equal(1, MissionApi.Count(u, MissionApi.Musical));
         Shows("ResultGui/SpritePanelScore/LabelScore: label \"0\"", "ResultGui/SpritePanelScore/LabelCombo: label \"0/" + MusicalApi.NoteCount(id) + "\"",
             "ResultGui/SpritePanelExp/LabelGetExp: label \"+20\"");
         Assert.Equal(0, u.Items.GetValueOrDefault(Content.GachaTicket));
