@@ -51,6 +51,10 @@ public static class SceneHost
         LocalSlot();
         // The dialog test logs in at the server name it was written against; that name points at this machine's stand-in.
         WWW.Hosts["dev2-server.example"] = s_server;
+        // A debug scene connects to a server of Boot's table (Boot.DebugServerConnection) or to Boot.ip_addr (the sound tests'
+        // downloads): each of those names points here too.
+        foreach (string name in ((string[])GameType("Boot").GetField("ip_addr_tbl").GetValue(null)).Append((string)GameType("Boot").GetField("ip_addr").GetValue(null)))
+            WWW.Hosts[name] = s_server;
         foreach (var t in s_game.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Name.EndsWith("Controller")))
             Engine.HostObjectNames.Add(t.Name);
         foreach (var name in Controllers.Values.SelectMany(n => n)) Engine.HostObjectNames.Add(name.Substring(name.LastIndexOf('.') + 1));

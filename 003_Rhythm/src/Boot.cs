@@ -255,6 +255,7 @@ public class Boot : MonoBehaviour {
 		done_init = false;
 		done_login = false;
 		is_init = false;
+		is_nohost = false;	// as at start (a debug scene's connection runs without the host)
 		push_start = false;
 		Dorbetor.Http.Destroy();
 		// ユーザ情報を初期化
@@ -497,7 +498,10 @@ public class Boot : MonoBehaviour {
 
 	public static void DebugServerConnection(IPADDR _ip_type)
 	{
-		
+		// A debug scene played without the Boot scene connects as a Boot set to that server does, without the host (no
+		// login): the scene enables it where it logs in (RhythmTestController.RequestMaster).
+		enableHost(false);
+		new Boot { IPAddrType = _ip_type }.ServerConnection();
 	}
 
 	void ServerConnection()

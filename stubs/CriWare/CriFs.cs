@@ -175,7 +175,7 @@ public class CriFsLoadAssetBundleRequest : CriFsRequest
     }
 }
 
-// Copies a file from an http(s) URL or a path to the destination; the copy is written beside it as ".tmp" and moved in place when whole.
+// Copies a file from an http(s) URL (its server name pointed as WWW.Hosts says) or a path to the destination; the copy is written beside it as ".tmp" and moved in place when whole.
 public class CriFsInstallRequest : CriFsRequest
 {
     private static readonly HttpClient http = new HttpClient();
@@ -201,7 +201,7 @@ public class CriFsInstallRequest : CriFsRequest
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(destinationPath)));
             if (sourcePath.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || sourcePath.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
-                using (HttpResponseMessage res = await http.GetAsync(sourcePath, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
+                using (HttpResponseMessage res = await http.GetAsync(WWW.Resolve(sourcePath), HttpCompletionOption.ResponseHeadersRead, cancel.Token))
                 {
                     if (!res.IsSuccessStatusCode)
                     {

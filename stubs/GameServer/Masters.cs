@@ -80,6 +80,7 @@ namespace GameServer
             // Blank placeholder files for every CPK and asset bundle the tables name (a musical's CPKs hold its sound and chart); a CPK's sum is the byte sum of its file.
             var sums = new Dictionary<string, long>();
             foreach (var (name, stage) in Cpks) sums[name] = name == ScriptCpk ? StoryApi.WriteScriptCpk(Path.Combine(contents, "cpk/Android/" + name + ".cpk")) : Placeholder(contents, "cpk/Android/" + name + ".cpk", MusicalApi.Cpk(name));
+            foreach (var (name, cpk) in MusicalApi.SoloVoiceCpks) Placeholder(contents, "cpk/Android/" + name + ".cpk", cpk);
             foreach (var name in Bundles) Placeholder(contents, "AssetBundles/Android/" + name + ".unity3d");
             var levels = Enumerable.Range(1, LevelCap);
 
@@ -133,7 +134,7 @@ namespace GameServer
                 appear_friend_gacha_point = 10, appear_other_gacha_point = 5, appear_used_gacha_point = 5, appear_used_reward_count_max = 3, default_mc_voice_id = 1 } });
             Add(M.PERFORM_MUSICAL_GROUP, MusicalGroups.Select(MusicalApi.Group));
             Add(M.PERFORM_DRESS_BONUS, Enumerable.Range(1, 7).Select(n => new MasterData.PerformDressBonus { num = n, bonus = 5 * n }));
-            Add(M.PERFORM_PUBLICLY_MC_CARD, MusicalGroups.Select(g => new MasterData.PerformPubliclyMcCard { sound_cpk = SoundCpk(g), card_mst_id = RareCard(g - 1000), mc_voice_id = g - 1000 }));
+            Add(M.PERFORM_PUBLICLY_MC_CARD, MusicalGroups.Select(g => new MasterData.PerformPubliclyMcCard { sound_cpk = SoundCpk(g), card_mst_id = RareCard(g - 1000), mc_voice_id = MusicalApi.SoloVoice(g) }));
             Add(M.PERFORM_TENSION, Enumerable.Range(1, 3).Select(MusicalApi.Tension));
             Add(M.PERFORM_PUBLICLY_COMBO_REWARD_BOOST, new[] { new MasterData.PerformPubliclyComboRewardBoost { id = 1, group_id = 1, perform_publicly_group_mst_id = FirstGroup,
                 asset_id = JewelFree, asset_type = AssetItem, up_combo_flg = 1 } });

@@ -101,9 +101,19 @@ namespace GameServer
         {
             int g = MusicalGroups.FirstOrDefault(x => name == SoundCpk(x) + "_000" || name == NoteCpk(x) + "_000");
             if (g == 0) return null;
-            var files = name == SoundCpk(g) + "_000"
+            return Zip(name == SoundCpk(g) + "_000"
                 ? MusicalSegments.ToDictionary(s => $"hca/m_{g}0{s}_hca.hca", s => $"m_{g}0{s}_hca {HitTime(Perform(g, 1, s), NoteCount(Perform(g, 1, s))) + 2000}")
-                : MusicalRanks.SelectMany(r => MusicalSegments.Select(s => Perform(g, r, s))).ToDictionary(id => $"music/m_{id}.json", Chart);
+                : MusicalRanks.SelectMany(r => MusicalSegments.Select(s => Perform(g, r, s))).ToDictionary(id => $"music/m_{id}.json", Chart));
+        }
+
+        // A musical's solo voice (its MC card's mc_voice_id, numbered as the client's sound tests name them: 601, 701, ...): the CPK
+        // SoloVoice<id>_000 (no version row: only the sound tests fetch it, by name) holds SoloVoice<id>.acb, its cues and lengths.
+        public static int SoloVoice(int g) => (g - FirstGroup + 6) * 100 + 1;
+        public static IEnumerable<(string name, byte[] cpk)> SoloVoiceCpks => MusicalGroups.Select(SoloVoice)
+            .Select(v => ($"SoloVoice{v}_000", Zip(new Dictionary<string, string> { [$"SoloVoice{v}.acb"] = $"SoloVoice{v} 4000\nSoloVoice{v}_end 1500" })));
+
+        static byte[] Zip(Dictionary<string, string> files)
+        {
             using var ms = new MemoryStream();
             using (var zip = new ZipArchive(ms, ZipArchiveMode.Create))
                 foreach (var f in files)

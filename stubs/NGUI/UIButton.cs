@@ -70,8 +70,15 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public UILabel label;
+	UILabel mLabel;
 	[SerializeField] string mValue = "";
+
+	// The label the value shows on: the one set, else the input's child label, as NGUI's input finds it.
+	public UILabel label
+	{
+		get { return mLabel != null ? mLabel : (mLabel = GetComponentInChildren<UILabel>()); }
+		set { mLabel = value; }
+	}
 
 	// The label shows the value.
 	public string value
