@@ -370,9 +370,9 @@ public class CardData
 	// コラボキャスト判定
 	public bool isCollaboCharacter
 		{
-			// A card the master lacks (the rhythm test's no-host dummy cards name cards of the real
-			// master) is no collabo cast; hasVoice reaches it whenever the first two checks fail.
-			get {MasterData.CardMst mst = Singleton<MasterStatus>.GetInstance().GetCardMst(this.awakeOriginalId); return mst != null && IsCollaboCharacterID(mst.character_mst_id);}
+			// This throws if the master has no card for awakeOriginalId, and hasVoice reaches it
+			// whenever the first two checks fail.
+			get {return IsCollaboCharacterID(Singleton<MasterStatus>.GetInstance().GetCardMst(this.awakeOriginalId).character_mst_id);}
 		}
 
 	// コラボキャスト判定

@@ -144,25 +144,6 @@ public class MusicalTests : IDisposable
         Result("Rhythm");
     }
 
-    // The rhythm test menu (a developer's scene, on a device with an account): the song, its difficulty (the chart file it
-    // names), auto-play and the combo borders set, its start plays the song with no host (the part's chart from the pack,
-    // none being put beside the app) with every note hit on time, writes each note's result, and comes back to the menu.
-    [Fact]
-    public void TheRhythmTestMenuPlaysTheSongSetWithAutoPlay_HitsEveryNote_AndComesBack()
-    {
-        Run("Home");
-        Application.LoadLevel("RhythmTest");
-        string screen = Run("RhythmTest", new[] { "MusicalSoundIdInfo/UIInput.set_value=1001", "MusicalNoteIdInfo/UIInput.set_value=1001",
-            "PanelPopup0/PopupMenu/UIPopupList.set_value=NORMAL", "ToggleAutoPlay/UIToggle.set_value=True", "Combo1/EditBase/Label/UILabel.set_text=5",
-            "Combo2/EditBase/Label/UILabel.set_text=10", "Combo3/EditBase/Label/UILabel.set_text=0", "Combo4/EditBase/Label/UILabel.set_text=0",
-            "RhythmTestController.OnValueChangePopup", "RhythmTestController.OnClickStartTest", ">Rhythm", ">RhythmTest" }.Select(t => t[0] == '>' ? t : "RhythmTest:" + t).ToArray());
-        Assert.Contains("RhythmTestController/ButtonPlay/LabelFileName: label \"m_100121.json\\n cpk × 1\"", screen);
-        Assert.True(Singleton<RhythmTestData>.GetInstance().autoPlay);
-        var notes = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "result.txt"));
-        Assert.Equal(MusicalApi.NoteCount(Content.Perform(Content.FirstGroup, 1, 1)), notes.Length);
-        Assert.All(notes, n => Assert.True(n.Contains(": CRS_FINISH : ") && Math.Abs(int.Parse(n.Split(" : ")[2])) <= 20, n));
-    }
-
     // The judge of a tap by its lag from the line, and the combo's score ratio, as the shipped settings give them.
     [Fact]
     public void ShippedJudgeSettings_GradeALagAndRaiseTheComboRatio()

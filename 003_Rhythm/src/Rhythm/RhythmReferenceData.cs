@@ -12,10 +12,10 @@ namespace Rhythm
 		}
 
 		// ラブLvの数字 0-9
-		public Sprite[] m_spriteLoveNum = new Sprite[10];
+		public Sprite[] m_spriteLoveNum;
 		// 連結ラインの 始点・終点・中間 の3つ
-		public Sprite[] m_spriteConnectLineNormal = new Sprite[3];
-		public Sprite[] m_spriteConnectLineHold = new Sprite[3];
+		public Sprite[] m_spriteConnectLineNormal;
+		public Sprite[] m_spriteConnectLineHold;
 
 		public Sprite GetSpriteConnectLine(ConnectLineType type, int index)
 		{

@@ -124,16 +124,6 @@ namespace Rhythm
 
             m_panelMask = transform.FindChild("PanelMask").gameObject;
 
-            // The scene lists the popups' items, the first one chosen; an unwritten scene lists none, so they list what the
-            // code reads them by: the ranks and segments by position + 1, the note pack counts, the skill table in its order.
-            string[][] items = { Array.ConvertAll(MusicalData.Ranks, r => r.ToString()), new[] { "FULL", "PART_A", "PART_B", "PART_C" }, new[] { "1", "2", "3" },
-                RhythmTestData.SkillEffectTypeTable.ConvertAll(t => t.ToString()).ToArray() };
-            UIPopupList[] popups = { m_popupFile[0], m_popupFile[1], m_popupFile[2], m_popupSkill };
-            for (int index = 0; index < popups.Length; index++)
-            {
-                if (popups[index].items.Count == 0) { popups[index].items.AddRange(items[index]); popups[index].value = items[index][0]; }
-            }
-
             // There are four combo border labels, which caps the combo border array at four.
             for (int number = 1; number <= 4; number++)
             {
