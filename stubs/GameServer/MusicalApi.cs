@@ -206,7 +206,8 @@ namespace GameServer
             int id = Musical(c), rate = Math.Max(1, c.Int("musical_stamina_rate"));
             var tension = c.Int("tension_id") is int t && t >= 1 && t <= 3 ? Tension(t) : null;
             if (tension != null && c.U.Tension < tension.cost) throw new ApiError(2005, 4, "テンション", "テンションが足りません。");
-            SpendAp(c, Cost(id) * rate);
+            // A main tutorial's play (main_tutorial_id: the step it leads to, not yet done) is free, as the client starts it whatever the AP.
+            SpendAp(c, c.Int("main_tutorial_id") > c.U.TutorialMain ? 0 : Cost(id) * rate);
             if (tension != null) c.U.Tension -= tension.cost;
             var st = Of(c.U);
             var rnd = new Random();

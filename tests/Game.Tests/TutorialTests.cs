@@ -329,7 +329,7 @@ public class TutorialTests : IDisposable
         GiftMainController.SetGiftRoomType(GiftMainController.GIFTROOM_TYPE.GIFTROOM_GAKUYA);
         GiftMainController.SetTutorialEnable(true);
         Application.LoadLevel("GiftMain");
-        Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
+        Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("_m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
         TapUntil("GiftMain:GiftMainController.OnClickText", () => step() == "gift_MAIN_TUTORIAL_4");
         Tap("GiftMain:GiftMain.OnClickID=0");
         Tap("GiftMain:GiftMain.PressChangeSubMode");
@@ -341,9 +341,9 @@ public class TutorialTests : IDisposable
 
     // SelRhythm's tutorial (mode 2, as the cast select's finish loads it at MAIN005): its messages, each tapped in full, then on;
     // the difficulty up to HARD; the first part (its CPKs downloaded first, which reloads the screen and the tutorial); the guest;
-    // the team; then Rhythm in its tutorial mode.
+    // the team; then Rhythm in its tutorial mode: its messages, the play (free of AP), the result, MAIN006 and CardMain.
     [Fact]
-    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ToRhythmsTutorial()
+    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ThenRhythmsTutorialPlay_ToCardMainAtMain006()
     {
         const string S = "SelRhythm:", Msg = S + "SelRhythmTutorialContoroller.OnClickTutorialScreen", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
         Application.LoadLevel("Boot");
@@ -370,8 +370,24 @@ public class TutorialTests : IDisposable
         Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
         Tap(Msg, "チームを選ぼう");
         for (int i = 0; i < 9; i++) Tap(Msg);
+        int ap = Player.Sp(Api.Now());
         Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
         Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[chara:4]"), 120));   // Rhythm's tutorial mode 2
-        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+        var rhythm = UnityEngine.Object.FindObjectOfType(typeof(Rhythm.RhythmController));
+        var step = typeof(Rhythm.RhythmController).GetField("_m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        TapUntil("Rhythm:RhythmController.OnClickTutorialPanel", () => step.GetValue(rhythm).ToString() != "START_TUTORIAL");
+        // The play, then its result as a user goes through it: the tutorial's messages (the reward's, the character's), the
+        // guest's friend request declined, a touch on the screen otherwise; then the tips.
+        while (step.GetValue(rhythm).ToString() != "TIPS_WAIT")
+        {
+            string tap = "Rhythm:" + (Shows("CharacterMessageWindow: label") ? "RhythmController.OnClickTutorialPanel" : Shows("RequestFriendGui/") ? "RhythmGuiRequestFriendController.OnClickCancel" : "TOUCH");
+            Assert.True(SceneHost.RunUntilReady("Rhythm", () => true, Engine.RunFrame, 30, tap) && SceneHost.Tap(tap) == null, "at " + tap);
+        }
+        Tap("Rhythm:TipsController.OnClick");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("CardMain")));
+        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm", "CardMain" }, scenes);
+        Assert.Equal((int)PlayerData.TutorialMainID.MAIN006, Player.TutorialMain);
+        Assert.Equal(1, Served("musical/spend_by_musical"));
+        Assert.True(Player.Sp(Api.Now()) >= ap, "the tutorial's play is free");
     }
 }
