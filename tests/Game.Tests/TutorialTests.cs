@@ -390,4 +390,29 @@ public class TutorialTests : IDisposable
         Assert.Equal(1, Served("musical/spend_by_musical"));
         Assert.True(Player.Sp(Api.Now()) >= ap, "the tutorial's play is free");
     }
+
+    // At MAIN008 SelRhythm runs in tutorial mode 3: the casting screen's tension mini tutorial, once closed, sends MAIN009;
+    // the team's decision then offers a practice first ("練習する"), which Rhythm plays as the practice (mode 4: 1, its second half).
+    [Fact]
+    public void RhythmTutorial_AtMain008_TheCastingSendsMain009_ThenThePracticeIsOffered_AndPlayed()
+    {
+        const string S = "SelRhythm:", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
+        Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, then Home
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
+        StepTo(PlayerData.TutorialMainID.MAIN008);              // as the gift tutorial marks it
+        Tap("Home:MenuCommonDisp.OnClickMusicSel");
+        foreach (string tap in new[] { "SimpleDialogCtrl.OnClickButton=1", "SelMusicalManager.StartDownload", "SelMusicalManager.FinishDownload" }) { if (tap.StartsWith("Simple")) Tap(Part); Tap(S + tap); }
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "SelRhythm") == 2));
+        Tap(Part);
+        Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnClickDecide");                 // the casting screen's own (SelMusicalManager has another)
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)");
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN009 && !Rm.GetIsRequesting()));
+        Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
+        Assert.True(Scenes.RunUntil(() => Shows("SimpleDialogCtrl/Btn0: label \"練習する\"")));
+        Tap(S + "SimpleDialogCtrl.OnClickButton=0");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("CharacterMessageWindow: label") && Shows("TUTORIAL 6"), 120));  // the second half's first message
+        Assert.Equal(new[] { "TutorialSkip", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+        Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
+    }
 }
