@@ -415,4 +415,22 @@ public class TutorialTests : IDisposable
         Assert.Equal(new[] { "TutorialSkip", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
         Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
     }
+
+    // Rhythm's "how to play" (tutorial mode 1, no practice), as the story before it would start it (that scene is not in the
+    // code): its skip button (shown while MAIN003 is not done) and "スキップ" end it; MAIN003 is sent and TutorialStory2 loads.
+    [Fact]
+    public void RhythmHowToPlay_Skipped_SendsMain003_AndLoadsTutorialStory2()
+    {
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
+        Rhythm.RhythmRamData.GetInstance().tutorialType = 1;
+        Application.LoadLevel("Rhythm");
+        Assert.True(Scenes.RunUntil(() => Shows("TUTORIAL 0"), 60), string.Join("\n", SceneHost.Screen()));
+        Assert.True(GameObject.Find("TutorialGui").transform.Find("SkipPanel/BtnTutorialSkip").gameObject.activeInHierarchy);
+        Tap("Rhythm:RhythmController.OnClickTutorialSkip");
+        Tap("Rhythm:SimpleDialogCtrl.OnClickButton=1", "スキップ");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("TutorialStory2") && !Rm.GetIsRequesting()));
+        Assert.Equal((int)PlayerData.TutorialMainID.MAIN003, Player.TutorialMain);
+        Assert.Equal(new[] { "Boot", "Title", "Home", "Rhythm", "TutorialStory2" }, scenes);
+    }
 }
