@@ -1,39 +1,45 @@
 using UnityEngine;
 
 /// <summary>
-/// キャラクターのメッセージウインドウ。Open でメッセージを１文字ずつ表示し、全部出ると表示完了コールバックを呼ぶ。
+/// キャラクターのメッセージウインドウ。Open でメッセージのスクリプト([br] 色 [wait:フレーム] [chara:ID] [face:表情])を
+/// MessageScriptCtrl で１文字ずつ表示し、全部出ると表示完了コールバックを呼ぶ。
 /// </summary>
 public class CharaMsgWndCtrl : MonoBehaviour
 {
-	/// １秒に表示する文字数
-	private const float CHAR_PER_SEC = 30f;
+	/// １文字の表示時間(秒)
+	private const float CHAR_TIME = 1f / 30f;
 
 	/// 開いているか
 	public bool isAct = false;
 
-	private UILabel m_label;
-	private string m_message = string.Empty;
-	private float m_dispCount = 0f;
+	private MessageScriptCtrl m_msgCtrl;
 	private bool m_isDispFinished = true;
 	private EventDelegate.Callback m_dispFinishCallback;
 
-	private UILabel Label()
+	private MessageScriptCtrl MsgCtrl()
 	{
-		if (m_label == null)
+		if (m_msgCtrl == null)
 		{
-			m_label = GetComponentInChildren<UILabel>(true);
+			m_msgCtrl = new MessageScriptCtrl();
+			m_msgCtrl.SetTargetLabel(GetComponentInChildren<UILabel>(true) ?? GetComponent<UILabel>());
+			m_msgCtrl.SetDispTime(CHAR_TIME);
+			MiniDramaScriptWork.SetTextScript(m_msgCtrl);
+			// The speaker and face name the picture beside the window, which is the scene's: the text goes on.
+			m_msgCtrl.SetScriptWork("chara", values => false);
+			m_msgCtrl.SetScriptWork("face", values => false);
+			m_msgCtrl.SetFinishCallback(OnFinishedMessage);
 		}
-		return m_label;
+		return m_msgCtrl;
 	}
 
 	public void Open(string msg)
 	{
 		isAct = true;
 		gameObject.SetActive(true);
-		m_message = msg ?? string.Empty;
-		m_dispCount = 0f;
 		m_isDispFinished = false;
-		SetText(string.Empty);
+		MsgCtrl().GetTargetLabel().text = string.Empty;
+		m_msgCtrl.SetWait(0f);
+		m_msgCtrl.SetMessage(msg ?? string.Empty);
 	}
 
 	public void Close()
@@ -53,38 +59,33 @@ public class CharaMsgWndCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the rest of the message at once; the finish callback runs as usual.
+	/// Shows the rest of the message at once, its waits skipped; the finish callback runs as usual.
 	/// </summary>
 	public void SetDispAllMes()
 	{
-		m_dispCount = m_message.Length;
+		m_msgCtrl.SetDispTime(-1f);
+		while (!m_isDispFinished)
+		{
+			m_msgCtrl.SetWait(0f);
+			m_msgCtrl.UpdateMessageScript();
+		}
+		m_msgCtrl.SetDispTime(CHAR_TIME);
 	}
 
 	void Update()
 	{
-		if (m_isDispFinished)
+		if (!m_isDispFinished)
 		{
-			return;
+			m_msgCtrl.UpdateMessageScript();
 		}
-		m_dispCount += CHAR_PER_SEC * Time.deltaTime;
-		int count = Mathf.Min((int)m_dispCount, m_message.Length);
-		SetText(m_message.Substring(0, count));
-		if (count < m_message.Length)
-		{
-			return;
-		}
+	}
+
+	private void OnFinishedMessage()
+	{
 		m_isDispFinished = true;
 		if (m_dispFinishCallback != null)
 		{
 			m_dispFinishCallback();
-		}
-	}
-
-	private void SetText(string text)
-	{
-		if (Label() != null)
-		{
-			Label().text = text;
 		}
 	}
 }

@@ -26,13 +26,7 @@ public class MiniDramaScriptWork : MonoBehaviour
 		}
 		m_msgCtrl = new MessageScriptCtrl();
 		m_msgCtrl.SetTargetLabel(m_label);
-		m_msgCtrl.SetScriptWork("br", values => { m_msgCtrl.AddDispMessage("\n"); return false; });
-		foreach (KeyValuePair<string, string> color in s_colorCode)
-		{
-			string code = color.Value;
-			m_msgCtrl.SetScriptWork(color.Key, values => { m_msgCtrl.AddDispMessage(code); return false; });
-		}
-		m_msgCtrl.SetScriptWork("wait", values => { m_msgCtrl.SetWait((int)values[0] / 60f); return true; });
+		SetTextScript(m_msgCtrl);
 		m_msgCtrl.SetScriptWork("chara", values => { m_idol.ChangeIdolModel((int)values[0], false, string.Empty); return false; });
 		m_msgCtrl.SetScriptWork("face", values => { m_idol.ChangeFace((IdolCtrl.FACE_TYPE)(int)values[0]); return false; });
 		m_msgCtrl.SetScriptWork("fadeOut", values => {
@@ -41,6 +35,18 @@ public class MiniDramaScriptWork : MonoBehaviour
 			tw.to = 0f;
 			return false;
 		});
+	}
+
+	// 文字のスクリプト [br] [black]などの色 [wait:フレーム] (CharaMsgWndCtrl も使う)
+	public static void SetTextScript(MessageScriptCtrl msgCtrl)
+	{
+		msgCtrl.SetScriptWork("br", values => { msgCtrl.AddDispMessage("\n"); return false; });
+		foreach (KeyValuePair<string, string> color in s_colorCode)
+		{
+			string code = color.Value;
+			msgCtrl.SetScriptWork(color.Key, values => { msgCtrl.AddDispMessage(code); return false; });
+		}
+		msgCtrl.SetScriptWork("wait", values => { msgCtrl.SetWait((int)values[0] / 60f); return true; });
 	}
 
 	public void SetDispFinishCallback(EventDelegate.Callback cb)

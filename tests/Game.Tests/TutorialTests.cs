@@ -329,7 +329,7 @@ public class TutorialTests : IDisposable
         GiftMainController.SetGiftRoomType(GiftMainController.GIFTROOM_TYPE.GIFTROOM_GAKUYA);
         GiftMainController.SetTutorialEnable(true);
         Application.LoadLevel("GiftMain");
-        Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("_m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
+        Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
         TapUntil("GiftMain:GiftMainController.OnClickText", () => step() == "gift_MAIN_TUTORIAL_4");
         Tap("GiftMain:GiftMain.OnClickID=0");
         Tap("GiftMain:GiftMain.PressChangeSubMode");
@@ -372,7 +372,7 @@ public class TutorialTests : IDisposable
         for (int i = 0; i < 9; i++) Tap(Msg);
         int ap = Player.Sp(Api.Now());
         Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[chara:4]"), 120));   // Rhythm's tutorial mode 2
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[343434]TUTORIAL 11"), 120));   // Rhythm's tutorial mode 2
         var rhythm = UnityEngine.Object.FindObjectOfType(typeof(Rhythm.RhythmController));
         var step = typeof(Rhythm.RhythmController).GetField("_m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         TapUntil("Rhythm:RhythmController.OnClickTutorialPanel", () => step.GetValue(rhythm).ToString() != "START_TUTORIAL");
