@@ -392,9 +392,10 @@ public class TutorialTests : IDisposable
     }
 
     // At MAIN008 SelRhythm runs in tutorial mode 3: the casting screen's tension mini tutorial, once closed, sends MAIN009;
-    // the team's decision then offers a practice first ("練習する"), which Rhythm plays as the practice (mode 4: 1, its second half).
+    // the team's decision then offers a practice first ("練習する"), which Rhythm plays as the practice (mode 4: 1, its second half);
+    // paused, it goes on to the real play (mode 2).
     [Fact]
-    public void RhythmTutorial_AtMain008_TheCastingSendsMain009_ThenThePracticeIsOffered_AndPlayed()
+    public void RhythmTutorial_AtMain008_TheCastingSendsMain009_ThenThePracticeIsOffered_AndLeftForTheRealPlay()
     {
         const string S = "SelRhythm:", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
         Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, then Home
@@ -414,6 +415,9 @@ public class TutorialTests : IDisposable
         Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("CharacterMessageWindow: label") && Shows("TUTORIAL 6"), 120));  // the second half's first message
         Assert.Equal(new[] { "TutorialSkip", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
         Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
+        Tap("Rhythm:RhythmController.PauseStart");                              // the pause button: the practice stops for the real play
+        Tap("Rhythm:RhythmController/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=1", "練習を中断して本番に挑みますか");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "Rhythm") == 2 && Shows("TUTORIAL 11") && Served("musical/spend_by_musical") == 1, 60), string.Join(",", scenes));
     }
 
     // Rhythm's "how to play" (tutorial mode 1, no practice), as the story before it would start it (that scene is not in the
