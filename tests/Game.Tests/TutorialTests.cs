@@ -341,9 +341,9 @@ public class TutorialTests : IDisposable
 
     // SelRhythm's tutorial (mode 2, as the cast select's finish loads it at MAIN005): its messages, each tapped in full, then on;
     // the difficulty up to HARD; the first part (its CPKs downloaded first, which reloads the screen and the tutorial); the guest;
-    // the team; then Rhythm in its tutorial mode.
+    // the team; then Rhythm in its tutorial mode: its messages, the play (free of AP), the result, MAIN006 and CardMain.
     [Fact]
-    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ToRhythmsTutorial()
+    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ThenRhythmsTutorialPlay_ToCardMainAtMain006()
     {
         const string S = "SelRhythm:", Msg = S + "SelRhythmTutorialContoroller.OnClickTutorialScreen", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
         Application.LoadLevel("Boot");
@@ -370,8 +370,71 @@ public class TutorialTests : IDisposable
         Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
         Tap(Msg, "チームを選ぼう");
         for (int i = 0; i < 9; i++) Tap(Msg);
+        int ap = Player.Sp(Api.Now());
         Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[chara:4]"), 120));   // Rhythm's tutorial mode 2
-        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("TutorialGui/CharacterMessageWindow: label \"[343434]TUTORIAL 11"), 120));   // Rhythm's tutorial mode 2
+        var rhythm = UnityEngine.Object.FindObjectOfType(typeof(Rhythm.RhythmController));
+        var step = typeof(Rhythm.RhythmController).GetField("_m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        TapUntil("Rhythm:RhythmController.OnClickTutorialPanel", () => step.GetValue(rhythm).ToString() != "START_TUTORIAL");
+        // The play, then its result as a user goes through it: the tutorial's messages (the reward's, the character's), the
+        // guest's friend request declined, a touch on the screen otherwise; then the tips.
+        while (step.GetValue(rhythm).ToString() != "TIPS_WAIT")
+        {
+            string tap = "Rhythm:" + (Shows("CharacterMessageWindow: label") ? "RhythmController.OnClickTutorialPanel" : Shows("RequestFriendGui/") ? "RhythmGuiRequestFriendController.OnClickCancel" : "TOUCH");
+            Assert.True(SceneHost.RunUntilReady("Rhythm", () => true, Engine.RunFrame, 30, tap) && SceneHost.Tap(tap) == null, "at " + tap);
+        }
+        Tap("Rhythm:TipsController.OnClick");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("CardMain")));
+        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm", "CardMain" }, scenes);
+        Assert.Equal((int)PlayerData.TutorialMainID.MAIN006, Player.TutorialMain);
+        Assert.Equal(1, Served("musical/spend_by_musical"));
+        Assert.True(Player.Sp(Api.Now()) >= ap, "the tutorial's play is free");
+    }
+
+    // At MAIN008 SelRhythm runs in tutorial mode 3: the casting screen's tension mini tutorial, once closed, sends MAIN009;
+    // the team's decision then offers a practice first ("練習する"), which Rhythm plays as the practice (mode 4: 1, its second half);
+    // paused, it goes on to the real play (mode 2).
+    [Fact]
+    public void RhythmTutorial_AtMain008_TheCastingSendsMain009_ThenThePracticeIsOffered_AndLeftForTheRealPlay()
+    {
+        const string S = "SelRhythm:", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
+        Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, then Home
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
+        StepTo(PlayerData.TutorialMainID.MAIN008);              // as the gift tutorial marks it
+        Tap("Home:MenuCommonDisp.OnClickMusicSel");
+        foreach (string tap in new[] { "SimpleDialogCtrl.OnClickButton=1", "SelMusicalManager.StartDownload", "SelMusicalManager.FinishDownload" }) { if (tap.StartsWith("Simple")) Tap(Part); Tap(S + tap); }
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "SelRhythm") == 2));
+        Tap(Part);
+        Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnClickDecide");                 // the casting screen's own (SelMusicalManager has another)
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)");
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN009 && !Rm.GetIsRequesting()));
+        Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
+        Assert.True(Scenes.RunUntil(() => Shows("SimpleDialogCtrl/Btn0: label \"練習する\"")));
+        Tap(S + "SimpleDialogCtrl.OnClickButton=0");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("CharacterMessageWindow: label") && Shows("TUTORIAL 6"), 120));  // the second half's first message
+        Assert.Equal(new[] { "TutorialSkip", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+        Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
+        Tap("Rhythm:RhythmController.PauseStart");                              // the pause button: the practice stops for the real play
+        Tap("Rhythm:RhythmController/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=1", "練習を中断して本番に挑みますか");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "Rhythm") == 2 && Shows("TUTORIAL 11") && Served("musical/spend_by_musical") == 1, 60), string.Join(",", scenes));
+    }
+
+    // Rhythm's "how to play" (tutorial mode 1, no practice), as the story before it would start it (that scene is not in the
+    // code): its skip button (shown while MAIN003 is not done) and "スキップ" end it; MAIN003 is sent and TutorialStory2 loads.
+    [Fact]
+    public void RhythmHowToPlay_Skipped_SendsMain003_AndLoadsTutorialStory2()
+    {
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
+        Rhythm.RhythmRamData.GetInstance().tutorialType = 1;
+        Application.LoadLevel("Rhythm");
+        Assert.True(Scenes.RunUntil(() => Shows("TUTORIAL 0"), 60), string.Join("\n", SceneHost.Screen()));
+        Assert.True(GameObject.Find("TutorialGui").transform.Find("SkipPanel/BtnTutorialSkip").gameObject.activeInHierarchy);
+        Tap("Rhythm:RhythmController.OnClickTutorialSkip");
+        Tap("Rhythm:SimpleDialogCtrl.OnClickButton=1", "スキップ");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("TutorialStory2") && !Rm.GetIsRequesting()));
+        Assert.Equal((int)PlayerData.TutorialMainID.MAIN003, Player.TutorialMain);
+        Assert.Equal(new[] { "Boot", "Title", "Home", "Rhythm", "TutorialStory2" }, scenes);
     }
 }
