@@ -235,10 +235,12 @@ public class CardTests : IDisposable
     public void Albums_CastAlbumShowsACharactersCompletion_AlbumTopOpensTheRewardGallery()
     {
         atHome = u => u.TutorialMain = (int)PlayerData.TutorialMainID.MAIN007;
-        Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum", "CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0");
+        Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum");
         // Cast 1's cards of the master (album-visible), of which the player holds one; shown once the still list has faded in.
-        int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1);
-        Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"1/" + all + "\"")), Screen);
+        // A user whose first touch on the character came before the selector answered touches it again, once a second.
+        int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1), frames = 0;
+        Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"1/" + all + "\"")
+            || frames++ % 50 == 0 && SceneHost.Tap("CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0") == "never"), Screen);
         // The first page comes under the list's view collider: its slots show, the held card as its still.
         Run("CastAlbum", "CastAlbum:@CastAlbumController/CastAlbumStillList/_scrollView/page_0+GUI");
         int held = Player.Cards.First(c => Content.CardChara(c.MstId) == 1).MstId;
