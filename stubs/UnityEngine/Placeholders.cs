@@ -19,7 +19,7 @@
 //   named after the type (not a scene controller that the host makes: that stays null). Serialized arrays and lists that are null
 //   become empty; the null elements of an array or list that the component sizes itself get blank objects of their own
 //   (a field never reuses them), children 0, 1, ... of a blank named after the field. The blank components made for
-//   the fields wake once all the fields are filled.
+//   the fields get their own fields first, and wake (with their owner) once all are filled.
 // - Camera.main, where no camera is tagged MainCamera, is a blank root camera "Main Camera"; a blank renderer has a blank
 //   material, a blank sprite renderer a blank sprite, a blank mesh filter a unit quad.
 // - A prefab from Resources.Load or an asset bundle is a blank placeholder, and Instantiate of a placeholder gives one.
