@@ -20,14 +20,7 @@ public class CardTests : IDisposable
 
     public CardTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cardtests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
-        Engine.TimeStep = 0.02f;
+        Scenes.NewProgram("cardtests");
         // The gacha screen returns to the gacha played last (a static of the program); a fresh program has played none.
         typeof(GachaMain).GetField("m_playGachaId", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
         // A new player's state can be set as the server creates them (atCreate), before the client asks for any of it.

@@ -18,14 +18,7 @@ public class EventTests : IDisposable
 
     public EventTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "eventtests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
-        Engine.TimeStep = 0.02f;
+        Scenes.NewProgram("eventtests");
         // The player's server state is set when Home first loads: the account exists and the screens have not asked for it yet.
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.Last()); };
         Engine.SceneLoaded += onLoad;

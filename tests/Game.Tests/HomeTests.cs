@@ -20,14 +20,7 @@ public class HomeTests : IDisposable
 
     public HomeTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "hometests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
-        Engine.TimeStep = 0.02f;
+        Scenes.NewProgram("hometests");
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;

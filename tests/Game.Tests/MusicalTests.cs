@@ -32,17 +32,10 @@ public class MusicalTests : IDisposable
 
     public MusicalTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "musicaltests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
+        Scenes.NewProgram("musicaltests");
         Singleton<RhythmRamData>.Destroy();
         Singleton<RhythmTestData>.Destroy();
         SelRhythmMusicalController.isTapGame = false;
-        Engine.TimeStep = 0.02f;
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(Player); };
         Engine.SceneLoaded += onLoad;

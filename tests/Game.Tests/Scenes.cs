@@ -6,6 +6,20 @@ using UnityEngine;
 
 static class Scenes
 {
+    // A fresh start of the program, as each test is: its own data folder and saved prefs, no scene, no login, no player
+    // state kept, fixed frames of 20 ms.
+    public static void NewProgram(string name)
+    {
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+        PreviewLabs.PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Boot.Reboot();
+        Boot.uuid = string.Empty;
+        Singleton<UserStatus>.Destroy();
+        Singleton<MasterStatus>.Destroy();
+        Engine.TimeStep = 0.02f;
+    }
+
     public static void AddController(string scene, int port)
     {
         SceneHost.Setup(port);

@@ -18,15 +18,8 @@ public class ShopTests : IDisposable
 
     public ShopTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "shoptests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
+        Scenes.NewProgram("shoptests");
         PurchaseService.destroy();
-        Engine.TimeStep = 0.02f;
         onLoad = scene => { loads++; Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }

@@ -20,14 +20,7 @@ public class StoryTheatreTests : IDisposable
 
     public StoryTheatreTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "storytests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
-        Engine.TimeStep = 0.02f;
+        Scenes.NewProgram("storytests");
         onLoad = scene =>
         {
             scenes.Add(scene);

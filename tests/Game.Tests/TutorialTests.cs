@@ -18,16 +18,9 @@ public class TutorialTests : IDisposable
 
     public TutorialTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "tutorialtests-" + Guid.NewGuid().ToString("N"));
-        PreviewLabs.PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Boot.Reboot();
-        Boot.uuid = string.Empty;
-        Singleton<UserStatus>.Destroy();
-        Singleton<MasterStatus>.Destroy();
+        Scenes.NewProgram("tutorialtests");
         // A new process: no tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
         typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
-        Engine.TimeStep = 0.02f;
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
