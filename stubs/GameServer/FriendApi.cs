@@ -17,7 +17,10 @@ namespace GameServer
             r.Add("friend_data/get_friend_data_list", c => Views(c, Friends(c)));
             r.Add("friend_data/get_friend_request_list", c => Views(c, Ensure(c).Theatre.Sent.Select(id => c.W.Users.ById(id))));
             r.Add("friend_data/get_friend_accept_list", c => Views(c, Asking(c)));
-            r.Add("friend_data/find_auto_friend_list", c => Views(c, c.W.Users.All.Where(o => o != Ensure(c) && !c.U.Theatre.Friends.Contains(o.Id))));
+            r.Add("friend_data/find_auto_friend_list", c => Views(c, Players(c).Where(o => !c.U.Theatre.Friends.Contains(o.Id))));
+            // A name finds the players whose name holds it, a page of limit at a time; a public id, the one player who has it.
+            r.Add("friend_data/find_friend_list_by_name", c => Views(c, Players(c).Where(o => o.Name.Contains(c.Str("name"))).Skip(c.Int("page") * c.Int("limit")).Take(c.Int("limit"))));
+            r.Add("friend_data/find_friend_list_by_public_id", c => Views(c, Players(c).Where(o => o.PublicId == c.Str("public_id"))));
             r.Add("friend_data/request_friend", c => new UserStatus { orderFriendReq = Each(c, o =>
                 c.U.Theatre.Friends.Contains(o.Id) ? R.ALREADY : c.U.Theatre.Sent.Contains(o.Id) ? R.REQUESTED : Full(c.U) ? R.OVER_BY_SELF : Full(o) ? R.OVER_BY_FRIEND
                 : Do(() => c.U.Theatre.Sent.Add(o.Id))) });
@@ -51,8 +54,14 @@ namespace GameServer
             return u;
         }
 
+        // The other players, once the player's first contact has made its three.
+        static IEnumerable<User> Players(Call c)
+        {
+            User u = Ensure(c);
+            return c.W.Users.All.Where(o => o != u).ToList();
+        }
         public static IEnumerable<User> Friends(Call c) => Ensure(c).Theatre.Friends.Select(id => c.W.Users.ById(id));
-        static IEnumerable<User> Asking(Call c) => c.W.Users.All.Where(o => o.Theatre.Sent.Contains(Ensure(c).Id));
+        static IEnumerable<User> Asking(Call c) => Players(c).Where(o => o.Theatre.Sent.Contains(c.U.Id));
 
         static void Befriend(User a, User b)
         {

@@ -6,11 +6,11 @@ using UnityEngine;
 
 static class Scenes
 {
-    // A fresh start of the program, as each test is: its own data folder and saved prefs, no scene, no login, no player
-    // state kept, fixed frames of 20 ms.
-    public static void NewProgram(string name)
+    // A fresh start of the program, as each test is: its own data folder and saved prefs (or the folder given: the same device
+    // started again), no scene, no login, no player state kept, fixed frames of 20 ms.
+    public static void NewProgram(string name, string dir = null)
     {
-        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = dir ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
         PreviewLabs.PlayerPrefs.DeleteAll();
         Engine.Reset();
         Boot.Reboot();
