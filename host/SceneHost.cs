@@ -181,14 +181,27 @@ public static class SceneHost
         typeName = typeName.Substring(typeName.LastIndexOf('/') + 1);
         var type = GameType(typeName) ?? s_game.GetTypes().FirstOrDefault(t => t.Name == typeName);
         var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() as Component;
-        return target == null || target.transform.Find(what.Substring(at + 1))?.gameObject.activeInHierarchy != false;
+        return target == null || Find(target.transform, what.Substring(at + 1))?.gameObject.activeInHierarchy != false;
+    }
+
+    // Transform.Find, where a part Name[n] of the path is the n-th (from 1) of the children of that name.
+    static Transform Find(Transform t, string path)
+    {
+        foreach (var part in path.Split('/'))
+        {
+            int b = part.LastIndexOf('[');
+            t = b > 0 && part.EndsWith("]") && int.TryParse(part[(b + 1)..^1], out int n)
+                ? t?.Cast<Transform>().Where(c => c.name == part.Substring(0, b)).ElementAtOrDefault(n - 1) : t?.Find(part);
+        }
+        return t;
     }
 
     // Scene:[Path/]Type.Method[=arg][@Button] calls the method on the scene's active object of Type (the one whose path ends
     // with Path, where several are there), as the button wired to it would on a touch. @Button names that button, below the
     // Type's object (a blank one on a placeholder): during the call it is NGUI's current button (UIButton.current, the game's
     // UIButtonCustom.current) and current tween, for a method that asks which one was pressed.
-    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired.
+    // Scene:@Path is a touch on the object at Path (from its root): NGUI sends it OnClick, to the receivers the code wired. In
+    // a path (below its first name, and in @Button), Name[n] is the n-th of the same-named children (Find).
     // Scene:@Path+Tag brings the object under a collider tagged Tag (as a scroll brings a page under the scene's view
     // collider): its trigger is entered (OnTriggerEnter).
     // Scene:GUI=Label presses the OnGUI button with that label; Scene:Pointer=x,y moves the pointer (a finger held down by a
@@ -254,7 +267,7 @@ public static class SceneHost
         if (method == null) return $"tap {spec}: {typeName} has no public method {methodName} taking {(arg == null ? "no argument" : "one argument")}";
         var target = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => path == null || ("/" + PathOf(((Component)o).transform)).EndsWith(path));
         if (target == null) return $"tap {spec}: {NotActive} {typeName}" + (path == null ? "" : " at " + path.Substring(1));
-        var touched = button == null ? null : ((Component)target).transform.Find(button);
+        var touched = button == null ? null : Find(((Component)target).transform, button);
         if (button != null && touched == null) return $"tap {spec}: no button {button} below the {typeName}";
         var values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
         var custom = GameType("UIButtonCustom").GetField("current");
@@ -279,7 +292,7 @@ public static class SceneHost
         if (tag != null) path = path.Substring(0, path.IndexOf('+'));
         string root = path.Split('/')[0], below = path.Substring(root.Length).TrimStart('/');
         var touched = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
-            .Where(t => t.name == root).Select(t => below.Length == 0 ? t : t.Find(below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+            .Where(t => t.name == root).Select(t => Find(t, below)).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
         if (touched == null) return $"tap {spec}: no active object {path}";
         if (tag == null) touched.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         else
