@@ -187,14 +187,14 @@ public class StoryMainController : Base
                         if (Singleton<UserStatus>.GetInstance().mainQuestClearInfoList != null)
                         {
                             int iCount = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count;
-                            for (int i = 0; i < iCount; ++i)
+                            for (int i = 0; i < iCount - 1; ++i)
                             {
                                 PlayerData.MainQuestInfo info = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[i];
                                 // Each clear that unlocks a drama requests the story list again.
                                 // Duplicates send duplicate requests.
                                 if (info.rewardType == PlayerData.MainQuestInfo.RewardType.UNLOCK_DORAMA)
                                 {
-                                    MonoSingleton<RequestManager>.GetInstance().RequestStoryDataList();
+                                    MonoSingleton<RequestManager>.GetInstance().RequestStoryDataList(true);
                                     m_bResetStoryList = true;
                                 }
                             }

@@ -32,8 +32,8 @@ namespace GameServer
                 int id = Open(c), read = c.U.StoryReads.GetValueOrDefault(id) + 1;
                 c.U.StoryReads[id] = read;
                 if (read == 1) c.U.Gain(AssetItem, JewelFree, StoryRewardNum, Now());
-                if (read == 1 && id == MainStories[MainStories.Length - 1]) c.U.AddCard(PrivateCard(Math.Max(1, c.U.LeaderCharacter)), Now());
-                return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = read }, mainQuestClearInfoList = read == 1 ? Quests(id, c.U) : null };
+                if (read == 1 && id == MainStories[MainStories.Length - 1]) { c.U.AddCard(PrivateCard(Math.Max(1, c.U.LeaderCharacter)), Now()); c.U.Gain(AssetItem, TalkItem, 1, Now()); }
+                return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = read }, mainQuestClearInfoList = read == 1 ? Quests(id) : null };
             });
             // A story that is not open and has a jewel price opens for that price (free jewels spent first).
             r.Add("story_data/unlock_jewel", c =>
@@ -58,18 +58,19 @@ namespace GameServer
             return id;
         }
 
-        // Reading a main story clears the main quest of that story: it opens the next one (the last gives the leader's private card). The list ends with the next goal, or null after the last.
-        static List<PlayerData.MainQuestInfo> Quests(int id, User u)
+        // Reading a main story clears the main quest of that story: it opens the next one (the last gives a talk ticket, an item as the dialog shows rewardItemID, beside
+        // the leader's private card that the last story gives). The list ends with the next goal, or null after the last.
+        static List<PlayerData.MainQuestInfo> Quests(int id)
         {
             int i = Array.IndexOf(MainStories, id);
             if (i < 0) return null;
-            return new List<PlayerData.MainQuestInfo> { Quest(i, u), i + 1 < MainStories.Length ? Quest(i + 1, u) : null };
+            return new List<PlayerData.MainQuestInfo> { Quest(i), i + 1 < MainStories.Length ? Quest(i + 1) : null };
         }
 
-        static PlayerData.MainQuestInfo Quest(int i, User u) => i + 1 < MainStories.Length
+        static PlayerData.MainQuestInfo Quest(int i) => i + 1 < MainStories.Length
             ? new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "EP." + (i + 2), rewardType = PlayerData.MainQuestInfo.RewardType.UNLOCK_DORAMA, rewardItemID = MainStories[i + 1] }
-            : new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "Private card", rewardType = PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM,
-                rewardItemID = PrivateCard(Math.Max(1, u.LeaderCharacter)), asset = PresentApi.Asset(AssetCard, PrivateCard(Math.Max(1, u.LeaderCharacter)), 1) };
+            : new PlayerData.MainQuestInfo { termsText = "Read EP." + (i + 1), rewardText = "Talk Ticket", rewardType = PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM,
+                rewardItemID = TalkItem, asset = PresentApi.Asset(AssetItem, TalkItem, 1) };
 
         // Every story with its type and cast member: main chapter 1, per cast member a debut, their own and a lovely story, the drama event's stories.
         static IEnumerable<(int id, int type, int ch)> All => MainStories.Select(id => (id, Main, 0))
