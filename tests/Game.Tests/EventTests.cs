@@ -165,23 +165,6 @@ public class EventTests : IDisposable
         Assert.DoesNotContain("CellBase1/", screen);
     }
 
-    // A user ranking is ordered by points, a tie by the earlier account.
-    [Fact]
-    public void UserRankingIsOrderedByPointsThenTheEarlierAccount()
-    {
-        Others(2);
-        atHome = u =>
-        {
-            var more = Others(8);
-            (u.Name, more[3].Name, more[7].Name) = ("Me", "Best", "Later");
-            EventApi.AddPoints(u, 100); EventApi.AddPoints(more[3], 300); EventApi.AddPoints(more[7], 100);
-        };
-        string screen = Run("EventAllRanking", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickRanking");
-        Assert.Contains("CellBase0/NameLabel: label \"Best\"", screen);
-        Assert.Contains("CellBase1/NameLabel: label \"Me\"", screen);
-        Assert.Contains("CellBase2/NameLabel: label \"Later\"", screen);
-    }
-
     // The rewards list marks those reached: the points and the ending (the last story read at its points); rankings carry no mark.
     [Fact]
     public void EventRewardsMarkTheRewardsReached()

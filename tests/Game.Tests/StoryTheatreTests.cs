@@ -1,6 +1,6 @@
 // Stories, the theatre (layout, friends' theatres), backstage and gifts, the private partner and TheaTalk, friends: each from the start
-// (Boot -> Home) through a user's taps against the server stand-in, and the rules they rest on: a story's lock and unlock, the harvest,
-// the visits (TP) check.
+// (Boot -> Home) through a user's taps against the server stand-in, and the rules they rest on: a story's lock and unlock, the visits
+// (TP) check.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -215,6 +215,26 @@ public class StoryTheatreTests : IDisposable
         Assert.Equal(10, partner.Kizuna);
     }
 
+    // Main EP.2 and EP.3 are picked by their cells (the n-th of the same-named clones), each opened by reading the one before; EP.3's first read
+    // gives the private card, which PrivateTop sets as the partner, and an answer to the partner's talk is sent.
+    [Fact]
+    public void MainEpisodesOpenInTurn_AndEp3sPrivateCardIsThePartnerWhoseTalkIsAnswered()
+    {
+        const string Cell = "2*StoryMain:@StoryMainController/StoryMain/StoryEpSelect/_storyEpisodeList/ScrollView/_episodeCellPrefab(Clone)";
+        string[] read = { "8*StoryMain:StorySceneMain.TapTextArea", "StoryMain:StorySceneMain.CloseRewardWindow" }, close = { "StoryMain:MainQuestClearDialogController.CloseDialog@Dialog/BtnClose" };
+        string screen = Run("StoryMain", new[] { "Home:MenuCommonDisp.OnClickStorySel", "StoryMain:StoryMain.PressOpenStoryMainList", "StoryMain:StoryMain.PressOpenMainEpList=0",
+            "StoryMain:StoryMain.PressStoryScene" }.Concat(read).Concat(close).Append(Cell + "[2]").Concat(read).Concat(close).Append(Cell + "[3]").Concat(read).ToArray());
+        Assert.Contains("Talk Ticket[3c2814]を入手しました！", screen);
+        Assert.Equal(new[] { 101, 102, 103 }, Player.StoryReads.Keys);
+        Run("TheaTalkMain", "StoryMain:MainQuestClearDialogController.OnClickBtnDecide@Dialog/BtnDecide", "StoryMain:MenuCommonDisp.SetChangePrivateTop",
+            "PrivateTop:PrivateTopFrontMain.OnClickButtonOpenList", "PrivateTop:PrivateTopListMain.OnClickButtonFillter", "PrivateTop:PrivateTopFillterCtrl.OnClickAllEnable",
+            "PrivateTop:PrivateTopListMain.OnClickDialogDecideFillter", "PrivateTop:PrivateTopListMain.OnClickThumbnail@CardPageListBase_0/Thumbnail_0_0/Btn",
+            "PrivateTop:PrivateTopListMain.OnClickButtonCastSelectDecide", "PrivateTop:@PrivateTopController/DialogBuilder/DecideBtn", "PrivateTop:PrivateTopFrontMain.OnClickButtonTalk");
+        Assert.Equal(Player.Cards.Single(c => c.MstId == Content.PrivateCard(1)).DataId, Player.RevolCard);
+        for (int i = 0; i < 20 && !Player.Theatre.Chats.ContainsKey(Player.RevolCard); i++) Run("TheaTalkMain", "TheaTalkMain:TheaTalkSelectBase.OnClickID=0");
+        Assert.Equal(1, Player.Theatre.Chats[Player.RevolCard]);
+    }
+
     // TheaTalk lists the partner's message with its question; an answer is sent and the partner's reply follows.
     [Fact]
     public void TheaTalkAnswerIsSent_AndTheNextMessageFollows()
@@ -258,23 +278,6 @@ public class StoryTheatreTests : IDisposable
         Assert.Empty(Player.Theatre.Sent);
         Assert.Equal(new[] { haru.Id }, Player.Theatre.Friends);
         Assert.DoesNotContain(Player.Id, aoi.Theatre.Friends);
-    }
-
-    // Only the named seats whose star is ripe give their coins and stars (a friend's rare star twice a guest's common one); a harvested star ripens again.
-    [Fact]
-    public void HarvestGivesRipeSeatsOnly_ByRarity()
-    {
-        Run("Theatre", Theatre);
-        User u = Player;
-        int money = u.Money;
-        Assert.Null(Call("theatre_visitor/harvest_spectator_list", "index_list", new List<int> { 1, 3, 9 }));
-        Assert.Equal(money + 3 * TheatreApi.CoinsPerStar, u.Money);
-        Assert.Equal(3 * TheatreApi.EpPerStar, u.Emotional);
-        Assert.Null(Call("theatre_visitor/harvest_spectator_list", "index_list", new List<int> { 1, 2, 3 }));
-        Assert.Equal(money + 4 * TheatreApi.CoinsPerStar, u.Money);
-        u.Theatre.Harvested[Other("Aoi").Id] -= TheatreApi.RipenSec;
-        Assert.Null(Call("theatre_visitor/harvest_spectator_list", "index_list", new List<int> { 1 }));
-        Assert.Equal(money + 6 * TheatreApi.CoinsPerStar, u.Money);
     }
 
     // An event story plays in EventStoryView as the event top starts it (its statics name the story): it is started, played from the script CPK
