@@ -45,7 +45,7 @@ public class SceneCtrlBase : SystemCtrlBase
 	private float m_fadeTime;
 	private float m_fadeTimer;
 	private bool m_isFading = false;
-	private EventDelegate.Callback m_fadeCallback;
+	private List<EventDelegate.Callback> m_fadeCallbacks = new List<EventDelegate.Callback>();
 
 	public Transform SceneMain
 	{
@@ -232,7 +232,8 @@ public class SceneCtrlBase : SystemCtrlBase
 
 	/// <summary>
 	/// Fades the cover from its alpha now to the given one over time seconds; a cover faded to
-	/// nothing is taken away. The callback of a fade cut short by a new one is not called.
+	/// nothing is taken away. A fade cut short by a new one hands its callback on: each is called
+	/// when the last fade ends.
 	/// </summary>
 	public void StartGuardFade(Color color, float alpha, float time, EventDelegate.Callback callback)
 	{
@@ -243,7 +244,10 @@ public class SceneCtrlBase : SystemCtrlBase
 		m_fadeTo = alpha;
 		m_fadeTime = time;
 		m_fadeTimer = 0f;
-		m_fadeCallback = callback;
+		if (callback != null)
+		{
+			m_fadeCallbacks.Add(callback);
+		}
 		m_isFading = true;
 		UpdateGuardFade();
 	}
@@ -263,9 +267,9 @@ public class SceneCtrlBase : SystemCtrlBase
 		}
 		m_isFading = false;
 		m_guardFade.gameObject.SetActive(m_fadeTo > 0f);
-		EventDelegate.Callback callback = m_fadeCallback;
-		m_fadeCallback = null;
-		if (callback != null)
+		List<EventDelegate.Callback> callbacks = new List<EventDelegate.Callback>(m_fadeCallbacks);
+		m_fadeCallbacks.Clear();
+		foreach (EventDelegate.Callback callback in callbacks)
 		{
 			callback();
 		}

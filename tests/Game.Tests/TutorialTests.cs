@@ -311,17 +311,24 @@ public class TutorialTests : IDisposable
         Assert.Equal(new[] { "Boot", "Title", "Home", C, "TutorialHome" }, scenes);
     }
 
+    // From TutorialSkip's end (MAIN007) the backstage opens in its own tutorial: its messages, a knock on Iori's door, his
+    // room, then GiftMain's tutorial gift.
     [Fact]
-    public void GiftTutorial_AfterMain007_SendsTheTutorialGift_AndMarksMain008()
+    public void GiftTutorial_AfterMain007_BackstagesTutorialLeadsToGiftMain_SendsTheTutorialGift_AndMarksMain008()
     {
+        const string Panel = "Backstage:BackstageBaseMain.OnClickTouchEventPanel@MainPanel/BackstageMain/Tutorial/TouchEventPanel", Door = "Backstage:@BackstageController/sceneMain/Door_1";
         Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, the runner's last flag, then Home
         Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
         int love = Player.Lovely[2];
-        // As the backstage's door does in its tutorial (BackstageBaseMain.OnFinishedFadeToGift): the character, the room, the flag.
-        GiftMainController.SetGiftCharaID(2);
-        GiftMainController.SetGiftRoomType(GiftMainController.GIFTROOM_TYPE.GIFTROOM_GAKUYA);
-        GiftMainController.SetTutorialEnable(true);
-        Application.LoadLevel("GiftMain");
+        Tap("Home:MenuCommonDisp.SetChangeBackstage");
+        Func<bool> panel = () => GameObject.Find("BackstageController").transform.Find("sceneMain/MainPanel/BackstageMain/Tutorial/TouchEventPanel").gameObject.activeInHierarchy;
+        Tap(Panel, "ここは俺たちキャストと触れ合える");
+        TapUntil(Panel, () => !panel());                        // on to the door
+        Tap(Door);
+        Tap(Panel, "扉をノックすると");
+        TapUntil(Panel, () => !panel());
+        Tap(Door);                                              // the same door again: his room
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("GiftMain")));
         Func<string> step = () => { var gift = UnityEngine.Object.FindObjectOfType(typeof(GiftMainController)); return gift == null ? null : typeof(GiftMainController).GetField("m_step", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gift).ToString(); };
         TapUntil("GiftMain:GiftMainController.OnClickText", () => step() == "gift_MAIN_TUTORIAL_4");
         Tap("GiftMain:GiftMain.OnClickID=0");
