@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Scene controller for a friend's theatre, stepping from server requests through theatre setup and
@@ -21,6 +22,8 @@ public class FriendTheatreController : SceneCtrlBase {
 	private TheaterMenuFriendMain			m_friendTheaterMenu;
 	private MiniTutorialCtrl				m_miniTutorialCtrl;
 	private TheatreCurtainCtrl				m_curtainCtrl;
+	private CheckTouch						m_checkTouch;
+	private DialogCtrl						m_cmnDialog;
 
 	private SCENE_MODE						m_sceneMode;
 
@@ -72,12 +75,39 @@ public class FriendTheatreController : SceneCtrlBase {
 		m_friendTheaterData		= TheatreController.GetFriendTheaterData();
 		m_miniTutorialCtrl		= sceneMain.SafeFind("MenuPanel/MiniTutorial").GetSafeComponent <MiniTutorialCtrl>();
 		m_curtainCtrl			= sceneMain.SafeFind("MenuPanel/TheaterMain/TheatreDropCurtain").GetSafeComponent<TheatreCurtainCtrl>();
+		m_checkTouch			= transform.GetSafeComponent<CheckTouch>();
+		m_cmnDialog				= sceneMain.SafeFind("MenuPanel/CmnDialogPanel/CmnDialog").GetSafeComponent<DialogCtrl>();
 		
 		// TheaterとTutorialが途中のままだと取得できないように
 		Singleton<TheaterComponent>.GetInstance().theatreCtrl = null;
 		Singleton<TheaterComponent>.GetInstance().tutorialTheatreCtrl = null;
 		
 		Singleton<TheaterComponent>.GetInstance().menuCommonDisp = m_menuCommonDisp;
+		// The friend theatre's menu (TheaterMenuFriendMain) is run by this controller.
+		Singleton<TheaterComponent>.GetInstance().menuCtrl = this;
+	}
+
+	//---------------------------------------------
+	// The menu controller's part, as the friend theatre's menu calls it (the theatre's own is TheatreController).
+	//---------------------------------------------
+	public TheatreController.THEATER_MODE TheaterMode { get { return TheatreController.THEATER_MODE.FRIEND_TEATER; } }
+
+	public static TheatreController.FriendTheaterData GetFriendTheaterData() { return TheatreController.GetFriendTheaterData(); }
+
+	public CheckTouch GetCheckTouchCtrl() { return m_checkTouch; }
+
+	public DialogCtrl GetDialogCtrl() { return m_cmnDialog; }
+
+	public void ReturnHome() { m_menuCommonDisp.SetChangeHome(false); }
+
+	public void OpenFriendProfile() { m_menuCommonDisp.OpenProfileFriend(m_friendTheaterData.friendData); }
+
+	/// The next friend: the friend list, without the one visited.
+	public void OnClickFriendGo() { m_friendTheatreBaseMain.OpenFriendList(); }
+
+	/// Sends the friend request; the callback is called once its answer is in, which the menu shows.
+	public void FriendOrder(ulong targetUid_, string targetName_, TheatreController.THEATER_MODE returnMode_, EventDelegate.Callback cb_) {
+		Request(() => RequestManager.GetInstance().RequestOrderFriendReq(new List<ulong> { targetUid_ }, PlayerData.FRIEND_REQ_STAT.SEARCH, false, true), cb_);
 	}
 
 	protected override void OnRequestScene() {}

@@ -11,12 +11,9 @@ public class TheaterComponent : Singleton<TheaterComponent>
 	public EffectFruitStarCtrl effectFruitStarCtrl;
 
 	/// <summary>
-	/// The theatre menu is run by the theatre controller.
+	/// The menu controller of a friend's theatre (TheaterMenuFriendMain's), registered by its scene's controller.
 	/// </summary>
-	public TheatreController menuCtrl
-	{
-		get { return theatreCtrl; }
-	}
+	public FriendTheatreController menuCtrl;
 
 	public void Init()
 	{
@@ -25,5 +22,6 @@ public class TheaterComponent : Singleton<TheaterComponent>
 		theaterTheatreCtrl = null;
 		menuCommonDisp = null;
 		effectFruitStarCtrl = null;
+		menuCtrl = null;
 	}
 }

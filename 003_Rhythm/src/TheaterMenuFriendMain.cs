@@ -1,5 +1,5 @@
 using UnityEngine;
-using MenuController = TheatreController;
+using MenuController = FriendTheatreController;
 
 /// <summary>
 /// [theater]フレンドシアターメイン処理
@@ -380,12 +380,13 @@ public class TheaterMenuFriendMain : MonoBehaviour
     /// </summary>
     public void OnClickedOrderFriend()
     {
-        MenuController.FriendTheaterData data = MenuController.GetFriendTheaterData();
+        TheatreController.FriendTheaterData data = MenuController.GetFriendTheaterData();
 
         // OnFinishedFriendOrder is passed as the completion callback so the guard mask raised
         // below is lifted again.
         m_menuCtrl.FriendOrder(data.friendData.id, data.friendData.name, m_menuCtrl.TheaterMode, OnFinishedFriendOrder);
         m_cheerGuardMask.gameObject.SetActive(true);
+        m_requestType = REQUEST_TYPE.ORDER_FRIEND;
     }
 
     // フレンド申請終了時コールバック
