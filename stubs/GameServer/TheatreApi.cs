@@ -68,9 +68,9 @@ namespace GameServer
             return s;
         }
 
-        // A friend the call names, which must be one.
+        // Another user whose theatre the player visits: a friend, or a visitor of the player's theatre (its mark list); only friends are cheered.
         static User Friend(Call c, string key) =>
-            FriendApi.Friends(c).FirstOrDefault(o => o.Id == c.Long(key)) ?? throw ApiError.Bad("user " + c.Long(key) + " is not a friend");
+            c.W.Users.ById(c.Long(key)) is User o && o != FriendApi.Ensure(c) ? o : throw ApiError.Bad("user " + c.Long(key) + " is not another user");
 
         static UserStatus Lists(User u, UserStatus s)
         {
@@ -148,6 +148,7 @@ namespace GameServer
         static object Cheer(Call c)
         {
             User u = c.U, f = Friend(c, "friend_uid");
+            if (!u.Theatre.Friends.Contains(f.Id)) throw ApiError.Bad("user " + f.Id + " is not a friend");
             int stamp = c.Int("stamp_mst_id");
             if (!StampKinds.Any(s => s.id == stamp)) throw ApiError.Bad("unknown stamp " + stamp);
             if (f.Theatre.CheeredBy.GetValueOrDefault(u.Id) == FriendApi.Day()) throw ApiError.Bad("already cheered today");

@@ -134,9 +134,10 @@ public class StoryTheatreTests : IDisposable
         Assert.Contains("m_bgPanel/Theater/Stage: texture avatar_6", Run("Theatre", Theatre));
     }
 
-    // A friend's theatre is visited from the friend list and cheered: the stamp stays on their theatre, the cheer gives gacha points and their thanks.
+    // A friend's theatre is visited from the friend list and cheered: the stamp stays on their theatre, the cheer gives gacha points and their thanks;
+    // once the thanks are touched away the cheer button is off (the code's own check against a second cheer), and the return goes home.
     [Fact]
-    public void FriendsTheatreIsVisitedAndCheered()
+    public void FriendsTheatreIsVisitedAndCheeredOnce_ThenReturnsHome()
     {
         string screen = Run("FriendTheatre", Theatre, "Theatre:TheatreController.OnClickFriendGo",
             "Theatre:@TheatreController/m_menuPanel/FriendGoListDialog/ListFriend/ScrollListBuilderBase/ScrollListBuilderObject_0/VisitBtn");
@@ -148,6 +149,29 @@ public class StoryTheatreTests : IDisposable
         Assert.Contains("CheerAnimation/InfoGet/LabelNum: label \"" + TheatreApi.CheerGachaPoints + "\"", screen);
         Assert.Single(aoi.Theatre.Stamps);
         Assert.Equal(TheatreApi.CheerGachaPoints, Player.GachaPoint);
+        Run("FriendTheatre", "FriendTheatre:@FriendTheatreController");
+        var cheer = GameObject.Find("FriendTheatreController").transform.Find("sceneMain/MenuPanel/TheaterMenuFriendMain/Footer/FunctionFriend/BtnCheer");
+        Assert.False(cheer.GetComponent<BoxCollider>().enabled);
+        Assert.True(cheer.Find("Cover").gameObject.activeSelf);
+        Run("Home", "FriendTheatre:TheaterMenuFriendMain.OnClickedReturn");
+        Assert.Equal("Home", scenes.Last());
+    }
+
+    // The theatre's visitors (theatre_friend/get_visitor_list) are listed in its mark list; a visitor's theatre takes a friend request, and its
+    // next-friend button lists the friends, whose theatre follows.
+    [Fact]
+    public void VisitorsAreListed_AVisitorsTheatreTakesAFriendRequest_ThenTheNextFriendsTheatre()
+    {
+        string screen = Run("Theatre", Theatre, "Theatre:TheatreController.OnClickMarkList");
+        Assert.Contains("MarkListDialog/ListVisitor/ScrollListBuilderBase/ScrollListBuilderObject_2/LabelName: label \"Mio\"", screen);
+        screen = Run("FriendTheatre", "Theatre:@TheatreController/m_menuPanel/MarkListDialog/ListVisitor/ScrollListBuilderBase/ScrollListBuilderObject_2/VisitBtn",
+            "FriendTheatre:TheaterMenuFriendMain.OnClickedOrderFriend");
+        Assert.Contains("CmnDialog/LabelMsg: label \"Mio さんに\\nフレンド申請を送りました。\"", screen);
+        Assert.Equal(new[] { Other("Mio").Id }, Player.Theatre.Sent);
+        Run("FriendTheatre", "FriendTheatre:DialogCtrl.OnClickPositive", "FriendTheatre:TheaterMenuFriendMain.OnClickedNextFriend",
+            "FriendTheatre:@FriendTheatreController/sceneMain/MenuPanel/FriendGoListDialog/ListFriend/ScrollListBuilderBase/ScrollListBuilderObject_0/VisitBtn");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "FriendTheatre") == 2));
+        Assert.Contains("TheaterMenuFriendMain/Header/Title/Name: label \"Aoi\"", Run("FriendTheatre"));
     }
 
     // A knock shows who is behind the door and what they say; entering the room leads to the gift scene.
