@@ -42,10 +42,16 @@ namespace GameServer
             return true;
         }
 
-        // The stored commercial story, read through the story viewer, is cleared.
-        public static UserStatus ReadCommercial(User u, int id)
+        // The stored commercial story starts in the story viewer (no first-read reward); read there, it is cleared.
+        public static UserStatus StartCommercial(User u, int id)
         {
             if (id == 0 || id != u.CommercialStory) throw ApiError.Bad("commercial story " + id + " is not stored");
+            return new UserStatus { orderDramaStart = new OrderData.DramaStartData { isFirst = true } };
+        }
+
+        public static UserStatus ReadCommercial(User u, int id)
+        {
+            StartCommercial(u, id);
             u.CommercialStory = 0;
             return new UserStatus { orderDramaFinish = new OrderData.DramaFinishData { readNum = 1 }, mainQuestClearInfoList = new List<PlayerData.MainQuestInfo>() };
         }

@@ -21,6 +21,7 @@ namespace GameServer
             r.Add("story_data/get_story_data_list", c => new UserStatus { dramaList = Drama(c.U) });
             r.Add("story_data/start_story", c =>
             {
+                if (c.Int("story_type") == (int)DramaData.STORY_TYPE.COMMERCIAL) return HomeApi.StartCommercial(c.U, c.Int("story_id"));
                 int id = Open(c);
                 bool first = !c.U.StoryReads.ContainsKey(id);
                 return new UserStatus { orderDramaStart = new OrderData.DramaStartData { asset = first ? PresentApi.Asset(AssetItem, JewelFree, StoryRewardNum) : null,
@@ -112,8 +113,9 @@ namespace GameServer
         }
 
         // The story scripts, as StorySceneMain reads them through its binder: drama/story/<file>.txt (and the gift reactions, drama/gift/pd_*), UTF-16 text of tab-separated rows (CRLF), a row starting with a
-        // number opens a scene. The first scene fades in; the speaker is drawn with Live2D (charaL2D) and speaks one line; a narration line follows.
-        public static IEnumerable<(string path, string text)> Scripts() => All.Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
+        // number opens a scene. The first scene fades in; the speaker is drawn with Live2D (charaL2D) and speaks one line; a narration line follows. The SD commercials' stories (their schedule ids) are among them.
+        public static IEnumerable<(string path, string text)> Scripts() => All.Concat(SdCommercialScript.Select(l => (id: (int)l.sd_commercial_schedule_id, type: (int)DramaData.STORY_TYPE.COMMERCIAL, ch: 0)).Distinct())
+            .Select(s => ("drama/story/" + DramaData.GetScriptFileName((DramaData.STORY_TYPE)s.type, s.id) + ".txt",
             Script(StorySceneView.GetCharaNameID(Math.Max(1, s.ch)), Cast[Math.Max(1, s.ch)], "Story " + s.id + ": [PLAYER], welcome to the theatre.")))
             .Concat(CastIds.SelectMany(ch => new[] { 1, 2, 3 }.Select(f => ("drama/gift/" + DramaData.GetScriptFileName(DramaData.STORY_TYPE.BACKSTAGE, BackstageApi.ScriptId(ch, f)) + ".txt",
                 Script(StorySceneView.GetCharaNameID(ch), Cast[ch], "A present for me? Thank you, [PLAYER]!")))));

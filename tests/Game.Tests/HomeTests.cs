@@ -109,6 +109,14 @@ public class HomeTests : IDisposable
         Assert.Equal(1, u.CommercialStory);
         // The day's limited offer opens its dialog by itself, once.
         Assert.True(Scenes.RunUntil(() => Shows("label \"Limited offer\"")));
+
+        // The next Home load plays the stored commercial story (EventStoryView) from the script CPK, tapped on to its end; read, the server clears it and Home's main part starts again.
+        Application.LoadLevel("Home");
+        Assert.True(Scenes.RunUntil(() => Shows("Story 1: ")), string.Join(",", scenes));
+        for (int i = 0; i < 10 && SceneHost.RunUntilReady("EventStoryView", () => scenes.Last() == "EventStoryView", Engine.RunFrame, 30); i++) Assert.Null(SceneHost.Tap("EventStoryView:StorySceneMain.TapTextArea"));
+        Assert.True(Scenes.RunUntil(() => scenes.Last() == "Home") && SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30), string.Join(",", scenes));
+        Assert.Equal(new[] { "Boot", "Title", "Home", "Home", "EventStoryView", "Home" }, scenes);
+        Assert.Equal(0, u.CommercialStory);
     }
 
     [Fact]

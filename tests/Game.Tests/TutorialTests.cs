@@ -206,8 +206,9 @@ public class TutorialTests : IDisposable
         Assert.True(Scenes.RunUntil(() => (Player.TutorialMini & 1 << (int)MiniTutorialCtrl.TYPE.FOOTER) != 0 && !Rm.GetIsRequesting()));
         Assert.False(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.FOOTER));
 
-        HomeApi.ReadCommercial(Player, Player.CommercialStory);     // as the story viewer's reading does: the next visit opens Home itself
-        Application.LoadLevel("Home");
+        Application.LoadLevel("Home");     // the commercial story stored on the first visit plays first
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "EventStoryView"));
+        for (int i = 0; i < 10 && SceneHost.RunUntilReady("EventStoryView", () => Application.loadedLevelName == "EventStoryView", Engine.RunFrame, 30); i++) Assert.Null(SceneHost.Tap("EventStoryView:StorySceneMain.TapTextArea"));
         Tap("Home:WebViewWindow.Close");
         Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30));
         Assert.True(Shows("NameBase/LabelLv"));
