@@ -17,13 +17,15 @@ namespace GameServer
         public const ulong CoopGoal = 100000;
         // The event's musical: the last group (MusicalApi types its performs EVENT).
         public static readonly int EventMusical = Content.MusicalGroups.Last();
-        const float Boost = 1.5f;
+        // The running boost's point and ticket rates (EventPointBoostManager); the points of the ranks NO (D), C, B, A, S (the config's point_rank_*_magni).
+        public const float Boost = 1.5f, TicketBoost = 1.5f;
+        public static readonly decimal[] RankMagni = { 1.1m, 1.15m, 1.2m, 1.25m, 1.3m };
         const int BoostMinutes = 30;
 
-        // One player's standing in one event: points, and the part of them given to each character (the leader's vote).
+        // One player's standing in one event: points, event tickets, and the part of the points given to each character (the leader's vote).
         public sealed class Record
         {
-            public int Points;
+            public int Points, Tickets;
             public readonly int[] Votes = new int[Content.Cast.Length];
         }
 
@@ -49,11 +51,11 @@ namespace GameServer
             return rec;
         }
 
-        // The hook for a finished event musical: adds the points, raised by the running point boost, to the player's event and to their
+        // The hook for a finished event musical: adds the points, raised by the running point boost (unless given), to the player's event and to their
         // leader's votes; returns the points added.
-        public static int AddPoints(User u, int points)
+        public static int AddPoints(User u, int points, float boost = Boost)
         {
-            int added = (int)(points * Boost);
+            int added = (int)(points * boost);
             var rec = Of(u);
             rec.Points += added;
             rec.Votes[Math.Max(1, u.LeaderCharacter)] += added;
@@ -88,6 +90,7 @@ namespace GameServer
             s.eventMangerMstId = EventOf(u);
             s.eventEnableFlag = true;
             s.eventPoint = Of(u).Points;
+            s.eventTicketNum = Of(u).Tickets;
             s.eventRankingRank = s.eventRankingPrevRank = Rank(u);
             s.eventPointBoostId = EventOf(u);
             s.eventPointBoostSec = (ulong)(now - now % (BoostMinutes * 60) + BoostMinutes * 60);

@@ -190,9 +190,12 @@ namespace GameServer
                 reward_item_mst_id = j + 1, reward_agree_mst_id = j == 0 ? 1 : 0 })));
             Add(M.EVENT_RANKING_REWARD_ITEM, ranks.Select((r, j) => new MasterData.EventRankingRewardItem { id = j + 1, asset_type_1 = AssetItem, asset_id_1 = JewelFree, asset_num_1 = 100 / (j + 1) }));
             Add(M.EVENT_RANKING_REWARD_AGREE, new[] { new MasterData.EventRankingRewardAgree { id = 1, user_agree_mst_id_1 = 1 } });
+            var rank = EventApi.RankMagni;
             Add(M.EVENT_BATTLE_CONFIG, new[] { new MasterData.EventBattleConfig { id = 1, point_name = "Battle pt", point_unityasset = "event_pt_01", point_send_num = 1, item_name = "Cheer",
+                point_rank_d_magni = rank[0], point_rank_c_magni = rank[1], point_rank_b_magni = rank[2], point_rank_a_magni = rank[3], point_rank_s_magni = rank[4],
                 item_unityasset = "event_item_01", item_send_num = 1, random_jacket_unityasset = "jacket_01", active_user_ranking_flg = true, active_char_ranking_flg = true } });
             Add(M.EVENT_STORY_CONFIG, new[] { 2, 3 }.Select(c => new MasterData.EventStoryConfig { id = c, point_name = "Festival pt", point_unityasset = "event_pt_01", point_send_num = 1,
+                point_rank_d_magni = rank[0], point_rank_c_magni = rank[1], point_rank_b_magni = rank[2], point_rank_a_magni = rank[3], point_rank_s_magni = rank[4],
                 complete_reward_mst_id = 1, active_ranking_flg = true }));
             // The drama event's stories open at points (terms 9000) and in order (3013 names the story read before); reading one is its clear.
             Add(M.EVENT_STORY_CONTENTS, EventStories.Select((s, i) => new MasterData.EventStoryContents { id = i + 1, config_mst_id = 2, index = i + 1, before_contents_mst_id = i,
@@ -201,8 +204,8 @@ namespace GameServer
             Add(M.EVENT_STORY_CLEAR_UNLOCK, EventStories.Select((s, i) => new MasterData.EventStoryClearUnlock { terms_mst_id = i + 1, type_1 = 3003, value_1 = s }));
             Add(M.EVENT_STORY_CLEAR_TERMS, EventStories.Select((s, i) => new MasterData.EventStoryClearTerms { terms_mst_id = i + 1, type_1 = 9000, value_1 = EventApi.Steps[0] * i,
                 type_2 = i > 0 ? 3013 : 0, value_2 = i > 0 ? EventStories[i - 1] : 0 }));
-            Add(M.EVENT_POINT_BOOST_MANAGER, kinds.Select((k, i) => new MasterData.EventPointBoostManager { id = i + 1, event_manager_mst_id = i + 1, boost_group_mst_id = 1, point = 1.5f,
-                ticket = 1, limit = 3, minutes = 30 }));
+            Add(M.EVENT_POINT_BOOST_MANAGER, kinds.Select((k, i) => new MasterData.EventPointBoostManager { id = i + 1, event_manager_mst_id = i + 1, boost_group_mst_id = 1, point = EventApi.Boost,
+                ticket = EventApi.TicketBoost, limit = 3, minutes = 30 }));
             Add(M.EVENT_SPECIAL_EFFECT_CARD, kinds.Select((k, i) => new MasterData.EventSpecialEffectCard { id = i + 1, manager_mst_id = i + 1, card_mst_id = RareCard(1), score_magni = 1.2f,
                 point_magni = 1.5f, ticket_magni = 1, show_gacha_flg = true }));
             Add(M.EVENT_COOP_CONFIG, new[] { new MasterData.EventCoopConfig { id = 4, point_name = "Coop pt", point_unityasset = "event_pt_01", point_asset_type = AssetItem,

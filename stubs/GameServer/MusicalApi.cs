@@ -22,11 +22,11 @@ namespace GameServer
         // One player's results on one musical.
         sealed class Result { public int Plays, Clears, HighScore, TapScore, MaxCombo; public Rank Best; public MusicalData.ComboStatus Combo; }
 
-        // What the server keeps of one player's musicals: results by perform id, the play under way, the main quests cleared.
+        // What the server keeps of one player's musicals: results by perform id, the play under way (its AP or ticket rate and what was paid), the main quests cleared.
         sealed class State
         {
             public readonly Dictionary<int, Result> Results = new Dictionary<int, Result>();
-            public int Playing, NextLog = 1, Quests;
+            public int Playing, Rate, Paid, NextLog = 1, Quests;
             public string Log;
             public MusicalData.RewardData[] Rewards;
             public Combo[] TapRewards;
@@ -55,6 +55,7 @@ namespace GameServer
         }
 
         static MusicalData.Type TypeOf(int g) => g == EventApi.EventMusical ? MusicalData.Type.EVENT : MusicalData.Type.NORMAL;
+        static bool Score(User u) => EventApi.KindOf(u) == EventDataAccessor.ConfigType.SCORE;
         static IEnumerable<int> Ids() => MusicalGroups.SelectMany(g => MusicalRanks.SelectMany(r => MusicalSegments.Select(s => Perform(g, r, s))));
         static int GroupOf(int id) => id / 100;
         static int RankOf(int id) => id / 10 % 10;
@@ -210,16 +211,21 @@ namespace GameServer
             SetSp(c.U, sp - cost, now);
         }
 
-        // A play starts: its AP (times the chosen rate) and tension are spent, a log id is issued and each combo border's reward is drawn.
+        // A play starts: its AP (times the chosen rate; the score event's musical takes event tickets instead) and tension are spent, a log id is issued and each combo border's reward is drawn.
         static object Spend(Call c)
         {
             int id = Musical(c), rate = Math.Max(1, c.Int("musical_stamina_rate"));
             var tension = c.Int("tension_id") is int t && t >= 1 && t <= 3 ? Tension(t) : null;
             if (tension != null && c.U.Tension < tension.cost) throw new ApiError(2005, 4, "テンション", "テンションが足りません。");
             // A main tutorial's play (main_tutorial_id: the step it leads to, not yet done) is free, as the client starts it whatever the AP.
-            SpendAp(c, c.Int("main_tutorial_id") > c.U.TutorialMain ? 0 : Cost(id) * rate);
+            int cost = c.Int("main_tutorial_id") > c.U.TutorialMain ? 0 : Cost(id) * rate;
+            var ev = EventApi.Of(c.U);
+            if (TypeOf(GroupOf(id)) != MusicalData.Type.EVENT || !Score(c.U)) SpendAp(c, cost);
+            else if (ev.Tickets < cost) throw new ApiError(2006, 4, "チケット", "チケットが足りません。");
+            else ev.Tickets -= cost;
             if (tension != null) c.U.Tension -= tension.cost;
             var st = Of(c.U);
+            (st.Rate, st.Paid) = (rate, cost);
             var rnd = new Random();
             st.Playing = id;
             st.Log = (st.NextLog++).ToString();
@@ -248,8 +254,10 @@ namespace GameServer
         {
             int id = Musical(c);
             var mst = TapGame;
-            SpendAp(c, (int)Math.Ceiling(Cost(id) * mst.ap_magni / 100.0));
+            int cost = (int)Math.Ceiling(Cost(id) * mst.ap_magni / 100.0);
+            SpendAp(c, cost);
             var st = Of(c.U);
+            (st.Rate, st.Paid) = (1, cost);
             var rnd = new Random();
             st.Playing = id;
             st.Log = (st.NextLog++).ToString();
@@ -295,7 +303,13 @@ namespace GameServer
             c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)] += love;
             // The tap game's love points go to every cast member of the leader's company.
             if (tap) foreach (int ch in CastIds.Where(ch => ch != Math.Max(1, c.U.LeaderCharacter) && Series(ch) == Series(Math.Max(1, c.U.LeaderCharacter)))) c.U.Lovely[ch] += love;
-            int points = TypeOf(GroupOf(id)) == MusicalData.Type.EVENT ? EventApi.AddPoints(c.U, exp) : 0;
+            // An event musical's points: a base from the musical and the score, the rank's bonus (the event config's rate) and the running boost's, each for one play;
+            // the whole times the play's rate. A normal musical during the score event earns event tickets: the AP paid, and the running ticket boost's bonus.
+            bool ev = TypeOf(GroupOf(id)) == MusicalData.Type.EVENT;
+            int basePt = ev ? exp + score / 100 : 0, rankPt = (int)(basePt * (EventApi.RankMagni[(int)rank] - 1)), boostPt = (int)((basePt + rankPt) * (EventApi.Boost - 1));
+            int points = ev ? EventApi.AddPoints(c.U, st.Rate * (basePt + rankPt + boostPt), 1) : 0;
+            int tickets = !ev && Score(c.U) ? st.Paid : 0, ticketBonus = (int)(tickets * (EventApi.TicketBoost - 1));
+            EventApi.Of(c.U).Tickets += tickets + ticketBonus;
             if (!tap) MissionApi.Add(c.U, MissionApi.Musical);
             var quests = new List<PlayerData.MainQuestInfo>();
             if (st.Quests < Musicals.Length && GroupOf(id) == FirstGroup + st.Quests && res.Clears > 0)
@@ -310,7 +324,9 @@ namespace GameServer
                 musicalFinishResult = new UserStatus.MusicalFinishResult
                 {
                     loveStoryList = new List<string>(), memberStoryList = new List<string>(), isGotoPresentBox = overflow, addExpSumPoint = exp, addExpTotalPoint = c.U.Exp,
-                    addLovelySumPoint = love, addEventPoint = points, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0, TapGameResultMemberLovePt = tap ? love : 0,
+                    addLovelySumPoint = love, addEventPoint = points, addBaseEventPoint = basePt,
+                    addRankBonusRatio = (float)EventApi.RankMagni[(int)rank], addRankBonusPoint = rankPt, addEventBoostActiveRatio = (decimal)EventApi.Boost, addEventBoostActivePoint = boostPt,
+                    addEventTicket = tickets, addEventTicketBonus = ticketBonus, addLovelyPoint = c.U.Lovely[Math.Max(1, c.U.LeaderCharacter)], TapGameResultScore = tap ? score : 0, TapGameResultRank = tap ? 1 : 0, TapGameResultMemberLovePt = tap ? love : 0,
                 },
             };
         }
