@@ -19,6 +19,7 @@ public class EventTests : IDisposable
     public EventTests()
     {
         Scenes.NewProgram("eventtests");
+        Singleton<Rhythm.RhythmTestData>.Destroy();
         // The player's server state is set when Home first loads: the account exists and the screens have not asked for it yet.
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.Last()); };
         Engine.SceneLoaded += onLoad;
@@ -34,15 +35,18 @@ public class EventTests : IDisposable
     User Player => server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
     static string Screen => string.Join("\n", SceneHost.Screen());
 
-    // From the start to Home, then each tap once its scene is ready, as the host runs them; returns the screen once the scene
-    // the last leads to (end) is ready.
+    // From the start to Home, then each tap once its scene is ready (and its button shown), as the host runs them (">Scene": the last tap
+    // loaded its scene anew); returns the screen once the scene the last leads to (end) is ready.
     string Run(string end, params string[] taps)
     {
         if (scenes.Count == 0) Application.LoadLevel("Boot");
+        int loads = 0;
         foreach (string tap in taps)
         {
+            if (tap.StartsWith(">")) { Assert.True(Scenes.RunUntil(() => scenes.Count > loads)); continue; }
             string scene = tap.Split(':')[0];
-            Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60), "not ready: " + scene + " after " + string.Join(",", scenes));
+            Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60, tap), "not ready: " + scene + " after " + string.Join(",", scenes));
+            loads = scenes.Count;
             Assert.Null(SceneHost.Tap(tap));
         }
         Assert.True(SceneHost.RunUntilReady(end, () => true, Engine.RunFrame, 60), "not ready: " + end);
@@ -207,6 +211,57 @@ public class EventTests : IDisposable
         int musical = Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId;
         Assert.Equal(Content.Perform(EventApi.EventMusical, 1, 1), musical);
         Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(musical).type);
+    }
+
+    // A user's taps: the first part of the chosen musical (its CPKs downloaded first, which reloads the screen), the team, a play without touches through its results.
+    const string Part = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0", Start = "SelRhythm:SelRhythmCastingController.ButtonDecideCasting",
+        Guest = "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
+    static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm", Part },
+        Play = { "Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*" };
+    const string ToTop = "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", ToMusical = "EventAllTop:EventAllTopController.OnClickStartPerform";
+
+    // The score event's musical is paid in event tickets: a normal musical earns them (the AP paid, and the running ticket boost's bonus, as its result
+    // shows), the event's musical chosen from its top takes its price in them, and its points reach the top. Chosen again with too few left: the code's
+    // own message, and nothing is spent.
+    [Fact]
+    public void ANormalMusicalEarnsEventTickets_TheScoreEventsMusicalTakesThem_AndItsPointsReachTheTop()
+    {
+        Run("Rhythm", Download.Prepend("Home:MenuCommonDisp.OnClickMusicSel").Append(Guest).Append(Start).Append(Play[0]).ToArray());
+        User u = Player;
+        int paid = MusicalApi.Cost(Content.Perform(Content.FirstGroup, 1, 2)), price = MusicalApi.Cost(Content.Perform(EventApi.EventMusical, 1, 2));
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("SpritePanelEvent/LabelReward: label \"イベチケ ×" + paid + "\"")), Screen);
+        Assert.Contains("SpritePanelEvent/LabelBonus: label \"(+" + paid / 2 + ")\"", Screen);
+        Assert.Equal(paid * 3 / 2, EventApi.Of(u).Tickets);
+        string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
+        Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + paid * 3 / 2 + "\"", screen);
+        int sp = u.Sp(Api.Now());
+        Run("SelRhythm", Download.Concat(new[] { Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).Concat(Play).ToArray());
+        int left = paid * 3 / 2 - price, points = EventApi.Of(u).Points;
+        Assert.Equal(left, EventApi.Of(u).Tickets);
+        Assert.True(u.Sp(Api.Now()) >= sp);                 // no AP spent
+        Assert.True(points > 0);
+        // Too few tickets left for it.
+        Assert.Contains("プレイするために必要なチケット数が足りません。", Run("SelRhythm", Part));
+        Assert.Equal(left, EventApi.Of(u).Tickets);
+        Assert.Equal(points, EventApi.Of(u).Points);
+        Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"" + points + "\"", Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", ToTop));
+    }
+
+    // The event result's breakdown (the point event's musical, paid in AP): the clear rank's row and the running boost's, with the rates the server
+    // used, and with the base they add up to the points the result counts to and the player now holds.
+    [Fact]
+    public void TheEventResultsPartsAddUpToThePointsItShows()
+    {
+        Others(2);
+        Run("Rhythm", new[] { ToTop, ToMusical }.Concat(Download).Append(Guest).Append(Start).Append(Play[0]).ToArray());
+        var r = Singleton<UserStatus>.GetInstance().musicalFinishResult;
+        int points = EventApi.Of(Player).Points;
+        Assert.True(r.addRankBonusPoint > 0 && r.addEventBoostActivePoint > 0);
+        Assert.Equal(points, r.addBaseEventPoint + r.addRankBonusPoint + r.addEventBoostActivePoint);
+        foreach (string shown in new[] { "Bonus/LabelBonusTitle: label \"Dランク\"", "Bonus/LabelBonusRatio: label \"(×1.10)\"", "Bonus/LabelBonusNum: label \"" + r.addRankBonusPoint + "pt\"",
+            "Bonus/LabelBonusTitle: label \"ブースト\"", "Bonus/LabelBonusRatio: label \"(×1.50)\"", "Bonus/LabelBonusNum: label \"" + r.addEventBoostActivePoint + "pt\"",
+            "SpriteFrame00/LabelEventPoint: label \"" + points + "\"" })
+            Assert.True(Scenes.RunUntil(() => Screen.Contains(shown)), shown + "\n" + Screen);
     }
 
     // Accounts made before (or beside) the player's: players join the running events in turn by account.
