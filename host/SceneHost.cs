@@ -26,7 +26,7 @@ public static class SceneHost
         ["CardTest"] = new[] { "CardTest" },
         ["StorySceneTest"] = new[] { "StorySceneTest" },
         ["AssetbundleTest"] = new[] { "AssetbundleTest" },
-        ["PremiumDlgTest"] = new[] { "PremiumDlgTestBase" },
+        ["PremiumDlgTest"] = new[] { "MenuCommonDispTestController", "PremiumDlgTestBase" },   // its dialog waits on the test menu scene's login and data
         ["CharaProfile"] = new[] { "CharaProfileController", "CharaProfileMainBaseMain" },
         ["CastTreeMenu"] = new[] { "CastTreeMenuBaseMain" },
         ["GachaTest"] = new[] { "GachaTestController" },

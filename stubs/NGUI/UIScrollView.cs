@@ -1,14 +1,17 @@
 // Stand-in for NGUI (Unity UI kit): scroll view, drag-scroll, spring panel, centre-on-child and wrap content.
-// Scrolling moves the panel's transform and shifts its clip offset back by the same amount, as NGUI does.
+// Scrolling moves the panel's transform and shifts its clip offset back by the same amount, as NGUI does. While it is
+// pressed, the pointer's moves drag it (UICamera's part); let go, it stops where the finger left it (no momentum) or
+// where its spring ends, and then calls onStoppedMoving.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
 	public delegate void OnDragNotification();
 
-	public Movement movement = Movement.Horizontal;
+	// A scroll view whose axis nothing sets (a blank one of an unwritten scene) moves along both.
+	public Movement movement = Movement.Unrestricted;
 	public bool restrictWithinPanel = true;
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 	public UIProgressBar verticalScrollBar;
@@ -22,6 +25,8 @@ public class UIScrollView : MonoBehaviour
 	bool mPressed;
 	bool mDragStarted;
 	bool mIgnoreCallbacks;
+	bool mShouldMove;
+	Vector3 mLastPos;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 	public bool isPressed { get { return mPressed; } }
@@ -63,6 +68,21 @@ public class UIScrollView : MonoBehaviour
 		mIgnoreCallbacks = true;
 		SetDragAmount(0f, verticalScrollBar.value);
 		mIgnoreCallbacks = false;
+	}
+
+	void LateUpdate()
+	{
+		if (mPressed)
+		{
+			Vector3 pos = Input.mousePosition;
+			if (pos != mLastPos) Drag(pos - mLastPos);
+			mLastPos = pos;
+			return;
+		}
+		if (!mShouldMove) return;
+		foreach (SpringPanel sp in GetComponents<SpringPanel>()) if (sp.enabled) return;
+		mShouldMove = false;
+		if (onStoppedMoving != null) onStoppedMoving();
 	}
 
 	public void InvalidateBounds() { mCalculatedBounds = false; }
@@ -128,7 +148,7 @@ public class UIScrollView : MonoBehaviour
 	public void Press(bool pressed)
 	{
 		mPressed = pressed;
-		if (pressed) { mDragStarted = false; return; }
+		if (pressed) { mDragStarted = false; mShouldMove = true; mLastPos = Input.mousePosition; return; }
 		if (restrictWithinPanel)
 		{
 			Bounds b = bounds;

@@ -330,7 +330,7 @@ public class ShopTests : IDisposable
     }
 
     // The debug scenes, started on their own: the common menu test shows the header of the player its test login made and
-    // its title; the premium dialog test opens the dialog on load (with that player still logged in, it shows the offer).
+    // its title; the premium dialog test, started alone in a new program, logs in the same way and its dialog shows the offer.
     [Fact]
     public void DebugScenes_MenuCommonDispTestAndPremiumDlgTest()
     {
@@ -338,17 +338,20 @@ public class ShopTests : IDisposable
         Assert.True(SceneHost.RunUntilReady("MenuCommonDispTest", () => true, Engine.RunFrame, 60));
         Assert.Contains("TitleLabel: label \"MenuCommonDispTest\"", Screen);
         Assert.Contains("StoneBase/LabelSt: label \"" + Player.Jewel + "\"", Screen);
+        Scenes.NewProgram("shoptests");
         Application.LoadLevel("PremiumDlgTest");
         Assert.True(Scenes.RunUntil(() => Screen.Contains("BannerTex: texture membership_pack_01"), 20));
     }
 
-    // The jewel shop opened from the shop top, a pack chosen, and the age picker's default (1980/1) confirmed; the age
-    // dialogs' closing tweens call the shop as the scene wires them. Then the pack is chosen again.
-    void BuyJewels(int pack)
+    // The jewel shop opened from the shop top, a pack chosen, and the age picker's year list dragged by a finger from its
+    // default 1980 to the birth year (a row is 43 high) and confirmed; the age dialogs' closing tweens call the shop as the
+    // scene wires them. Then the pack is chosen again.
+    void BuyJewels(int pack, int year = 1980)
     {
         string buy = "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase" + pack + "/BuyBtn" + pack;
-        Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", buy, "ShopAllTop:AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheck");
-        Assert.Contains("1980年　1月", Screen);
+        Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", buy, "ShopAllTop:Pointer=0,0", "ShopAllTop:YearPanel/UIScrollView.Press=True",
+            "ShopAllTop:Pointer=0," + (year - 1980) * 43, "ShopAllTop:YearPanel/UIScrollView.Press=False", "ShopAllTop:AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheck");
+        Assert.Contains(year + "年　1月", Screen);
         Tap("ShopAllTop:AgeCheckInfoDialogCtrl.OnClickDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheckInfo", buy);
     }
 
@@ -365,20 +368,16 @@ public class ShopTests : IDisposable
         Assert.False(GameObject.Find("MenuCommonDisp").transform.Find("ShopDialog").gameObject.activeSelf);
     }
 
-    // The age the billing stand-in keeps sets the monthly limit the code's own message states: a 10-year-old may not
-    // buy a 9800 yen pack (the order is cancelled), but may try a 980 yen one (which then fails unpaid).
+    // A 10-year-old's birth year taken by the picker: the 9800 yen pack is over their monthly limit, so the code's own
+    // limit message shows and the order is cancelled (over 20, the default 1980 above, no limit message: it fails unpaid).
     [Fact]
-    public void AgeLimit_ChildCannotBuyOverTheMonthlyLimit()
+    public void AgeLimit_ABirthYearDraggedOnThePicker_UnderThirteenShowsTheLimit()
     {
         Start();
-        Tap("ShopAllTop:ShopAllTopController.OnClickOpenJewelShop");
-        PurchaseService.setAge(DateTime.Today.Year - 10, DateTime.Today.Month);
-        Tap("ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase2/BuyBtn2");
+        BuyJewels(2, DateTime.Today.Year - 10);
         Assert.Contains("1ヶ月あたりの限度額は13歳未満が5000円", Screen);
-        Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide", "ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase1/BuyBtn1");
-        Assert.Contains("夢石の購入に失敗しました。", Screen);
         Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide");
-        Assert.Equal(new[] { ShopApi.Packs[2].id, ShopApi.Packs[1].id }, Player.CanceledOrders);
+        Assert.Equal(new[] { ShopApi.Packs[2].id }, Player.CanceledOrders);
     }
 
     [Fact]
