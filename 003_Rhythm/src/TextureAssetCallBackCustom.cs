@@ -36,7 +36,8 @@ public class TextureAssetCallBackCustom
 				m_tex = _tex;
 				m_reqestName = _name;
 				m_extCallBack = _extCb;
-				AssetbundleLoader.getInstance().Load( _name, BaseCallBack );
+				// A texture asked for before this request that loads after it is not this request's (the check is for a misnamed bundle).
+				AssetbundleLoader.getInstance().Load( _name, _obj => { if( _name == m_reqestName ) BaseCallBack( _obj ); } );
 			}
 			
 			//ロード後にコールバックが呼ばれます

@@ -176,6 +176,7 @@ public class CardTests : IDisposable
         Assert.Equal(1, MissionApi.Count(u, MissionApi.Gacha));
         Assert.Contains(got.MstId, Content.CardIds.Where(c => !Content.Awakened(c)));
         Assert.Contains("TransResultSingle/1/texCardImage: texture card_bgcpp_" + got.MstId, screen);
+        Assert.DoesNotContain("gui label: Assertion", screen);
     }
 
     [Fact]

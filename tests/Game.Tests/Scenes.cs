@@ -14,6 +14,7 @@ static class Scenes
         PreviewLabs.PlayerPrefs.DeleteAll();
         Engine.Reset();
         Boot.Reboot();
+        AssetbundleLoader.Finish();
         Boot.uuid = string.Empty;
         Singleton<UserStatus>.Destroy();
         Singleton<MasterStatus>.Destroy();
