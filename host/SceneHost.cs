@@ -51,6 +51,8 @@ public static class SceneHost
         LocalSlot();
         // The dialog test logs in at the server name it was written against; that name points at this machine's stand-in.
         WWW.Hosts["dev2-server.example"] = s_server;
+        // So does the test login of a scene started on its own (ValreTo.TestLogin), at its server's address.
+        WWW.Hosts["10.25.144.31"] = s_server;
         // A debug scene connects to a server of Boot's table (Boot.DebugServerConnection) or to Boot.ip_addr (the sound tests'
         // downloads): each of those names points here too.
         foreach (string name in ((string[])GameType("Boot").GetField("ip_addr_tbl").GetValue(null)).Append((string)GameType("Boot").GetField("ip_addr").GetValue(null)))

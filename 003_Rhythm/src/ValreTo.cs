@@ -63,7 +63,7 @@ public class ValreTo : Singleton<ValreTo>
     public void TestLogin()
     {
         Boot.enableHost(true);
-        Boot.InitByIP( "http",  Boot.ip_addr_tbl[(int)Boot.IPADDR.Local] );
+        Boot.InitByIP( "http",  "10.25.144.31" );
     }
 
     public void TestLoginLocal()

@@ -1,4 +1,4 @@
-// Stand-in for the WebGUI web view plug-in: no view is shown; Init loads the page (http(s) over System.Net.Http, or a file URL or path) so ready, error and the network state follow the real load.
+// Stand-in for the WebGUI web view plug-in: no view is shown; Init loads the page (http(s) over System.Net.Http, its server name pointed as WWW.Hosts says, or a file URL or path) so ready, error and the network state follow the real load.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -37,7 +37,7 @@ public static class WebGUI
         try
         {
             Uri uri;
-            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+            if (Uri.TryCreate(WWW.Resolve(url), UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
                 using (HttpResponseMessage res = await http.GetAsync(uri, cancel.Token))
                 {
