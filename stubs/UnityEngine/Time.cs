@@ -30,12 +30,12 @@ namespace UnityEngine
             frameCount++;
         }
 
+        // The clock and frame count go on: programs started one after another in one process (the tests') keep the game's
+        // statics, and a time one of them holds (ObservableNGUITrigger's last click) must not lie ahead of the next one's clock.
         internal static void Reset()
         {
             s_lastReal = s_clock.Elapsed.TotalSeconds;
-            s_unscaled = 0;
-            time = deltaTime = unscaledDeltaTime = 0f;
-            frameCount = 0;
+            deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
         }
     }
