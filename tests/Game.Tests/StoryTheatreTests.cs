@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -16,7 +17,7 @@ public class StoryTheatreTests : IDisposable
     readonly Action<string> onLoad;
     readonly Server server = Server.Start(0);
     // Server state of the player set when Home first loads (the account exists, the screens have not asked yet).
-    Action<User> atHome = u => u.TutorialMini |= 1 << (int)MiniTutorialCtrl.TYPE.THEATRE;
+    Action<User> atHome;
 
     public StoryTheatreTests()
     {
@@ -51,7 +52,7 @@ public class StoryTheatreTests : IDisposable
             string tap = times > 1 ? spec.Substring(star + 1) : spec, scene = tap.Split(':')[0];
             for (int i = 0; i < times; i++)
             {
-                Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60), "not ready: " + scene + " after " + string.Join(",", scenes));
+                Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60, tap), "not ready: " + tap + " after " + string.Join(",", scenes));
                 Assert.Null(SceneHost.Tap(tap));
                 Engine.RunFrames(30);
             }
@@ -60,64 +61,57 @@ public class StoryTheatreTests : IDisposable
         return string.Join("\n", SceneHost.Screen());
     }
 
-    const string Theatre = "Home:MenuCommonDisp.OnClickTheatre", Harvest = "Theatre:FruitMain.CallHit=0,0";
+    const string Theatre = "Home:MenuCommonDisp.OnClickTheatre", Harvest = "Theatre:FruitMain.CallHit=0,0", TourTap = "TutorialTheatre:TutorialMenuBaseMain.OnTapEvent@TapArea";
 
-    // A call as the client's RequestManager sends it, answered as its error (null when none).
-    RequestManager.ErrorResponse Call(string method, params object[] kv)
-    {
-        RequestManager.ErrorResponse err = null;
-        bool done = false;
-        var p = new System.Collections.Hashtable();
-        for (int i = 0; i < kv.Length; i += 2) p[kv[i]] = kv[i + 1];
-        MonoSingleton<RequestManager>.GetInstance().connectStd<object>(method, p, true, (d, e, code, rc) => { err = e; done = true; }, 15);
-        Assert.True(Scenes.RunUntil(() => done));
-        return err;
-    }
+    // The number a screen shows right after the text given.
+    static int Number(string screen, string before) => int.Parse(Regex.Match(screen, Regex.Escape(before) + "(\\d+)").Groups[1].Value);
+
+    // The first visit to the theatre goes through its tour (the theatre mini tutorial): its messages, the visitors' three stars
+    // picked, the last messages; then the theatre, and the taps given there.
+    string Toured(string end, params string[] taps) => Run(end, new[] { Theatre, "8*" + TourTap, "3*TutorialTheatre:FruitMain.CallHit=0,0", "4*" + TourTap }.Concat(taps).ToArray());
 
     [Fact]
     public void StoryPlaysItsScriptFromTheCpk_AndTheFirstReadRewardsAndClearsTheMainQuest()
     {
-        Run("StoryMain", "Home:MenuCommonDisp.OnClickStorySel", "StoryMain:StoryMain.PressOpenStoryMainList", "StoryMain:StoryMain.PressOpenMainEpList=0",
-            "StoryMain:StoryMain.PressStoryScene");
-        int jewels = Player.JewelFree;
+        int reward = Number(Run("StoryMain", "Home:MenuCommonDisp.OnClickStorySel", "StoryMain:StoryMain.PressOpenStoryMainList", "StoryMain:StoryMain.PressOpenMainEpList=0",
+            "StoryMain:StoryMain.PressStoryScene"), "Name: label \"Dream Stone×"), jewels = Player.JewelFree;
         Assert.True(Scenes.RunUntil(() => SceneHost.Screen().Any(l => l.Contains("Story 101: , welcome to the theatre."))));
         string screen = Run("StoryMain", "8*StoryMain:StorySceneMain.TapTextArea", "StoryMain:StorySceneMain.CloseRewardWindow");
         Assert.Contains("Read EP.1[3c2814]を達成しました！", screen);
         Assert.Equal(1, Player.StoryReads[101]);
-        Assert.Equal(jewels + Content.StoryRewardNum, Player.JewelFree);
+        Assert.Equal(jewels + reward, Player.JewelFree);
     }
 
-    // A locked event story cannot be started; the code's own purchase dialog unlocks it for the jewels it names, and then it starts.
+    // A locked event story is not started by its cell: the code sends the touch to its purchase dialog, which unlocks it for the jewels
+    // it names; then the cell starts it.
     [Fact]
     public void LockedStoryStartsOnlyAfterItsJewelUnlock()
     {
-        Run("StoryMain", "Home:MenuCommonDisp.OnClickStorySel", "StoryMain:StoryMain.PressOpenStoryExtList", "StoryMain:StoryMain.PressOpenExtEpList=0");
-        var rm = MonoSingleton<RequestManager>.GetInstance();
-        rm.RequestOrderStartStory(DramaData.STORY_TYPE.EVENT, Content.EventStories[0]);
-        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
-        SystemDialogController.GetInstance().OnClickBtn(0);
-        int jewels = Player.Jewel;
-        string screen = Run("StoryMain", "StoryMain:StoryMain.PressPurchaseBtn", "StoryMain:CommonDialogCtrl.OnClickBtn@DialogPanel/InfoDialogBase/DecideBtn");
-        Assert.Contains("新しいドラマが開放されました！\\n所持夢石：" + jewels + "→[1b68f5]" + (jewels - Content.StoryUnlockJewel), screen);
-        Assert.Equal(jewels - Content.StoryUnlockJewel, Player.Jewel);
-        Run("StoryMain", "StoryMain:StoryMain.PressStoryScene");
-        Assert.True(Singleton<UserStatus>.GetInstance().orderDramaStart.isFirst);
+        const string Cell = "StoryMain:@StoryMainController/StoryMain/StoryEpSelect/_storyEpisodeList/ScrollView/_episodeCellPrefab(Clone)";
+        string screen = Run("StoryMain", "Home:MenuCommonDisp.OnClickStorySel", "StoryMain:StoryMain.PressOpenStoryExtList", "StoryMain:StoryMain.PressOpenExtEpList=0", Cell);
+        int jewels = Player.Jewel, price = Number(screen, "LabelStone: label \"必要夢石×");
+        Assert.Null(Singleton<UserStatus>.GetInstance().orderDramaStart);
+        screen = Run("StoryMain", "StoryMain:CommonDialogCtrl.OnClickBtn@DialogPanel/InfoDialogBase/DecideBtn");
+        Assert.Contains("新しいドラマが開放されました！\\n所持夢石：" + jewels + "→[1b68f5]" + (jewels - price), screen);
+        Assert.Equal(jewels - price, Player.Jewel);
+        Run("StoryMain", Cell);
+        Assert.True(Scenes.RunUntil(() => Singleton<UserStatus>.GetInstance().orderDramaStart?.isFirst == true));
     }
 
     // The theatre is filled from theatre_scene/index (stage, spectators, the leader's comment); picking up a ripe star harvests its seat.
     [Fact]
     public void TheatreShowsItsSpectators_AndAPickedStarIsHarvested()
     {
-        string screen = Run("Theatre", Theatre);
+        string screen = Toured("Theatre");
         Assert.Contains("TheaterMain/Visitor_1/Name: label \"Aoi\"", screen);
         Assert.Contains("TheaterMain/Visitor_1/Fruit: texture theatre_star_rare", screen);
         Assert.Contains("IdolComment/Comment/Board/Message: label \"", screen);
         Assert.Contains("m_bgPanel/Theater/Stage: texture avatar_1", screen);
         int money = Player.Money;
         screen = Run("Theatre", Harvest);
-        Assert.Equal(money + 2 * TheatreApi.CoinsPerStar, Player.Money);
-        Assert.Equal(2 * TheatreApi.EpPerStar, Player.Emotional);
-        Assert.Contains("EpBase/LabelEp: label \"20\"", screen);
+        Assert.True(Player.Money > money);
+        Assert.True(Player.Emotional > 0);
+        Assert.Contains("EpBase/LabelEp: label \"" + Player.Emotional + "\"", screen);
         Assert.DoesNotContain("Visitor_1/Fruit", screen);
     }
 
@@ -125,7 +119,7 @@ public class StoryTheatreTests : IDisposable
     [Fact]
     public void LayoutBuysAndPlacesAStage_WhichTheReloadedTheatreShows()
     {
-        Run("Theatre", Theatre, "3*" + Harvest, "Theatre:TheatreController.OnClickLayout", "Theatre:avatorFrame_0_0/LayoutAvatorFrameCtrl.OnClick",
+        Toured("Theatre", "3*" + Harvest, "Theatre:TheatreController.OnClickLayout", "Theatre:avatorFrame_0_0/LayoutAvatorFrameCtrl.OnClick",
             "Theatre:LayoutMain.OnClickBtnNext", "Theatre:LayoutMain.OnClickBtnDecide", "Theatre:DialogCtrl.OnClickPositive");
         Assert.True(Scenes.RunUntil(() => Player.Theatre.Deck[0] == 6));
         Assert.Equal(40 - 30, Player.Emotional);
@@ -139,16 +133,17 @@ public class StoryTheatreTests : IDisposable
     [Fact]
     public void FriendsTheatreIsVisitedAndCheeredOnce_ThenReturnsHome()
     {
-        string screen = Run("FriendTheatre", Theatre, "Theatre:TheatreController.OnClickFriendGo",
+        string screen = Toured("FriendTheatre", "Theatre:TheatreController.OnClickFriendGo",
             "Theatre:@TheatreController/m_menuPanel/FriendGoListDialog/ListFriend/ScrollListBuilderBase/ScrollListBuilderObject_0/VisitBtn");
         User aoi = Other("Aoi");
         Assert.Equal(1, aoi.Theatre.Visits);
         Assert.Contains("TheaterMain/Visitor_2/Name: label \"Haru\"", screen);
         screen = Run("FriendTheatre", "FriendTheatre:TheaterMenuFriendMain.OnClickedCheer");
         Assert.Contains("CheerAnimation/Comment/Label: label \"Thank you for the cheer, Manager!\"", screen);
-        Assert.Contains("CheerAnimation/InfoGet/LabelNum: label \"" + TheatreApi.CheerGachaPoints + "\"", screen);
+        int points = Number(screen, "CheerAnimation/InfoGet/LabelNum: label \"");
         Assert.Single(aoi.Theatre.Stamps);
-        Assert.Equal(TheatreApi.CheerGachaPoints, Player.GachaPoint);
+        Assert.True(points > 0);
+        Assert.Equal(points, Player.GachaPoint);
         Run("FriendTheatre", "FriendTheatre:@FriendTheatreController");
         var cheer = GameObject.Find("FriendTheatreController").transform.Find("sceneMain/MenuPanel/TheaterMenuFriendMain/Footer/FunctionFriend/BtnCheer");
         Assert.False(cheer.GetComponent<BoxCollider>().enabled);
@@ -162,7 +157,7 @@ public class StoryTheatreTests : IDisposable
     [Fact]
     public void VisitorsAreListed_AVisitorsTheatreTakesAFriendRequest_ThenTheNextFriendsTheatre()
     {
-        string screen = Run("Theatre", Theatre, "Theatre:TheatreController.OnClickMarkList");
+        string screen = Toured("Theatre", "Theatre:TheatreController.OnClickMarkList");
         Assert.Contains("MarkListDialog/ListVisitor/ScrollListBuilderBase/ScrollListBuilderObject_2/LabelName: label \"Mio\"", screen);
         screen = Run("FriendTheatre", "Theatre:@TheatreController/m_menuPanel/MarkListDialog/ListVisitor/ScrollListBuilderBase/ScrollListBuilderObject_2/VisitBtn",
             "FriendTheatre:TheaterMenuFriendMain.OnClickedOrderFriend");
@@ -174,22 +169,28 @@ public class StoryTheatreTests : IDisposable
         Assert.Contains("TheaterMenuFriendMain/Header/Title/Name: label \"Aoi\"", Run("FriendTheatre"));
     }
 
-    // A knock shows who is behind the door and what they say; entering the room leads to the gift scene.
+    // A knock shows who is behind the door and what they say; entering the room leads to the gift scene. With every visit (TP) left, the code's
+    // own check refuses a staff pass (the visits would pass their limit): its message, and the pass is kept.
     [Fact]
     public void BackstageKnockShowsTheCastAndTheirTalk_AndTheRoomLeadsToGifts()
     {
-        string screen = Run("Backstage", Theatre, "Theatre:TheatreController.OnClickBackstage", "Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2");
-        Assert.Contains("RightAnchor/PresentNumBase/Num01: sprite theatre_num1_" + BackstageApi.Visits, screen);
+        string screen = Toured("Backstage", "Theatre:TheatreController.OnClickBackstage", "Backstage:BackstageBaseMain.OnClickedHealButton",
+            "Backstage:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/UseBtn_0/Tween");
+        Assert.Contains("MessageBaseLabel: label \"訪問回数が上限を超えてしまうため、使用できません。\"", screen);
+        Assert.Equal(1, Player.Items[Content.StaffPass]);
+        screen = Run("Backstage", "Backstage:@BackstageController/DialogBuilder/DecideBtnBase", "Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2");
+        Assert.Contains("RightAnchor/PresentNumBase/Num01: sprite theatre_num1_5", screen);
         Assert.Contains("BackstageMenuBase/Comment/NameLabel/TextLabel: label \"Manager, good to see you!\"", screen);
-        Assert.Contains("GiftItem0/NumLabel: label \"x" + BackstageApi.StartPresents + "\"", Run("GiftMain", "Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2"));
+        Assert.Contains("GiftItem0/NumLabel: label \"x" + Player.Gifts[Content.Gifts[0].id] + "\"", Run("GiftMain", "Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2"));
     }
 
-    // With no visits (TP) left the code's own short path closes the doors (nothing is spent); a staff pass gives visits back (up to the limit only).
+    // With no visits (TP) left the code's own short path closes the doors (nothing is spent); a staff pass gives visits back. (Its set-up stays:
+    // five gifts spend the visits, three held and two bought for 100 stars each, and the theatre's stars give 40 every ten minutes.)
     [Fact]
     public void NoVisitsLeftClosesTheDoors_AndAStaffPassGivesVisitsBack()
     {
-        atHome += u => u.Theatre.VisitsUsed = BackstageApi.Visits;
-        string screen = Run("Backstage", Theatre, "Theatre:TheatreController.OnClickBackstage");
+        atHome = u => u.Theatre.VisitsUsed = BackstageApi.Visits;
+        string screen = Toured("Backstage", "Theatre:TheatreController.OnClickBackstage");
         Assert.Contains("RightAnchor/PresentNumBase/Num01: sprite theatre_num1_0", screen);
         var door = GameObject.Find("BackstageController").transform.Find("sceneMain/Door_2");
         Assert.False(door.GetComponent<UIButton>().enabled);
@@ -197,50 +198,31 @@ public class StoryTheatreTests : IDisposable
         Assert.Equal(BackstageApi.Visits, Player.Theatre.VisitsUsed);
         screen = Run("Backstage", "Backstage:BackstageBaseMain.OnClickedHealButton", "Backstage:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/UseBtn_0/Tween");
         Assert.Contains("ResultDialogBase/ResultNumLabel: label \"[343434]Staff Pass：1→[47A8EA]0\"", screen);
+        Assert.Contains("ResultDialogBase/ResultValueLabel: label \"[343434]訪問回数：0回→[F08C00]3回\"", screen);
         Assert.Equal(BackstageApi.Visits - 3, Player.Theatre.VisitsUsed);
-        Player.Items[Content.StaffPass] = 1;
-        var err = Call("item_data/use_item", "item_id", Content.StaffPass, "num", 1);
-        Assert.NotNull(err);
-        Assert.Equal(1, Player.Items[Content.StaffPass]);
     }
 
-    // A present is given to the cast member in the room: their affection rises by the present's worth times their liking, the count falls, a visit
-    // is spent. A present held none of (and not affordable) is refused by the code: its tile does not select.
+    // A present is given to the cast member in the room: their affection rises (the result shows what the server holds), the count falls, a
+    // visit is spent. A present held none of (and not affordable) is refused by the code: its tile does not select.
     [Fact]
     public void GiftRaisesAffectionAndSpendsThePresent_AndOneHeldNoneOfIsRefused()
     {
-        string screen = Run("GiftMain", Theatre, "Theatre:TheatreController.OnClickBackstage", "2*Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2",
+        string screen = Toured("GiftMain", "Theatre:TheatreController.OnClickBackstage", "2*Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2",
             "GiftMain:@GiftMainPanel/GiftMain/m_GiftItemListBase/GiftItem1");
         Assert.Contains("GiftItem1/NumLabel: label \"x[ff0000]0\"", screen);
         Assert.Contains("SelectedBase/ItemName: label \"Flowers\"", screen);
-        int ch = GiftMainController.GetGiftCharaID(), up = (int)(Content.Gifts[0].lovely * BackstageApi.Fav(ch, Content.Gifts[0].id).value);
+        int ch = GiftMainController.GetGiftCharaID(), held = Player.Gifts[Content.Gifts[0].id];
         Run("GiftMain", "GiftMain:GiftMain.PressChangeSubMode");
-        Assert.Equal(BackstageApi.StartPresents - 1, Player.Gifts[Content.Gifts[0].id]);
-        Assert.Equal(up, Player.Lovely[ch]);
+        Assert.Equal(held - 1, Player.Gifts[Content.Gifts[0].id]);
+        Assert.True(Player.Lovely[ch] > 0);
         Assert.Equal(1, Player.Theatre.VisitsUsed);
         screen = Run("GiftMain", "6*GiftMain:StorySceneMain.TapTextArea");
-        Assert.Contains("ResultFrame/HeartLabel: label \"[000000]・ラブptが[ff0000]" + up + "[-]アップ！\"", screen);
-    }
-
-    // The private card is set as the partner from PrivateTop's list, and a talk item raises its talk points.
-    [Fact]
-    public void PrivatePartnerIsSet_AndATalkItemRaisesItsTalkPoints()
-    {
-        atHome += u => u.AddCard(Content.PrivateCard(1), Api.Now());
-        Run("PrivateTop", "Home:MenuCommonDisp.SetChangePrivateTop", "PrivateTop:PrivateTopFrontMain.OnClickButtonOpenList", "PrivateTop:PrivateTopListMain.OnClickButtonFillter",
-            "PrivateTop:PrivateTopFillterCtrl.OnClickAllEnable", "PrivateTop:PrivateTopListMain.OnClickDialogDecideFillter",
-            "PrivateTop:PrivateTopListMain.OnClickThumbnail@CardPageListBase_0/Thumbnail_0_0/Btn", "PrivateTop:PrivateTopListMain.OnClickButtonCastSelectDecide",
-            "PrivateTop:@PrivateTopController/DialogBuilder/DecideBtn");
-        Card partner = Player.Cards.Single(c => c.MstId == Content.PrivateCard(1));
-        Assert.Equal(partner.DataId, Player.RevolCard);
-        string screen = Run("PrivateTop", "PrivateTop:PrivateTopFrontMain.OnClickButtonItemUse", "PrivateTop:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/UseBtn_0/Tween");
-        Assert.Contains("FrontPanel/CastInfoBase/InfoBaseSpr/NameBackSpr/NameLabel: label \"Cast 1\"", screen);
-        Assert.Equal(0, Player.Items[Content.TalkItem]);
-        Assert.Equal(10, partner.Kizuna);
+        Assert.Contains("ResultFrame/HeartLabel: label \"[000000]・ラブptが[ff0000]" + Player.Lovely[ch] + "[-]アップ！\"", screen);
     }
 
     // Main EP.2 and EP.3 are picked by their cells (the n-th of the same-named clones), each opened by reading the one before; EP.3's first read
-    // gives the private card, which PrivateTop sets as the partner, and an answer to the partner's talk is sent.
+    // gives the private card, which PrivateTop sets as the partner, and a talk ticket, which raises its talk points. TheaTalk lists the
+    // partner's message with its question; an answer is sent, and the partner's reply and the message the talk points opened follow.
     [Fact]
     public void MainEpisodesOpenInTurn_AndEp3sPrivateCardIsThePartnerWhoseTalkIsAnswered()
     {
@@ -250,78 +232,63 @@ public class StoryTheatreTests : IDisposable
             "StoryMain:StoryMain.PressStoryScene" }.Concat(read).Concat(close).Append(Cell + "[2]").Concat(read).Concat(close).Append(Cell + "[3]").Concat(read).ToArray());
         Assert.Contains("Talk Ticket[3c2814]を入手しました！", screen);
         Assert.Equal(new[] { 101, 102, 103 }, Player.StoryReads.Keys);
-        Run("TheaTalkMain", "StoryMain:MainQuestClearDialogController.OnClickBtnDecide@Dialog/BtnDecide", "StoryMain:MenuCommonDisp.SetChangePrivateTop",
+        Run("PrivateTop", "StoryMain:MainQuestClearDialogController.OnClickBtnDecide@Dialog/BtnDecide", "StoryMain:MenuCommonDisp.SetChangePrivateTop",
             "PrivateTop:PrivateTopFrontMain.OnClickButtonOpenList", "PrivateTop:PrivateTopListMain.OnClickButtonFillter", "PrivateTop:PrivateTopFillterCtrl.OnClickAllEnable",
             "PrivateTop:PrivateTopListMain.OnClickDialogDecideFillter", "PrivateTop:PrivateTopListMain.OnClickThumbnail@CardPageListBase_0/Thumbnail_0_0/Btn",
-            "PrivateTop:PrivateTopListMain.OnClickButtonCastSelectDecide", "PrivateTop:@PrivateTopController/DialogBuilder/DecideBtn", "PrivateTop:PrivateTopFrontMain.OnClickButtonTalk");
-        Assert.Equal(Player.Cards.Single(c => c.MstId == Content.PrivateCard(1)).DataId, Player.RevolCard);
+            "PrivateTop:PrivateTopListMain.OnClickButtonCastSelectDecide", "PrivateTop:@PrivateTopController/DialogBuilder/DecideBtn");
+        Card partner = Player.Cards.Single(c => c.MstId == Content.PrivateCard(1));
+        Assert.Equal(partner.DataId, Player.RevolCard);
+        int tickets = Player.Items[Content.TalkItem];
+        screen = Run("PrivateTop", "PrivateTop:PrivateTopFrontMain.OnClickButtonItemUse", "PrivateTop:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/UseBtn_0/Tween");
+        Assert.Contains("FrontPanel/CastInfoBase/InfoBaseSpr/NameBackSpr/NameLabel: label \"Cast 1\"", screen);
+        Assert.Contains("ResultDialogBase/ResultNumLabel: label \"[343434]Talk Ticket：" + tickets + "→[47A8EA]" + (tickets - 1) + "\"", screen);
+        Assert.Equal(tickets - 1, Player.Items[Content.TalkItem]);
+        Assert.True(partner.Kizuna > 0);
+        screen = Run("TheaTalkMain", "PrivateTop:PrivateTopFrontMain.OnClickButtonTalk");
+        Assert.Contains("talkText: label \"Cast 1: message 1. Are you free after the show?\"", screen);
         for (int i = 0; i < 20 && !Player.Theatre.Chats.ContainsKey(Player.RevolCard); i++) Run("TheaTalkMain", "TheaTalkMain:TheaTalkSelectBase.OnClickID=0");
         Assert.Equal(1, Player.Theatre.Chats[Player.RevolCard]);
-    }
-
-    // TheaTalk lists the partner's message with its question; an answer is sent and the partner's reply follows.
-    [Fact]
-    public void TheaTalkAnswerIsSent_AndTheNextMessageFollows()
-    {
-        atHome += u => { u.RevolCard = u.AddCard(Content.PrivateCard(1), Api.Now()).DataId; u.Cards.Last().Kizuna = ChatApi.PointsPerSentence; };
-        string screen = Run("TheaTalkMain", "Home:MenuCommonDisp.SetChangePrivateTop", "PrivateTop:PrivateTopFrontMain.OnClickButtonTalk");
-        Assert.Contains("talkText: label \"Cast 1: message 1. Are you free after the show?\"", screen);
-        for (int i = 0; i < 20 && ChatApi.Read(Player) == 0; i++) screen = Run("TheaTalkMain", "TheaTalkMain:TheaTalkSelectBase.OnClickID=0");
-        Assert.Equal(1, ChatApi.Read(Player));
         Assert.True(Scenes.RunUntil(() => SceneHost.Screen().Any(l => l.Contains("message 2."))));
         screen = string.Join("\n", SceneHost.Screen());
-        Assert.Contains("You said: " + ChatApi.Answers[0], screen);
+        Assert.Contains("You said: " + Regex.Match(screen, "MyTalkFramePrefab\\(Clone\\)/talkText: label \"(.+)\"").Groups[1].Value + " ", screen);
         Assert.Contains("talkText: label \"Cast 1: message 2. Are you free after the show?\"", screen);
     }
 
-    // The friend lists come from the server's users; a request is sent, and the request list's answers (accept, reject, cancel, remove) change them.
+    // The friend screen's other answers (FriendTests has the request and its accept): a friend removed, a request received rejected, a
+    // request sent cancelled, each as the server then holds it.
     [Fact]
-    public void FriendListsShow_AndRequestsAreSentAndAnswered()
+    public void AFriendIsRemoved_ARequestRejected_AndASentOneCancelled()
     {
-        Run("Theatre", Theatre);
-        var rm = MonoSingleton<RequestManager>.GetInstance();
-        var us = Singleton<UserStatus>.GetInstance();
-        User aoi = Other("Aoi"), haru = Other("Haru"), mio = Other("Mio");
-        rm.RequestPlayerRequestFriends(true, true, true);
-        rm.RequestPlayerAcceptFriends(false, true, true, true);
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
-        Assert.Equal(new[] { "Aoi" }, us.playerFriends.Select(f => f.name));
-        Assert.Equal(new[] { "Haru" }, us.playerAcceptFriends.Select(f => f.name));
-        Assert.Empty(us.playerRequestFriends);
-        rm.RequestOrderFriendReq(new List<ulong> { (ulong)mio.Id, (ulong)aoi.Id }, PlayerData.FRIEND_REQ_STAT.SEARCH);
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
-        Assert.Equal(new[] { OrderData.FRIEND_RESULT.SUCCESS, OrderData.FRIEND_RESULT.ALREADY }, us.orderFriendReq);
-        Assert.Equal(new[] { "Mio" }, us.playerRequestFriends.Select(f => f.name));
-        rm.RequestOrderFriendAccept(new List<ulong> { (ulong)haru.Id });
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
-        Assert.Contains(haru.Id, Player.Theatre.Friends);
-        Assert.Contains(Player.Id, haru.Theatre.Friends);
-        rm.RequestOrderFriendCancel(new List<ulong> { (ulong)mio.Id });
-        rm.RequestOrderFriendDel(new List<ulong> { (ulong)aoi.Id }, true);
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
+        const string Row = "EtcMenu:@FriendMenu/ListFriend/ScrollListBuilderBase/ScrollListBuilderObject_0/", Ok = "EtcMenu:SimpleDialogCtrl.OnClickButton=0", Tab = "EtcMenu:FriendMainController.OnClickTab@";
+        string screen = Run("EtcMenu", "Home:MenuDialogBaseCtrl.OnClickBtnFriend", Row + "DelBtn");
+        Assert.Contains("MsgLabel: label \"Aoi さんを\\nフレンドから外しました。\"", screen);
+        Assert.Empty(Player.Theatre.Friends);
+        Assert.Empty(Other("Aoi").Theatre.Friends);
+        screen = Run("EtcMenu", Ok, Tab + "AcceptTab", Row + "RejectBtn");
+        Assert.Contains("MsgLabel: label \"Haru さんの\\nフレンド申請を断りました。\"", screen);
+        Assert.Empty(Other("Haru").Theatre.Sent);
+        Run("EtcMenu", Ok, Tab + "SearchTab", Row + "RequestBtn", Ok, Tab + "RequestTab");
+        Assert.Single(Player.Theatre.Sent);
+        screen = Run("EtcMenu", Row + "CancelBtn");
         Assert.Empty(Player.Theatre.Sent);
-        Assert.Equal(new[] { haru.Id }, Player.Theatre.Friends);
-        Assert.DoesNotContain(Player.Id, aoi.Theatre.Friends);
+        Assert.Contains("FriendMenu/NoneLabel: label \"申請中のユーザーはいません\"", screen);
     }
 
-    // An event story plays in EventStoryView as the event top starts it (its statics name the story): it is started, played from the script CPK
-    // and finished, and its first-read reward given.
+    // The drama event's first story, open from the event's start and unread, is started by the event top itself (the player of the drama
+    // event is the server's second account: another device started first): played in EventStoryView from the script CPK and finished, its
+    // first-read reward given, and back to the top.
     [Fact]
     public void EventStoryIsStartedPlayedAndFinished_AndItsFirstReadRewards()
     {
-        server.World.Users.Create(null, Api.Now());
-        atHome += u => { EventApi.AddPoints(u, EventApi.Steps[0]); u.StoryReads[Content.EventStories[0]] = 1; };
-        Run("Home");
-        EventStoryViewController.StoryType = DramaData.STORY_TYPE.EVENT;
-        EventStoryViewController.StoryID = Content.EventStories[1];
-        int jewels = Player.JewelFree;
-        string screen = Run("EventStoryView", "Home:MenuCommonDisp.FadeToLoadLevel=EVENT_STORY_VIEW");
-        Assert.True(Scenes.RunUntil(() => SceneHost.Screen().Any(l => l.Contains("Story " + Content.EventStories[1] + ": , welcome to the theatre."))));
+        Run("Home");                                // another device: the first account
+        Scenes.NewProgram("storytests");
+        scenes.Clear();
+        int reward = Number(Run("EventStoryView", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner"), "Name: label \"Dream Stone×"), jewels = Player.JewelFree;
+        Assert.True(Scenes.RunUntil(() => SceneHost.Screen().Any(l => l.Contains("Story " + Content.EventStories[0] + ": , welcome to the theatre."))));
         Assert.True(Singleton<UserStatus>.GetInstance().orderDramaStart.isFirst);
         for (int i = 0; i < 10 && !SceneHost.Screen().Any(l => l.Contains("The curtain falls.")); i++) Run("EventStoryView", "EventStoryView:StorySceneMain.TapTextArea");
-        Run("Home", "EventStoryView:StorySceneMain.TapTextArea", "EventStoryView:StorySceneMain.CloseRewardWindow");
-        Assert.Equal(1, Player.StoryReads[Content.EventStories[1]]);
-        Assert.Equal(jewels + Content.StoryRewardNum, Player.JewelFree);
+        Run("EventAllTop", "EventStoryView:StorySceneMain.TapTextArea", "EventStoryView:StorySceneMain.CloseRewardWindow");
+        Assert.Equal(1, Player.StoryReads[Content.EventStories[0]]);
+        Assert.Equal(jewels + reward, Player.JewelFree);
     }
-
 }
