@@ -120,65 +120,80 @@ public class BootTests : IDisposable
 
         using (var server = Server.Start(port))
         {
-            Dialog.OnClickBtn(0);
+            Assert.Null(SceneHost.Tap("Title:GUI=リトライ"));
             Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             Assert.Equal(new[] { "Boot", "Title", "Boot", "Title", "Home" }, scenes);
         }
     }
 
+    // A device's first start makes its account and keeps its uuid; the program is then started anew on that device.
+    string FirstStart(Server server)
+    {
+        port = server.Port;
+        StartPreBoot();
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
+        NewProgram();
+        return PlayerPrefs.GetString("GaiaUserUUID");
+    }
+
+    // The server has started over (it keeps its users in memory), so it no longer knows the device's saved account.
     [Fact]
     public void LoginRefused_ForASavedUuid_OffersToStartAnew_AndTheServerCreatesTheAccountUnderThatUuid()
     {
+        string uuid;
+        using (var before = Server.Start(0)) uuid = FirstStart(before);
         using (var server = Server.Start(0))
         {
             port = server.Port;
-            PlayerPrefs.SetString("GaiaUserUUID", "uuid-handed-to-another-device");
             Application.LoadLevel("Boot");
             Assert.True(Scenes.RunUntil(() => Dialog.IsActiveDialog()));
             Assert.Equal("引き継ぎ完了", Dialog.title);
             Assert.Null(Singleton<UserStatus>.GetInstance().sKey);
 
-            Dialog.OnClickBtn(0);
+            Assert.Null(SceneHost.Tap("Boot:GUI=新規で開始する"));
             Assert.True(Scenes.RunUntil(() => scenes.Contains("Home")), "Home not reached: " + string.Join(",", scenes));
             var user = server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid);
-            Assert.Equal("uuid-handed-to-another-device", user.Uuid);
+            Assert.Equal(uuid, user.Uuid);
             Assert.True(user.Created);
         }
     }
 
+    // A connection lost at the login itself (code 200: timed out) cannot be had from the server stand-in, whose error answers
+    // are HTTP statuses or error codes: Boot's login callback is handed it, for the device's saved account.
     [Fact]
     public void LoginConnectionError_OffersRetry_AndTheRetryLogsIn()
     {
         using (var server = Server.Start(0))
         {
-            var user = server.World.Users.Create(null, 0);
+            var acc = new Ralnezo.CmnAccount();
+            acc.login_key.uuid = FirstStart(server);
             Dorbetor.Http.base_url = server.BaseUrl;
             Dorbetor.Http.Init(Dorbetor.UniWebConnector.Factory);
-            var acc = new Ralnezo.CmnAccount();
-            acc.login_key.uuid = user.Uuid;
 
             LoginCb(Ralnezo.CmnAccount.RetMes.SVERROR, acc, 200);
             Assert.True(Dialog.IsActiveDialog());
             Assert.Equal("リトライ", Dialog.btnName[0]);
             Assert.False(Boot.isDoneLogin());
 
-            Dialog.OnClickBtn(0);
+            Assert.Null(SceneHost.Tap("Boot:GUI=リトライ"));
             Assert.True(Scenes.RunUntil(() => Boot.isDoneLogin(), 10));
-            Assert.Equal(user.Sid, Singleton<UserStatus>.GetInstance().sKey.sid);
+            Assert.Equal(acc.login_key.uuid, server.World.Users.BySid(Singleton<UserStatus>.GetInstance().sKey.sid).Uuid);
         }
     }
 
+    // The login answered with maintenance (1003): the title shows it and the start goes no further.
     [Fact]
     public void LoginMaintenance_TitleShowsMaintenanceAndGoesNoFurther()
     {
-        LoginCb(Ralnezo.CmnAccount.RetMes.SVERROR, new Ralnezo.CmnAccount(), 1003);
-        Assert.False(Dialog.IsActiveDialog());
-
-        Application.LoadLevel("Title");
-        Assert.True(Scenes.RunUntil(() => Dialog.IsActiveDialog(), 5));
-        Assert.Equal("メンテナンス", Dialog.title);
-        Singleton<UserStatus>.GetInstance().sKey = new Ralnezo.CmnAccount.SessionKey();
-        Engine.RunFrames(50);
-        Assert.Equal(new[] { "Title" }, scenes);
+        using (var server = Server.Start(0))
+        {
+            FirstStart(server);
+            server.Faults.Add("1003:account/login");
+            StartPreBoot();
+            Assert.True(Scenes.RunUntil(() => scenes.Contains("Title") && Dialog.IsActiveDialog(), 15));
+            Assert.Equal("メンテナンス", Dialog.title);
+            Engine.RunFrames(50);
+            Assert.Equal(new[] { "Boot", "Title" }, scenes);
+        }
     }
 }
