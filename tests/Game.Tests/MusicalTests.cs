@@ -18,7 +18,6 @@ public class MusicalTests : IDisposable
     readonly List<string> served = new List<string>();
     readonly Action<string> onLoad;
     readonly Server server = Server.Start(0);
-    Action<User> atHome;
     int loadsAtTap;
 
     // The taps a user makes: the footer's musical button; a part of the first musical (its CPKs are downloaded first, which
@@ -29,6 +28,8 @@ public class MusicalTests : IDisposable
         "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm" };
     const string Guest = "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
     const string Start = "SelRhythm:SelRhythmCastingController.ButtonDecideCasting";
+    // NORMAL's full part (20 AP; the part panels run Part A..C, then the full part).
+    static readonly string[] FullNormal = { "SelRhythm:SelRhythmMusicalController.ButtonChangeDifficulty", "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel3" };
 
     public MusicalTests()
     {
@@ -37,7 +38,7 @@ public class MusicalTests : IDisposable
         Singleton<RhythmTestData>.Destroy();
         SelRhythmMusicalController.isTapGame = false;
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
-        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(Player); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -73,27 +74,39 @@ public class MusicalTests : IDisposable
         return Screen;
     }
 
+    // Another player: the program started to Home on a device of its own; then a new device, the player's, is started.
+    User OtherDevice()
+    {
+        Application.LoadLevel("Boot");
+        Assert.True(SceneHost.RunUntilReady("Home", () => true, Frame, 60), "Home not reached: " + string.Join(",", scenes));
+        User other = Player;
+        Scenes.NewProgram("musicaltests");
+        scenes.Clear();
+        return other;
+    }
+
     // Taps through the result screens (a touch anywhere, the guest's friend request declined, the tips) back to SelRhythm.
     string Result(string scene) => Run("SelRhythm", scene + ":TOUCH*40", scene + ":RhythmGuiRequestFriendController.OnClickCancel*3", scene + ":TipsController.OnClick*");
 
     [Fact]
     public void ChoosingAMusicalListsItsPartsAndGuests_AndStartingSpendsItsAp()
     {
-        atHome = _ => { var o = server.World.Users.Create(null, Api.Now()); CardApi.GiveStarter(o, Api.Now()); o.Created = true; o.Name = "Guest"; };
+        User other = OtherDevice();
         string screen = Run("SelRhythm", ToSelRhythm);
         Assert.Contains("LabelSubBarTitleB: label \"Daybreak\"", screen);
         Assert.Contains("LabelCurrentTitle: label \"Overture\"", screen);
         Assert.Contains("SpritePartPanel0/SpritePartPanel/LabelAP: label \"AP:4\"", screen);
         Assert.Contains("SpritePartPanel3/SpritePartPanel/LabelAP: label \"AP:10\"", screen);
         screen = Run("SelRhythm", Download.Append(Part).ToArray());
-        Assert.Contains("m_FriendPanel(Clone)/ButtonFriend/SpriteBasePanel/LabelFriendName: label \"Guest\"", screen);
+        Assert.Contains("m_FriendPanel(Clone)/ButtonFriend/SpriteBasePanel/LabelFriendRank: label \"" + other.Level + "\"", screen);
+        Assert.Contains("m_FriendPanel(Clone)/ButtonFriend/SpriteBasePanel/SpriteMainCharaPanel/SpriteMainCharaIcon: texture card_s_" + other.Card(other.LeaderCard).MstId, screen);
         Assert.Contains("SpriteMusicalTitle/_SpriteBase/LabelPart: label \"Part A\"", screen);
         User u = Player;
         int sp = u.Sp(Api.Now()), id = Content.Perform(Content.FirstGroup, 1, 2);
         Run("Rhythm", Guest, Start);
         Assert.Equal(id, Singleton<RhythmRamData>.GetInstance().playMusicalId);
         Assert.True(Scenes.RunUntil(() => Served("musical/spend_by_musical")));
-        Assert.Equal(sp - MusicalApi.Cost(id), u.Sp(Api.Now()));
+        Assert.Equal(sp - 4, u.Sp(Api.Now()));                                              // its AP, as the part showed
     }
 
     // With no touches every note is missed: the team's toughness runs out, the play continues for the retry's jewels, and
@@ -104,15 +117,15 @@ public class MusicalTests : IDisposable
         Run("SelRhythm", ToSelRhythm.Concat(Download).Append("SelRhythm:SelRhythmMusicalController.ButtonChangeDifficulty").Append(Part)
             .Append(Guest).Append(Start).ToArray());
         User u = Player;
-        int jewels = u.Jewel, exp = u.Exp, id = Content.Perform(Content.FirstGroup, 2, 2);
+        int jewels = u.Jewel, exp = u.Exp;
         Assert.True(Scenes.RunUntil(() => Screen.Contains("label \"コンティニュー\""), 120));
         Run("Rhythm", "Rhythm:DialogPanelSimple/Dialog/SimpleDialogCtrl.OnClickButton=1");
         Assert.True(Scenes.RunUntil(() => Served("musical/finish_by_musical"), 120));
         Assert.True(Served("musical/retry_by_musical"));
         Assert.Equal(jewels - 5, u.Jewel);
         Assert.Equal(exp + 20, u.Exp);
-        Assert.Equal(1, MissionApi.Count(u, MissionApi.Musical));
-        Shows("ResultGui/SpritePanelScore/LabelScore: label \"0\"", "ResultGui/SpritePanelScore/LabelCombo: label \"0/" + MusicalApi.NoteCount(id) + "\"",
+        Assert.Equal(1, u.Counts[MissionApi.Musical]);
+        Shows("ResultGui/SpritePanelScore/LabelScore: label \"0\"", "ResultGui/SpritePanelScore/LabelCombo: label \"0/12\"",  // the part's chart: 12 notes
             "ResultGui/SpritePanelExp/LabelGetExp: label \"+20\"");
         Assert.Equal(0, u.Items.GetValueOrDefault(Content.GachaTicket));
         Result("Rhythm");
@@ -128,8 +141,7 @@ public class MusicalTests : IDisposable
         Run("Rhythm", ToSelRhythm.Concat(Download).Append(Part).Append(Guest).Append(Start).ToArray());
         Assert.True(Scenes.RunUntil(() => Served("musical/finish_by_musical"), 120));
         User u = Player;
-        int id = Content.Perform(Content.FirstGroup, 1, 2), notes = MusicalApi.NoteCount(id);
-        Shows("ResultGui/SpritePanelScore/LabelCombo: label \"" + notes + "/" + notes + "\"", "ContainerRankCounter/SpriteRank0/LabelRank: label \"" + notes + "\"",
+        Shows("ResultGui/SpritePanelScore/LabelCombo: label \"6/6\"", "ContainerRankCounter/SpriteRank0/LabelRank: label \"6\"",       // the part's chart: 6 notes
             "ResultGui/SpritePanelScore/SpriteRank/SpriteRank: sprite rank_s");
         Assert.True(u.Items.GetValueOrDefault(Content.GachaTicket) >= 1);                    // the rank S reward (a combo's may add more)
         Assert.Contains(u.Box, p => p.AssetId == Content.JewelFree && p.Num == 10);
@@ -151,36 +163,43 @@ public class MusicalTests : IDisposable
         Assert.Equal(110, c.ComboNum2Ratio(50));
     }
 
-    // Too little AP: the code's own offer to heal with jewels; taken, the server spends them and adds a full AP (12→62, as
-    // the shop's heal dialog has it), and the part goes on.
+    // Too little AP (a play has spent 4 of the 22; NORMAL's full part asks 20, within the max): the code's own offer to heal
+    // with jewels; taken, the server spends them and adds a full AP, and the part goes on.
     [Fact]
     public void TooLittleAp_OffersAHealForJewels_WhichFillsApAndGoesOn()
     {
-        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); };
-        string screen = Run("SelRhythm", ToSelRhythm.Concat(Download).Append(Part).ToArray());
-        Assert.Contains("label \"ＡＰが不足しています\"", screen);
-        Assert.DoesNotContain("夢石を購入しますか", screen);
+        Run("Rhythm", ToSelRhythm.Concat(Download).Append(Part).Append(Guest).Append(Start).ToArray());
+        Result("Rhythm");
         User u = Player;
-        Assert.Equal(2, u.Sp(Api.Now()));
+        int sp = u.Sp(Api.Now()), jewels = u.Jewel;
+        string screen = Run("SelRhythm", FullNormal);
+        Assert.Contains("label \"ＡＰが不足しています\"", screen);
+        Assert.Contains("夢石を[d22882]10個", screen);
+        Assert.DoesNotContain("夢石を購入しますか", screen);
         screen = Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.True(Served("user_data/heal_stamina"));
-        Assert.Equal(2 + u.SpMax, u.Sp(Api.Now()));
-        Assert.Equal(Content.StartJewel - UserApi.HealJewel, u.Jewel);
-        Assert.False(Served("musical/spend_by_musical"));
+        Assert.Contains("ＡＰ：" + sp + "→[1e8c1e]" + (sp + u.SpMax) + "[3c2814]\\n夢石：" + jewels + "個→[c81e1e]" + (jewels - 10) + "個", screen);
+        Assert.Equal((sp + u.SpMax, jewels - 10), (u.Sp(Api.Now()), u.Jewel));
+        Assert.Contains("SpriteMusicalTitle/_SpriteBase/LabelPart: label \"Full\"", Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=0"));
     }
 
-    // Too few jewels to heal: the code's own refusal offers the shop instead; nothing is healed or spent.
+    // Too few jewels to heal (spent on the card box in the shop, ten a time): the code's own refusal offers the shop instead;
+    // nothing is healed or spent.
     [Fact]
     public void TooLittleApAndTooFewJewels_OffersTheShop_AndHealsNothing()
     {
-        atHome = u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); u.JewelFree = UserApi.HealJewel - 1; };
-        string screen = Run("SelRhythm", ToSelRhythm.Concat(Download).Append(Part).ToArray());
-        Assert.Contains("夢石を購入しますか？", screen);
+        var expand = new[] { "ShopAllTop:ShopAllTopController.OnClickAppendCardBox", "ShopAllTop:@ShopAllTopController/ExpandCardBoxDialog/_btnExpand" };
+        Run("ShopAllTop", Enumerable.Repeat(expand, 5).SelectMany(t => t).Prepend("Home:MenuCommonDisp.OnClickShopBtn").ToArray());
+        Run("Rhythm", Download.Prepend("ShopAllTop:MenuCommonDisp.OnClickMusicSel").Append(Part).Append(Guest).Append(Start).ToArray());
+        Result("Rhythm");
+        User u = Player;
+        int sp = u.Sp(Api.Now()), jewels = u.Jewel;
+        string screen = Run("SelRhythm", FullNormal);
+        Assert.Contains("夢石を購入しますか？\\n\\n所持夢石：[d22882]" + jewels + "個", screen);
         Assert.Contains("label \"購入する\"", screen);
         Run("SelRhythm", "SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.False(Served("user_data/heal_stamina"));
-        Assert.Equal(2, Player.Sp(Api.Now()));
-        Assert.Equal(UserApi.HealJewel - 1, Player.Jewel);
+        Assert.Equal((sp, jewels), (u.Sp(Api.Now()), u.Jewel));
     }
 
     // The tap mini-game: its button on a full part, its mini tutorial closed, the team; AP for the tap game is spent, five
@@ -192,7 +211,7 @@ public class MusicalTests : IDisposable
             "SelRhythm:SelMusicalManager/MiniTutorialCtrl/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)", Start }).ToArray());
         User u = Player;
         Assert.True(Scenes.RunUntil(() => Served("tap_game/spend_by_tap_game")));
-        Assert.Equal(u.SpMax - MusicalApi.Cost(Content.Perform(Content.FirstGroup, 1, 1)), u.Sp(Api.Now()));
+        Assert.Equal(u.SpMax - 10, u.Sp(Api.Now()));                                       // the full part's AP
         // An idol takes a tap again four seconds (of the clock) after the last: tap once a second for 22 seconds.
         Assert.Null(SceneHost.Tap("TapGame:TapGameController.OnTap*22", () => { Engine.RunFrame(); Thread.Sleep(20); }));
         Assert.True(Scenes.RunUntil(() => Served("tap_game/finish_by_tap_game"), 60));
