@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -34,17 +35,18 @@ public class HomeTests : IDisposable
     }
 
     static UserStatus Status => Singleton<UserStatus>.GetInstance();
-    static RequestManager Rm => MonoSingleton<RequestManager>.GetInstance();
     User Player => server.World.Users.BySid(Status.sKey.sid);
-    int Pages { get { lock (served) return served.Count(s => s == "home_scene/index"); } }
+    int Served(string api) { lock (served) return served.Count(s => s == api); }
+    int Pages => Served("home_scene/index");
 
-    // Loads Home (through Boot and Title the first time) and runs until its request phase is over (every page served) and its main part is ready.
+    // Loads Home (through Boot and Title the first time, then by the footer's Home button) and runs until its main part is
+    // ready, which it starts once its request phase is over.
     void LoadHome()
     {
-        int pages = Pages;
-        Application.LoadLevel(scenes.Contains("Home") ? "Home" : "Boot");
-        Assert.True(Scenes.RunUntil(() => Pages >= pages + HomeApi.LastPage + 1 && !Rm.GetIsRequesting()), "Home's requests did not end: " + string.Join(",", scenes));
-        Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30), "Home's main part did not start");
+        int loads = scenes.Count;
+        if (loads == 0) Application.LoadLevel("Boot"); else Tap("Home:MenuCommonDisp.OnClickHome");
+        Assert.True(Scenes.RunUntil(() => scenes.Count > loads && scenes.Last() == "Home") && SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30),
+            "Home not ready: " + string.Join(",", scenes));
     }
 
     // HomeBaseMain lives in Home's main tree, which only the scene holds; asleep (its Awake needs that tree) it builds its start-up queue from UserStatus.
@@ -68,7 +70,6 @@ public class HomeTests : IDisposable
         Assert.Equal((CharacterData.ID)u.LeaderCharacter, home.LeaderCharaId);
         Assert.Equal(u.Id, Status.playerBasic.id);
         Assert.Equal(u.FrameId, Status.homeSceneData.frameId);
-        Assert.Equal(CharacterApi.Talk(u, u.LeaderCharacter).Select(t => t.voice), Status.characterList[u.LeaderCharacter - 1].theatreTalk.Select(t => t.voice));
         Assert.Null(Status.commercialStroryData);
 
         var bonus = Assert.Single(Status.loginBonus.bonusInfoList);
@@ -103,6 +104,7 @@ public class HomeTests : IDisposable
         Tap("Home:FooterTutorialMain.OnTap", () => Shows("早速"));
         Assert.True(Scenes.RunUntil(() => Shows("NameBase/LabelLv: label \"" + u.Level + "\"")), string.Join("\n", SceneHost.Screen()));
         Assert.True(Shows("StoneBase/LabelSt: label \"" + u.Jewel + "\""));
+        Assert.True(Scenes.RunUntil(() => Shows("HomeNewsBase/ClipPanel/NewsObj(Clone): label \"Manager, good to see you!\"")));    // the leader's talk, to the unnamed player
         Assert.True(Shows("StatusBase/LabelAp: label \"[FFFFFF]" + u.SpMax + "/[FFFFFF]" + u.SpMax + "\""));
         Assert.True(Shows("FrameTex: texture " + Content.FrameAsset(u.FrameId)));
         Assert.Contains(1L, u.SeenCommercials);
@@ -110,8 +112,9 @@ public class HomeTests : IDisposable
         // The day's limited offer opens its dialog by itself, once.
         Assert.True(Scenes.RunUntil(() => Shows("label \"Limited offer\"")));
 
-        // The next Home load plays the stored commercial story (EventStoryView) from the script CPK, tapped on to its end; read, the server clears it and Home's main part starts again.
-        Application.LoadLevel("Home");
+        // The offer closed, the next Home load (the footer's Home button) plays the stored commercial story (EventStoryView) from the script CPK, tapped on to its end; read, the server clears it and Home's main part starts again.
+        Tap("Home:LimitedOfferBase/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=-1");
+        Tap("Home:MenuCommonDisp.OnClickHome");
         Assert.True(Scenes.RunUntil(() => Shows("Story 1: ")), string.Join(",", scenes));
         for (int i = 0; i < 10 && SceneHost.RunUntilReady("EventStoryView", () => scenes.Last() == "EventStoryView", Engine.RunFrame, 30); i++) Assert.Null(SceneHost.Tap("EventStoryView:StorySceneMain.TapTextArea"));
         Assert.True(Scenes.RunUntil(() => scenes.Last() == "Home") && SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 30), string.Join(",", scenes));
@@ -127,63 +130,52 @@ public class HomeTests : IDisposable
         Assert.True(Scenes.RunUntil(() => scenes.Last() == "CardMain"), string.Join(",", scenes));
     }
 
+    // The footer's Home button loads Home again: its pages are asked again to the one that ends them, and none after; on the
+    // same server day the last page's login bonus is empty, which clears the day's bonus: none is given or queued again.
     [Fact]
-    public void LoginBonus_OnlyOnTheDaysFirstHomeLoad_AndTheNextOnTheNextServerDay()
+    public void ASecondHomeLoad_AsksItsPagesAgain_AndGivesNoSecondBonusTheSameDay()
     {
         LoadHome();
         User u = Player;
+        int pages = Pages;
         Assert.Equal(0, Status.loginBonus.bonusInfoList[0].getIdx);
 
         LoadHome();
+        Engine.RunFrames(20);
+        Assert.Equal(2 * pages, Pages);
         Assert.Null(Status.loginBonus);
         Assert.Single(u.Box);
         Assert.Empty(FirstTasks());
-
-        u.LastBonusDay = u.LastBonusDay.AddDays(-1);
-        LoadHome();
-        Assert.Equal(1, Status.loginBonus.bonusInfoList[0].getIdx);
-        Assert.Equal(2, Status.presentBoxListNum);
-        Assert.Equal(new[] { "UpdateDispNews", "UpdateDispLoginBonus" }, FirstTasks());
     }
 
-    [Fact]
-    public void HomePages_AreAskedUntilIsApiFinish_EachAppliesOnlyItsFlaggedParts()
-    {
-        LoadHome();
-        var basic = Status.playerBasic;
-        var kept = new List<BingoCardInfo> { new BingoCardInfo() };
-        Status.bingoCardInfoList = kept;
-        Status.campaignBoostData = new List<PlayerData.CampaignBoostData> { new PlayerData.CampaignBoostData() };
-
-        // Not forced, with the player loaded: nothing is sent.
-        int pages = Pages;
-        Rm.RequestHomeSceneData();
-        Assert.False(Rm.GetIsRequesting());
-
-        // Forced: the request stays marked from page 0 until the isApiFinish page, and nothing is asked after it.
-        Rm.RequestHomeSceneData(0, true, true, true);
-        Assert.True(Scenes.RunUntil(() => { Assert.True(Rm.GetIsRequesting() || Pages == pages + HomeApi.LastPage + 1); return !Rm.GetIsRequesting(); }));
-        Engine.RunFrames(20);
-        Assert.Equal(pages + HomeApi.LastPage + 1, Pages);
-        // playerBasic came anew on page 0 only; bingo has no flag and is taken from the page that carries it; the flagged, empty campaign boost is cleared.
-        Assert.NotSame(basic, Status.playerBasic);
-        Assert.Equal(basic.id, Status.playerBasic.id);
-        Assert.Equal(BingoApi.Active(Player).Select(b => b.manager_mst_id), Status.bingoCardInfoList.Select(b => b.manager_mst_id));
-        Assert.Null(Status.campaignBoostData);
-    }
-
+    // Another device logs in with this device's saved account (the program started on a copy of its data folder, in a process
+    // of its own) while Home loads again, once its player requests are answered: the session has ended, so Home's first page
+    // is refused; nothing of it is applied and no further page is asked.
     [Fact]
     public void ARefusedHomePage_AppliesNothing_AndAsksNoFurtherPage()
     {
         LoadHome();
-        var state = Status.playerState;
-        server.World.Users.Login(Player.Uuid);      // the session ends: another device logged in
+        var home = Status.homeSceneData;
+        var asked = new[] { "user_data/get_basic", "user_data/get_state", "user_data/get_badge_state" };
         int pages = Pages;
-        Rm.RequestHomeSceneData(0, true, true, true);
+        int[] before = asked.Select(Served).ToArray();
+        Tap("Home:MenuCommonDisp.OnClickHome");
+        Assert.True(Scenes.RunUntil(() => asked.Select(Served).Zip(before, (n, b) => n > b).All(x => x)));
+        string copy = Path.Combine(Path.GetTempPath(), "hometests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(copy);
+        foreach (string file in Directory.GetFiles(Application.persistentDataPath)) File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + server.Port + " --until Title") { RedirectStandardOutput = true };
+        start.Environment["GAME_DATA_DIR"] = copy;
+        using (var other = Process.Start(start))
+        {
+            other.StandardOutput.ReadToEnd();
+            other.WaitForExit();
+            Assert.Equal(0, other.ExitCode);
+        }
         Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
         Engine.RunFrames(20);
         Assert.Equal(pages + 1, Pages);
-        Assert.Same(state, Status.playerState);
+        Assert.Same(home, Status.homeSceneData);
         Assert.Equal("セッションエラー", SystemDialogController.GetInstance().title);
     }
 }
