@@ -106,7 +106,7 @@ public class HomeTests : IDisposable
         Assert.True(Shows("StoneBase/LabelSt: label \"" + u.Jewel + "\""));
         Assert.True(Scenes.RunUntil(() => Shows("HomeNewsBase/ClipPanel/NewsObj(Clone): label \"Manager, good to see you!\"")));    // the leader's talk, to the unnamed player
         Assert.True(Shows("StatusBase/LabelAp: label \"[FFFFFF]" + u.SpMax + "/[FFFFFF]" + u.SpMax + "\""));
-        Assert.True(Shows("FrameTex: texture " + Content.FrameAsset(u.FrameId)));
+        Assert.True(Shows("FrameTex: texture home_frame_0" + u.FrameId));
         Assert.Contains(1L, u.SeenCommercials);
         Assert.Equal(1, u.CommercialStory);
         // The day's limited offer opens its dialog by itself, once.

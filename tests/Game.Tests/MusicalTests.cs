@@ -102,9 +102,9 @@ public class MusicalTests : IDisposable
         Assert.Contains("m_FriendPanel(Clone)/ButtonFriend/SpriteBasePanel/SpriteMainCharaPanel/SpriteMainCharaIcon: texture card_s_" + other.Card(other.LeaderCard).MstId, screen);
         Assert.Contains("SpriteMusicalTitle/_SpriteBase/LabelPart: label \"Part A\"", screen);
         User u = Player;
-        int sp = u.Sp(Api.Now()), id = Content.Perform(Content.FirstGroup, 1, 2);
+        int sp = u.Sp(Api.Now());
         Run("Rhythm", Guest, Start);
-        Assert.Equal(id, Singleton<RhythmRamData>.GetInstance().playMusicalId);
+        Assert.Equal(100112, Singleton<RhythmRamData>.GetInstance().playMusicalId);         // Overture (1001), EASY (1), Part A (2)
         Assert.True(Scenes.RunUntil(() => Served("musical/spend_by_musical")));
         Assert.Equal(sp - 4, u.Sp(Api.Now()));                                              // its AP, as the part showed
     }
