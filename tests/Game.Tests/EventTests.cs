@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -14,14 +15,12 @@ public class EventTests : IDisposable
     readonly List<string> scenes = new List<string>();
     readonly Action<string> onLoad;
     readonly Server server = Server.Start(0);
-    Action<User> atHome;
 
     public EventTests()
     {
         Scenes.NewProgram("eventtests");
         Singleton<Rhythm.RhythmTestData>.Destroy();
-        // The player's server state is set when Home first loads: the account exists and the screens have not asked for it yet.
-        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.Last()); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -53,68 +52,73 @@ public class EventTests : IDisposable
         return Screen;
     }
 
+    // Main EP.1 read from Home's footer through its last line and its reward, then Home again.
+    static readonly string[] ReadStory = { "StoryMain:StoryMain.PressOpenStoryMainList", "StoryMain:StoryMain.PressOpenMainEpList=0", "StoryMain:StoryMain.PressStoryScene",
+        "StoryMain:StorySceneMain.TapTextArea*8", "StoryMain:StorySceneMain.CloseRewardWindow", "StoryMain:MenuCommonDisp.OnClickHome" };
+    const string ToPresents = "Home:HomeController.OnClickPresent", ReceiveAll = "PresentBox:PresentBoxListMain.OnClickAllReceive",
+        CloseReceived = "PresentBox:@PresentBoxSceneController/DialogBuilder/BtnBase";
+
     [Fact]
     public void PresentBoxListsTheLoginBonusAndReceivesAllIntoTheHistory()
     {
-        string screen = Run("PresentBox", "Home:HomeController.OnClickPresent");
-        Assert.Contains("TitleLabel: label \"", screen);
+        string screen = Run("PresentBox", ToPresents);
+        Assert.Contains("ScrollListBuilderObject_0/TitleLabel: label \"夢石 x3000\"", screen);
         Assert.Contains("Login bonus day 1", screen);
         int money = Player.Money;
-        screen = Run("PresentBox", "PresentBox:PresentBoxListMain.OnClickAllReceive");
+        screen = Run("PresentBox", ReceiveAll);
         Assert.Contains("受け取り完了", screen);
         Assert.Empty(Player.Box);
         Assert.Equal("Login bonus day 1", Player.Log.Single().Message);
-        Assert.Equal(money + Content.LoginRewards[0].num, Player.Money);
+        Assert.Equal(money + 3000, Player.Money);
     }
 
+    // A box of more cards than the card box holds needs a full card box (Content.CardMax cards) before, which no short user path reaches: the box is filled here.
     [Fact]
     public void PresentBoxKeepsCardsThatDoNotFitTheCardBox()
     {
-        atHome = u => PresentApi.Send(u, Content.AssetCard, Content.RareCard(5), Content.CardMax + 1, "Too many");
-        Run("PresentBox", "Home:HomeController.OnClickPresent");
+        ToTitle();
+        PresentApi.Send(Player, Content.AssetCard, Content.RareCard(5), Content.CardMax + 1, "Too many");
+        Run("PresentBox", ToPresents);
         int cards = Player.Cards.Count;
-        string screen = Run("PresentBox", "PresentBox:PresentBoxListMain.OnClickAllReceive");
+        string screen = Run("PresentBox", ReceiveAll);
         Assert.Contains("最大所持数を超えるキャストは受け取れませんでした。", screen);
         Assert.Equal("Too many", Player.Box.Single().Message);
         Assert.Equal(cards, Player.Cards.Count);
     }
 
+    // A story read clears the first mission; only a cleared mission offers its collect button, the uncleared keep their detail button.
     [Fact]
     public void MissionQuestListsTheMissionsAndCollectsOnlyACleared()
     {
-        atHome = u => u.StoryReads[Content.MainStories[0]] = 1;
-        string screen = Run("MissionQuest", "Home:HomeController.OnClickMissionQuest");
-        Assert.Contains("questTitle: label \"Read a story\"", screen);
-        Assert.Contains("ratioText: label \"0/3\"", screen);
-        var menu = (MissionQuestMenuMain)UnityEngine.Object.FindObjectOfType(typeof(MissionQuestMenuMain));
+        string screen = Run("MissionQuest", ReadStory.Prepend("Home:MenuCommonDisp.OnClickStorySel").Append("Home:HomeController.OnClickMissionQuest").ToArray());
+        Assert.Contains("cell_000/questTitle: label \"Read a story\"", screen);
+        Assert.Contains("cell_000/ratioText: label \"1/1\"", screen);
+        Assert.Contains("cell_001/ratioText: label \"0/3\"", screen);
         var cells = UnityEngine.Object.FindObjectsOfType<MissionQuestCellData>();
         MissionQuestCellData Cell(int id) => cells.Single(c => c.GetMissionQuestStatus.mst_id == id);
-        // Only a cleared mission offers its collect button; the uncleared one keeps its detail button.
         Assert.False(Cell(2).buttonRewardRoot.activeSelf);
         Assert.True(Cell(1).buttonRewardRoot.activeSelf);
         int jewel = Player.JewelFree;
-        menu.OnClickGetBtn(Cell(1));
-        menu.OnClickGetReward();
+        Run("MissionQuest", "MissionQuest:cell_000/MissionQuestCellData.OnClickGetBtn", "MissionQuest:MissionQuestMenuMain.OnClickGetReward");
         Assert.True(Scenes.RunUntil(() => Player.Taken.Count > 0));
         Assert.Equal(new[] { "mission:1" }, Player.Taken);
         Assert.Equal(jewel + 10, Player.JewelFree);
     }
 
+    // The login bonus received and a story read clear the first row's cells (level 1, a present, a story): that row's reward is given once.
     [Fact]
     public void BingoShowsTheCardByProgressAndGivesACompletedLinesRewardOnce()
     {
-        atHome = u => { u.StoryReads[Content.MainStories[0]] = 1; u.Log.Add(new Present { Id = 99, Message = "read" }); };
-        string screen = Run("BingoCardMain", "Home:HomeController.OnClickBingo");
+        string screen = Run("BingoCardMain", new[] { ToPresents, ReceiveAll, CloseReceived, "PresentBox:MenuCommonDisp.OnClickStorySel" }.Concat(ReadStory)
+            .Append("Home:HomeController.OnClickBingo").ToArray());
         Assert.Contains("Line1_Index1/Label: label \"level 1\"", screen);
-        var line = BingoApi.Lines(Player, 1);
-        Assert.Equal(new[] { 1, 0, 0 }, line.Where(l => l.index_type == 0).Select(l => l.is_clear));
+        var rows = UnityEngine.Object.FindObjectsOfType<BingoCardLineRewardButton>().Where(b => b.lineReward.index_type == 0).OrderBy(b => b.lineReward.index);
+        Assert.Equal(new[] { 1, 0, 0 }, rows.Select(b => b.lineReward.is_clear));
         int jewel = Player.JewelFree;
-        var row = UnityEngine.Object.FindObjectsOfType<BingoCardLineRewardButton>().Single(b => b.lineReward.index_type == 0 && b.lineReward.index == 1);
-        row.OnPressButton();
+        const string row = "BingoCardMain:LineType0_Index1/BingoCardLineRewardButton.OnPressButton";
+        Run("BingoCardMain", row);
         Assert.True(Scenes.RunUntil(() => Player.Taken.Count > 0));
-        SceneHost.RunUntilReady("BingoCardMain", () => true, Engine.RunFrame, 20);
-        row.OnPressButton();
-        SceneHost.RunUntilReady("BingoCardMain", () => true, Engine.RunFrame, 20);
+        Run("BingoCardMain", row);
         Assert.Equal(jewel + 10, Player.JewelFree);
         Assert.Contains("bingo:1:0:1", Player.Taken);
     }
@@ -122,112 +126,83 @@ public class EventTests : IDisposable
     [Fact]
     public void BingoPanelJumpLoadsItsScene()
     {
-        Run("BingoCardMain", "Home:HomeController.OnClickBingo");
-        var info = UnityEngine.Object.FindObjectsOfType<BingoCardDetailInfo>().Single(d => d.name == "InfoBase");
-        info.ChangeInfo(Singleton<UserStatus>.GetInstance().BingoCardManager.bingoCardData[0].status_list.First(s => s.SceneId == BingoCardData.SCENE_ID.STORY));
-        info.OnClickMoveScene();
-        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "StoryMain"), string.Join(",", scenes));
+        Run("StoryMain", "Home:HomeController.OnClickBingo", "BingoCardMain:Line1_Index3/BingoCardButton.OnPressButton", "BingoCardMain:InfoBase/BingoCardDetailInfo.OnClickMoveScene");
     }
 
-    // Home's event banner leads to the top of the player's event, with its points, rank and next reward.
+    // Players take part in the running events in turn: the second account (another device before the player's) is in the drama event, whose own top
+    // the banner opens. Its first story, open from the start, plays at once; the top then names the next. The rewards list marks the points and the
+    // ending not reached yet; rankings carry no mark.
     [Fact]
-    public void EventBannerLeadsToTheTopWithThePlayersPointsAndRank()
-    {
-        atHome = u => EventApi.AddPoints(u, 100);
-        string screen = Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
-        Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"150\"", screen);
-        Assert.Contains("TypeScoreBase/NumRankingLabel: label \"1\"", screen);
-        Assert.Contains("TypeScoreBase/NumTargetEvPtLabel: label \"350\"", screen);
-    }
-
-    // Players take part in the running events in turn: the second account is in the drama event, whose own top the banner opens.
-    [Fact]
-    public void EventKindOfThePlayersEventPicksItsTop()
+    public void TheDramaEventsTopPlaysItsFirstStory_ThenNamesTheNext_AndMarksItsRewardsNotReached()
     {
         Others(1);
-        atHome = u => u.StoryReads[Content.EventStories[0]] = 1;
-        string screen = Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
+        string screen = Run("EventAllTop", ToTop, "EventStoryView:StorySceneMain.TapTextArea*8", "EventStoryView:StorySceneMain.CloseRewardWindow");
         Assert.Equal(EventDataAccessor.ConfigType.DRAMA, EventDataAccessor.Common.configType);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(TypeDramaBase)));
         Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TypeScoreBase)));
         Assert.Contains("TypeDramaBase/NameNextDramaLabel: label \"Festival 2\"", screen);
-    }
-
-    // The score event ranks the characters by the points their fans give them; a character's cell lists those fans.
-    [Fact]
-    public void EventRankingListsTheCharactersAndACharactersUsers()
-    {
-        atHome = u => { var fan = Others(4).Last(); fan.LeaderCharacter = 2; EventApi.AddPoints(fan, 300); u.Name = "Me"; EventApi.AddPoints(u, 100); };
-        string screen = Run("EventAllRanking", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickRanking");
-        Assert.Contains("CellBase0/NameLabel: label \"Cast 2\"", screen);
-        Assert.Contains("CellBase1/NameLabel: label \"Cast 1\"", screen);
-        Assert.Contains("CellBase1/PointLabel: label \"150pt\"", screen);
-        screen = Run("EventAllRanking", "EventAllRanking:@EventAllRankingController/sceneMain/EventAllRankingBase/ScrollPanel/CellBase1/CellBtn",
-            "EventAllRanking:EventAllRankingController.OnClickMine");
-        Assert.Contains("CellBase0/NameLabel: label \"Me\"", screen);
-        Assert.Contains("CellBase0/CellBgSpr: sprite event_ranking_cell_myself", screen);
-        Assert.DoesNotContain("CellBase1/", screen);
-    }
-
-    // The rewards list marks those reached: the points and the ending (the last story read at its points); rankings carry no mark.
-    [Fact]
-    public void EventRewardsMarkTheRewardsReached()
-    {
-        Others(1);
-        atHome = u => { u.StoryReads[Content.EventStories[0]] = u.StoryReads[Content.EventStories[1]] = 1; EventApi.AddPoints(u, 100); };
-        string screen = Run("EventReward", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", "EventAllTop:EventAllTopController.OnClickReward");
+        Assert.Equal(1, Player.StoryReads.Single().Value);
+        screen = Run("EventReward", "EventAllTop:EventAllTopController.OnClickReward");
         string Frame(int window, string terms, string mark) => $"ContainerWindow0{window}/FramePrefab(Clone)/LabelTitle: label \"獲得条件：{terms}\"\n"
             + $"EventRewardController/PanelInfoFrame/ContainerWindow0{window}/FramePrefab(Clone)/SpriteClear: sprite {mark}";
-        Assert.Contains(Frame(0, "100pt", "event_reward_achieve"), screen);
-        Assert.Contains(Frame(0, "500pt", "event_reward_noachieve"), screen);
-        Assert.Contains(Frame(1, "エンディングドラマを読破", "event_reward_achieve"), screen);
+        Assert.Contains(Frame(0, "100pt", "event_reward_noachieve"), screen);
+        Assert.Contains(Frame(1, "エンディングドラマを読破", "event_reward_noachieve"), screen);
         Assert.Contains("ContainerWindow02/FramePrefab(Clone)/LabelTitle: label \"獲得条件：1～1位\"", screen);
-    }
-
-    // The top's musical button opens the musical choice on the event's musical, whose master puts it on the event tab.
-    [Fact]
-    public void EventTopMusicalButtonOpensSelRhythmOnTheEventMusical()
-    {
-        Run("EventAllTop", "Home:HomeLoopBannerCtrl.OnClickFixEventBanner");
-        Assert.Null(SceneHost.Tap("EventAllTop:EventAllTopController.OnClickStartPerform"));
-        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "SelRhythm"));
-        int musical = Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId;
-        Assert.Equal(Content.Perform(EventApi.EventMusical, 1, 1), musical);
-        Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(musical).type);
+        Assert.DoesNotContain("ContainerWindow02/FramePrefab(Clone)/SpriteClear", screen);
     }
 
     // A user's taps: the first part of the chosen musical (its CPKs downloaded first, which reloads the screen), the team, a play without touches through its results.
     const string Part = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0", Start = "SelRhythm:SelRhythmCastingController.ButtonDecideCasting",
         Guest = "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
-    static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm", Part },
+    static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm" },
         Play = { "Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*" };
     const string ToTop = "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", ToMusical = "EventAllTop:EventAllTopController.OnClickStartPerform";
 
+    // The first part's price, as its panel shows it.
+    static int Price(string screen) { var m = Regex.Match(screen, "SpritePartPanel0/SpritePartPanel/LabelAP: label \"AP:(\\d+)\""); Assert.True(m.Success, screen); return int.Parse(m.Groups[1].Value); }
+
     // The score event's musical is paid in event tickets: a normal musical earns them (the AP paid, and the running ticket boost's bonus, as its result
-    // shows), the event's musical chosen from its top takes its price in them, and its points reach the top. Chosen again with too few left: the code's
-    // own message, and nothing is spent.
+    // shows), the event's top opens the musical choice on the event's musical, which takes its price in them, and its points reach the top, with the
+    // player's rank and the points to the next reward, and the character ranking: the leader's character by the player's points, whose fans list the
+    // player. Chosen again with too few left: the code's own message, and nothing is spent.
     [Fact]
-    public void ANormalMusicalEarnsEventTickets_TheScoreEventsMusicalTakesThem_AndItsPointsReachTheTop()
+    public void ANormalMusicalEarnsEventTickets_TheScoreEventsMusicalTakesThem_AndItsPointsReachTheTopAndTheRanking()
     {
-        Run("Rhythm", Download.Prepend("Home:MenuCommonDisp.OnClickMusicSel").Append(Guest).Append(Start).Append(Play[0]).ToArray());
+        int paid = Price(Run("SelRhythm", Download.Prepend("Home:MenuCommonDisp.OnClickMusicSel").ToArray()));
+        Run("Rhythm", Part, Guest, Start, Play[0]);
         User u = Player;
-        int paid = MusicalApi.Cost(Content.Perform(Content.FirstGroup, 1, 2)), price = MusicalApi.Cost(Content.Perform(EventApi.EventMusical, 1, 2));
+        EventApi.Record ev = u.Events.Values.Single();
         Assert.True(Scenes.RunUntil(() => Screen.Contains("SpritePanelEvent/LabelReward: label \"イベチケ ×" + paid + "\"")), Screen);
         Assert.Contains("SpritePanelEvent/LabelBonus: label \"(+" + paid / 2 + ")\"", Screen);
-        Assert.Equal(paid * 3 / 2, EventApi.Of(u).Tickets);
+        Assert.Equal(paid * 3 / 2, ev.Tickets);
         string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
         Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + paid * 3 / 2 + "\"", screen);
-        int sp = u.Sp(Api.Now());
-        Run("SelRhythm", Download.Concat(new[] { Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).Concat(Play).ToArray());
-        int left = paid * 3 / 2 - price, points = EventApi.Of(u).Points;
-        Assert.Equal(left, EventApi.Of(u).Tickets);
-        Assert.True(u.Sp(Api.Now()) >= sp);                 // no AP spent
+        Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).type);
+        int sp = u.SpBase;
+        Run("SelRhythm", Download.Concat(new[] { Part, Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).Concat(Play).ToArray());
+        // Its price: the part's cost in the masters the program holds.
+        int left = paid * 3 / 2 - MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).cost, points = ev.Points;
+        Assert.Equal(left, ev.Tickets);
+        Assert.Equal(sp, u.SpBase);                 // no AP spent
         Assert.True(points > 0);
         // Too few tickets left for it.
         Assert.Contains("プレイするために必要なチケット数が足りません。", Run("SelRhythm", Part));
-        Assert.Equal(left, EventApi.Of(u).Tickets);
-        Assert.Equal(points, EventApi.Of(u).Points);
-        Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"" + points + "\"", Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", ToTop));
+        Assert.Equal(left, ev.Tickets);
+        Assert.Equal(points, ev.Points);
+        screen = Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", ToTop);
+        Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"" + points + "\"", screen);
+        Assert.Contains("TypeScoreBase/NumRankingLabel: label \"1\"", screen);
+        Assert.Contains("TypeScoreBase/NumTargetEvPtLabel: label \"" + (100 - points) + "\"", screen);
+        screen = Run("EventAllRanking", "EventAllTop:EventAllTopController.OnClickRanking");
+        Assert.Contains("CellBase0/NameLabel: label \"Cast 1\"", screen);
+        Assert.Contains("CellBase0/PointLabel: label \"" + points + "pt\"", screen);
+        Assert.Contains("CellBase1/PointLabel: label \"0pt\"", screen);
+        screen = Run("EventAllRanking", "EventAllRanking:@EventAllRankingController/sceneMain/EventAllRankingBase/ScrollPanel/CellBase0/CellBtn",
+            "EventAllRanking:EventAllRankingController.OnClickMine");
+        Assert.Contains("CellBase0/RankLabel: label \"1位\"", screen);
+        Assert.Contains("CellBase0/PointLabel: label \"" + points + "pt\"", screen);
+        Assert.Contains("CellBase0/CellBgSpr: sprite event_ranking_cell_myself", screen);
+        Assert.DoesNotContain("CellBase1/", screen);
     }
 
     // The event result's breakdown (the point event's musical, paid in AP): the clear rank's row and the running boost's, with the rates the server
@@ -236,9 +211,9 @@ public class EventTests : IDisposable
     public void TheEventResultsPartsAddUpToThePointsItShows()
     {
         Others(2);
-        Run("Rhythm", new[] { ToTop, ToMusical }.Concat(Download).Append(Guest).Append(Start).Append(Play[0]).ToArray());
+        Run("Rhythm", new[] { ToTop, ToMusical }.Concat(Download).Append(Part).Append(Guest).Append(Start).Append(Play[0]).ToArray());
         var r = Singleton<UserStatus>.GetInstance().musicalFinishResult;
-        int points = EventApi.Of(Player).Points;
+        int points = Player.Events.Values.Single().Points;
         Assert.True(r.addRankBonusPoint > 0 && r.addEventBoostActivePoint > 0);
         Assert.Equal(points, r.addBaseEventPoint + r.addRankBonusPoint + r.addEventBoostActivePoint);
         foreach (string shown in new[] { "Bonus/LabelBonusTitle: label \"Dランク\"", "Bonus/LabelBonusRatio: label \"(×1.10)\"", "Bonus/LabelBonusNum: label \"" + r.addRankBonusPoint + "pt\"",
@@ -247,6 +222,22 @@ public class EventTests : IDisposable
             Assert.True(Scenes.RunUntil(() => Screen.Contains(shown)), shown + "\n" + Screen);
     }
 
-    // Accounts made before (or beside) the player's: players join the running events in turn by account.
-    List<User> Others(int n) => Enumerable.Range(0, n).Select(i => server.World.Users.Create(null, Api.Now())).ToList();
+    // The program started to Title, until the server has made its new account (the session it hands the program).
+    void ToTitle()
+    {
+        Run("Title");
+        Assert.True(Scenes.RunUntil(() => Singleton<UserStatus>.GetInstance().sKey?.sid.Length > 0));
+    }
+
+    // Other players, each on a device of its own started through the program before the player's, until its account is made: players join the running
+    // events in turn by account.
+    void Others(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            ToTitle();
+            Scenes.NewProgram("eventtests");
+            scenes.Clear();
+        }
+    }
 }
