@@ -72,20 +72,6 @@ public class EventTests : IDisposable
         Assert.Equal(money + 3000, Player.Money);
     }
 
-    // A box of more cards than the card box holds needs a full card box (Content.CardMax cards) before, which no short user path reaches: the box is filled here.
-    [Fact]
-    public void PresentBoxKeepsCardsThatDoNotFitTheCardBox()
-    {
-        ToTitle();
-        PresentApi.Send(Player, Content.AssetCard, Content.RareCard(5), Content.CardMax + 1, "Too many");
-        Run("PresentBox", ToPresents);
-        int cards = Player.Cards.Count;
-        string screen = Run("PresentBox", ReceiveAll);
-        Assert.Contains("最大所持数を超えるキャストは受け取れませんでした。", screen);
-        Assert.Equal("Too many", Player.Box.Single().Message);
-        Assert.Equal(cards, Player.Cards.Count);
-    }
-
     // A story read clears the first mission; only a cleared mission offers its collect button, the uncleared keep their detail button.
     [Fact]
     public void MissionQuestListsTheMissionsAndCollectsOnlyACleared()

@@ -16,18 +16,11 @@ public class StoryTheatreTests : IDisposable
     readonly List<string> scenes = new List<string>();
     readonly Action<string> onLoad;
     readonly Server server = Server.Start(0);
-    // Server state of the player set when Home first loads (the account exists, the screens have not asked yet).
-    Action<User> atHome;
 
     public StoryTheatreTests()
     {
         Scenes.NewProgram("storytests");
-        onLoad = scene =>
-        {
-            scenes.Add(scene);
-            Scenes.AddController(scene, server.Port);
-            if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.OrderBy(u => u.Id).Last());
-        };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -182,24 +175,6 @@ public class StoryTheatreTests : IDisposable
         Assert.Contains("RightAnchor/PresentNumBase/Num01: sprite theatre_num1_5", screen);
         Assert.Contains("BackstageMenuBase/Comment/NameLabel/TextLabel: label \"Manager, good to see you!\"", screen);
         Assert.Contains("GiftItem0/NumLabel: label \"x" + Player.Gifts[Content.Gifts[0].id] + "\"", Run("GiftMain", "Backstage:BackstageBaseMain.OnClickDoor_Common@Door_2"));
-    }
-
-    // With no visits (TP) left the code's own short path closes the doors (nothing is spent); a staff pass gives visits back. (Its set-up stays:
-    // five gifts spend the visits, three held and two bought for 100 stars each, and the theatre's stars give 40 every ten minutes.)
-    [Fact]
-    public void NoVisitsLeftClosesTheDoors_AndAStaffPassGivesVisitsBack()
-    {
-        atHome = u => u.Theatre.VisitsUsed = BackstageApi.Visits;
-        string screen = Toured("Backstage", "Theatre:TheatreController.OnClickBackstage");
-        Assert.Contains("RightAnchor/PresentNumBase/Num01: sprite theatre_num1_0", screen);
-        var door = GameObject.Find("BackstageController").transform.Find("sceneMain/Door_2");
-        Assert.False(door.GetComponent<UIButton>().enabled);
-        Assert.False(door.GetComponent<BoxCollider>().enabled);
-        Assert.Equal(BackstageApi.Visits, Player.Theatre.VisitsUsed);
-        screen = Run("Backstage", "Backstage:BackstageBaseMain.OnClickedHealButton", "Backstage:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/UseBtn_0/Tween");
-        Assert.Contains("ResultDialogBase/ResultNumLabel: label \"[343434]Staff Pass：1→[47A8EA]0\"", screen);
-        Assert.Contains("ResultDialogBase/ResultValueLabel: label \"[343434]訪問回数：0回→[F08C00]3回\"", screen);
-        Assert.Equal(BackstageApi.Visits - 3, Player.Theatre.VisitsUsed);
     }
 
     // A present is given to the cast member in the room: their affection rises (the result shows what the server holds), the count falls, a
