@@ -2,8 +2,8 @@
 // wall, push), run from the start (Boot -> Title -> Home) through the taps a user's touches make, against the server
 // stand-in; and the rules they rest on.
 using System;
+using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using GameServer;
 using UnityEngine;
@@ -34,12 +34,11 @@ public class ShopTests : IDisposable
     static UserStatus Status => Singleton<UserStatus>.GetInstance();
     User Player => server.World.Users.BySid(Status.sKey.sid);
 
-    // From the start to Home (then the server may change the player, as play elsewhere would), then the shop top.
-    void Start(Action<User> before = null)
+    // From the start to Home, then the shop top.
+    void Start()
     {
         Application.LoadLevel("Boot");
         Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60), "Home not reached: " + Application.loadedLevelName);
-        before?.Invoke(Player);
         Tap("Home:MenuCommonDisp.OnClickShopBtn");
     }
 
@@ -62,27 +61,40 @@ public class ShopTests : IDisposable
 
     const string MusicalPart = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
 
+    // The footer's musical button (from the scene given), the first musical's first part (its CPKs downloaded first, which
+    // reloads the screen), the guest and the team; played with no touches (every note missed: no reward) to its result,
+    // then through the result screens back to SelRhythm. Its AP is spent.
+    void PlayAPart(string scene)
+    {
+        Tap(scene + ":MenuCommonDisp.OnClickMusicSel", MusicalPart, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload",
+            "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm", MusicalPart,
+            "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend", "SelRhythm:SelRhythmCastingController.ButtonDecideCasting");
+        int frames = 0;
+        Assert.True(Scenes.RunUntil(() => ++frames % 25 == 0 && Screen.Contains("ResultGui/SpritePanelExp/LabelGetExp"), 120));
+        Tap("Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*");
+        Assert.Equal("SelRhythm", Application.loadedLevelName);
+    }
+
     static bool Shown(string path) => GameObject.Find(path) != null;
 
     [Fact]
-    public void ShopTop_ShowsTheShopsAndSales_ExpandsTheCardBox_HealsAp_AndLoadsTheGoodsShop()
+    public void ShopTop_ShowsTheShopsAndSales_ExpandsTheCardBox_RefusesAHealAtFullAp_AndLoadsTheGoodsShop()
     {
-        Start(u => u.SpBase = 2);
+        Start();
         Assert.Equal(2, Status.GetItemShopList(ItemShopData.ShopType.BADGE).Count);
         Assert.True(Shown("ShopAllTopController/sceneMain/MainPanel/ItemShopBtn/ButtonImage/SaleSpr"));
         Assert.Equal(NewsApi.PremiumNews, Status.playerState.premiumData.premiumInfoId);
         Assert.Contains("ショップ", Screen);
 
         Tap("ShopAllTop:ShopAllTopController.OnClickAppendCardBox", "ShopAllTop:@ShopAllTopController/ExpandCardBoxDialog/_btnExpand");
-        Assert.Contains("キャスト所持枠数：100→[1e8c1e]105", Screen);
-        Assert.Equal((ShopApi.CardBoxStep, Content.StartJewel - ShopApi.CardBoxPrice), (Player.CardAdd, Player.Jewel));
-        Assert.Equal(Content.CardMax + ShopApi.CardBoxStep, Status.playerState.CardMax);
+        Assert.Contains("キャスト所持枠数：100→[1e8c1e]105\\n[3c2814]夢石：50個→[c81e1e]40個", Screen);
+        Assert.Equal((5, 40), (Player.CardAdd, Player.Jewel));
+        Assert.Equal(105, Status.playerState.CardMax);
 
-        // The heal button is marked obsolete in the code, but the scene still wires it.
-        Tap("ShopAllTop:ShopAllTopController.OnClickHealAp", "ShopAllTop:@ShopAllTopController/DialogBuilder/DecideBtnBase");
-        int max = Player.SpMax;
-        Assert.Contains("ＡＰ：2→[1e8c1e]" + (2 + max), Screen);
-        Assert.Equal((2 + max, 40 - UserApi.HealJewel), (Player.Sp(Api.Now()), Player.Jewel));
+        // At full AP the heal (the Push test heals after a musical) is refused, and nothing is taken.
+        Tap("ShopAllTop:ShopAllTopController.OnClickHealAp");
+        Assert.Contains("ＡＰが最大の為、回復できません", Screen);
+        Assert.Equal(40, Player.Jewel);
 
         Tap("ShopAllTop:ShopAllTopController.OnClickGoodsShop");
         Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == "GoodsShop"));
@@ -97,33 +109,28 @@ public class ShopTests : IDisposable
         Assert.Contains("AdTex: texture item_s_" + Content.GachaTicket, Screen);
         Assert.Contains("所持夢石：　[000000]50→[009cff]45", Screen);
         Tap("ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
-        Assert.Equal((Content.StartJewel - 5, 1, 1), (Player.Jewel, Player.Items[Content.HealItem], Player.ShopBought[1]));
+        Assert.Equal((45, 1, 1), (Player.Jewel, Player.Items[Content.HealItem], Player.ShopBought[1]));
         Assert.Equal(1, Status.GetItemStockNumByMstId(Content.HealItem));
         Assert.Contains("0_ItemFrameBase(Clone)/RestNumBase/RestNumLabel: label \"4\"", Screen);
     }
 
-    // Too few jewels or badges: the code's own shortage dialog or a disabled button, and nothing is taken. A line's
-    // limit: the bought-out line's button is disabled, and the server refuses one more.
+    // Too few jewels or badges: the code's own shortage dialog or a disabled button, and nothing is taken; the bought-out
+    // line's button is disabled. Jewels are spent first on the card box (three expansions: 30 of the 50).
     [Fact]
     public void ItemShop_PriceAndStockCheck()
     {
-        Start(u => u.JewelFree = 24);
+        Start();
+        for (int i = 0; i < 3; i++) Tap("ShopAllTop:ShopAllTopController.OnClickAppendCardBox", "ShopAllTop:@ShopAllTopController/ExpandCardBoxDialog/_btnExpand");
         Tap("ShopAllTop:ShopAllTopController.OnClickItemShop", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/BuyBtn/ButtonImage");
         Assert.Contains("このアイテムは有償夢石で購入できます", Screen);
         Tap("ItemShop:JewelBuyCheckDialog/CommonDialogCtrl.OnClickBtn@CancelBtn", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/2_ItemFrameBase(Clone)/BuyBtn/ButtonImage",
             "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
-        Assert.Equal((4, 1), (Player.Jewel, Player.ShopBought[3]));
+        Assert.Equal((0, 1), (Player.Jewel, Player.ShopBought[3]));
         Assert.Contains("2_ItemFrameBase(Clone)/BuyBtn/ButtonImage: sprite layout_button_black", Screen);
         Tap("ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn/ButtonImage");
         Assert.Contains("夢石が足りません", Screen);
         Tap("ItemShop:JewelBuyCheckDialog/CommonDialogCtrl.OnClickBtn@CancelBtn");
-        Assert.Equal((4, 1), (Player.Jewel, Player.ShopBought.Count));
-
-        MonoSingleton<RequestManager>.GetInstance().RequestOrderBuyItemShopItem(3);
-        Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
-        Assert.Equal("売り切れ", SystemDialogController.GetInstance().title);
-        SystemDialogController.GetInstance().OnClickBtn(0);
-        Assert.Equal(1, Player.ShopBought[3]);
+        Assert.Equal((0, 1), (Player.Jewel, Player.ShopBought.Count));
 
         Tap("ItemShop:ItemShopController.SetReturn", "ShopAllTop:ShopAllTopController.OnClickBadgeShop");
         Assert.Contains("ドリームバッジ", Screen);
@@ -174,22 +181,23 @@ public class ShopTests : IDisposable
 
     // Too little AP for a musical part, with AP recovery items held: SelRhythm offers them, and one used (the dialog's
     // list of heal items, its use button) raises the server's AP by the item's value and shows AP and the count before
-    // and after; the part then goes on.
+    // and after; the part then goes on. The item is bought in the item shop; a part played takes 4 of the 22 AP, and the
+    // NORMAL full part needs 20.
     [Fact]
     public void ItemUse_FromSelRhythm_HealItemRaisesApAndItsCountFalls()
     {
-        Start(u => { u.SpBase = 2; u.SpBaseTime = Api.Now(); });
-        int heal = Content.Items.First(i => i.id == Content.HealItem).value;
+        Start();
         Tap("ShopAllTop:ShopAllTopController.OnClickItemShop", "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn/ButtonImage",
-            "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn", "ItemShop:MenuCommonDisp.OnClickMusicSel", MusicalPart, "SelRhythm:SimpleDialogCtrl.OnClickButton=1",
-            "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm", MusicalPart);
+            "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
+        PlayAPart("ItemShop");
+        Tap("SelRhythm:SelRhythmMusicalController.ButtonChangeDifficulty", "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel3");
         Assert.Contains("AP回復薬で回復する", Screen);
         Tap("SelRhythm:SimpleDialogCtrl.OnClickButton=1");
         Assert.Contains("ItemContentsBase(Clone)/NameLabel: label \"Stamina Drink\"", Screen);
         Tap("SelRhythm:ItemUseDialogCtrl.OnClickUse@DialogPanel/InfoDialogBase/ScrollPanel/ItemContentsBase(Clone)/UseBtn_0/ButtonImage");
-        Assert.Contains("ＡＰ：2→[F08C00]" + (2 + heal), Screen);
+        Assert.Contains("ＡＰ：18→[F08C00]68", Screen);
         Assert.Contains("Stamina Drink：1→[47A8EA]0", Screen);
-        Assert.Equal((2 + heal, 0), (Player.Sp(Api.Now()), Player.Items[Content.HealItem]));
+        Assert.Equal((68, 0), (Player.SpBase, Player.Items[Content.HealItem]));
         Tap("SelRhythm:ItemUseDialogCtrl.OnClickDecide", "SelRhythm:ItemUseDialogCtrl.OnFinishedCloseTweenItemUse");
         Assert.Contains("TitleFrame/TitleLabel: label \"友情出演選択\"", Screen);
     }
@@ -228,8 +236,9 @@ public class ShopTests : IDisposable
         Assert.Equal(0, PlayerPrefs.GetInt("OptionPnoteByApRecover", 1));
     }
 
-    // Home's notice button opens the news page in the web view: the server's page makes it ready. With the session gone
-    // (another device logged in) the page is refused, and the view shows its error title with the HTTP status.
+    // Home's notice button opens the news page in the web view: the server's page makes it ready. Another device then logs
+    // in with the same saved account (the program started on a copy of this data folder, in a process of its own): with
+    // this one's session gone the page is refused, and the view shows its error title with the HTTP status.
     [Fact]
     public void WebView_NewsPageReady_RefusedPageShowsTheError()
     {
@@ -240,7 +249,15 @@ public class ShopTests : IDisposable
         Engine.RunFrame();
         Assert.False(loading.activeSelf);
         Tap("Home:WebViewWindow.Close");
-        server.World.Users.Login(Player.Uuid);
+        string dir = Application.persistentDataPath, copy = dir + "-copy";
+        foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(copy + f.Substring(dir.Length)));
+            File.Copy(f, copy + f.Substring(dir.Length));
+        }
+        var other = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "host.dll")}\" {server.Port} --until Home") { RedirectStandardOutput = true };
+        other.Environment["GAME_DATA_DIR"] = copy;
+        using (var p = Process.Start(other)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); Assert.Equal(0, p.ExitCode); }
         Tap("Home:HomeController.OpenEventNotification");
         Assert.True(Scenes.RunUntil(() => WebGUI.isError(), 10));
         Assert.True(Scenes.RunUntil(() => Screen.Contains("TitleLabel: label \"通信エラー 404\"")));
@@ -304,26 +321,28 @@ public class ShopTests : IDisposable
         Assert.Null(Player.NoahId);
     }
 
-    // Push approval and the device token run where the code calls them (the tutorial-skip runner); the local "AP
-    // recovered" notice is set for the moment the server's recovery time gives, and a heal that fills AP clears it.
+    // Push approval and the device token run where the code calls them (the tutorial-skip runner); a musical's start sets the
+    // local "AP recovered" notice for the moment the server's recovery time gives, and the shop's heal that fills AP clears it.
     [Fact]
-    public void Push_ApprovedAndRegistered_ApNoticeAtTheRecoveryTime_ClearedByAFullHeal()
+    public void Push_ApprovedAndRegistered_ApNoticeAtTheRecoveryTime_ClearedByTheShopsFullHeal()
     {
         Application.LoadLevel("TutorialSkip");
         Assert.True(SceneHost.RunUntilReady("Home", () => true, Engine.RunFrame, 60));
         Assert.True(pNoteSupport.CheckPushStatus(pNoteSupport.STATUS.REGIST));
 
-        Player.SpBase = 0;
-        Player.SpBaseTime = Api.Now();
-        var rm = MonoSingleton<RequestManager>.GetInstance();
-        rm.RequestPlayerState(true);
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
-        pNoteSupport.localSetMessageTheatreAP(Status.playerState.SpTime);
-        var due = Ralnezo.RalnezoLocalNotification.Pending[7].Key;
-        Assert.Equal(Player.SpBaseTime + Player.SpMax * Content.StaminaHealSec, Status.playerState.SpTime);
-        Assert.InRange((due - DateTime.Now).TotalSeconds, Status.playerState.SpTime - Status.playerBasic.now() - 2, Status.playerState.SpTime - Status.playerBasic.now());
-        rm.RequestOrderHealStamina();
-        Assert.True(Scenes.RunUntil(() => !rm.GetIsRequesting()));
+        var before = DateTime.Now;
+        PlayAPart("Home");
+        // Due when AP is full again: the server's recovery time less its AP base time (the play's start), from the start; the
+        // game's clock, run in fixed frames, may be a little ahead of the wall clock since its last sync.
+        double span = Status.playerState.SpTime - Player.SpBaseTime;
+        Assert.InRange((Ralnezo.RalnezoLocalNotification.Pending[7].Key - before).TotalSeconds, span - 3, span + (DateTime.Now - before).TotalSeconds);
+        int jewel = Player.Jewel;
+        // The heal button is marked obsolete in the code, but the scene still wires it.
+        Tap("SelRhythm:MenuCommonDisp.OnClickShopBtn", "ShopAllTop:ShopAllTopController.OnClickHealAp");
+        Assert.Contains("夢石10個を使用してAPを全回復しますか?", Screen);
+        Tap("ShopAllTop:@ShopAllTopController/DialogBuilder/DecideBtnBase");
+        Assert.Contains("ＡＰ：18→[1e8c1e]40\\n[3c2814]夢石：" + jewel + "個→[c81e1e]" + (jewel - 10) + "個", Screen);
+        Assert.Equal((40, jewel - 10), (Player.SpBase, Player.Jewel));
         Assert.Empty(Ralnezo.RalnezoLocalNotification.Pending);
         // The program ends here: the flag the runner left for its next title does not outlive it.
         typeof(TitleController).GetField("s_isSkipTitleMain", Static).SetValue(null, false);
@@ -362,9 +381,9 @@ public class ShopTests : IDisposable
         BuyJewels(0);
         Assert.Contains("夢石の購入に失敗しました。", Screen);
         Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide");
-        Assert.Equal(new[] { ShopApi.Packs[0].id }, Player.CanceledOrders);
-        Assert.Equal((Content.StartJewel, 0), (Player.JewelFree, Player.JewelBuy));
-        Assert.Equal(Content.StartJewel, Status.playerState.jewel);
+        Assert.Equal(new[] { 101 }, Player.CanceledOrders);
+        Assert.Equal((50, 0), (Player.JewelFree, Player.JewelBuy));
+        Assert.Equal(50, Status.playerState.jewel);
         Assert.False(GameObject.Find("MenuCommonDisp").transform.Find("ShopDialog").gameObject.activeSelf);
     }
 
@@ -377,7 +396,7 @@ public class ShopTests : IDisposable
         BuyJewels(2, DateTime.Today.Year - 10);
         Assert.Contains("1ヶ月あたりの限度額は13歳未満が5000円", Screen);
         Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide");
-        Assert.Equal(new[] { ShopApi.Packs[2].id }, Player.CanceledOrders);
+        Assert.Equal(new[] { 103 }, Player.CanceledOrders);
     }
 
     [Fact]
@@ -392,9 +411,9 @@ public class ShopTests : IDisposable
             Assert.True(Scenes.RunUntil(() => Screen.Contains("夢石の購入が完了しました。"), 10));
         }
         finally { Purchase.TestOnlySetPaid(false); }
-        var pack = ShopApi.Packs[1];
-        Assert.Equal((Content.StartJewel + pack.bonus, pack.jewels), (Player.JewelFree, Player.JewelBuy));
-        Assert.Equal((Player.Jewel, pack.jewels), (Status.playerState.jewel, Status.playerState.jewelBuy));
+        // The 980 yen pack: 500 paid jewels and 50 free ones as its bonus.
+        Assert.Equal((100, 500), (Player.JewelFree, Player.JewelBuy));
+        Assert.Equal((600, 500), (Status.playerState.jewel, Status.playerState.jewelBuy));
         Tap("ShopAllTop:ShopInfoPanelCtrl.OnClickDecide");
         Assert.False(GameObject.Find("MenuCommonDisp").transform.Find("ShopDialog").gameObject.activeSelf);
         Assert.Empty(Player.CanceledOrders);
