@@ -16,17 +16,16 @@ public class CardTests : IDisposable
     readonly List<string> served = new List<string>();
     readonly Action<string> onLoad;
     readonly Server server = Server.Start(0);
-    Action<User> atHome, atCreate;
 
     public CardTests()
     {
         Scenes.NewProgram("cardtests");
+        // A new process: no tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
+        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         // The gacha screen returns to the gacha played last (a static of the program); a fresh program has played none.
         typeof(GachaMain).GetField("m_playGachaId", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
-        // A new player's state can be set as the server creates them (atCreate), before the client asks for any of it.
-        server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); if (s.StartsWith("user_data/create_user")) atCreate?.Invoke(server.World.Users.All.Last()); };
-        // The player's server state is set when Home first loads: the account exists and the screens have not asked for it yet.
-        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); if (scene == "Home" && scenes.Count(n => n == "Home") == 1) atHome?.Invoke(server.World.Users.All.Last()); };
+        server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
+        onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
     }
 
@@ -110,8 +109,9 @@ public class CardTests : IDisposable
         Assert.Equal(Content.StartMoney - 10, u.Money);
     }
 
+    // Then the awakened card (the strongest, first in the list) shown, by the detail's special display, in its look before awakening.
     [Fact]
-    public void SpecialLesson_AwakensTheBase_ThePartnerIsGone_AndTheTutorialEnds()
+    public void SpecialLesson_AwakensTheBase_ThePartnerIsGone_AndTheTutorialEnds_TheAwakenedCardShowsItsFormerLook()
     {
         string screen = Run("CardMain", AwakeTutorial);
         User u = Player;
@@ -122,33 +122,31 @@ public class CardTests : IDisposable
 
         Run("Home", "CardMain:TutorialAwakeCtrlPanel.OnClickTutorialSkip", "CardMain:SimpleDialogCtrl.OnClickButton=1");
         Assert.Equal((int)PlayerData.TutorialMainID.MAIN007, u.TutorialMain);
+
+        screen = Run("CardMain", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenTableShow", Thumb(0), "CardMain:CardDetailDisp.OnPressSpecial",
+            "CardMain:CardShowTypeDialogCtrl.SetSelectShowType=NONE", "CardMain:SimpleDialogCtrl.OnClickButton=1");
+        Assert.Equal(1, u.Cards.Single(c => c.MstId == Content.AwakeCard(1)).ShowType);
+        Assert.Contains("Card/TexChara: texture card_l_" + Content.BaseCard(1), screen);
     }
 
     [Fact]
-    public void ManageCards_ALockedCardIsNotSold_ASoldOneBringsGachaPoints_AnAwakenedOneShowsItsFormerLook()
+    public void ManageCards_ALockedCardIsNotSold_ASoldOneBringsGachaPoints()
     {
-        atCreate = u => u.AddCard(Content.AwakeCard(2), Api.Now());
         // The detail of the second copy of card 1 (the list lumps both): locked, its retirement is refused by the detail itself.
-        string screen = Run("CardMain", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenTableShow", Thumb(7),
+        string screen = Run("CardMain", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenTableShow", Thumb(6),
             "CardMain:CardDetailDisp.OnPressLock", "CardMain:CardDetailDisp.OnPressBuy");
         User u = Player;
         Assert.Contains("Dialog/MsgLabel: label \"お気に入りのキャストは退団できません\"", screen);
         Assert.Single(u.Cards, c => c.Locked);
-        Assert.Equal(9, u.Cards.Count);
+        Assert.Equal(8, u.Cards.Count);
 
         // Unlocked, then retired from the list of many: the copy in no unit goes, its price in gacha points comes.
         Run("CardMain", "CardMain:SimpleDialogCtrl.OnClickButton=0", "CardMain:CardDetailDisp.OnPressLock", "CardMain:CardDetailDisp.OnPressDecide",
-            "CardMain:CardListCtrl.PressCardDecide", Thumb(7), Thumb(8), "CardMain:CardListCtrl.PressCardDecide", "CardMain:SimpleDialogCtrl.OnClickButton=1");
+            "CardMain:CardListCtrl.PressCardDecide", Thumb(6), Thumb(7), "CardMain:CardListCtrl.PressCardDecide", "CardMain:SimpleDialogCtrl.OnClickButton=1");
         Assert.DoesNotContain(u.Cards, c => c.Locked);
         Assert.Single(u.Cards, c => c.MstId == Content.BaseCard(1));
         Assert.Equal(Content.SellPrice(Content.BaseCard(1)), u.GachaPoint);
         Assert.Equal(u.GachaPoint, Status.playerState.gacha);
-
-        // The special display: the awakened card (the strongest, first in the list) shown in its look before awakening.
-        screen = Run("CardMain", "CardMain:@CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn", "CardMain:CardMain.PressOpenTableShow",
-            Thumb(0), "CardMain:CardDetailDisp.OnPressSpecial", "CardMain:CardShowTypeDialogCtrl.SetSelectShowType=NONE", "CardMain:SimpleDialogCtrl.OnClickButton=1");
-        Assert.Equal(1, u.Cards.Single(c => c.MstId == Content.AwakeCard(2)).ShowType);
-        Assert.Contains("Card/TexChara: texture card_l_" + Content.BaseCard(2), screen);
     }
 
     [Fact]
@@ -173,7 +171,7 @@ public class CardTests : IDisposable
         Assert.Equal(u.Jewel, Status.playerState.jewel);
         Card got = u.Cards.Last();
         Assert.Equal(9, u.Cards.Count);
-        Assert.Equal(1, MissionApi.Count(u, MissionApi.Gacha));
+        Assert.Equal(1, u.Counts[MissionApi.Gacha]);
         Assert.Contains(got.MstId, Content.CardIds.Where(c => !Content.Awakened(c)));
         Assert.Contains("TransResultSingle/1/texCardImage: texture card_bgcpp_" + got.MstId, screen);
         Assert.DoesNotContain("gui label: Assertion", screen);
@@ -191,24 +189,37 @@ public class CardTests : IDisposable
             "GachaMain:SimpleDialogCtrl.OnClickButton=1" };
         taps.AddRange(Peel);
         Run("GachaMain", taps.ToArray());
-        User u = Player;
-        Assert.Equal(Content.StartJewel - 10, u.Jewel);
-        var box = GachaApi.View(u, GachaApi.Gachas.Single(g => g.Id == GachaApi.BoxAudition));
-        Assert.Equal(35, box.boxInfoData.remainNow);
-        Assert.Equal(1, box.boxInfoData.isResetOK);
+        Assert.Equal(Content.StartJewel - 10, Player.Jewel);
+        // The box's lineup (the box check) shows what is left of each rarity: one card fewer than the full box of 36.
+        Application.LoadLevel("GachaMain");
+        screen = Run("GachaMain", "GachaMain:tabButtonArray/1/GachaTabButton.OnPressButton", "GachaMain:GachaThumbnailV2.PressBoxCheck");
+        Assert.Equal(35, Left(screen));
 
         Application.LoadLevel("GachaMain");
         screen = Run("GachaMain", "GachaMain:tabButtonArray/1/GachaTabButton.OnPressButton", "GachaMain:GachaThumbnailV2.PressBoxReset", "GachaMain:SimpleDialogCtrl.OnClickButton=1");
         Assert.Contains("Dialog/MsgLabel: label \"\\nリセットしました。\"", screen);
-        box = GachaApi.View(u, GachaApi.Gachas.Single(g => g.Id == GachaApi.BoxAudition));
-        Assert.Equal((2, 36), (box.boxInfoData.boxID, box.boxInfoData.remainNow));
+        Assert.Equal(36, Left(Run("GachaMain", "GachaMain:SimpleDialogCtrl.OnClickButton=0", "GachaMain:GachaThumbnailV2.PressBoxCheck")));
     }
+
+    static int Left(string screen) => new[] { "N", "R" }.Sum(r => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "labelRemain" + r + ": label \"\\[ffffff\\](\\d+)/").Groups[1].Value));
 
     [Fact]
     public void NewCard_OpensTheNewCardSceneWithItsNewbieStory()
     {
-        atHome = u => u.JewelFree = 1000;
-        var taps = new List<string> { "Home:MenuCommonDisp.OnClickGacha", "GachaMain:gachaButtonArray/1/GachaButton.OnPressButton", "GachaMain:SimpleDialogCtrl.OnClickButton=1" };
+        // Ten draws (250 jewels) bring a card new to the player: first the jewels, bought in the jewel shop (the age asked first,
+        // the default 1980 confirmed), the store paying (only a test may let the billing stand-in pay).
+        const string buy = "ShopAllTop:JewelDialogCtrl.OnClickBuy@ItemBase1/BuyBtn1";
+        Purchase.TestOnlySetPaid(true);
+        try
+        {
+            Run("ShopAllTop", "Home:MenuCommonDisp.OnClickShopBtn", "ShopAllTop:ShopAllTopController.OnClickOpenJewelShop", buy, "ShopAllTop:YearPanel/UIScrollView.Press=True",
+                "ShopAllTop:YearPanel/UIScrollView.Press=False", "ShopAllTop:AgeCheckDialog2Ctrl.OnClickBtnDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheck",
+                "ShopAllTop:AgeCheckInfoDialogCtrl.OnClickDecide", "ShopAllTop:ShopDialogCtrl.OnFinishedAgeCheckInfo", buy);
+            Assert.True(Scenes.RunUntil(() => Shows("夢石の購入が完了しました。"), 10), Screen);
+        }
+        finally { Purchase.TestOnlySetPaid(false); }
+        var taps = new List<string> { "ShopAllTop:ShopInfoPanelCtrl.OnClickDecide", "ShopAllTop:MenuCommonDisp.OnClickGacha", "GachaMain:gachaButtonArray/1/GachaButton.OnPressButton",
+            "GachaMain:SimpleDialogCtrl.OnClickButton=1" };
         taps.AddRange(Peel);
         Run("GachaMain", taps.ToArray());
         Assert.True(Scenes.RunUntil(() => Shows("CardNewbieAnimePrefab")), Screen);
@@ -228,17 +239,18 @@ public class CardTests : IDisposable
     [Fact]
     public void Albums_CastAlbumShowsACharactersCompletion_AlbumTopOpensTheRewardGallery()
     {
-        atHome = u => u.TutorialMain = (int)PlayerData.TutorialMainID.MAIN007;
+        Application.LoadLevel("TutorialSkip");      // a developer's start, through the tutorial to MAIN007 (the awakening done), then Home
+        Engine.RunFrame();
         Run("CastAlbum", "Home:MenuCommonDisp.OnClickDeckMenu", "CardMain:CardMain.PressOpenAlbum");
-        // Cast 1's cards of the master (album-visible), of which the player holds one; shown once the still list has faded in.
-        // A user whose first touch on the character came before the selector answered touches it again, once a second.
+        // Cast 1's cards of the master (album-visible), of which the player has had those the server counts; shown once the still
+        // list has faded in. A user whose first touch on the character came before the selector answered touches it again, once a second.
+        var had = Player.Pictorial.Keys.Where(c => Content.CardChara(c) == 1).ToList();
         int all = Content.CardIds.Concat(Content.PrivateCards).Count(c => Content.CardChara(c) == 1), frames = 0;
-        Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"1/" + all + "\"")
+        Assert.True(Scenes.RunUntil(() => Shows("_header/CompStatus/StatusLabel: label \"" + had.Count + "/" + all + "\"")
             || frames++ % 50 == 0 && SceneHost.Tap("CastAlbum:@CastAlbumController/CastAlbumSelector/_characterList/0") == "never"), Screen);
-        // The first page comes under the list's view collider: its slots show, the held card as its still.
+        // The first page comes under the list's view collider: its slots show those cards as their stills.
         Run("CastAlbum", "CastAlbum:@CastAlbumController/CastAlbumStillList/_scrollView/page_0+GUI");
-        int held = Player.Cards.First(c => Content.CardChara(c.MstId) == 1).MstId;
-        Assert.True(Scenes.RunUntil(() => Shows("page_0/card_0/_thumbTexture: texture tsd_" + held.ToString("D6"))), Screen);
+        Assert.True(Scenes.RunUntil(() => had.All(c => Shows("_thumbTexture: texture tsd_" + c.ToString("D6")))), Screen);
 
         Application.LoadLevel("Home");
         string screen = Run("CastTreeReward", "Home:MenuDialogBaseCtrl.OnClickBtnAlbum", "AlbumTop:AlbumTopController.OnClickOther");
@@ -262,14 +274,14 @@ public class CardTests : IDisposable
     [Fact]
     public void CastTree_TheMenuLoadsWithItsMainPart_WhichCountsTheNodesTheKeysOpenFromTheServersTree()
     {
-        atHome = u => u.Items[Content.TreeKey] = 2;
-        Run("Home");
-        MonoSingleton<RequestManager>.GetInstance().RequestItemList(true, true, true);
-        Run("Home");
-        // The player has opened the first node (/collectiontree/user); two keys open the next two.
+        // A collection key bought in the item shop (the set of stamina drinks and a key).
+        Run("ItemShop", "Home:MenuCommonDisp.OnClickShopBtn", "ShopAllTop:ShopAllTopController.OnClickItemShop",
+            "ItemShop:ItemShopMainBaseMain.OnClickChangeItem@ListBase/BaseFrame/ClipPanel/2_ItemFrameBase(Clone)/BuyBtn/ButtonImage", "ItemShop:ChangeCheckDialog/CommonDialogCtrl.OnClickBtn@DecideBtn");
+        Assert.True(Scenes.RunUntil(() => Status.GetItemStockNumByMstId(Content.TreeKey) == 1));
+        // The player has opened the first node (/collectiontree/user); the key opens the next.
         Assert.Equal(Player.Collection.OrderBy(a => a), Status.GetCollectionTreeAssetUserDataList().Keys.OrderBy(a => a));
         Assert.True(CastTreeMenuBaseMain.CheckBadgeDCTCollection());
-        Run("CastTreeMenu", "Home:MenuDialogBaseCtrl.OnClickBtnCastTree");
+        Run("CastTreeMenu", "ItemShop:MenuDialogBaseCtrl.OnClickBtnCastTree");
         Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(CastTreeMenuBaseMain)));
         Assert.False(CastTreeMenuBaseMain.CheckBadgeDCTCollection());   // opened on them, the menu's badge is off
     }

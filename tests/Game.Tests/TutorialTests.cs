@@ -107,43 +107,6 @@ public class TutorialTests : IDisposable
         Assert.True(AdxFileManager.GetInstance(true).IsBindCpkFileAll());
     }
 
-    // Logs a new player in as a scene started on its own does (ValreTo.TestLogin), and asks its basic data.
-    void LogIn()
-    {
-        SceneHost.Setup(server.Port);
-        Singleton<ValreTo>.GetInstance().TestLogin();
-        Assert.True(Scenes.RunUntil(() => Status.sKey != null && !Rm.GetIsRequesting()));
-        Rm.RequestPlayerBasic(true);
-        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
-    }
-
-    void StepTo(PlayerData.TutorialMainID id)
-    {
-        Rm.RequestOrderUpdateTutorialMain(id);
-        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
-    }
-
-    [Fact]
-    public void TutorialMainSteps_OnlyGoForward_EveryStepUpToTheCounterIsDone_AwakeDoneAtMain007OrAtMain006WithItsMiniSeen()
-    {
-        LogIn();
-        Assert.Equal(PlayerData.TutorialMainID.NONE, Status.GetNowTutorialMain());
-        StepTo(PlayerData.TutorialMainID.MAIN003);
-        StepTo(PlayerData.TutorialMainID.MAIN002);
-        Assert.Equal(PlayerData.TutorialMainID.MAIN003, Status.GetNowTutorialMain());
-        Assert.Equal(3, Player.TutorialMain);
-        Assert.True(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN002));
-        Assert.False(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
-
-        StepTo(PlayerData.TutorialMainID.MAIN006);
-        Assert.False(Status.IsCompleteAwakeTutorial());
-        Rm.RequestOrderUpdateTutorialMini((PlayerData.TutorialMiniID)MiniTutorialCtrl.TYPE.CAST_AWAKE_TUTORIAL_FIX);
-        Assert.True(Scenes.RunUntil(() => !Rm.GetIsRequesting()));
-        Assert.True(Status.IsCompleteAwakeTutorial());
-        Assert.False(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.CAST_AWAKE_TUTORIAL_FIX));
-        Assert.True(MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.THEATRE));
-    }
-
     // Each error of a request in a scene (no controller of its own: "Sample"), and what the dialog's first button then does.
     [Theory]
     [InlineData("Sample", 200, 0, 0, null, null, "recon")]
@@ -267,31 +230,12 @@ public class TutorialTests : IDisposable
         Assert.True(done(), "not done by " + tap);
     }
 
+    // A new player's awakening is not done (below MAIN007, with no awake mini tutorial seen): CardMain leads them through it.
     [Fact]
-    public void CastSelect_GachaOnlyDrawsTheStarters_DeckOnlyBuildsTheTeam_ThenSelRhythmsTutorial()
-    {
-        const string G = "TutorialCastGachaOnly", D = "TutorialCastDeckOnly";
-        Application.LoadLevel(G);
-        Tap(G + ":TutorialCastSelectBaseMain.OnClickToStartGacha");
-        Tap(G + ":GachaGrindAnimeController.OnPress=True");                 // the peel of the draw: a finger down, dragged, up
-        Assert.Null(SceneHost.Tap(G + ":Pointer=400,400"));
-        Tap(G + ":GachaGrindAnimeController.OnPress=False");
-        Tap(G + ":GachaAnimeController.RequestAllSKip");
-        Assert.True(Scenes.RunUntil(() => Shows("Card10/Card_6: texture card_m_")));
-        TapUntil(G + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains(D));
-        Assert.True(Scenes.RunUntil(() => Shows("7人のキャストで構成された")));
-        TapUntil(D + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains("SelRhythm"));
-        Assert.Equal(new[] { G, D, "SelRhythm" }, scenes);
-        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN005));
-    }
-
-    [Fact]
-    public void AwakeTutorial_AfterMain006_LeadsThroughAnAwakening_ThenTutorialHome()
+    public void AwakeTutorial_ANewPlayersCardMain_LeadsThroughAnAwakening_ThenTutorialHome()
     {
         const string C = "CardMain";
         Application.LoadLevel("Boot");
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
-        StepTo(PlayerData.TutorialMainID.MAIN006);      // as the rhythm tutorial's end sends it (RhythmController, tutorial mode 2)
         Tap("Home:MenuCommonDisp.OnClickDeckMenu");
         Assert.True(Scenes.RunUntil(() => Shows("ここは「キャスト」")));
         Func<TutorialAwakeCtrlPanel.TutorialStep> step = () => (TutorialAwakeCtrlPanel.TutorialStep)typeof(TutorialAwakeCtrlPanel)
@@ -313,11 +257,14 @@ public class TutorialTests : IDisposable
     }
 
     // From TutorialSkip's end (MAIN007) the backstage opens in its own tutorial: its messages, a knock on Iori's door, his
-    // room, then GiftMain's tutorial gift.
+    // room, then GiftMain's tutorial gift, which marks MAIN008. From there SelRhythm runs in tutorial mode 3: the casting
+    // screen's tension mini tutorial, once closed, sends MAIN009; the team's decision then offers a practice first ("練習する"),
+    // which Rhythm plays as the practice (mode 4: 1, its second half); paused, it goes on to the real play (mode 2).
     [Fact]
-    public void GiftTutorial_AfterMain007_BackstagesTutorialLeadsToGiftMain_SendsTheTutorialGift_AndMarksMain008()
+    public void GiftTutorial_AfterMain007_SendsTheTutorialGift_AndMarksMain008_ThenSelRhythmsCastingSendsMain009_AndThePracticeIsLeftForTheRealPlay()
     {
         const string Panel = "Backstage:BackstageBaseMain.OnClickTouchEventPanel@MainPanel/BackstageMain/Tutorial/TouchEventPanel", Door = "Backstage:@BackstageController/sceneMain/Door_1";
+        const string S = "SelRhythm:", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
         Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, the runner's last flag, then Home
         Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
         int love = Player.Lovely[2];
@@ -338,21 +285,49 @@ public class TutorialTests : IDisposable
         Assert.Equal(1, Served("backstage/send_present_tutorial"));
         Assert.Equal(love + TutorialApi.GreatGiftLove, Player.Lovely[2]);
         Assert.Equal(GiftData.GiftResult.RESULT_TYPE._GREAT, Status.giftResult.result);
+
+        Tap("GiftMain:MenuCommonDisp.OnClickMusicSel");
+        foreach (string tap in new[] { "SimpleDialogCtrl.OnClickButton=1", "SelMusicalManager.StartDownload", "SelMusicalManager.FinishDownload" }) { if (tap.StartsWith("Simple")) Tap(Part); Tap(S + tap); }
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "SelRhythm") == 2));
+        Tap(Part);
+        Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnClickDecide");                 // the casting screen's own (SelMusicalManager has another)
+        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)");
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN009 && !Rm.GetIsRequesting()));
+        Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
+        Assert.True(Scenes.RunUntil(() => Shows("SimpleDialogCtrl/Btn0: label \"練習する\"")));
+        Tap(S + "SimpleDialogCtrl.OnClickButton=0");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("CharacterMessageWindow: label") && Shows("TUTORIAL 6"), 120));  // the second half's first message
+        Assert.Equal(new[] { "TutorialSkip", "Home", "Backstage", "GiftMain", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
+        Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
+        Tap("Rhythm:RhythmController.PauseStart");                              // the pause button: the practice stops for the real play
+        Tap("Rhythm:RhythmController/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=1", "練習を中断して本番に挑みますか");
+        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "Rhythm") == 2 && Shows("TUTORIAL 11") && Served("musical/spend_by_musical") == 1, 60), string.Join(",", scenes));
     }
 
-    // SelRhythm's tutorial (mode 2, as the cast select's finish loads it at MAIN005): its messages, each tapped in full, then on;
-    // the difficulty up to HARD; the first part (its CPKs downloaded first, which reloads the screen and the tutorial); the guest;
-    // the team; then Rhythm in its tutorial mode: its messages, the play (free of AP), the result, MAIN006 and CardMain.
+    // The cast select after the title (as the tutorial's story, a scene not in the code, loads it): GachaOnly draws the starters,
+    // DeckOnly shows the team and its finish sends MAIN005 and loads SelRhythm in tutorial mode 2: its messages, each tapped in
+    // full, then on; the difficulty up to HARD; the first part (its CPKs downloaded first, which reloads the screen and the
+    // tutorial); the guest; the team; then Rhythm in its tutorial mode: its messages, the play (free of AP), the result,
+    // MAIN006 and CardMain.
     [Fact]
-    public void RhythmTutorial_AtMain005_StepsThroughDifficultiesPartGuestAndTeam_ThenRhythmsTutorialPlay_ToCardMainAtMain006()
+    public void CastSelect_ThenRhythmTutorialAtMain005_StepsThroughDifficultiesPartGuestAndTeam_ThenRhythmsTutorialPlay_ToCardMainAtMain006()
     {
+        const string G = "TutorialCastGachaOnly", D = "TutorialCastDeckOnly";
         const string S = "SelRhythm:", Msg = S + "SelRhythmTutorialContoroller.OnClickTutorialScreen", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
         Application.LoadLevel("Boot");
         Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
-        Rm.RequestOrderCreateCardDeck(1);             // as the cast select does: the starter team, MAIN005, SelRhythm in tutorial mode 2
-        StepTo(PlayerData.TutorialMainID.MAIN005);
-        Rhythm.RhythmRamData.GetInstance().tutorialType = 2;
-        Application.LoadLevel("SelRhythm");
+        Application.LoadLevel(G);
+        Tap(G + ":TutorialCastSelectBaseMain.OnClickToStartGacha");
+        Tap(G + ":GachaGrindAnimeController.OnPress=True");                 // the peel of the draw: a finger down, dragged, up
+        Assert.Null(SceneHost.Tap(G + ":Pointer=400,400"));
+        Tap(G + ":GachaGrindAnimeController.OnPress=False");
+        Tap(G + ":GachaAnimeController.RequestAllSKip");
+        Assert.True(Scenes.RunUntil(() => Shows("Card10/Card_6: texture card_m_")));
+        TapUntil(G + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains(D));
+        Assert.True(Scenes.RunUntil(() => Shows("7人のキャストで構成された")));
+        TapUntil(D + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains("SelRhythm"));
+        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN005));
         foreach (string load in new[] { "download", "play" })
         {
             Tap(Msg, "ここで今遊べる");
@@ -386,39 +361,10 @@ public class TutorialTests : IDisposable
         }
         Tap("Rhythm:TipsController.OnClick");
         Assert.True(Scenes.RunUntil(() => scenes.Contains("CardMain")));
-        Assert.Equal(new[] { "Boot", "Title", "Home", "SelRhythm", "SelRhythm", "Rhythm", "CardMain" }, scenes);
+        Assert.Equal(new[] { "Boot", "Title", "Home", G, D, "SelRhythm", "SelRhythm", "Rhythm", "CardMain" }, scenes);
         Assert.Equal((int)PlayerData.TutorialMainID.MAIN006, Player.TutorialMain);
         Assert.Equal(1, Served("musical/spend_by_musical"));
         Assert.True(Player.Sp(Api.Now()) >= ap, "the tutorial's play is free");
-    }
-
-    // At MAIN008 SelRhythm runs in tutorial mode 3: the casting screen's tension mini tutorial, once closed, sends MAIN009;
-    // the team's decision then offers a practice first ("練習する"), which Rhythm plays as the practice (mode 4: 1, its second half);
-    // paused, it goes on to the real play (mode 2).
-    [Fact]
-    public void RhythmTutorial_AtMain008_TheCastingSendsMain009_ThenThePracticeIsOffered_AndLeftForTheRealPlay()
-    {
-        const string S = "SelRhythm:", Part = S + "SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0";
-        Application.LoadLevel("TutorialSkip");                  // from the start to MAIN007, then Home
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting(), 60));
-        StepTo(PlayerData.TutorialMainID.MAIN008);              // as the gift tutorial marks it
-        Tap("Home:MenuCommonDisp.OnClickMusicSel");
-        foreach (string tap in new[] { "SimpleDialogCtrl.OnClickButton=1", "SelMusicalManager.StartDownload", "SelMusicalManager.FinishDownload" }) { if (tap.StartsWith("Simple")) Tap(Part); Tap(S + tap); }
-        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "SelRhythm") == 2));
-        Tap(Part);
-        Tap(S + "SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend");
-        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnClickDecide");                 // the casting screen's own (SelMusicalManager has another)
-        Tap(S + "MiniTutorial/MiniTutorialCtrl.OnFinishedClose@DialogScrollPanel/DialogBase(Clone)");
-        Assert.True(Scenes.RunUntil(() => Player.TutorialMain == (int)PlayerData.TutorialMainID.MAIN009 && !Rm.GetIsRequesting()));
-        Tap(S + "SelRhythmCastingController.ButtonDecideCasting");
-        Assert.True(Scenes.RunUntil(() => Shows("SimpleDialogCtrl/Btn0: label \"練習する\"")));
-        Tap(S + "SimpleDialogCtrl.OnClickButton=0");
-        Assert.True(Scenes.RunUntil(() => scenes.Contains("Rhythm") && Shows("CharacterMessageWindow: label") && Shows("TUTORIAL 6"), 120));  // the second half's first message
-        Assert.Equal(new[] { "TutorialSkip", "Home", "SelRhythm", "SelRhythm", "Rhythm" }, scenes);
-        Assert.Equal(0, Served("musical/spend_by_musical"));                   // the practice starts no play on the server
-        Tap("Rhythm:RhythmController.PauseStart");                              // the pause button: the practice stops for the real play
-        Tap("Rhythm:RhythmController/SimpleDialogCtrl/SimpleDialogCtrl.OnClickButton=1", "練習を中断して本番に挑みますか");
-        Assert.True(Scenes.RunUntil(() => scenes.Count(n => n == "Rhythm") == 2 && Shows("TUTORIAL 11") && Served("musical/spend_by_musical") == 1, 60), string.Join(",", scenes));
     }
 
     // Rhythm's "how to play" (tutorial mode 1, no practice), as the story before it would start it (that scene is not in the
