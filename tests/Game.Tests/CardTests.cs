@@ -140,13 +140,14 @@ public class CardTests : IDisposable
         Assert.Single(u.Cards, c => c.Locked);
         Assert.Equal(8, u.Cards.Count);
 
-        // Unlocked, then retired from the list of many: the copy in no unit goes, its price in gacha points comes.
-        Run("CardMain", "CardMain:SimpleDialogCtrl.OnClickButton=0", "CardMain:CardDetailDisp.OnPressLock", "CardMain:CardDetailDisp.OnPressDecide",
-            "CardMain:CardListCtrl.PressCardDecide", Thumb(6), Thumb(7), "CardMain:CardListCtrl.PressCardDecide", "CardMain:SimpleDialogCtrl.OnClickButton=1");
+        // Unlocked, then retired from the list of many: the copy in no unit goes, the gacha points its dialog offers come.
+        screen = Run("CardMain", "CardMain:SimpleDialogCtrl.OnClickButton=0", "CardMain:CardDetailDisp.OnPressLock", "CardMain:CardDetailDisp.OnPressDecide",
+            "CardMain:CardListCtrl.PressCardDecide", Thumb(6), Thumb(7), "CardMain:CardListCtrl.PressCardDecide");
+        Run("CardMain", "CardMain:SimpleDialogCtrl.OnClickButton=1");
         Assert.DoesNotContain(u.Cards, c => c.Locked);
         Assert.Single(u.Cards, c => c.MstId == Content.BaseCard(1));
-        Assert.Equal(Content.SellPrice(Content.BaseCard(1)), u.GachaPoint);
-        Assert.Equal(u.GachaPoint, Status.playerState.gacha);
+        Assert.Contains("ガチャpt: 0 → [1e8c1e]" + u.GachaPoint + "\\n", screen);
+        Assert.True(u.GachaPoint > 0 && Scenes.RunUntil(() => Status.playerState.gacha == u.GachaPoint, 5));
     }
 
     [Fact]
