@@ -20,8 +20,6 @@ public class CardTests : IDisposable
     public CardTests()
     {
         Scenes.NewProgram("cardtests");
-        // A new process: no tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
-        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         // The gacha screen returns to the gacha played last (a static of the program); a fresh program has played none.
         typeof(GachaMain).GetField("m_playGachaId", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };

@@ -19,6 +19,10 @@ static class Scenes
         Singleton<UserStatus>.Destroy();
         Singleton<MasterStatus>.Destroy();
         Engine.TimeStep = 0.02f;
+        // The billing service's registrations are static: a new process has none of the dialogs an earlier program registered.
+        PurchaseService.destroy();
+        // No tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
+        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
     }
 
     public static void AddController(string scene, int port)

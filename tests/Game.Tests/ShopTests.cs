@@ -344,8 +344,6 @@ public class ShopTests : IDisposable
         Assert.Contains("ＡＰ：18→[1e8c1e]40\\n[3c2814]夢石：" + jewel + "個→[c81e1e]" + (jewel - 10) + "個", Screen);
         Assert.Equal((40, jewel - 10), (Player.SpBase, Player.Jewel));
         Assert.Empty(Ralnezo.RalnezoLocalNotification.Pending);
-        // The program ends here: the flag the runner left for its next title does not outlive it.
-        typeof(TitleController).GetField("s_isSkipTitleMain", Static).SetValue(null, false);
     }
 
     // The debug scenes, started on their own: the common menu test shows the header of the player its test login made and

@@ -19,8 +19,6 @@ public class TutorialTests : IDisposable
     public TutorialTests()
     {
         Scenes.NewProgram("tutorialtests");
-        // A new process: no tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
-        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         server.Log = s => { lock (served) served.Add(s.Split(' ')[0]); };
         onLoad = scene => { scenes.Add(scene); Scenes.AddController(scene, server.Port); };
         Engine.SceneLoaded += onLoad;
