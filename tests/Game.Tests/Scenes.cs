@@ -21,8 +21,10 @@ static class Scenes
         Engine.TimeStep = 0.02f;
         // The billing service's registrations are static: a new process has none of the dialogs an earlier program registered.
         PurchaseService.destroy();
-        // No tutorial end waits to skip the next title (TutorialSkip leaves it set as it goes straight to Home).
-        typeof(TitleController).GetField("s_isSkipTitleMain", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+        // Nothing waits for the next title: no tutorial end to skip it (TutorialSkip leaves it set as it goes straight to Home), no
+        // maintenance, connection or take-over error that an earlier program's request left for a title it never reached.
+        foreach (string flag in new[] { "s_isSkipTitleMain", "s_isMentenance", "s_isConnectError", "s_isTakeOverError" })
+            typeof(TitleController).GetField(flag, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
     }
 
     public static void AddController(string scene, int port)
