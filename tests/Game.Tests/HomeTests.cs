@@ -2,8 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameServer;
@@ -161,17 +159,7 @@ public class HomeTests : IDisposable
         int[] before = asked.Select(Served).ToArray();
         Tap("Home:MenuCommonDisp.OnClickHome");
         Assert.True(Scenes.RunUntil(() => asked.Select(Served).Zip(before, (n, b) => n > b).All(x => x)));
-        string copy = Path.Combine(Path.GetTempPath(), "hometests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(copy);
-        foreach (string file in Directory.GetFiles(Application.persistentDataPath)) File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
-        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + server.Port + " --until Title") { RedirectStandardOutput = true };
-        start.Environment["GAME_DATA_DIR"] = copy;
-        using (var other = Process.Start(start))
-        {
-            other.StandardOutput.ReadToEnd();
-            other.WaitForExit();
-            Assert.Equal(0, other.ExitCode);
-        }
+        Assert.Equal(0, Scenes.AnotherDeviceLogsIn(server.Port, "Title"));
         Assert.True(Scenes.RunUntil(() => SystemDialogController.GetInstance().IsActiveDialog(), 10));
         Engine.RunFrames(20);
         Assert.Equal(pages + 1, Pages);

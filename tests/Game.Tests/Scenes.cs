@@ -27,6 +27,21 @@ static class Scenes
             typeof(TitleController).GetField(flag, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
     }
 
+    // Another device logs in with this device's saved account: the program started on a copy of this data folder, in a process of
+    // its own (the host), until the scene given; returns its exit code.
+    public static int AnotherDeviceLogsIn(int port, string until)
+    {
+        string dir = Application.persistentDataPath, copy = dir + "-copy";
+        foreach (string f in System.IO.Directory.GetFiles(dir, "*", System.IO.SearchOption.AllDirectories))
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy + f.Substring(dir.Length)));
+            System.IO.File.Copy(f, copy + f.Substring(dir.Length));
+        }
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{System.IO.Path.Combine(AppContext.BaseDirectory, "host.dll")}\" {port} --until {until}") { RedirectStandardOutput = true };
+        start.Environment["GAME_DATA_DIR"] = copy;
+        using (var p = System.Diagnostics.Process.Start(start)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); return p.ExitCode; }
+    }
+
     public static void AddController(string scene, int port)
     {
         SceneHost.Setup(port);

@@ -2,7 +2,6 @@
 // wall, push), run from the start (Boot -> Title -> Home) through the taps a user's touches make, against the server
 // stand-in; and the rules they rest on.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using GameServer;
@@ -249,15 +248,7 @@ public class ShopTests : IDisposable
         Engine.RunFrame();
         Assert.False(loading.activeSelf);
         Tap("Home:WebViewWindow.Close");
-        string dir = Application.persistentDataPath, copy = dir + "-copy";
-        foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(copy + f.Substring(dir.Length)));
-            File.Copy(f, copy + f.Substring(dir.Length));
-        }
-        var other = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "host.dll")}\" {server.Port} --until Home") { RedirectStandardOutput = true };
-        other.Environment["GAME_DATA_DIR"] = copy;
-        using (var p = Process.Start(other)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); Assert.Equal(0, p.ExitCode); }
+        Assert.Equal(0, Scenes.AnotherDeviceLogsIn(server.Port, "Home"));
         Tap("Home:HomeController.OpenEventNotification");
         Assert.True(Scenes.RunUntil(() => WebGUI.isError(), 10));
         Assert.True(Scenes.RunUntil(() => Screen.Contains("TitleLabel: label \"通信エラー 404\"")));
