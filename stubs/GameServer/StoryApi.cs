@@ -95,7 +95,7 @@ namespace GameServer
         {
             readCount = u.StoryReads.GetValueOrDefault(s.id), id = s.id, cardId = s.ch > 0 ? BaseCard(s.ch) : 0, title = "EP." + (i + 1),
             subtitle = s.ch > 0 ? Cast[s.ch] : "Chapter 1", image = "story_" + s.id, override_story_type = s.type, unlock_list_active_flg = 1, is_unlock = s.open ? 1 : 0,
-            unlock_asset_num = s.open ? 0 : s.price, unlock_text = "",
+            unlock_asset_num = s.open ? 0 : s.price,
         }).ToList();
 
         static DramaData Drama(User u)
