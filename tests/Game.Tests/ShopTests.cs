@@ -322,11 +322,15 @@ public class ShopTests : IDisposable
         Assert.True(pNoteSupport.CheckPushStatus(pNoteSupport.STATUS.REGIST));
 
         var before = DateTime.Now;
+        float clock = Time.realtimeSinceStartup;
         PlayAPart("Home");
-        // Due when AP is full again: the server's recovery time less its AP base time (the play's start), from the start; the
-        // game's clock, run in fixed frames, may be a little ahead of the wall clock since its last sync.
+        // Due when AP is full again: the server's recovery time less its AP base time (the play's start), from the start. The
+        // game counts down from its last time sync (SelRhythm's own, made in the play) by its clock, 20 ms a frame, so it may
+        // be early by at most the seconds that clock ran in the play, and 2 for the whole seconds of the sync and the server;
+        // it is late by no more than the play's wall seconds: that clock does not fall behind the wall clock (a frame ~1 ms).
         double span = Status.playerState.SpTime - Player.SpBaseTime;
-        Assert.InRange((Ralnezo.RalnezoLocalNotification.Pending[7].Key - before).TotalSeconds, span - 3, span + (DateTime.Now - before).TotalSeconds);
+        Assert.InRange((Ralnezo.RalnezoLocalNotification.Pending[7].Key - before).TotalSeconds, span - (Time.realtimeSinceStartup - clock) - 2,
+            span + (DateTime.Now - before).TotalSeconds);
         int jewel = Player.Jewel;
         // The heal button is marked obsolete in the code, but the scene still wires it.
         Tap("SelRhythm:MenuCommonDisp.OnClickShopBtn", "ShopAllTop:ShopAllTopController.OnClickHealAp");
