@@ -143,9 +143,12 @@ public class EventTests : IDisposable
     static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm" },
         Play = { "Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*" };
     const string ToTop = "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", ToMusical = "EventAllTop:EventAllTopController.OnClickStartPerform";
+    // The score event's musical shows no part panels, only its play button (the full song).
+    const string EventPlay = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@ButtonEventPlay3";
 
-    // The first part's price, as its panel shows it.
-    static int Price(string screen) { var m = Regex.Match(screen, "SpritePartPanel0/SpritePartPanel/LabelAP: label \"AP:(\\d+)\""); Assert.True(m.Success, screen); return int.Parse(m.Groups[1].Value); }
+    // A price as the screen shows it: the first part's AP, the event play button's tickets.
+    static int Price(string screen, string label = "SpritePartPanel0/SpritePartPanel/LabelAP")
+    { var m = Regex.Match(screen, label + ": label \"(?:AP:)?(\\d+)\""); Assert.True(m.Success, screen); return int.Parse(m.Groups[1].Value); }
 
     // The score event's musical is paid in event tickets: a normal musical earns them (the AP paid, and the running ticket boost's bonus, as its result
     // shows), the event's top opens the musical choice on the event's musical, which takes its price in them, and its points reach the top, with the
@@ -161,18 +164,23 @@ public class EventTests : IDisposable
         Assert.True(Scenes.RunUntil(() => Screen.Contains("SpritePanelEvent/LabelReward: label \"イベチケ ×" + paid + "\"")), Screen);
         Assert.Contains("SpritePanelEvent/LabelBonus: label \"(+" + paid / 2 + ")\"", Screen);
         Assert.Equal(paid * 3 / 2, ev.Tickets);
-        string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
-        Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + paid * 3 / 2 + "\"", screen);
+        // The event's full song costs more than one part earns: the part again.
+        string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { Part, Guest, Start }).Concat(Play)
+            .Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
+        int tickets = 2 * (paid * 3 / 2), price = Price(screen, "ButtonEventPlay3/SpritePartPanel/Sprite/LabelNum");
+        Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + tickets + "\"", screen);
         Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).type);
         int sp = u.SpBase;
-        Run("SelRhythm", Download.Concat(new[] { Part, Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).Concat(Play).ToArray());
-        // Its price: the part's cost in the masters the program holds.
-        int left = paid * 3 / 2 - MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).cost, points = ev.Points;
+        Run("Rhythm", Download.Skip(1).Prepend(EventPlay).Concat(new[] { EventPlay, Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).ToArray());
+        // Its full song's misses wear the team's toughness out: the play goes on for the retry's jewels.
+        Assert.True(Scenes.RunUntil(() => Screen.Contains("label \"コンティニュー\""), 120));
+        Run("SelRhythm", Play.Prepend("Rhythm:DialogPanelSimple/Dialog/SimpleDialogCtrl.OnClickButton=1").ToArray());
+        int left = tickets - price, points = ev.Points;
         Assert.Equal(left, ev.Tickets);
         Assert.Equal(sp, u.SpBase);                 // no AP spent
         Assert.True(points > 0);
         // Too few tickets left for it.
-        Assert.Contains("プレイするために必要なチケット数が足りません。", Run("SelRhythm", Part));
+        Assert.Contains("プレイするために必要なチケット数が足りません。", Run("SelRhythm", EventPlay));
         Assert.Equal(left, ev.Tickets);
         Assert.Equal(points, ev.Points);
         screen = Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", ToTop);
