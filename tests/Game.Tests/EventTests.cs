@@ -147,8 +147,8 @@ public class EventTests : IDisposable
     const string EventPlay = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@ButtonEventPlay3";
 
     // A price as the screen shows it: the first part's AP, the event play button's tickets.
-    static int Price(string screen, string label = "SpritePartPanel0/SpritePartPanel/LabelAP")
-    { var m = Regex.Match(screen, label + ": label \"(?:AP:)?(\\d+)\""); Assert.True(m.Success, screen); return int.Parse(m.Groups[1].Value); }
+    static int Price(string screen, string shown = "SpritePartPanel0/SpritePartPanel/LabelAP: label \"AP:")
+    { var m = Regex.Match(screen, Regex.Escape(shown) + "(\\d+)\""); Assert.True(m.Success, screen); return int.Parse(m.Groups[1].Value); }
 
     // The score event's musical is paid in event tickets: a normal musical earns them (the AP paid, and the running ticket boost's bonus, as its result
     // shows), the event's top opens the musical choice on the event's musical, which takes its price in them, and its points reach the top, with the
@@ -167,7 +167,7 @@ public class EventTests : IDisposable
         // The event's full song costs more than one part earns: the part again.
         string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { Part, Guest, Start }).Concat(Play)
             .Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
-        int tickets = 2 * (paid * 3 / 2), price = Price(screen, "ButtonEventPlay3/SpritePartPanel/Sprite/LabelNum");
+        int tickets = 2 * (paid * 3 / 2), price = Price(screen, "ButtonEventPlay3/SpritePartPanel/Sprite/LabelNum: label \"");
         Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + tickets + "\"", screen);
         Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).type);
         int sp = u.SpBase;
