@@ -101,7 +101,7 @@ namespace live2d{
         public override void setupDraw() {
             base.setupDraw();
             // Anisotropy is applied only when positive; zero keeps the texture's own setting.
-            if (0 < anisotropy) {
+            if (0 < anisotropy && mainMaterial.mainTexture != null) {
                 mainMaterial.mainTexture.anisoLevel = anisotropy;
             }
         }
