@@ -478,7 +478,7 @@ public class AdxFileManager : MonoBehaviour {
                 _fi.Delete();
                 continue;
             }
-            if (!_fi.Name.Contains(_cpkname)) continue;
+            if (_fi.Name != _cpkname + ".cpk") continue;
             return true;
         }
 
@@ -530,7 +530,7 @@ public class AdxFileManager : MonoBehaviour {
             System.IO.FileInfo _tgtFile = null;
             foreach (System.IO.FileInfo _fi in _files)
             {
-                if (!_fi.Name.Contains(_cpkname)) continue;
+                if (_fi.Name != _cpkname + ".cpk") continue;
                 _tgtFile = _fi;
                 break;
             }
