@@ -48,8 +48,8 @@ public class AnimationCallback
 	}
 
 	/// <summary>
-	/// Adds an event at the clip's end that calls OnEndAnimation. Each call adds another event, so
-	/// repeated calls on one clip fire the callback more than once.
+	/// Adds an event at the clip's end that calls OnEndAnimation, unless the clip already has one,
+	/// so repeated calls on one clip fire the callback once per play.
 	/// </summary>
 	public void SetAnimClip(string _animName = null)
 	{
@@ -59,7 +59,13 @@ public class AnimationCallback
 		_event.time				= _clip.length;
 		_event.intParameter		= 0;
 		_event.functionName		= "OnEndAnimation";
-		_clip.AddEvent(_event);
+		bool _hasEvent	= false;
+		foreach( AnimationEvent _e in _clip.events ) {
+			if( _e.functionName == "OnEndAnimation" ) { _hasEvent = true; break; }
+		}
+		if( !_hasEvent ) {
+			_clip.AddEvent(_event);
+		}
 		anim.clip				= _clip;
 	}
 	

@@ -96,6 +96,7 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public void AddEvent(AnimationEvent evt) => m_events.Add(evt);
+        public AnimationEvent[] events => m_events.ToArray();
     }
 
     public enum WrapMode { Default = 0, Loop = 2, PingPong = 4 }
