@@ -6,6 +6,7 @@ public class AtomInviteManager
 	/// Static, so the code outlives instances; only a null value triggers a server request.
 	/// </summary>
 	private static string mInviCode = null;
+	private static AtomInviteLib.AtomInviteServerResponse mCachedResponse = null;
 
 	private AtomInviteLib.AtomInviteServerResponse mServerResponse;
 	private bool mObtainedCode;
@@ -47,8 +48,9 @@ public class AtomInviteManager
 			lib.SetSucceedCallback ( new AtomInviteLib.SucceedDelegate( Success ) );
 			lib.RequestServer( Singleton<UserStatus>.GetInstance().sKey.sid );
 		}else{
-			// With a cached code the request is skipped and mSuccessCode keeps its default of
-			// false, so isLoadDataSuccess reports false on this path.
+			// With a cached code the request is skipped and the cached reply, if any, is reused.
+			mServerResponse = mCachedResponse;
+			mSuccessCode = mCachedResponse != null;
 			mObtainedCode = true;
 		}
 	}
@@ -93,6 +95,11 @@ public class AtomInviteManager
 		{
 			Debug.Log( "inviteCode::Empty" );
 			mSuccessCode = false;
+		}
+
+		if( mSuccessCode )
+		{
+			mCachedResponse = r;
 		}
 
 		mObtainedCode = true;
