@@ -698,8 +698,9 @@ public class AwakeMainTopBase : MonoBehaviour , CardThumbnailInterface
 		}
 
 		// Plain awakening (no awakened card in the pair) skips this dialog and goes straight to
-		// the animation. So does a limit break when limitBreakDialogCtrl is null.
-		if (m_isLimitBreak && this.Controller.limitBreakDialogCtrl != null)
+		// the animation. So does a limit break when limitBreakDialogCtrl is null or when no
+		// result preview exists.
+		if (m_isLimitBreak && this.Controller.limitBreakDialogCtrl != null && this.mCardResultData != null)
 		{
 			Transform limitTr = this.Controller.limitBreakDialogCtrl.transform;
 
