@@ -109,6 +109,7 @@ public class BingoCard : MonoBehaviour {
 			BingoCardButton button = bingoButonObj.GetComponent<BingoCardButton>();
 			button.Initialize(data, this, bingoCardData);
 			statusList.Add(data);
+			buttonList.Add(button);
 
 			//最初の中身揃った状態で表示する。
 			if (data.index_line == 1 && data.index_column == 1) {
