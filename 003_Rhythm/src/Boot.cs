@@ -374,6 +374,7 @@ public class Boot : MonoBehaviour {
 				// path.
 				MonoSingleton<RequestManager>.GetInstance().RequestPlayerCreate(1,false,false,true,false);
 				break;
+			case Ralnezo.CmnAccount.RetMes.INVALID:
 			case Ralnezo.CmnAccount.RetMes.FAILED:		//生成出来ませんでした
 				Dorbetor.Log.e("ユーザー生成出来ませんでした");
 				Reboot();
@@ -686,6 +687,7 @@ public class Boot : MonoBehaviour {
 				}
 				MonoSingleton<RequestManager>.GetInstance().RequestPlayerCreate(1,false,false,true,false);
 				break;
+			case Ralnezo.CmnAccount.RetMes.INVALID:
 			case Ralnezo.CmnAccount.RetMes.FAILED:
 				Dorbetor.Log.e("ユーザー生成出来ませんでした");
 				Reboot();
