@@ -350,7 +350,7 @@ public class CardDispExtraBaseMain : MonoBehaviour
 
 	public void Close()
 	{
-		if (m_tgtCardData.totalNum > 0)
+		if (m_tgtCardData != null && m_tgtCardData.totalNum > 0)
 		{
 			// Runs Setting again so tint, names and voice match the current card while the strips
 			// leave.
