@@ -1185,6 +1185,10 @@ public class CardListCtrl : MonoBehaviour
 	// [RenewFooterInfo ]
 	void RenewFooterInfo()
 	{
+		if( mTgtLabelList == null )
+		{
+			return;
+		}
 		switch( kMode )
 		{
 		case MODE.DECK_SINGLE:
