@@ -158,7 +158,7 @@ public class CardTest : MonoBehaviour
 	
 	private IEnumerator waitInitDone()
 	{
-		while(Boot.isDoneInit()) 
+		while(!Boot.isDoneInit()) 
 		{
 			yield return null;
 		}
@@ -195,6 +195,7 @@ public class CardTest : MonoBehaviour
 						LogError(string.Format ("{0} [{1}]", w.error,url));
 						err_msg = w.error;
 						loading = false;
+						continue;
 					}
 					try
 					{

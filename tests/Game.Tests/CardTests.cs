@@ -310,6 +310,8 @@ public class CardTests : IDisposable
         Engine.Reset();
         Application.LoadLevel("CardTest");
         Engine.RunFrame();
+        // Its screen is drawn once the connection has initialised.
+        Assert.True(Scenes.RunUntil(() => Shows("Card ID:")), Screen);
         Run("CardTest", "CardTest:Clipboard=" + Content.BaseCard(1), "CardTest:GUI=Paste", "CardTest:GUI=START");
         var test = (CardTest)UnityEngine.Object.FindObjectOfType(typeof(CardTest));
         var loading = typeof(CardTest).GetField("loading", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
