@@ -53,6 +53,9 @@ public class CastAlbumStillList : MonoBehaviour
 
     private List<CardData> _cardDataList = null;
 
+    /// <summary> 実行中のアルバム再構築 </summary>
+    private readonly SerialDisposable _reorderingDisposable = new SerialDisposable();
+
     /// <summary> スクロールビューの横幅 </summary>
     private float _scrollViewWitdh;
 
@@ -554,7 +557,7 @@ public class CastAlbumStillList : MonoBehaviour
     {
         // The album is rebuilt from the already sorted full list, and SortApply re-sorts it with
         // the new key or order.
-        Observable.FromMicroCoroutine(_ => ChangPageByCardList(_cardDataList))
+        _reorderingDisposable.Disposable = Observable.FromMicroCoroutine(_ => ChangPageByCardList(_cardDataList))
             .Subscribe(_ =>
             {
             })
