@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// A single reward entry. The generic GetEnumerator calls itself, so enumerating a Combo never
-/// yields items.
+/// A single reward entry. Enumerating a Combo yields the entry itself.
 /// </summary>
 public class Combo : IEnumerable
 {
@@ -20,6 +19,6 @@ public class Combo : IEnumerable
 
 	public IEnumerator<Combo> GetEnumerator()
 	{
-		return GetEnumerator();
+		yield return this;
 	}
 }
