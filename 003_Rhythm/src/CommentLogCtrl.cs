@@ -52,7 +52,7 @@ public class CommentLogCtrl : MonoBehaviour
 		// Called at the end of each slide, so the flag flips between shown and hidden.
 		m_isDisp = !m_isDisp;
 
-		if(m_commentList.Count == 0)
+		if(m_commentList.Count == 0 || !m_isDisp)
 		{
 			m_isWait = false;
 		}
