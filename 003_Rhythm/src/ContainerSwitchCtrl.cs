@@ -160,7 +160,13 @@ public class ContainerSwitchCtrl : UISlider
 	private void OnDisable()
 	{
 		// NOTE: 演出中に遷移が起きてしまったら即スイッチを切り替えてしまう
+		bool wasTweening		= m_tweenParam.enabled;
 		m_tweenParam.enabled	= false;
+		if(wasTweening)
+		{
+			value = m_tweenParam.to.x;
+			OnFinishedTween();
+		}
 		// Assigning to itself snaps a half-tweened value to 0 or 1.
 		valueSw					= valueSw;
 	}
