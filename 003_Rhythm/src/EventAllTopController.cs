@@ -260,6 +260,9 @@ public class EventAllTopController : SceneCtrlBase
 				this.sceneMain.SafeFind( "TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo" ).GetSafeComponent<BingoButtonCtrl>().CheckShow();
 				break;
 			case EVENT_TOP_MODE.TREE:
+				this.sceneMain.SafeFind( "TypeTreeBase" ).gameObject.SetActive( true );
+				BeginGuardFadeIn(0.1f, Color.white, null);
+				StartSceneMain();
 				break;
 			case EVENT_TOP_MODE.POINT:
 				new TextureAssetCallBack(ref m_bgTex, "event_top_bg_" + EventDataAccessor.Common.eventMstID.ToString(), OnFinishedBgAssetLoad);
