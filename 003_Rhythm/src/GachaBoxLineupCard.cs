@@ -57,10 +57,10 @@ public class GachaBoxLineupCard : MonoBehaviour {
         if( this.cardThumbnail != null )
         {
             CardData cardData = Singleton<UserStatus>.GetInstance().GetCloneCardPictorial(_cardMstId);
-            if (_isLevelMax)
+            if (_isLevelMax && cardData != null)
             {
-                // cardData is dereferenced here before the null check below, so the check only
-                // guards the icon setup.
+                // cardData may be null when the card has no pictorial entry; the check below
+                // also guards the icon setup.
                 cardData.SetLevelMaxCast();
             }
             var initializeParam = new CardThumbnail.CardThumbnailInitParam(_index, cardData);
