@@ -35,7 +35,7 @@ public class GachaEffectData {
 			return isBoardHighColor ? GachaGrade.GG_YELLOW : GachaGrade.GG_RED;
 		}
 		
-		return GachaGrade.GG_BLUE;
+		return isBoardHighColor ? GachaGrade.GG_RED : GachaGrade.GG_BLUE;
 	}
 
 	// ガチャの演出.
