@@ -226,7 +226,7 @@ public class GachaLinenapBaseV2 : GachaBase
 
 
 		//ガチャバナーが1つの場合
-		if ( mGachaData.commercialList.ToArray ().Length == 1 ) {
+		if ( mGachaData.commercialList != null && mGachaData.commercialList.ToArray ().Length == 1 ) {
 			//スクロールバー
 			BannerListFrame.transform.GetComponent <UIScrollView> ().enabled = false;
 			//スクロールタブ表記
@@ -264,7 +264,7 @@ public class GachaLinenapBaseV2 : GachaBase
 		}
 
 		//バナー枚数が２以上であれば
-		if ( mGachaData.commercialList.Count >= 2 ) {
+		if ( mGachaData.commercialList != null && mGachaData.commercialList.Count >= 2 ) {
 
 			// Any user or animated scroll restarts the idle timer, so the carousel advances only
 			// after ScrollTime seconds with no movement.
