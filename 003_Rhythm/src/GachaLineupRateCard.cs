@@ -70,7 +70,7 @@ public class GachaLineupRateCard : MonoBehaviour
 			CardData cardData = Singleton<UserStatus>.GetInstance().GetCloneCardPictorial(_cardMstId);
             // A max-level flag raises the copied card to max level and shows its level on the
             // thumbnail.
-            if (_isLevelMax)
+            if (_isLevelMax && cardData != null)
             {
                 cardData.SetLevelMaxCast();
             }
