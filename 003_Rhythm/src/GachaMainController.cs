@@ -272,13 +272,16 @@ public class GachaMainController : Base
                             }
 							break;
 						case MODE.STEPUP_CHARA_SELECT: m_step = MODE.STEPUP_CHARA_SELECT; break;
-						// Without rate data the step stays CONNECT; m_preMode and m_mode are then
-						// set to CONNECT, so the screen waits there until another mode is
-						// requested.
+						// Without rate data the step falls back to MAIN, as the other modes do
+						// when their reply is missing.
 						case MODE.LINEUP_RATE_INFO:
                             if (Singleton<UserStatus>.GetInstance().gachaRateData != null)
                             {
                                 m_step = MODE.LINEUP_RATE_INFO;
+                            }
+                            else
+                            {
+                                m_step = MODE.MAIN;
                             }
                             break;
 						case MODE.ANIME:
