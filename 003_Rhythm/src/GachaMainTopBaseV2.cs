@@ -309,7 +309,14 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterfaceV2
 		
 		DeleteGachaBannerList();
 		MakeGachaDataList(_tabType, false);
-		MakeGachaBannerList(_tabType);
+		if(IsExistBanner())
+		{
+			MakeGachaBannerList(currentGachaTabType);
+		}
+		else
+		{
+			gameObject.SetActive(false);
+		}
 	}
 
 	private void DeleteGachaBannerList()
