@@ -111,9 +111,8 @@ public class GachaStepCharaSelectBase
 				float baseXcell	= (columnWidth + verticalMargin) * cellNum / 2f;
 				offsetBaseY		++;
 				baseX			= baseXcell;		
-				// Subtracts (height+margin)*row, a growing total, so rows past the second are
-				// spaced further apart.
-				posBaseY		-= (columnHeight + horizontalMargin) * offsetBaseY;
+				// Subtracts (height+margin) once per row, so rows are evenly spaced.
+				posBaseY		-= (columnHeight + horizontalMargin);
 			}
 			GachaData.StepupCardData CardData = gachaData.stepupCardList[i];
 
