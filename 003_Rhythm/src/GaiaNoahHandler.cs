@@ -81,7 +81,7 @@ public class GaiaNoahHandler : NoahHandler
 
 	public void Awake()
 	{
-		// Both branches destroy any later copy; only the first instance survives scene loads.
+		// Any later copy is destroyed; only the first instance survives scene loads.
 		if (s_Instance != null && s_Instance != this)
 		{
 			Debug.Log( name );
@@ -91,11 +91,11 @@ public class GaiaNoahHandler : NoahHandler
 		else if( s_Instance != null )
 		{
 			Debug.Log( name );
-			Destroy( gameObject );
-			return;
+			DontDestroyOnLoad( transform.gameObject );
 		}
 		else
 		{
+			s_Instance = this;
 			DontDestroyOnLoad( transform.gameObject );
 		}
 
@@ -140,8 +140,11 @@ public class GaiaNoahHandler : NoahHandler
 
 	public void OnDestroy()
 	{
-		Noah.Instance.Suspend();
-		Noah.Instance.Close();
+		if( s_Instance == this )
+		{
+			Noah.Instance.Suspend();
+			Noah.Instance.Close();
+		}
 
 		// Only the live singleton clears the static reference, so destroying a duplicate leaves it
 		// in place.
