@@ -382,7 +382,7 @@ public class GiftMain : MenuBase
 	
 	/// <summary>
 	/// This returns the first unlocked item in sorted order that is owned or is free or affordable.
-	/// When there is none it returns 0.
+	/// When there is none it returns the first listed item, or 0 when the list is empty.
 	/// </summary>
 	private int GetActiveTopItemNum(){
 		int emotional	= Singleton<UserStatus>.GetInstance().playerState.emotional;
@@ -396,6 +396,7 @@ public class GiftMain : MenuBase
 			}
 		}
 		
+		if( m_giftItemSortList.Count > 0 ) return m_giftItemSortList[0];
 		return 0;	// 一つもないのは想定外
 	}
 
@@ -610,8 +611,8 @@ public class GiftMain : MenuBase
 	}
 	/// <summary>
 	/// After sending the request, the local state is updated to match: the owned count drops by
-	/// one, but never below zero, and the character is recorded as sent so that later previews
-	/// reveal the gauge.
+	/// one, but never below zero, and, when the item has a sent list, the character is recorded
+	/// as sent so that later previews reveal the gauge.
 	/// </summary>
 	private	void	GiftItemRequest()
 	{
@@ -626,7 +627,8 @@ public class GiftMain : MenuBase
 			if( Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].num > 0 ){
 				Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].num--;
 			}
-			if( !Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].sendCharaIDs.Contains(m_CharaID) ){
+			if( Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].sendCharaIDs != null &&
+				!Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].sendCharaIDs.Contains(m_CharaID) ){
 				Singleton<UserStatus>.GetInstance().giftItemList[m_select_num].sendCharaIDs.Add(m_CharaID);
 			}
 		}
