@@ -41,9 +41,12 @@ public class HomeCardBaseMain : SystemCtrlBase
 		this.m_deckCardList = Singleton<ValreTo>.GetInstance().GetDeckCardList(1);
 
 		this.m_deckCardIdx = 0;
-		// Index 0 is read before the empty-deck check below, so an empty list fails here rather
-		// than just disabling the component.
-		this.m_dispCardData = this.m_deckCardList[this.m_deckCardIdx];
+		// Index 0 is read only when the deck has cards; an empty list just disables the
+		// component below.
+		if (this.m_deckCardList.Count > 0)
+		{
+			this.m_dispCardData = this.m_deckCardList[this.m_deckCardIdx];
+		}
 
 		// The scene's CharaTexBase acts as a template: each shown card is a clone placed at its
 		// position and scale, and the template itself is never set up with a card.
