@@ -26,9 +26,10 @@ public class HomeCommentBaseMain : SystemCtrlBase
         this.m_charaId = m_controller.LeaderCardCharaId;
         if ((int)m_charaId == 0)
         {
-            // The object is deactivated but Awake keeps going, so the name and comment lookups
-            // below still run with id 0.
+            // The object is deactivated and Awake stops here, so the name and comment lookups
+            // below never run with id 0.
             base.gameObject.SetActive(false); // リーダー未設定
+            return;
         }
 
         // 名前セット
@@ -39,10 +40,10 @@ public class HomeCommentBaseMain : SystemCtrlBase
         if(UserStatus.Instance.characterList != null)
         {
             // Character ids start at 1, so list index = id - 1. If characterList is null,
-            // m_mesList stays null and the Count check below throws.
+            // m_mesList stays null and the panel is hidden below.
             this.m_mesList = UserStatus.Instance.characterList[(int)this.m_charaId - 1].theatreTalk; // コメント情報取得
         }
-        if(this.m_mesList.Count <= 0)
+        if(this.m_mesList == null || this.m_mesList.Count <= 0)
         {
             base.gameObject.SetActive(false); // コメント数未設定
             return;
