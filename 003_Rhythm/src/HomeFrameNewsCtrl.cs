@@ -77,6 +77,7 @@ public class HomeFrameNewsCtrl : SystemCtrlBase
 		UITexture t2 = this.transform.SafeFind( "Base/BgTex" ).GetSafeComponent<UITexture>();
 		// The open animation starts only when the background texture has loaded, and m_isWorking
 		// blocks input until then.
+		m_isWorking = true;
 		new TextureAssetCallBack( ref t2, tgtData_.bgImage, OnFinishedLoadTexBg );
 		
 		EventDelegate.Set( m_tweenerList.Get<TweenScale>( 0 ).onFinished, OnFinishedOpenStep0 );
