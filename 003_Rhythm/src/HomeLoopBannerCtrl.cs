@@ -515,6 +515,9 @@ public class HomeLoopBannerCtrl : SystemCtrlBase
 				case EventDataAccessor.ConfigType.POINT:
 					m_menuCommonDisp.FadeToLoadLevel( MenuCommonDisp.LEVEL_ID.EVENT_TOP_POINT );
 					break;
+				case EventDataAccessor.ConfigType.COOP:
+					m_menuCommonDisp.FadeToLoadLevel( MenuCommonDisp.LEVEL_ID.EVENT_TOP_COOP );
+					break;
 				}
 			} else {
 				m_errorDlg.Open( OnClosedBannerErrorDialog );
