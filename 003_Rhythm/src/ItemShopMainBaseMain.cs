@@ -416,9 +416,12 @@ public class ItemShopMainBaseMain : MonoBehaviour
 			}
 
 			// 期限
-			string date = curInfo.endDate.Split('-')[1] + "-" + curInfo.endDate.Split('-')[2];
-			string time = date.Split(':')[0] + ":" + date.Split(':')[1];
-			frame.transform.SafeFind("TimeLimitBase/TimeLimitLabel").GetSafeComponent<UILabel>().text = time;
+			if (!string.IsNullOrEmpty(curInfo.endDate))
+			{
+				string date = curInfo.endDate.Split('-')[1] + "-" + curInfo.endDate.Split('-')[2];
+				string time = date.Split(':')[0] + ":" + date.Split(':')[1];
+				frame.transform.SafeFind("TimeLimitBase/TimeLimitLabel").GetSafeComponent<UILabel>().text = time;
+			}
 
 			// サブインフォ
 			UILabel subInfo = frame.transform.SafeFind("InfoPanel/InfoLabel").GetSafeComponent<UILabel>();
@@ -826,7 +829,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 		// The flag is cleared only when fully faded out, not at the end of the fade-in.
 		if (m_cardDetailAlpha.value == 0f)
 		{
-			m_cardDetail.gameObject.SetActive(false);
+			Destroy(m_cardDetailAlpha.gameObject);
 			m_isDetailDisp = false;
 		}
 	}
