@@ -27,9 +27,9 @@ public class LocalSaveData : MonoSingleton<LocalSaveData>{
 
 	private void Load()
 	{
-		// A list already set, such as one assigned in the inspector, is kept and not reloaded from
+		// A non-empty list already set, such as one assigned in the inspector, is kept and not reloaded from
 		// PlayerPrefs.
-		if( pushList != null ){
+		if( pushList != null && pushList.Count > 0 ){
 			return;
 		}
 
