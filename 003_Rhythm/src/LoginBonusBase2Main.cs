@@ -425,7 +425,7 @@ public class LoginBonusBase2Main : SystemCtrlBase
 		int getIdx = m_info.getIdx;
 		// Wraps getIdx into itemList's range once; for example with 8 items, getIdx 10 becomes 2.
 		// Index 0 is the padding item, so no +1 is needed.
-		if( getIdx > m_info.itemList.Count )
+		if( getIdx >= m_info.itemList.Count )
 		{
 			getIdx -= m_info.itemList.Count;
 		}
