@@ -1834,7 +1834,7 @@ public class MasterData
 		/// This is the number of item slots this reward record reports, kept separate from the
 		/// count reported by the other reward item types.
 		/// </summary>
-		public virtual int length
+		public override int length
 		{
 			get
 			{
@@ -1880,7 +1880,7 @@ public class MasterData
 			return this.id;
 		}
 		            
-		public virtual int length {
+		public override int length {
 			get {
 				// Ranking rewards report 8 slots.
 				return 8;
@@ -2063,7 +2063,7 @@ public class MasterData
 		}
 
 		/// <summary> 設定可能最大個数の取得 </summary>
-		public virtual int length
+		public override int length
 		{
 			get {
 				// Story clear rewards report 5 slots.
@@ -2358,8 +2358,8 @@ public class MasterData
 		{
 			get
 			{
-				// Coop rewards report 15 slots. This member overrides the base length, whereas the
-				// other reward item types declare their own virtual length.
+				// Coop rewards report 15 slots. This member overrides the base length, as the
+				// other reward item types do.
 				return 15;
 			}
 		}
