@@ -365,9 +365,12 @@ public class MasterManager : MonoSingleton<MasterManager> {
 					}
 					else
 					{
-						// A normal download always replaces the cache, including an error
-						// response, which is then served from cache on the next read.
-						PreviewLabs.PlayerPrefs.SetString( prefKey, decripted );
+						// A normal download replaces the cache only when the response is not an
+						// error, so an error is not served from cache on the next read.
+						if ( _isArray ? JsonNormalize( decripted ) != null : new Ralnezo.Rpc<DataType, RequestManager.ErrorResponse>(decripted).err == null )
+						{
+							PreviewLabs.PlayerPrefs.SetString( prefKey, decripted );
+						}
 					}
 					
 					if ( _isArray )
@@ -475,7 +478,7 @@ public class MasterManager : MonoSingleton<MasterManager> {
 		int valCount = vals.Count;
 		
 		// Every value is written as a quoted string whatever its original type, so the typed
-		// decoder has to convert it back. Values and keys are not escaped.
+		// decoder has to convert it back. Quotes and backslashes in values and keys are escaped.
 		System.Text.StringBuilder str = new System.Text.StringBuilder( 10000 );
 
 		str.Append( "[" );
@@ -491,9 +494,9 @@ public class MasterManager : MonoSingleton<MasterManager> {
 			for ( int j = 0; j < keyCount; ++j )
 			{
 				str.Append( '"' );
-				str.Append( keys[j] );
+				str.Append( EscapeJsonText( keys[j] ) );
 				str.Append( "\":\"" );
-				str.Append( val[j] );
+				str.Append( EscapeJsonText( val[j] ) );
 				str.Append( '"' );
 				if ( j != keyCount - 1 )
 				{
@@ -510,6 +513,15 @@ public class MasterManager : MonoSingleton<MasterManager> {
 		str.Append( ']' );
 
 		return str.ToString();
+	}
+
+	private static string EscapeJsonText( object _v )
+	{
+		if ( _v == null )
+		{
+			return null;
+		}
+		return _v.ToString().Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" );
 	}
 
 	/// <summary>

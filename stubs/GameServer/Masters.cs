@@ -49,12 +49,10 @@ namespace GameServer
             Tables[(int)type] = t;
         }
 
-        // Cells are re-printed unescaped by the client, so quotes and backslashes are kept out of them.
         static string Cell(object v) => v switch
         {
             null => "",
             bool b => b ? "1" : "0",
-            string s => s.Replace("\"", "'").Replace("\\", "/"),
             Enum e => Convert.ToInt64(e).ToString(CultureInfo.InvariantCulture),
             IFormattable f => f.ToString(null, CultureInfo.InvariantCulture),
             _ => v.ToString()
