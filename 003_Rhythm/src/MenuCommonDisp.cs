@@ -1140,6 +1140,7 @@ public class MenuCommonDisp : MenuBase
 	{
 		if (!m_bReturnEnable)
 		{
+			m_bReturnEnable = true;
 			UITweener safeComponent = m_BtnReturnBase.GetSafeComponent<UITweener>();
 			safeComponent.onFinished.Clear();
 			safeComponent.PlayForward();
@@ -1153,6 +1154,7 @@ public class MenuCommonDisp : MenuBase
 	{
 		if (m_bReturnEnable)
 		{
+			m_bReturnEnable = false;
 			UITweener safeComponent = m_BtnReturnBase.GetSafeComponent<UITweener>();
 			safeComponent.PlayReverse();
 			safeComponent.ResetToBeginning();
@@ -1841,7 +1843,7 @@ public class MenuCommonDisp : MenuBase
 			}
 			if (!m_changeWorkTable.ContainsKey(LEVEL_ID.THEATALK_MAIN))
 			{
-				ExecFadeOut(LEVEL_ID.PRIVATE_TOP);
+				ExecFadeOut(LEVEL_ID.THEATALK_MAIN);
 			}
 			else
 			{
