@@ -109,7 +109,7 @@ public class MissionQuestTabButton : MonoBehaviour{
 	public void OnPressButton() {
 		// After the first press no later selection plays the select animation again.
 		isTweenAnimeEnd = true;
-		// A press during a tween only ends the tween and is not sent on as a tab change.
+		// A press during the select tween only ends it and is not sent on as a tab change.
 		if (isTweenAnime == true) {
 			isTweenAnime = false;
 
@@ -148,7 +148,7 @@ public class MissionQuestTabButton : MonoBehaviour{
 		if (buttonCustom != null) {
 			TweenPosition tweenPos = buttonCustom.gameObject.GetComponent<TweenPosition>();
 			if( tweenPos != null){
-				isTweenAnime = true;
+				isTweenAnime = false;
 				tweenPos.ResetToBeginning();
 				tweenPos.PlayReverse ();
 				Debug.Log( "ChangeNotSelect = " + this.tabType );
