@@ -341,9 +341,9 @@ public class NGUIParticle : MonoBehaviour
 					if(autoDestruct)
 					{
 						//消す
-						foreach(GameObject go in mSprList)
+						foreach(NGUIParticleSprite ps in mSprList)
 						{
-							Destroy(go);
+							Destroy(ps.gameObject);
 						}
 						mSprList.Clear();
 					}
