@@ -120,9 +120,9 @@ public class PreBoot : MonoBehaviour {
         }
         var lblMessage = _permissionDenyDialogCtrl.transform.Find("DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>();
         lblMessage.text = sb.ToString();
-        // A new subscription is added on every open and none is removed before the object is
-        // destroyed, so after repeated denials each close triggers one retry per subscription.
-        _permissionDenyDialogCtrl.OnClose.Subscribe(_ => {
+        // A new subscription is added on every open and it ends after the first close, so each
+        // close triggers exactly one retry.
+        _permissionDenyDialogCtrl.OnClose.First().Subscribe(_ => {
             // The short delay lets the dialog finish closing before the next permission prompt
             // appears.
             Observable.Return(Unit.Default).Delay(System.TimeSpan.FromMilliseconds(200)).Subscribe(__ => {
