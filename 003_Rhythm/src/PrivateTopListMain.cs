@@ -130,10 +130,10 @@ public class PrivateTopListMain : SystemCtrlBase
             m_fillterList.Add(cardList);
         }
         SortFillterList();
-        // Dividing the card count by pageThumbnailNum gives the last zero-based page, so
-        // pageThumbnailNum must be above zero. For example, 25 cards at 10 per page give a last
-        // page of 2 and a label of "1/3".
-        m_pageMax = m_fillterList.Count / pageThumbnailNum;
+        // Dividing one less than the card count by pageThumbnailNum gives the last zero-based
+        // page, so pageThumbnailNum must be above zero. For example, 25 cards at 10 per page give
+        // a last page of 2 and a label of "1/3".
+        m_pageMax = (m_fillterList.Count - 1) / pageThumbnailNum;
         m_pageLabel.text = string.Empty + (m_pageNo + 1) + "/" + (m_pageMax + 1);
         // The right arrow shows only when a page exists after the current one.
         if (m_pageMax >= 1 && m_pageNo < m_pageMax)
