@@ -438,7 +438,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
     {
         //情報クリア
         setRequest("MusicalRewardList", true);
-        Singleton<UserStatus>.GetInstance().musicalGameDataList = null;
+        Singleton<UserStatus>.GetInstance().musicalGameRewardList = null;
         Dorbetor.Log.i(name + ": Request MusicalRewardList");
         Hashtable _ht = new Hashtable();
         _ht.Add("musical_group_id", _musical_group_id);
