@@ -429,7 +429,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("GetCheerStampAssetList"))
             return;
         this.setRequest("GetCheerStampAssetList", true);
-        Singleton<UserStatus>.GetInstance().cheerStampList = (System.Collections.Generic.List<CheerStampData>)null;
+        Singleton<UserStatus>.GetInstance().cheerStampAssetList = (System.Collections.Generic.List<CheerStampAssetData>)null;
         Log.i(this.name + ": Request GetCheerStampAssetList");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
         string _strMethod = "theatre_friend/get_cheer_stamp_asset_list";
