@@ -77,7 +77,7 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 						int Payment = Data.priceAssetNum * _num;
 						switch ((ItemShopData.BUY_TYPE)Data.buy_type) {
 						case ItemShopData.BUY_TYPE.ASSET:
-							AssetData.Asset Target = new AssetData.Asset(Data.priceAssetType, Data.priceAssetId, Data.priceAssetNum);
+							AssetData.Asset Target = new AssetData.Asset(Data.priceAssetType, Data.priceAssetId, Payment);
 							Singleton<UserStatus>.GetInstance().UsedPlayerAsset(Target);
 							break;
 
