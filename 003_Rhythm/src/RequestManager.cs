@@ -1023,7 +1023,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
     /// </summary>
     public void RequestPlayerDetail(bool _isForce = false, bool _isUseCw = true, bool _isLogin = true)
     {
-        if (!_isForce && Singleton<UserStatus>.GetInstance().playerState != null)
+        if (!_isForce && Singleton<UserStatus>.GetInstance().playerDetail != null)
         {
             return;
         }
