@@ -42,9 +42,10 @@ public class ReserveLoadAssetBundleListAutoCtrl : MonoBehaviour {
 	}
 
 	private void OnFinishedLoadTex(UITexture tex_) {
-		// The callback defaults to null in ReserveLoadTexAuto, and it is invoked here with no
-		// check.
-		this.m_currentInfo.loadTexCb.Invoke(tex_);
+		// The callback defaults to null in ReserveLoadTexAuto, so it is invoked here only when set.
+		if(this.m_currentInfo.loadTexCb != null) {
+			this.m_currentInfo.loadTexCb.Invoke(tex_);
+		}
 		this.m_currentInfo = null;
 		this.m_state       = STATE.IDLE;
 	}
