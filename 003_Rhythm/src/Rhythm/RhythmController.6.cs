@@ -152,9 +152,9 @@ namespace Rhythm
                 switch (result)
                 {
                     case MusicalData.NoteResult.BOO:
-                        // Bit 1 leaves BOO as BOO, so only bits 2, 4 and 8 ever raise a rating,
-                        // each by exactly one step (BAD to SAFE, SAFE to GREAT, GREAT to BRAVO).
-                        if ((prs.borderUpMask & 1) != 0) result = MusicalData.NoteResult.BOO;
+                        // Bits 1, 2, 4 and 8 each raise a rating by exactly one step
+                        // (BOO to BAD, BAD to SAFE, SAFE to GREAT, GREAT to BRAVO).
+                        if ((prs.borderUpMask & 1) != 0) result = MusicalData.NoteResult.BAD;
                         break;
                     case MusicalData.NoteResult.BAD:
                         if ((prs.borderUpMask & 2) != 0) result = MusicalData.NoteResult.SAFE;
