@@ -859,7 +859,7 @@ namespace Rhythm
 					}
 				}
 				// インターバル時はborderIntervalABに0秒地点からのパーツ開始時間が記載される。Bは000,Cは15950
-				if (_jsonData.ContainsKey("partBorderAB"))
+				if (_jsonData.ContainsKey("borderIntervalAB"))
 				{
 					m_partBorderInterval[0] = long.Parse((string)_jsonData["borderIntervalAB"]);
 					m_partBorderInterval[1] = long.Parse((string)_jsonData["borderIntervalBC"]);
