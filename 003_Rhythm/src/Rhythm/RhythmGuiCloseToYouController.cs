@@ -387,7 +387,7 @@ namespace Rhythm
 
 			// A plain if, not else-if, so 801 set by FinishCallBack, or the 900 from the no-dialog
 			// path, is handled in the same frame as step 8.
-			if (effectStep == 801)
+			if (effectStep == 801 || effectStep == 900)
 			{
 				//何も開放対象のものが無い場合はこの処理を通過してしまうのでポイントアップの説明を実行
 				effectStep = 9;
@@ -397,10 +397,10 @@ namespace Rhythm
 			// ここのドラかをマージが終わったらポイントアップの説明に行く
 			else if (effectStep == 9)
 			{
-				if ((Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList != null
+				if (m_openStoryDialog != null && ((Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList != null
 					&& Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList.Count > m_storyOffsetCount)
 					|| (isTapGameDramOpened == false && SelRhythmMusicalController.isTapGame
-					&& Singleton<UserStatus>.GetInstance().musicalFinishResult.TapGameResultMemberLoveStoryOpenFlg))
+					&& Singleton<UserStatus>.GetInstance().musicalFinishResult.TapGameResultMemberLoveStoryOpenFlg)))
 				{
 					// まだ開放演出ある場合
 					effectStep = 8;
@@ -624,7 +624,7 @@ namespace Rhythm
 
 				//ポストゲーム後でのゲージに切り替える
 				spriteExpGage.fillAmount = 0f;
-				targetFill = (float)postExp / (postExpMax);
+				targetFill = (postExpMax > 0) ? (float)postExp / (postExpMax) : 1.0f;
 				cep = AdxSoundManager.GetInstance().PlayAdx(AdxSoundManager.CueSheetType.COMMON_SE, "yt_81");
 				for (int i = 0; i < 20; i++)
 				{
