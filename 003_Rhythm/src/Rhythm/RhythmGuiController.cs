@@ -580,7 +580,7 @@ public class RhythmGuiController : MonoBehaviour
 		int damage = this.m_rhythmGameData.m_personal.mm_damageList [1];
 		// The shown segment count rounds up. For example, with damage 100 and life 150 the bar
 		// shows 2 segments; it is 0 only when life is at or below 0.
-		int m_borderRest = this.m_borderCount * damage - life;
+		int m_borderRest = life % damage;
 		int lifeCount = life / damage;
 		if (m_borderRest != 0) {
 			lifeCount++;
