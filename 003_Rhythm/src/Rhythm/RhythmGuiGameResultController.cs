@@ -312,6 +312,9 @@ namespace Rhythm
 					if(EventDataAccessor.Common.isEventEnable && Singleton<UserStatus>.GetInstance().musicalFinishResult.addEventTicket != 0) {
 						transform.FindChild("SpritePanelEvent").gameObject.SetActive(true);
 					}
+					if(m_talkPointUpGageCtrl != null) {
+						transform.FindChild("SpritePanelTalk").gameObject.SetActive(true);
+					}
 					m_animation.Play();
 					AdxSoundManager.GetInstance(true).PlayAdx(AdxSoundManager.CueSheetType.COMMON_SE, "yt_08", false);
 					transform.parent.GetComponent<Animation>().Play("guiGameResultAnime5");
