@@ -2091,7 +2091,7 @@ namespace Rhythm
             int tutorialNum = SelRhythmRewardController.PartNum;
             // The tap game reuses the FULL data. If it is missing, it is built once from segment 1
             // and cached on the selector.
-            if(currentMusicalData.m_mgdBySegment[tutorialNum] == null)
+            if(currentMusicalData != null && currentMusicalData.m_mgdBySegment[tutorialNum] == null)
             {
                 currentMusicalData.m_mgdBySegment[tutorialNum] = new MusicalGameData();
                 currentMusicalData.m_mgdBySegment[tutorialNum].mm_allComboRewardList = null;
