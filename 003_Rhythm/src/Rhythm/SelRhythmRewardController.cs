@@ -431,6 +431,7 @@ namespace Rhythm
 
 			// 特殊報酬
 			int nextPlayNumRewardNum = 0;
+			bool hasPlayNumReward = false;
 			for (int i = 0; i < 4; i++)
 			{
 				int index = i;
@@ -438,7 +439,9 @@ namespace Rhythm
 					&& i < (int)mgd.mm_playNumRewardList.Length && (int)mgd.mm_playNumRewardList[i].type != 0)
 				{
 					GameObject gameObj = m_panelSpecialReward.m_rewardContains[parts].transform.FindChild ("SpriteSpecialReward" + index + "/Panel").gameObject;
+					gameObj.transform.parent.gameObject.SetActive (true);
 					gameObj.SetActive (true);
+					hasPlayNumReward = true;
 
 					gameObj.transform.FindChild("LabelTitle").GetComponent<UILabel>().text = "上演" + mgd.mm_playNumBorderList[index] + "回報酬";
 					gameObj.transform.FindChild("TextureReward").GetComponent<UITexture>().mainTexture = m_textureLoderWrapper.GetTexture(mgd.mm_playNumRewardList[index].GetTextureName(true));
@@ -453,13 +456,17 @@ namespace Rhythm
 				}
 				else
 				{
+					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild ("SpriteSpecialReward" + index).gameObject.SetActive(false);
 					// 報酬がない時
-					foreach(Transform t in m_panelSpecialReward.m_rewardContains[parts].transform)
+					if (!hasPlayNumReward && i == 3)
 					{
-						t.gameObject.SetActive(false);
+						foreach(Transform t in m_panelSpecialReward.m_rewardContains[parts].transform)
+						{
+							t.gameObject.SetActive(false);
+						}
+						m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive(true);
+						m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote/Panel/_Label").GetComponent<UILabel>().text = "このPartには上演回数報酬はありません";
 					}
-					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive(true);
-					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote/Panel/_Label").GetComponent<UILabel>().text = "このPartには上演回数報酬はありません";
 				}
 			}
 			// Complete only when every play-count reward is reached; a null list never shows as
