@@ -171,7 +171,9 @@ namespace Rhythm {
 			}
 			// Taps left that may be skipped: with 3 rewards, 5 - 3 = 2 taps can pass without a
 			// present.
-			this.leftTimes = MAX_COUNT - comboList.Count<Combo> ();
+			if (curPresentIndex == 0) {
+				this.leftTimes = MAX_COUNT - comboList.Count<Combo> ();
+			}
 
 			// Once every reward has been shown, further present calls do nothing.
 			if (curPresentIndex > (comboList.Count<Combo>() - 1)) {
