@@ -20,6 +20,8 @@ public class TextureLoderWrapper
     {
         m_textureList.Clear();
         m_textureMakeCount = 0;
+        m_requestList.Clear();
+        m_requestCount = 0;
     }
 
     /// <summary>
@@ -56,7 +58,7 @@ public class TextureLoderWrapper
     private void AddDictionary(UnityEngine.Object _obj)
     {
         Texture texture = (Texture)_obj;
-        if (m_textureList.ContainsKey(texture.name))
+        if (m_textureList.ContainsKey(texture.name) && m_textureList[texture.name] == null)
         {
             m_textureList[texture.name] = texture;
             // Both counters go down here: m_textureMakeCount tracks all outstanding names and
@@ -447,8 +449,11 @@ namespace Rhythm
 		{
 			m_textureLoderWrapper.Clear();
 			List<PlayerData.Friend> musicalFriendList = Singleton<UserStatus>.GetInstance().musicalFriendActorList;
-			musicalFriendList.RemoveAll(item => item.id == 0);
-			musicalFriendList.RemoveAll(item => item.leaderCardData == null);
+			if (musicalFriendList != null)
+			{
+				musicalFriendList.RemoveAll(item => item.id == 0);
+				musicalFriendList.RemoveAll(item => item.leaderCardData == null);
+			}
 			if (musicalFriendList == null || musicalFriendList.Count == 0)
 			{
 				musicalFriendList = new List<PlayerData.Friend>();
