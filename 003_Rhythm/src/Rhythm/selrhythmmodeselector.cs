@@ -37,7 +37,7 @@ namespace Rhythm
 			m_musicalController = _musicalController;
 			int bgSpriteWidth = BG_SPRITE_WIDTH;
 
-			float specialButtonPosX = m_normalButton.position.x;
+			float specialButtonPosX = m_normalButton.localPosition.x;
 
 			// ノーマルボタンのセット
 			SetButtonEvent(m_normalButton, MusicalData.Type.NORMAL);
@@ -52,7 +52,7 @@ namespace Rhythm
 			{
 				bgSpriteWidth += AddingWidthForBg;
 				specialButtonPosX += AddingPosXForButton;
-				m_specialButton.localPosition = new Vector3(specialButtonPosX, m_specialButton.position.y, 0);
+				m_specialButton.localPosition = new Vector3(specialButtonPosX, m_specialButton.localPosition.y, 0);
 			}
 
 			// イベントのセット
@@ -67,7 +67,7 @@ namespace Rhythm
 			{
 				bgSpriteWidth += AddingWidthForBg;
 				specialButtonPosX += AddingPosXForButton;
-				m_eventButton.localPosition = new Vector3(specialButtonPosX, m_eventButton.position.y, 0);
+				m_eventButton.localPosition = new Vector3(specialButtonPosX, m_eventButton.localPosition.y, 0);
 			}
 
 			// エクストラのセット
@@ -80,7 +80,7 @@ namespace Rhythm
 			{
 				bgSpriteWidth += AddingWidthForBg;
 				specialButtonPosX += AddingPosXForButton;
-				m_extraButton.localPosition = new Vector3(specialButtonPosX, m_extraButton.position.y, 0);
+				m_extraButton.localPosition = new Vector3(specialButtonPosX, m_extraButton.localPosition.y, 0);
 			}
 
 			// モードのセット
