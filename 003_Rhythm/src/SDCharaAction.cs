@@ -139,7 +139,9 @@ public class SDCharaAction : MonoBehaviour
         // Icon Delete
         iconDelete();
         // Show "You get present."
-        tapGameGui.ShowGetPresentAnimation();
+        if (tapGameGui != null) {
+            tapGameGui.ShowGetPresentAnimation();
+        }
         yield return new WaitForSeconds(0.5f);
         // Spotlight Off.
         onSpotlightFinished();
@@ -218,8 +220,11 @@ public class SDCharaAction : MonoBehaviour
 
 	private void playSpotLight ()
 	{
-		// A new spotlight is instantiated on every tap and later only deactivated, so each tap
-		// leaves one inactive copy under the parent.
+		// A new spotlight is instantiated on every tap; the previous copy is destroyed first, so
+		// each character leaves at most one under the parent.
+		if (this.spotlight != null) {
+			Destroy (this.spotlight);
+		}
 		this.spotlight = (GameObject)Instantiate ((GameObject)Resources.Load ("DORVELIO/Common/Spotlight"));
 		// The spotlight is placed in the parent's space at an offset of -10 x and +98 y from the
 		// character.
