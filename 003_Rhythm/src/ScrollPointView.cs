@@ -60,7 +60,7 @@ public class ScrollPointView : MonoBehaviour {
 
             // Content scrolls to the left as pages advance, so the negated offset from the start
             // position grows with each page.
-            float pos = -target.localPosition.x - FirstPosX;
+            float pos = -target.localPosition.x + FirstPosX;
 
             //ページを取る
             int num = Mathf.FloorToInt(pos / PageSize);
