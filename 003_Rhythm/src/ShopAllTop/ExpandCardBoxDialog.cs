@@ -80,6 +80,7 @@ namespace ShopAllTop
                     .AddTo(this);
             _btnIncrement.AddComponent<ObservableNGUITrigger>()
                     .OnPressAsObservable()
+                    .Where(isDown => isDown)
                     .ThrottleFirstFrame(10)
                     .Subscribe(isDown =>
                     {
@@ -88,6 +89,7 @@ namespace ShopAllTop
                     .AddTo(this);
             _btnDecrement.AddComponent<ObservableNGUITrigger>()
                     .OnPressAsObservable()
+                    .Where(isDown => isDown)
                     .ThrottleFirstFrame(10)
                     .Subscribe(isDown =>
                     {
