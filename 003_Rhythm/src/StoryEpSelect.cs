@@ -555,9 +555,8 @@ public class StoryEpSelect : MonoBehaviour {
 				break;
 
 			case DramaData.STORY_TYPE.LOVELY:
-				// The two character formats differ: "0{0}" with id 12 gives "select_chara_011",
-				// while {0:D2} gives "select_chara_11".
-				textureName = string.Format("select_chara_0{0}", _selectedCharacterId - 1);
+				// Uses the two-digit format {0:D2}: id 12 gives "select_chara_11".
+				textureName = string.Format("select_chara_{0:D2}", _selectedCharacterId - 1);
 				break;
 
 			case DramaData.STORY_TYPE.MEMBER:
