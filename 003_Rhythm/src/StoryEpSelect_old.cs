@@ -217,7 +217,7 @@ public class StoryEpSelect_old : MonoBehaviour
         // setup icons
         foreach (GameObject garbage in m_EpIconObjectList)
         {
-            Object.Destroy(garbage);
+            if (garbage != null) Object.Destroy(garbage);
         }
         m_EpIconObjectList.Clear();
         m_EpIconWidgetList.Clear();
@@ -225,18 +225,21 @@ public class StoryEpSelect_old : MonoBehaviour
         // destroyed icon.
         select_ep_num = -1;
         int dispCnt = 0;
+        int firstDisp = -1;
         int listCnt = m_EpDataList.Count;
         for (int cnt = 0; cnt < listCnt; ++cnt)
         {
             DramaData.EpisodeData item = m_EpDataList[cnt];
             if (!item.IsDisp)
             {
+                m_EpIconObjectList.Add(null);
                 continue;
             }
             // Hidden episodes are skipped but still keep their list index, so positions (140 *
-            // cnt) leave gaps and the click ID stays a data index. m_EpIconObjectList, however, is
-            // packed, so once any episode is hidden its indices no longer match the data list.
+            // cnt) leave gaps and the click ID stays a data index. m_EpIconObjectList holds a null
+            // for each hidden episode, so its indices match the data list.
             ++dispCnt;
+            if (firstDisp < 0) firstDisp = cnt;
             var obj = (GameObject)Object.Instantiate(EpIconFramePrefab);
             obj.transform.parent = m_IconListBase.transform;
             obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -296,7 +299,7 @@ public class StoryEpSelect_old : MonoBehaviour
         m_ScrollViewSkip.SetupBounds();
 
         // finish
-        EpIconOnClickID(0);
+        if (firstDisp >= 0) EpIconOnClickID(firstDisp);
         // reset original scroll
         m_IconListScrollView.ResetPosition();
         // active page move
@@ -349,7 +352,7 @@ public class StoryEpSelect_old : MonoBehaviour
         // setup icons
         foreach (GameObject garbage in m_EpIconObjectList)
         {
-            Object.Destroy(garbage);
+            if (garbage != null) Object.Destroy(garbage);
         }
         m_EpIconObjectList.Clear();
         m_EpIconWidgetList.Clear();
