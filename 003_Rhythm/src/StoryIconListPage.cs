@@ -24,7 +24,7 @@ public class StoryIconListPage : MonoBehaviour
     {
         m_iconList = _iconList;
 
-        // The array is kept at its first size; a later call with a larger _num would overflow it.
+        // Any earlier icons are destroyed and the array is sized to the current _num.
         if (m_icons == null)
 		{
             m_icons = new GameObject[_num];
@@ -35,6 +35,7 @@ public class StoryIconListPage : MonoBehaviour
             {
                 Destroy(obj);
             }
+            m_icons = new GameObject[_num];
         }
 
 
