@@ -366,7 +366,7 @@ public class StorySceneMain : MenuBase
 	// 今、結果ウィンドウ開いてる？.
 	public bool IsOpenResultWindow()
 	{
-		return ResultFrame.activeSelf || ResultFrameS.activeSelf;
+		return ResultFrame.activeSelf || ResultFrameS.activeSelf || ResultFrameT.activeSelf || ResultFrameST.activeSelf;
 	}
 
 	// 結果表示.
@@ -531,10 +531,14 @@ public class StorySceneMain : MenuBase
 		GuardMask.SetActive(false);
 	
 		GameObject frame;
-		// Only ResultFrame and ResultFrameS are checked; when ResultFrameT or ResultFrameST was
-		// opened, ResultFrameS is the one animated closed.
+		// The active frame among ResultFrame, ResultFrameT and ResultFrameST is closed; otherwise
+		// ResultFrameS is the one animated closed.
 		if( ResultFrame.activeSelf == true )
 			frame = ResultFrame;
+		else if( ResultFrameT.activeSelf == true )
+			frame = ResultFrameT;
+		else if( ResultFrameST.activeSelf == true )
+			frame = ResultFrameST;
 		else 
 			frame = ResultFrameS;
 	
