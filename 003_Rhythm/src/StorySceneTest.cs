@@ -71,7 +71,7 @@ public class StorySceneTest : MenuBase
 		// Order matters. Server init, then the master request, then CPK binding. The cue sheets
 		// are added only after every CPK is bound, because they load through the same binder.
 		Boot.DebugServerConnection(IPAddrType);
-		while(Boot.isDoneInit())
+		while(!Boot.isDoneInit())
 		{
 			yield return null;
 		}
