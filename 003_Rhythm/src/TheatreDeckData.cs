@@ -88,8 +88,8 @@ public class TheatreDeckData
 		}
 	}
 	/// <summary>
-	/// Returns one index per interior slot. A slot is -1 when its id is 0 or the list is not
-	/// loaded. A nonzero id not found in the list keeps the array default of 0.
+	/// Returns one index per interior slot. A slot is -1 when its id is 0 or -1, or the list is not
+	/// loaded. Any other id not found in the list keeps the array default of 0.
 	/// </summary>
 	public int[] interiorIdx {
 		get {
@@ -102,7 +102,7 @@ public class TheatreDeckData
 				return interiorIdry;
 			}
 			for(int i = 0; i < this.interiorId.Length; ++i){
-				if(this.interiorId[i] == 0){
+				if(this.interiorId[i] == 0 || this.interiorId[i] == -1){
 					interiorIdry[i] = -1;
 					continue;
 				}
@@ -179,7 +179,7 @@ public class TheatreDeckData
 				return interiorIdry;
 			}
 			for(int i = 0; i < this.interiorId.Length; ++i){
-				if(this.interiorId[i] == 0){
+				if(this.interiorId[i] == 0 || this.interiorId[i] == -1){
 					interiorIdry[i] = -1;
 					continue;
 				}
@@ -196,8 +196,8 @@ public class TheatreDeckData
 	}
 
 	/// <summary>
-	/// Resets to an empty deck with 12 interior slots set to -1. Those are -1, not 0, so the index
-	/// lookups treat them as real ids, and they will not match.
+	/// Resets to an empty deck with 12 interior slots set to -1. The index lookups treat -1, like
+	/// 0, as an empty slot.
 	/// </summary>
 	public void Setting()
 	{
