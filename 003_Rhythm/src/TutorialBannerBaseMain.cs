@@ -73,6 +73,7 @@ public class TutorialBannerBaseMain : SystemCtrlBase
             //イベントが有効な時は、バナーに出す
             var frame = transform.parent.parent.SafeFind("FixEventBannerBase/BannerFrameBase").gameObject;
             var tex = frame.transform.SafeFind("TexPanel/EventBannerFix/Banner").GetSafeComponent<UITexture>();
+            new TextureAssetCallBack(ref tex, fixEventBanner.assetName, null);
             frame.SetActive(true);
         }
 
