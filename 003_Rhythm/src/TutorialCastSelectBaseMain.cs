@@ -76,6 +76,7 @@ public class TutorialCastSelectBaseMain : MonoBehaviour {
 			m_attentionArrow = m_castingBaseMain.SafeFind ("AttentionArrow");
 			m_attentionArea = m_castingBaseMain.SafeFind ("AttentionArea");
 			m_maskLayerCtrl = transform.SafeFind ("MaskLayer").GetSafeComponent<MaskLayerCtrl> ();
+			SettingSelect ();
 			break;
 		case TutorialCastSelectController.CAST_SELECT_MODE.SELECT:
 			m_castSelectBaseMain = transform.SafeFind ("TutorialCastSelectMainBase").GetSafeComponent<TutorialCastSelectMainBaseMain> ();
@@ -342,7 +343,7 @@ public class TutorialCastSelectBaseMain : MonoBehaviour {
 		// Taps go to the text handler before the fade-in, so the first message can be skipped as
 		// soon as it opens.
 		EventDelegate.Set (m_checkTouch.GetDelegate (), new EventDelegate.Callback (OnClickText));
-		m_checkTouch.enabled = true;
+		m_checkTouch.enabled = false;
 
 		m_castingBaseMain.gameObject.SetActive (true);
 		if (Singleton<UserStatus>.GetInstance().playerDecks != null) {
