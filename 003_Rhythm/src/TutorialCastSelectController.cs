@@ -312,6 +312,9 @@ public class TutorialCastSelectController : MonoBehaviour
             case STEP.NO:
                     this.SetRequest();
                 break;
+            case STEP.CONNECT:
+                this.SetRequest();
+                break;
             case STEP.MAIN:
                 this.m_sceneBase.gameObject.SetActive(true);
 
