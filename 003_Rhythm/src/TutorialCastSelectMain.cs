@@ -368,7 +368,7 @@ public class TutorialCastSelectMain : MonoBehaviour
         this.m_nowStillAsset = null;
         if (this.m_commentTex != null)
         {
-            Destroy(this.m_commentTex.gameObject);
+            Destroy(this.m_commentTex.transform.parent.parent.gameObject);
         }
         this.m_commentTex = null;
 
