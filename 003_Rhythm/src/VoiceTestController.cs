@@ -102,7 +102,7 @@ public class VoiceTestController : MonoBehaviour
         }
 
         // Common ends up at index 0 and BGM at 1. Choosing them puts their titles in both fields,
-        // so setup treats that title as a cpk name to download.
+        // and setup then uses the already registered cue sheet of that title.
         m_soundFileList.Insert(0, new SoundFileData("BGM", string.Empty, string.Empty));
         m_soundFileList.Insert(0, new SoundFileData("Common", string.Empty, string.Empty));
 
@@ -238,6 +238,7 @@ public class VoiceTestController : MonoBehaviour
 
     public void OnClickPlay()
     {
+        if (0 <= m_currentSeSelectIndex && m_currentSeSelectIndex < m_soundDataList.Count)
         {
             m_CriAtomSource.cueSheet = m_soundDataList[m_currentSeSelectIndex].cueSheet;
             m_CriAtomSource.cueName = m_soundDataList[m_currentSeSelectIndex].m_cueName;
@@ -263,10 +264,14 @@ public class VoiceTestController : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves cyclically through the cues; index 0 minus 1 becomes Count-1. An empty list throws.
+    /// Moves cyclically through the cues; index 0 minus 1 becomes Count-1. An empty list does nothing.
     /// </summary>
     private void OnClickCursorInternal(int vec)
     {
+        if (m_soundDataList.Count == 0)
+        {
+            return;
+        }
         this.m_currentSeSelectIndex += vec;
         this.m_currentSeSelectIndex = this.m_currentSeSelectIndex % m_soundDataList.Count;
         if (this.m_currentSeSelectIndex < 0)
@@ -298,6 +303,11 @@ public class VoiceTestController : MonoBehaviour
         // string.
         SoundFileData sfd = new SoundFileData(
             m_inputCpk.value, m_inputCpk.value, m_inputAwb.value);
+        if (m_currentFileSelectIndex >= 0 && m_soundFileList[m_currentFileSelectIndex].cpkName == string.Empty
+            && m_inputCpk.value == m_soundFileList[m_currentFileSelectIndex].title)
+        {
+            sfd = m_soundFileList[m_currentFileSelectIndex];
+        }
 
         base.StartCoroutine(SetupSoundFileData(sfd));
     }
@@ -321,6 +331,7 @@ public class VoiceTestController : MonoBehaviour
     private IEnumerator SetupSoundFileData(SoundFileData sfd)
     {
         m_soundDataList.Clear();
+        m_currentSeSelectIndex = 0;
 
         // Maps the popup position 0..7 to a server. Any other position keeps the previous
         // Boot.ip_addr.
