@@ -199,6 +199,9 @@ public class BannerCtrl : MonoBehaviour
 					case EventDataAccessor.ConfigType.POINT:
 						Singleton<TheaterComponent>.GetInstance().menuCommonDisp.FadeToLoadLevel(MenuCommonDisp.LEVEL_ID.EVENT_TOP_POINT);
 						break;
+					case EventDataAccessor.ConfigType.COOP:
+						Singleton<TheaterComponent>.GetInstance().menuCommonDisp.FadeToLoadLevel(MenuCommonDisp.LEVEL_ID.EVENT_TOP_COOP);
+						break;
 					}
 				}
 				break;
