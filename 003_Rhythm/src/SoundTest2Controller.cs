@@ -244,11 +244,11 @@ public class SoundTest2Controller : MonoBehaviour
 
 
     /// <summary>
-    /// Needs a loaded list and a valid m_currentSeSelectIndex; with an empty list the index access
-    /// throws.
+    /// Plays the selected cue; does nothing until a cue list is loaded.
     /// </summary>
     public void OnClickPlay()
     {
+        if (0 <= m_currentSeSelectIndex && m_currentSeSelectIndex < m_soundDataList.Count)
         {
             m_CriAtomSource.cueSheet = m_soundDataList[m_currentSeSelectIndex].cueSheet;
             m_CriAtomSource.cueName = m_soundDataList[m_currentSeSelectIndex].m_cueName;
@@ -275,10 +275,14 @@ public class SoundTest2Controller : MonoBehaviour
 
     /// <summary>
     /// Steps through cues cyclically and plays the new one. With 5 cues, -1 from 0 gives -1 % 5 =
-    /// -1, then 4. An empty list throws on the modulo.
+    /// -1, then 4. An empty list does nothing.
     /// </summary>
     private void OnClickCursorInternal(int vec)
     {
+        if (m_soundDataList.Count == 0)
+        {
+            return;
+        }
         this.m_currentSeSelectIndex += vec;
         this.m_currentSeSelectIndex = this.m_currentSeSelectIndex % m_soundDataList.Count;
         if (this.m_currentSeSelectIndex < 0)
