@@ -91,7 +91,7 @@ public class GachaLineupRateTabButton : MonoBehaviour
 	}
 
     /// <summary>
-    /// A press during a tween ends the animation instead of switching tabs. The tween is removed
+    /// A press during the select tween ends it instead of switching tabs. The tween is removed
     /// only once the tab has reached y &lt;= 0.
     /// </summary>
     public void OnPressButton()
@@ -135,7 +135,7 @@ public class GachaLineupRateTabButton : MonoBehaviour
 			TweenPosition tweenPosition = buttonCustom.gameObject.GetComponent<TweenPosition>();
 			if (tweenPosition != null)
 			{
-				isTweenAnime = true;
+				isTweenAnime = false;
 				tweenPosition.ResetToBeginning();
 				tweenPosition.PlayReverse();
 				Debug.Log("ChangeNotSelect = " + tabType);
