@@ -91,6 +91,14 @@ public class EventTests : IDisposable
         Assert.Equal(jewel + 10, Player.JewelFree);
     }
 
+    // A tab left for another is chosen again with one tap.
+    [Fact]
+    public void MissionQuestTabLeftIsChosenAgainWithOneTap()
+    {
+        Assert.Contains("cell_000/questTitle: label \"Own 10 cards\"", Run("MissionQuest", "Home:HomeController.OnClickMissionQuest", "MissionQuest:tab_001/MissionQuestTabButton.OnPressButton"));
+        Assert.Contains("cell_000/questTitle: label \"Read a story\"", Run("MissionQuest", "MissionQuest:tab_000/MissionQuestTabButton.OnPressButton"));
+    }
+
     // The login bonus received and a story read clear the first row's cells (level 1, a present, a story): that row's reward is given once.
     [Fact]
     public void BingoShowsTheCardByProgressAndGivesACompletedLinesRewardOnce()
