@@ -365,6 +365,20 @@ public class TutorialTests : IDisposable
         Assert.True(Player.Sp(Api.Now()) >= ap, "the tutorial's play is free");
     }
 
+    // A touch on the team screen while it still fades in, before its first message: the messages still come, and their end loads SelRhythm.
+    [Fact]
+    public void CastDeck_ATouchWhileItFadesIn_SkipsNoMessage_ThenSelRhythm()
+    {
+        const string D = "TutorialCastDeckOnly";
+        Application.LoadLevel("Boot");
+        Assert.True(Scenes.RunUntil(() => scenes.Contains("Home") && !Rm.GetIsRequesting()));
+        Application.LoadLevel(D);
+        Assert.True(Scenes.RunUntil(() => Application.loadedLevelName == D));
+        Assert.Null(SceneHost.Tap(D + ":@TutorialCastSelectController"));
+        Assert.True(Scenes.RunUntil(() => Shows("7人のキャストで構成された")));
+        TapUntil(D + ":TutorialCastSelectBaseMain.OnClickText", () => scenes.Contains("SelRhythm"));
+    }
+
     // Rhythm's "how to play" (tutorial mode 1, no practice), as the story before it would start it (that scene is not in the
     // code): its skip button (shown while MAIN003 is not done) and "スキップ" end it; MAIN003 is sent and TutorialStory2 loads.
     [Fact]
