@@ -74,7 +74,7 @@ public class DorviTra : Singleton<DorviTra>
     /// Finds a descendant by name, depth first, and returns the first match. Inactive children are
     /// not searched, and tgt_ itself is checked as well.
     /// </summary>
-    public GameObject GetChiled(GameObject tgt_,string name_)
+    public GameObject GetChild(GameObject tgt_,string name_)
     {
         Transform[] tss = tgt_.GetComponentsInChildren<Transform>();
 
@@ -97,7 +97,7 @@ public class DorviTra : Singleton<DorviTra>
     /// <param name="name_"></param>
     public void AttachObj(GameObject tgt_, GameObject attachObj_,string name_)
     {
-        GameObject parentObj = GetChiled(tgt_, name_);
+        GameObject parentObj = GetChild(tgt_, name_);
 
         attachObj_.transform.position = parentObj.transform.position;
         attachObj_.transform.rotation = tgt_.transform.rotation;
@@ -116,7 +116,7 @@ public class DorviTra : Singleton<DorviTra>
     /// </summary>
     public void AttachObj(GameObject tgt_, GameObject attachObj_, string name_, Vector3 pos_, Quaternion rot_)
     {
-        GameObject parentObj = GetChiled(tgt_, name_);
+        GameObject parentObj = GetChild(tgt_, name_);
         
         attachObj_.transform.position = pos_;
         attachObj_.transform.rotation  = rot_;

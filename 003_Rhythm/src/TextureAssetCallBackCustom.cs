@@ -55,7 +55,7 @@ public class TextureAssetCallBackCustom
 				// mismatch the target is left untouched and the callback never runs.
 				if( tex != null && tex.name != m_reqestName )
 				{
-					DevTools.Assertion.StartShwoDialog("filname not equal internal filename.\r\nplease rebuild assetbundle.\r\n" + m_reqestName);
+					DevTools.Assertion.StartShowDialog("filname not equal internal filename.\r\nplease rebuild assetbundle.\r\n" + m_reqestName);
 					return;
 				}
 				

@@ -11,7 +11,7 @@ namespace DevTools
 		{
 			if (obj == null)
 			{
-				StartShwoDialog(message);
+				StartShowDialog(message);
 			}
 		}
 
@@ -19,11 +19,11 @@ namespace DevTools
 		{
 			if (obj != null)
 			{
-				StartShwoDialog(message);
+				StartShowDialog(message);
 			}
 		}
 
-		public static void StartShwoDialog(string message)
+		public static void StartShowDialog(string message)
 		{
 			Debug.LogError("Assertion: " + message);
 			// Disabling the component (as the album screen does) keeps the log but shows no dialog.

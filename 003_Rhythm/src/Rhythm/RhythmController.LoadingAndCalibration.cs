@@ -175,7 +175,7 @@ namespace Rhythm
 			
 
 			// チップ情報からメッセージを作る
-			CreateMassageScript( m_musicDataConverter.m_massageData, notePrefix );
+			CreateMessageScript( m_musicDataConverter.m_massageData, notePrefix );
 
 
 

@@ -449,7 +449,7 @@ namespace Rhythm
 		/// marked rank 0, and builds its three timed messages. The list is always cleared, even
 		/// when data is null.
 		/// </summary>
-		void CreateMassageScript(object data, string filePrefix)
+		void CreateMessageScript(object data, string filePrefix)
 		{
 			m_msgScriptList.Clear();
 			if (data == null) return;
