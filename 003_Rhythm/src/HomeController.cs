@@ -240,7 +240,7 @@ public class HomeController : SceneCtrlBase
 	/// </summary>
 	private void OnFinishedCoroutineSetWaitRequest()
 	{
-		//要望 #33747: ビンゴに新しいパネルが開くとホーム画面右下のビンゴボタンにN表示が常時表示されていて、邪魔 対応
+		//要望: ビンゴに新しいパネルが開くとホーム画面右下のビンゴボタンにN表示が常時表示されていて、邪魔 対応
 		m_bingoBtn.CheckShow ();
 
 		// Bingo badge and campaign boost are set up only after the home data requests have

@@ -113,7 +113,7 @@ public class SDCharaAction : MonoBehaviour
             clickCallback.Execute();
         }
 
-        // 飼育演出 #15848
+        // 飼育演出
         StartCoroutine(playAnimations());
 
         this.reloadTime = DateTime.Now;

@@ -247,7 +247,7 @@ public class TutorialCastSelectMain : MonoBehaviour
         this.m_mode = MODE.SETUP_CHARA;
 		this.m_nowCompanyCompnent.SetBackColor(this.m_nowPage);
 
-        //0003108: 未調査 No.526 . チュートリアル中のキャスト選択初期画面より任意のキャラクターを選択すると強制終了することある
+        //チュートリアル中のキャスト選択初期画面より任意のキャラクターを選択すると強制終了することある
         Transform temp_AnimObj = m_animObj[(int)this.m_nowCompany - 1].transform;
         // 新たにアニメーションをインスタンス化
         Transform inst_AnimObj = (Instantiate(temp_AnimObj.gameObject) as GameObject).transform;
