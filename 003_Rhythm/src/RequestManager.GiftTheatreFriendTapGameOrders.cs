@@ -22,13 +22,13 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         Log.i(this.name + ": Request OrderGiftItem");
         this.setRequest("OrderGiftItem", true);
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"char_id", (object)_charaID);
-        _data.Add((object)"present_id", (object)_itemStdId);
-        _data.Add((object)"num", (object)_num);
+        _data.Add("char_id", _charaID);
+        _data.Add("present_id", _itemStdId);
+        _data.Add("num", _num);
         string _strMethod = "backstage/send_present";
         if (!this.isNoHost)
         {
-            this.connectStd<GiftData.GiftResult>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<GiftData.GiftResult>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<GiftData.GiftResult>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 // On an error the handler returns here, and the stored status is left unchanged.
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
@@ -59,7 +59,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 Singleton<UserStatus>.GetInstance().giftResult.lovelyLvMax = charaData.lovelyLvMax;
                 Singleton<UserStatus>.GetInstance().SetCharaData(charaData);
                 this.setRequest("OrderGiftItem", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -118,13 +118,13 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         Log.i(this.name + ": Request OrderGiftItemTutorial");
         this.setRequest("OrderGiftItemTutorial", true);
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"char_id", (object)_charaID);
-        _data.Add((object)"present_id", (object)_itemStdId);
-        _data.Add((object)"num", (object)_num);
+        _data.Add("char_id", _charaID);
+        _data.Add("present_id", _itemStdId);
+        _data.Add("num", _num);
         string _strMethod = "backstage/send_present_tutorial";
         if (!this.isNoHost)
         {
-            this.connectStd<GiftData.GiftResult>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<GiftData.GiftResult>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<GiftData.GiftResult>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -143,7 +143,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 Singleton<UserStatus>.GetInstance().giftResult.lovelyLvMax = charaData.lovelyLvMax;
                 Singleton<UserStatus>.GetInstance().SetCharaData(charaData);
                 this.setRequest("OrderGiftItemTutorial", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -188,17 +188,17 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         this.setRequest("OrderCardSell", true);
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
         // The list is passed as is. An empty list is still sent.
-        _data.Add((object)"ids", (object)_cards);
+        _data.Add("ids", _cards);
         string _strMethod = "card_data/buy_card_list";
         if (!this.isNoHost)
         {
-            this.connectStd<PlayerData.State>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<PlayerData.State>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<PlayerData.State>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 Singleton<UserStatus>.GetInstance().playerState = _dat;
                 this.setRequest("OrderCardSell", false);
-            }), 15);
+            }, 15);
         }
         else
             this.setRequest("OrderCardSell", false);
@@ -214,12 +214,12 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         string _strMethod = "theatre_avatar/close_new_avatar";
         if (!this.isNoHost)
         {
-            this.connectStd<bool>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<bool>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<bool>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 this.setRequest("OrderCloseTheatreAvatarNewbie", false);
-            }), 15);
+            }, 15);
         }
         else
             this.setRequest("OrderCloseTheatreAvatarNewbie", false);
@@ -242,19 +242,19 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         this.setRequest("OrderChangeTheatreAvatar", true);
         Log.i(this.name + ": Request OrderChangeTheatreAvatar");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"deck_index", (object)_deckIndex);
-        _data.Add((object)"stage_id", (object)_stage);
-        _data.Add((object)"wall_id", (object)_wall);
-        _data.Add((object)"floor_id", (object)_floor);
-        _data.Add((object)"chair_id", (object)_chair);
-        _data.Add((object)"interior_list", (object)_interiors);
+        _data.Add("deck_index", _deckIndex);
+        _data.Add("stage_id", _stage);
+        _data.Add("wall_id", _wall);
+        _data.Add("floor_id", _floor);
+        _data.Add("chair_id", _chair);
+        _data.Add("interior_list", _interiors);
         // buy_list is included only when it has entries, so null and empty are treated the same.
         if (_buyList != null && _buyList.Count > 0)
-            _data.Add((object)"buy_list", (object)_buyList);
+            _data.Add("buy_list", _buyList);
         string _strMethod = "theatre_avatar/change_avatar_deck";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -277,7 +277,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 // Server time is requested again after the decoration change is stored.
                 this.RequestPlayerBasicServerTime(false, true, false);
                 this.setRequest("OrderChangeTheatreAvatar", false);
-            }), 15);
+            }, 15);
         }
         else
             this.setRequest("OrderChangeTheatreAvatar", false);
@@ -294,11 +294,11 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         this.setRequest("OrderHarvestSpectator", true);
         Log.i(this.name + ": Request OrderHarvestSpectator");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"index_list", (object)_indexs);
+        _data.Add("index_list", _indexs);
         string _strMethod = "theatre_visitor/harvest_spectator_list";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -306,7 +306,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 // this reply.
                 this.RequestPlayerState(true, true, true, true);
                 this.setRequest("OrderHarvestSpectator", false);
-            }), 15);
+            }, 15);
             // The badge request is issued right after the harvest is sent, without waiting for its
             // reply.
             this.RequestPlayerBadgeState(false, true, false);
@@ -326,17 +326,17 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         this.setRequest("OrderVisitFriendTheatre", true);
         Log.i(this.name + ": Request OrderVisitFriendTheatre");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"friend_uid", (object)_friendUid);
+        _data.Add("friend_uid", _friendUid);
         string _strMethod = "theatre_friend/visit_friend_theatre";
         if (!this.isNoHost)
         {
-            this.connectStd<VisitorData.VisitFriend>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<VisitorData.VisitFriend>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<VisitorData.VisitFriend>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 Singleton<UserStatus>.GetInstance().visitFriend = _dat;
                 this.setRequest("OrderVisitFriendTheatre", false);
-            }), 15);
+            }, 15);
         }
         else
             this.setRequest("OrderVisitFriendTheatre", false);
@@ -355,17 +355,17 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             return;
         this.setRequest("OrderCheerFriendTheatre", true);
         // Cleared before sending, so a non-null value means a reply for this call has been stored.
-        Singleton<UserStatus>.GetInstance().orderCheer = (OrderData.TheatreCheerRewardData)null;
+        Singleton<UserStatus>.GetInstance().orderCheer = null;
         Log.i(this.name + ": Request OrderCheerFriendTheatre");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"friend_uid", (object)friendUid_);
-        _data.Add((object)"stamp_mst_id", (object)stampMstId_);
-        _data.Add((object)"stamp_pos_x", (object)stampPosX_);
-        _data.Add((object)"stamp_pos_y", (object)stampPosY_);
+        _data.Add("friend_uid", friendUid_);
+        _data.Add("stamp_mst_id", stampMstId_);
+        _data.Add("stamp_pos_x", stampPosX_);
+        _data.Add("stamp_pos_y", stampPosY_);
         string _strMethod = "theatre_friend/cheer_friend_theatre";
         if (!this.isNoHost)
         {
-            this.connectStd<OrderData.TheatreCheerRewardData>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<OrderData.TheatreCheerRewardData>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<OrderData.TheatreCheerRewardData>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -381,7 +381,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                     }
                 }
                 this.setRequest("OrderCheerFriendTheatre", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -399,19 +399,19 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             return;
         this.setRequest("GetCheerStampList", true);
         // Cleared before sending, so a non-null list means the reply has arrived.
-        Singleton<UserStatus>.GetInstance().cheerStampList = (System.Collections.Generic.List<CheerStampData>)null;
+        Singleton<UserStatus>.GetInstance().cheerStampList = null;
         Log.i(this.name + ": Request GetCheerStampList");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
         string _strMethod = "theatre_friend/get_cheer_stamp_list";
         if (!this.isNoHost)
         {
-            this.connectStd<System.Collections.Generic.List<CheerStampData>>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<System.Collections.Generic.List<CheerStampData>>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<System.Collections.Generic.List<CheerStampData>>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 Singleton<UserStatus>.GetInstance().cheerStampList = _dat;
                 this.setRequest("GetCheerStampList", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -429,19 +429,19 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("GetCheerStampAssetList"))
             return;
         this.setRequest("GetCheerStampAssetList", true);
-        Singleton<UserStatus>.GetInstance().cheerStampAssetList = (System.Collections.Generic.List<CheerStampAssetData>)null;
+        Singleton<UserStatus>.GetInstance().cheerStampAssetList = null;
         Log.i(this.name + ": Request GetCheerStampAssetList");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
         string _strMethod = "theatre_friend/get_cheer_stamp_asset_list";
         if (!this.isNoHost)
         {
-            this.connectStd<System.Collections.Generic.List<CheerStampAssetData>>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<System.Collections.Generic.List<CheerStampAssetData>>)((_dat, _err, _httpcode, _recon) =>
+            this.connectStd<System.Collections.Generic.List<CheerStampAssetData>>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 Singleton<UserStatus>.GetInstance().cheerStampAssetList = _dat;
                 this.setRequest("GetCheerStampAssetList", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -461,15 +461,15 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             return;
         this.setRequest("OrderFriendReq", true);
         // Cleared first, so a non-null list signals that this request has finished.
-        Singleton<UserStatus>.GetInstance().orderFriendReq = (System.Collections.Generic.List<OrderData.FRIEND_RESULT>)null;
+        Singleton<UserStatus>.GetInstance().orderFriendReq = null;
         Log.i(this.name + ": Request OrderFriendReq");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"ids", (object)_ids);
-        _data.Add((object)"status", (object)_status);
+        _data.Add("ids", _ids);
+        _data.Add("status", _status);
         string _strMethod = "friend_data/request_friend";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_datas, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_datas, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -477,7 +477,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 // The pending request list is refetched after a successful friend request.
                 this.RequestPlayerRequestFriends(true, _isUseCw, _isLogin);
                 this.setRequest("OrderFriendReq", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -500,20 +500,20 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("OrderFriendCancel"))
             return;
         this.setRequest("OrderFriendCancel", true);
-        Singleton<UserStatus>.GetInstance().orderFriendCancel = (System.Collections.Generic.List<OrderData.FRIEND_RESULT>)null;
+        Singleton<UserStatus>.GetInstance().orderFriendCancel = null;
         Log.i(this.name + ": Request OrderFriendCancel");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"ids", (object)_ids);
+        _data.Add("ids", _ids);
         string _strMethod = "friend_data/cancel_friend";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_datas, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_datas, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 this.RequestPlayerRequestFriends(true, _isUseCw, _isLogin);
                 this.setRequest("OrderFriendCancel", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -534,14 +534,14 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("OrderFriendDel"))
             return;
         this.setRequest("OrderFriendDel", true);
-        Singleton<UserStatus>.GetInstance().orderFriendDel = (System.Collections.Generic.List<OrderData.FRIEND_RESULT>)null;
+        Singleton<UserStatus>.GetInstance().orderFriendDel = null;
         Log.i(this.name + ": Request OrderFriendDel");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"ids", (object)_ids);
+        _data.Add("ids", _ids);
         string _strMethod = "friend_data/remove_friend";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_datas, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_datas, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -549,7 +549,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 this.RequestPlayerFriends(true, true, _isUseCw, _isLogin);
                 Singleton<UserStatus>.GetInstance().orderFriendDel = _datas.orderFriendDel;
                 this.setRequest("OrderFriendDel", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -570,14 +570,14 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("OrderFriendAccept"))
             return;
         this.setRequest("OrderFriendAccept", true);
-        Singleton<UserStatus>.GetInstance().orderFriendAdmit = (System.Collections.Generic.List<OrderData.FRIEND_RESULT>)null;
+        Singleton<UserStatus>.GetInstance().orderFriendAdmit = null;
         Log.i(this.name + ": Request OrderFriendAccept");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"ids", (object)_ids);
+        _data.Add("ids", _ids);
         string _strMethod = "friend_data/accept_friend";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_datas, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_datas, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
@@ -585,7 +585,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 // The accepted friend appears only after the friend list refetch completes.
                 this.RequestPlayerFriends(true, true, _isUseCw, _isLogin);
                 this.setRequest("OrderFriendAccept", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -606,20 +606,20 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         if (!_isForce && this.isRequest("OrderFriendReject"))
             return;
         this.setRequest("OrderFriendReject", true);
-        Singleton<UserStatus>.GetInstance().orderFriendReject = (System.Collections.Generic.List<OrderData.FRIEND_RESULT>)null;
+        Singleton<UserStatus>.GetInstance().orderFriendReject = null;
         Log.i(this.name + ": Request OrderFriendReject");
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"ids", (object)_ids);
+        _data.Add("ids", _ids);
         string _strMethod = "friend_data/reject_friend";
         if (!this.isNoHost)
         {
-            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_datas, _err, _httpcode, _recon) =>
+            this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_datas, _err, _httpcode, _recon) =>
             {
                 if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                     return;
                 Singleton<UserStatus>.GetInstance().orderFriendReject = _datas.orderFriendReject;
                 this.setRequest("OrderFriendReject", false);
-            }), 15);
+            }, 15);
         }
         else
         {
@@ -635,7 +635,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
     /// Calls a method on this object by name. DontRequireReceiver means a missing method raises no
     /// error.
     /// </summary>
-    public void RequestFunc(string func_name) => this.SendMessage(func_name, (object)null, SendMessageOptions.DontRequireReceiver);
+    public void RequestFunc(string func_name) => this.SendMessage(func_name, null, SendMessageOptions.DontRequireReceiver);
 
     public void RequestTapGame(
       RequestManager.OrderSpendByMusicalParam _param,
@@ -650,16 +650,16 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         Log.i(this.name + ": Request RequestTapGame");
         this.setRequest(nameof(RequestTapGame), true);
         System.Collections.Hashtable _data = new System.Collections.Hashtable();
-        _data.Add((object)"deck_index", (object)_param.deckIndex);
-        _data.Add((object)"musical_id", (object)_param.musicalId);
-        _data.Add((object)"total_performance", (object)total_performance);
-        _data.Add((object)"is_use_event_item", (object)_param.is_user_event_item);
-        _data.Add((object)"notes_mst_id", (object)_param.notesMstId);
+        _data.Add("deck_index", _param.deckIndex);
+        _data.Add("musical_id", _param.musicalId);
+        _data.Add("total_performance", total_performance);
+        _data.Add("is_use_event_item", _param.is_user_event_item);
+        _data.Add("notes_mst_id", _param.notesMstId);
         string _strMethod = "tap_game/spend_by_tap_game";
         // With no host, nothing is sent and tapGameData is not changed.
         if (this.isNoHost)
             return;
-        this.connectStd<TapGameData>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<TapGameData>)((_dat, _err, _httpcode, _recon) =>
+        this.connectStd<TapGameData>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
         {
             if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                 return;
@@ -669,7 +669,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             if (PlayerPrefs.GetInt("OptionPnoteByApRecover", 1) == 1)
                 pNoteSupport.localSetMessageTheatreAP(Singleton<UserStatus>.GetInstance().playerState.SpTime);
             this.setRequest(nameof(RequestTapGame), false);
-        }), 15);
+        }, 15);
     }
 
     public void RequestTapGameResult(
@@ -696,22 +696,22 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         // The spend log id from the earlier tap-game start is sent only when that start data
         // exists. Otherwise the key is omitted.
         if (Singleton<UserStatus>.GetInstance().tapGameData != null)
-            _data.Add((object)"spend_user_log_id", (object)Singleton<UserStatus>.GetInstance().tapGameData.tapGameSpendUserLogId);
-        _data.Add((object)"musical_id", (object)_musicalId);
-        _data.Add((object)"playing_log_id", (object)_playingLogId);
-        _data.Add((object)"combo", (object)_combo);
-        _data.Add((object)"note_list", (object)_note);
-        _data.Add((object)"retry", (object)_retry);
-        _data.Add((object)"combo_status", (object)_comboStatu);
-        _data.Add((object)"is_mc_clear", (object)_isMcClear);
-        _data.Add((object)"special_flag", (object)_spFlag);
-        _data.Add((object)"friend_id", (object)_friend_id);
-        _data.Add((object)"friend_card_data_id", (object)_friend_card_data_id);
-        _data.Add((object)"cri_error_code", (object)_criErrorCode);
+            _data.Add("spend_user_log_id", Singleton<UserStatus>.GetInstance().tapGameData.tapGameSpendUserLogId);
+        _data.Add("musical_id", _musicalId);
+        _data.Add("playing_log_id", _playingLogId);
+        _data.Add("combo", _combo);
+        _data.Add("note_list", _note);
+        _data.Add("retry", _retry);
+        _data.Add("combo_status", _comboStatu);
+        _data.Add("is_mc_clear", _isMcClear);
+        _data.Add("special_flag", _spFlag);
+        _data.Add("friend_id", _friend_id);
+        _data.Add("friend_card_data_id", _friend_card_data_id);
+        _data.Add("cri_error_code", _criErrorCode);
         string _strMethod = "tap_game/finish_by_tap_game";
         if (this.isNoHost)
             return;
-        this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (RequestManager.StdCallback<UserStatus>)((_dat, _err, _httpcode, _recon) =>
+        this.connectStd<UserStatus>(_strMethod, _data, _isLogin, (_dat, _err, _httpcode, _recon) =>
         {
             if (this.GetErrorResponce(_err, _httpcode, _recon, _isUseCw, _strMethod))
                 return;
@@ -722,9 +722,9 @@ public partial class RequestManager : MonoSingleton<RequestManager>
             // The flag is cleared before the log and the server time request, so a new result
             // request can be accepted from here on.
             this.setRequest(nameof(RequestTapGameResult), false);
-            if (Singleton<UserStatus>.GetInstance().musicalFinishResult != null && (object)Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList != null)
-                Debug.LogWarning((object)("loveStoryList:" + Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList.Count.ToString()));
+            if (Singleton<UserStatus>.GetInstance().musicalFinishResult != null && Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList != null)
+                Debug.LogWarning("loveStoryList:" + Singleton<UserStatus>.GetInstance().musicalFinishResult.loveStoryList.Count.ToString());
             this.RequestPlayerBasicServerTime(false, true, false);
-        }), 15);
+        }, 15);
     }
 }
