@@ -134,7 +134,7 @@ public class BackstageMenuBaseMain : SystemCtrlBase {
 		int presentNum = Singleton<UserStatus>.GetInstance().playerState.giftSendNum;
 
 		// BackstageTopTpバー更新
-		this.Controller<BackstageController>().MenuCommonDisp.RenewPresentNum((int)0);
+		this.Controller<BackstageController>().MenuCommonDisp.RenewPresentNum(0);
 
 		// 9以下
 		if(presentNum < 10) {
@@ -167,7 +167,7 @@ public class BackstageMenuBaseMain : SystemCtrlBase {
 		presentNum--;
 
 		// BackstageTopTpバー更新
-		this.Controller<BackstageController>().MenuCommonDisp.RenewPresentNum((int)1);
+		this.Controller<BackstageController>().MenuCommonDisp.RenewPresentNum(1);
 
 		if(presentNum < 10) {
 			ChangeSprite(this.numSpr[0], "theatre_num1_" + presentNum);

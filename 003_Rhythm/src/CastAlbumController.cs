@@ -258,8 +258,8 @@ public class CastAlbumController : SceneCtrlBase
         // deactivates it.
         target.SetActive(true);
         TweenAlpha tweenAlpha = target.GetComponent<TweenAlpha>();
-        if ((UnityEngine.Object) tweenAlpha != (UnityEngine.Object) null)
-            UnityEngine.Object.Destroy((UnityEngine.Object) tweenAlpha);
+        if (tweenAlpha != null)
+            UnityEngine.Object.Destroy(tweenAlpha);
         tweenAlpha = target.AddComponent<TweenAlpha>();
         tweenAlpha.from = from;
         tweenAlpha.to = to;

@@ -55,7 +55,7 @@ public class FriendTheatreController : SceneCtrlBase {
 		f_data.friendData			= new PlayerData.Friend();
 		// testFriendId becomes the visited player id that the later requests send.
 		f_data.friendData.id		= (ulong)testFriendId;
-		f_data.friendData.leaderCardData = CardData.getTestData((int) 0);
+		f_data.friendData.leaderCardData = CardData.getTestData(0);
 		f_data.friendData.thxComment = "来てくれてありがとうテスト";
 		f_data.friendData.friend	= isFriend;
 		f_data.friendData.name		= "テストやろうぜ";

@@ -205,20 +205,20 @@ public class HomeLoopBannerCtrl : SystemCtrlBase
 		case PlayerData.BannerInfo.SCENE_ID.EVENT_BEFORE:
 			thumbTex.color					= Color.white;
 			stateLabel.text						= "予告";
-			stateLabel.gradientBottom			= new Color32((byte)245,(byte)206,(byte)70,(byte)255);
-			stateLabel.gradientTop				= new Color32((byte)255,(byte)243,(byte)16,(byte)255);
+			stateLabel.gradientBottom			= new Color32(245,206,70,255);
+			stateLabel.gradientTop				= new Color32(255,243,16,255);
  			break;
 		case PlayerData.BannerInfo.SCENE_ID.EVENT_TOP:
 			thumbTex.color					= Color.white;
 			stateLabel.text						= "開催中";
-			stateLabel.gradientBottom			= new Color32((byte)76,(byte)214,(byte)80,(byte)255);
-			stateLabel.gradientTop				= new Color32((byte)204,(byte)255,(byte)190,(byte)255);
+			stateLabel.gradientBottom			= new Color32(76,214,80,255);
+			stateLabel.gradientTop				= new Color32(204,255,190,255);
  			break;
 		case PlayerData.BannerInfo.SCENE_ID.EVENT_AFTER:
 			thumbTex.color					= Color.white;
 			stateLabel.text						= "結果発表";
-			stateLabel.gradientBottom			= new Color32((byte)76,(byte)229,(byte)239,(byte)255);
-			stateLabel.gradientTop				= new Color32((byte)211,(byte)245,(byte)255,(byte)255);
+			stateLabel.gradientBottom			= new Color32(76,229,239,255);
+			stateLabel.gradientTop				= new Color32(211,245,255,255);
 			break;
 		}
 	}

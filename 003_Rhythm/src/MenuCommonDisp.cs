@@ -245,22 +245,22 @@ public class MenuCommonDisp : MenuBase
 	public void SetBgAsset(string _file)
 	{
 		m_bgAssetName = _file;
-		if ((Object)m_bgTex == (Object)null)
+		if (m_bgTex == null)
 		{
 			GameObject gameObject = base.transform.FindChild("Bg").gameObject;
-			if ((Object)gameObject != (Object)null)
+			if (gameObject != null)
 			{
 				m_bgTex = gameObject.GetComponent<UITexture>();
 			}
-			if ((Object)m_bgTex == (Object)null)
+			if (m_bgTex == null)
 			{
 				gameObject = base.transform.FindChild("Bg/Texture").gameObject;
-				if ((Object)gameObject != (Object)null)
+				if (gameObject != null)
 				{
 					m_bgTex = gameObject.GetComponent<UITexture>();
 				}
 			}
-			if ((Object)gameObject != (Object)null && (Object)m_bgTex != (Object)null)
+			if (gameObject != null && m_bgTex != null)
 			{
 				gameObject.SetActive(true);
 			}
@@ -300,7 +300,7 @@ public class MenuCommonDisp : MenuBase
 		GameObject gameObject = null;
 		gameObject = base.transform.FindChild("LeftAnchor/BtnReturnBase").gameObject;
 		m_BtnReturnBase = gameObject;
-		if ((Object)m_BtnReturnObject == (Object)null)
+		if (m_BtnReturnObject == null)
 		{
 			m_BtnReturnObject = m_BtnReturnBase.transform.FindChild("ButtonReturn").gameObject;
 		}
@@ -314,7 +314,7 @@ public class MenuCommonDisp : MenuBase
 		m_helpBtn = gameObject.transform.SafeFind("SlideCase/HelpBtn").GetComponent<UIButtonCustom>();
 		m_bingoCheckBtn = gameObject.transform.SafeFind("SlideCase/BingoCheckOpenBtn").GetComponent<UIButtonCustom>();
 		gameObject = base.transform.FindChild("Bg/Texture").gameObject;
-		if ((Object)m_bgTex == (Object)null)
+		if (m_bgTex == null)
 		{
 			m_bgTex = gameObject.GetComponent<UITexture>();
 		}
@@ -375,7 +375,7 @@ public class MenuCommonDisp : MenuBase
 		// With a fade filter, Init and InitTitle calls are deferred until OnFinishedFadeIn.
 		// Without one, the fade counts as already done and they apply at once.
 		Transform transform2 = base.transform.FindChild("FadeFilter");
-		if ((Object)transform2 != (Object)null)
+		if (transform2 != null)
 		{
 			transform2.gameObject.SetActive(true);
 			m_fadeFilter = transform2.GetSafeComponent<PanelFadeAction>();
@@ -393,7 +393,7 @@ public class MenuCommonDisp : MenuBase
 		// This lookup must stay before IsUseRevolMenu. That method returns false whenever a
 		// GiftMainController exists.
 		GameObject gameObject2 = GameObject.Find("GiftMainController");
-		if ((Object)gameObject2 != (Object)null)
+		if (gameObject2 != null)
 		{
 			m_GiftMainController = gameObject2.GetSafeComponent<GiftMainController>();
 		}
@@ -437,7 +437,7 @@ public class MenuCommonDisp : MenuBase
 		{
 			return result;
 		}
-		if ((Object)m_GiftMainController != (Object)null)
+		if (m_GiftMainController != null)
 		{
 			return result;
 		}
@@ -578,7 +578,7 @@ public class MenuCommonDisp : MenuBase
 	/// </summary>
 	private void SetAp()
 	{
-		if ((Object)m_labelAp == (Object)null || Singleton<UserStatus>.GetInstance().playerState == null || Singleton<UserStatus>.GetInstance().playerBasic == null)
+		if (m_labelAp == null || Singleton<UserStatus>.GetInstance().playerState == null || Singleton<UserStatus>.GetInstance().playerBasic == null)
 		{
 			return;
 		}
@@ -700,7 +700,7 @@ public class MenuCommonDisp : MenuBase
 		Debug.Log("MenuCommonDisp : Init(" + _btn_return + "," + _header + "," + _footer + ")");
 		// m_trHead is still null if ObjectSetting has not run. Activating the object runs Awake,
 		// which fills it.
-		if ((Object)m_trHead == (Object)null)
+		if (m_trHead == null)
 		{
 			base.gameObject.SetActive(true);
 		}
@@ -725,7 +725,7 @@ public class MenuCommonDisp : MenuBase
 		bool bool2 = init_header;
 		bool bool3 = init_footer;
 		Debug.Log("MenuCommonDisp : InitUpdate(" + @bool + "," + bool2 + "," + bool3 + ")");
-		if ((Object)m_trHead == (Object)null)
+		if (m_trHead == null)
 		{
 			base.gameObject.SetActive(true);
 		}
@@ -873,10 +873,10 @@ public class MenuCommonDisp : MenuBase
 			CreateBgAnim(BG_ANIM_TYPE.BLUE);
 			break;
 		default:
-			if ((Object)m_bgTex != (Object)null)
+			if (m_bgTex != null)
 			{
 				// Skips reloading when the current texture already has the requested name.
-				if ((Object)m_bgTex.mainTexture != (Object)null && ((Object)m_bgTex.mainTexture).name.CompareTo(m_bgAssetName) == 0)
+				if (m_bgTex.mainTexture != null && m_bgTex.mainTexture.name.CompareTo(m_bgAssetName) == 0)
 				{
 					break;
 				}
@@ -902,10 +902,10 @@ public class MenuCommonDisp : MenuBase
 	/// </summary>
 	private void CreateBgAnim(BG_ANIM_TYPE type_)
 	{
-		if (!((Object)m_bgTex == (Object)null))
+		if (!(m_bgTex == null))
 		{
 			m_bgTex.transform.gameObject.SetActive(false);
-			if ((Object)m_bgAnimObj != (Object)null)
+			if (m_bgAnimObj != null)
 			{
 				if (m_bgAssetName == m_bgAnimObj.name)
 				{
@@ -1039,7 +1039,7 @@ public class MenuCommonDisp : MenuBase
 
 	public void RenewDispStoneNum()
 	{
-		if ((Object)m_strStone != (Object)null)
+		if (m_strStone != null)
 		{
 			m_strStone.text = Singleton<UserStatus>.GetInstance().playerState.jewel.ToString();
 		}
@@ -1211,7 +1211,7 @@ public class MenuCommonDisp : MenuBase
 	/// </summary>
 	public bool GetIsReceivedAssets()
 	{
-		if ((Object)m_bgTex.mainTexture == (Object)null)
+		if (m_bgTex.mainTexture == null)
 		{
 			return false;
 		}
@@ -1228,9 +1228,9 @@ public class MenuCommonDisp : MenuBase
 		}
 		// The Android back key is ignored while a request runs or a system dialog is open, and is
 		// ignored if no GUI camera was found.
-		if (Input.GetKeyDown(KeyCode.Escape) && !((Object)m_guiCamera == (Object)null) && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() && !SystemDialogController.GetInstance().IsActiveDialog())
+		if (Input.GetKeyDown(KeyCode.Escape) && !(m_guiCamera == null) && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() && !SystemDialogController.GetInstance().IsActiveDialog())
 		{
-			if ((Object)m_BtnReturnObject != (Object)null && m_BtnReturnObject.activeInHierarchy && m_bReturnEnable)
+			if (m_BtnReturnObject != null && m_BtnReturnObject.activeInHierarchy && m_bReturnEnable)
 			{
 				Vector3 position = m_guiCamera.WorldToScreenPoint(m_BtnReturnObject.transform.position);
 				// The raycast makes sure the button is the topmost thing at its screen position. A
@@ -1240,7 +1240,7 @@ public class MenuCommonDisp : MenuBase
 					m_BtnReturnObject.SendMessage("OnClick");
 				}
 			}
-			else if ((Object)m_BtnHomeObject != (Object)null && m_BtnHomeObject.activeInHierarchy)
+			else if (m_BtnHomeObject != null && m_BtnHomeObject.activeInHierarchy)
 			{
 				Vector3 position2 = m_guiCamera.WorldToScreenPoint(m_BtnHomeObject.transform.position);
 				if (UICamera.Raycast(position2) && UICamera.lastHit.collider == m_BtnHomeObject.collider)
@@ -1271,12 +1271,12 @@ public class MenuCommonDisp : MenuBase
 	{
 		EventDelegate item = new EventDelegate();
 		item.Set(_target, _func);
-		if ((Object)m_BtnReturnObject == (Object)null)
+		if (m_BtnReturnObject == null)
 		{
 			m_BtnReturnObject = base.transform.FindChild("LeftAnchor/BtnReturnBase/ButtonReturn").gameObject;
 		}
 		EventDelegate.Add(m_BtnReturnObject.GetComponent<UIButtonCustom>().onClick, item);
-		if ((Object)m_pressDownTp != (Object)null)
+		if (m_pressDownTp != null)
 		{
 			EventDelegate.Add(m_BtnReturnObject.GetComponent<UIButtonCustom>().onClick, OnPressReturn);
 		}
@@ -2142,7 +2142,7 @@ public class MenuCommonDisp : MenuBase
 		if (m_isFuncBtnActive)
 		{
 			m_nextLevel = next_;
-			if ((Object)m_fadeFilter == (Object)null)
+			if (m_fadeFilter == null)
 			{
 				OnFinishedFadeOut();
 			}
@@ -2158,7 +2158,7 @@ public class MenuCommonDisp : MenuBase
 
 	private void NextSceneFooterActive()
 	{
-		if (!((Object)m_menuFuncBtnCtrl == (Object)null))
+		if (!(m_menuFuncBtnCtrl == null))
 		{
 			switch (m_nextLevel)
 			{
@@ -2437,11 +2437,11 @@ public class MenuCommonDisp : MenuBase
 
 	public void SetBingoCheckBtnActive()
 	{
-		if ((Object)m_slideCaseCtrl == (Object)null)
+		if (m_slideCaseCtrl == null)
 		{
 			m_slideCaseCtrl = base.transform.SafeFind("LeftAnchor/TitleFrameBase/SlideCase").GetSafeComponent<MenuSlideCaseCtrl>();
 		}
-		if ((Object)m_bingoCheckBtn == (Object)null)
+		if (m_bingoCheckBtn == null)
 		{
 			m_bingoCheckBtn = base.transform.SafeFind("LeftAnchor/TitleFrameBase/SlideCase/BingoCheckOpenBtn").GetComponent<UIButtonCustom>();
 		}
@@ -2450,7 +2450,7 @@ public class MenuCommonDisp : MenuBase
 
 	public void SetBingoCheckBtnDeactive()
 	{
-		if ((Object)m_slideCaseCtrl == (Object)null)
+		if (m_slideCaseCtrl == null)
 		{
 			m_slideCaseCtrl = base.transform.SafeFind("LeftAnchor/TitleFrameBase/SlideCase").GetSafeComponent<MenuSlideCaseCtrl>();
 		}
@@ -2463,11 +2463,11 @@ public class MenuCommonDisp : MenuBase
 	/// </summary>
 	public void SetBingoCheckBtnInvalid(bool isActive_ = false)
 	{
-		if ((Object)m_slideCaseCtrl == (Object)null)
+		if (m_slideCaseCtrl == null)
 		{
 			m_slideCaseCtrl = base.transform.SafeFind("LeftAnchor/TitleFrameBase/SlideCase").GetSafeComponent<MenuSlideCaseCtrl>();
 		}
-		if ((Object)m_bingoCheckBtn == (Object)null)
+		if (m_bingoCheckBtn == null)
 		{
 			m_bingoCheckBtn = base.transform.SafeFind("LeftAnchor/TitleFrameBase/SlideCase/BingoCheckOpenBtn").GetComponent<UIButtonCustom>();
 		}

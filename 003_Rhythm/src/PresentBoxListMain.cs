@@ -365,11 +365,11 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
     private void SettingCardNewbie()
     {
         //カードニュービーシーンを読む.
-        GameObject obj = (GameObject)GameObject.Instantiate(((Component)cardNewbieScenePrefab).gameObject);
+        GameObject obj = (GameObject)GameObject.Instantiate(cardNewbieScenePrefab.gameObject);
         m_cardNewbieScene = obj.GetSafeComponent<CardNewbieScene>();
         // The scene is parented beside the prefab and reset to local origin and unit scale, so it
         // lays out like the prefab.
-        m_cardNewbieScene.transform.parent = ((Component)cardNewbieScenePrefab).transform.parent;
+        m_cardNewbieScene.transform.parent = cardNewbieScenePrefab.transform.parent;
         m_cardNewbieScene.transform.localPosition = Vector3.zero;
         m_cardNewbieScene.transform.localScale = Vector3.one;
         m_cardNewbieScene.name = "CardNewbieScene";

@@ -542,34 +542,34 @@ namespace Rhythm
 					// 2's card image.
 					if (m_currentSkillEffectPanel >= 0)
 					{
-						SpriteRenderer sumSprite = ((Component)skillEffect.FindChild("CharaSpriteFront")).GetComponent<SpriteRenderer>();
+						SpriteRenderer sumSprite = skillEffect.FindChild("CharaSpriteFront").GetComponent<SpriteRenderer>();
 						Sprite panelSprite = m_panelCtrlList[m_currentSkillEffectPanel].GetCardTexture();
-						((Component)skillEffect.FindChild("CharaSpriteBack")).GetComponent<SpriteRenderer>().sprite = panelSprite;
+						skillEffect.FindChild("CharaSpriteBack").GetComponent<SpriteRenderer>().sprite = panelSprite;
 						sumSprite.sprite = panelSprite;
 					}
 					else
 					{
-						SpriteRenderer sumSprite = ((Component)skillEffect.FindChild("CharaSpriteFront")).GetComponent<SpriteRenderer>();
+						SpriteRenderer sumSprite = skillEffect.FindChild("CharaSpriteFront").GetComponent<SpriteRenderer>();
 						Sprite sprite = m_panelCtrlList[2].GetCardTexture();
-						((Component)skillEffect.FindChild("CharaSpriteBack")).GetComponent<SpriteRenderer>().sprite = sprite;
+						skillEffect.FindChild("CharaSpriteBack").GetComponent<SpriteRenderer>().sprite = sprite;
 						sumSprite.sprite = sprite;
 						m_pt.tensionSkillEffect.SetActive(true);
 					}
-					m_skillEffectObsAnime = ((Component)skillEffect).GetComponent<Animation>();
+					m_skillEffectObsAnime = skillEffect.GetComponent<Animation>();
 					// Rewound to 0 so that reusing a slot restarts the clip from the beginning.
 					m_skillEffectObsAnime["skillEffect"].time = 0f;
 					m_skillEffectObsAnime.Play("skillEffect");
 					SetDispBySkillObstacle(false);
-					((Component)base.transform.FindChild("SkillEffect/mask")).gameObject.SetActive(true);
+					base.transform.FindChild("SkillEffect/mask").gameObject.SetActive(true);
 					m_skillEffectStep = 2;
 					break;
 				}
 				case 2:
 					if (!m_skillEffectObsAnime.isPlaying)
 					{
-						((Component)base.transform.FindChild("Lines/Line1")).transform.localPosition = new Vector3(0f, 0f, 0f);
-						((Component)base.transform.FindChild("Lines/Line3")).transform.localPosition = new Vector3(0f, 0f, 0f);
-						((Component)base.transform.FindChild("SkillEffect/mask")).gameObject.SetActive(false);
+						base.transform.FindChild("Lines/Line1").transform.localPosition = new Vector3(0f, 0f, 0f);
+						base.transform.FindChild("Lines/Line3").transform.localPosition = new Vector3(0f, 0f, 0f);
+						base.transform.FindChild("SkillEffect/mask").gameObject.SetActive(false);
 						SetDispBySkillObstacle(true);
 						m_pt.tensionSkillEffect.SetActive(false);
 						m_skillEffectStep = 0;
@@ -582,8 +582,8 @@ namespace Rhythm
 		// param : isWait エフェクトを停止するならtrue
 		private void WaitSkillEffect(bool isWait)
 		{
-			((Component)base.transform.FindChild("SkillEffect/CharaSprite00/" + "base")).GetComponent<Animation>()["skillEffect"].speed = ((!isWait) ? ((float)1) : ((float)0));
-			((Component)base.transform.FindChild("SkillEffect/CharaSprite01/" + "base")).GetComponent<Animation>()["skillEffect"].speed = ((!isWait) ? ((float)1) : ((float)0));
+			base.transform.FindChild("SkillEffect/CharaSprite00/" + "base").GetComponent<Animation>()["skillEffect"].speed = ((!isWait) ? ((float)1) : ((float)0));
+			base.transform.FindChild("SkillEffect/CharaSprite01/" + "base").GetComponent<Animation>()["skillEffect"].speed = ((!isWait) ? ((float)1) : ((float)0));
 		}
 
 		// スキルエフェクトをリセットする
@@ -593,13 +593,13 @@ namespace Rhythm
 			for (int i = 0; i < 2; i++)
 			{
 				Transform skillEffect = base.transform.FindChild("SkillEffect/CharaSprite0" + i + "/base");
-				((Renderer)((Component)skillEffect.FindChild("CharaSpriteBack")).GetComponent<SpriteRenderer>()).enabled = false;
-				((Renderer)((Component)skillEffect.FindChild("CharaSpriteFront")).GetComponent<SpriteRenderer>()).enabled = false;
-				((Component)skillEffect).GetComponent<Animation>().Stop();
+				((Renderer)skillEffect.FindChild("CharaSpriteBack").GetComponent<SpriteRenderer>()).enabled = false;
+				((Renderer)skillEffect.FindChild("CharaSpriteFront").GetComponent<SpriteRenderer>()).enabled = false;
+				skillEffect.GetComponent<Animation>().Stop();
 			}
-			((Component)base.transform.FindChild("Lines/Line1")).transform.localPosition = new Vector3(0f, 0f, 0f);
-			((Component)base.transform.FindChild("Lines/Line3")).transform.localPosition = new Vector3(0f, 0f, 0f);
-			((Component)base.transform.FindChild("SkillEffect/mask")).gameObject.SetActive(false);
+			base.transform.FindChild("Lines/Line1").transform.localPosition = new Vector3(0f, 0f, 0f);
+			base.transform.FindChild("Lines/Line3").transform.localPosition = new Vector3(0f, 0f, 0f);
+			base.transform.FindChild("SkillEffect/mask").gameObject.SetActive(false);
 			SetDispBySkillObstacle(true);
 			m_pt.tensionSkillEffect.SetActive(false);
 		}
