@@ -631,14 +631,12 @@ public class CardDeckFrame : MonoBehaviour
 		{
 			// Friend performance adds four parts, while friend toughness below adds only base and
 			// leader skill. The series toughness label is likewise a fixed "--".
-			int num = deckParam.FriendBasePerformance + deckParam.FriendSeriesBonusPerformance + deckParam.FriendAttributeBonusPerformance + deckParam.FriendLeaderSkillPerformance;
-			return num;
+			return deckParam.FriendBasePerformance + deckParam.FriendSeriesBonusPerformance + deckParam.FriendAttributeBonusPerformance + deckParam.FriendLeaderSkillPerformance;
 		}
 
 		public static int GetFriendAddToughness(Rhythm.RhythmGameData.DeckParameter deckParam)
 		{
-			int num = deckParam.FriendBaseToughness + deckParam.FriendLeaderSkillToughness;
-			return num;
+			return deckParam.FriendBaseToughness + deckParam.FriendLeaderSkillToughness;
 		}
 
 		public void SetActive(bool flag)

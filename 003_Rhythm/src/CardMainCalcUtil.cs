@@ -54,8 +54,7 @@ public class CardMainCalcUtil
 		{
 			// With no materials, only the current fill fraction is returned. A non-positive expMax
 			// gives 0 instead of dividing by zero.
-			float f_ = (_baseCardData.expMax <= 0) ? 0f : ((float)_baseCardData.expNum / (float)_baseCardData.expMax);
-			return f_;
+			return (_baseCardData.expMax <= 0) ? 0f : ((float)_baseCardData.expNum / (float)_baseCardData.expMax);
 		}
 		int now = Singleton<UserStatus>.GetInstance().playerBasic.now();
 		int systemMstId = Singleton<UserStatus>.GetInstance().playerState.GetSystemMstId(MasterManager.MASTER_TYPE.CARD_FUTION_SYSTEM);
@@ -107,8 +106,7 @@ public class CardMainCalcUtil
 		// not reached.
 		num += num5;
 		float num7 = (num5 <= 0) ? 0f : ((float)num / (float)num5);
-		float num8 = (float)num4 + num7;
-		return num8;
+		return (float)num4 + num7;
 	}
 
 	/// <summary>
@@ -244,8 +242,7 @@ public class CardMainCalcUtil
 	private static float ToRoundUp(float _fValue, int _iDigits)
 	{
 		float num = UnityEngine.Mathf.Pow(10f, (float)_iDigits);
-		float num2 = (_fValue <= 0f) ? (UnityEngine.Mathf.Floor(_fValue * num) / num) : (UnityEngine.Mathf.Ceil(_fValue * num) / num);
-		return num2;
+		return (_fValue <= 0f) ? (UnityEngine.Mathf.Floor(_fValue * num) / num) : (UnityEngine.Mathf.Ceil(_fValue * num) / num);
 	}
 
 	public static string GetStoryMemberTitle(int _cardMstId)
@@ -267,8 +264,7 @@ public class CardMainCalcUtil
 					CharacterDataProfileTable.CharacterDataMainProfile mainProfile = Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile((CharacterData.ID)cardMst.character_mst_id);
 					if (mainProfile != null)
 					{
-						string result = string.Format("{0}の日常シリーズ", mainProfile.name);
-						return result;
+						return string.Format("{0}の日常シリーズ", mainProfile.name);
 					}
 				}
 			}

@@ -118,8 +118,7 @@ public class DramaData
 		public string StoneNumText
 		{
 			get{
-				string ret = unlock_asset_num.ToString();
-				return ret;
+				return unlock_asset_num.ToString();
 			}
 		}
 		public int StoneNum
@@ -305,8 +304,7 @@ public class DramaData
 	}
 
 	public static DramaData getTestData(){
-		DramaData data = new DramaData();
-		return data;
+		return new DramaData();
 	}
 
 }

@@ -298,8 +298,7 @@ public class HomeBaseMain : SystemCtrlBase
 		DispGuardMaskLayer(true, 1f / 255f);
 		AtomSchemeManager.Init();
 		AtomSchemeManager.SetCloseCallback(OnClosedAtomDialog);
-		bool flag = AtomSchemeManager.SendUrlScheme();
-		if (!flag)
+		if (!AtomSchemeManager.SendUrlScheme())
 		{
 			AtomSchemeManager.Destroy();
 			StartHome();

@@ -373,8 +373,7 @@ public class PlayerData
 		public int GetSystemMstId(MasterManager.MASTER_TYPE _type)
 		{
 			// A missing systemMst maps every master type to id 1.
-			int result = (this.systemMst != null) ? this.systemMst.GetSystemMstId(_type) : 1;
-			return result;
+			return (this.systemMst != null) ? this.systemMst.GetSystemMstId(_type) : 1;
 		}
 
 		// Token: 0x060007BF RID: 1983 RVA: 0x000221AE File Offset: 0x000203AE

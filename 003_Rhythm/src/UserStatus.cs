@@ -381,8 +381,7 @@ public class UserStatus : Singleton<UserStatus> {
 	public CardData GetCardPictorial(int _cardMstId)
 	{
 		if( !cardPictorialTable.ContainsKey(_cardMstId) ) return null;
-		CardData _cardData = (CardData)cardPictorialTable [_cardMstId];
-		return _cardData;
+		return (CardData)cardPictorialTable [_cardMstId];
 	}
 
 	/** 図鑑から指定IDのカードを抽出する(クローンを返す
@@ -857,8 +856,7 @@ public class UserStatus : Singleton<UserStatus> {
 		var idx_str = string.Empty + _idx;
 
 		if ( characterTable != null && characterTable.ContainsKey( idx_str ) ) {
-			CharacterData allCharaData = (CharacterData)characterTable [ idx_str ];
-			return allCharaData;
+			return (CharacterData)characterTable [ idx_str ];
 		}
 
 		return null;

@@ -30,8 +30,7 @@ namespace Rhythm
 		{
 			this.m_continueJewelNum = continueJewelNum;
 			GameObject gameObject = GameObject.Find ("DialogPanelSimple");
-			bool flag = gameObject == null;
-			if (!flag) {
+			if (gameObject != null) {
 				this.m_dialog = gameObject.transform.FindChild ("Dialog").GetComponent<SimpleDialogCtrl> ();
 				// The shop dialog is looked up relative to the simple dialog, so both must sit in
 				// the same panel hierarchy. If "DialogPanelSimple" is absent, both stay null and
@@ -49,14 +48,12 @@ namespace Rhythm
 			GuiContinueWindow.WindowType type = GuiContinueWindow.WindowType.CONTINUE;
 			// A cost of zero or less marks a stage that cannot be continued at all, not a free
 			// continue.
-			bool flag = this.m_continueJewelNum <= 0;
-			if (flag) {
+			if (this.m_continueJewelNum <= 0) {
 				type = GuiContinueWindow.WindowType.NOT_CONTINUE;
 			} else {
 				// Owning exactly the cost is enough, for example 5 jewels against a cost of 5
 				// gives CONTINUE.
-				bool flag2 = Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum;
-				if (flag2) {
+				if (Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum) {
 					type = GuiContinueWindow.WindowType.CONTINUE;
 				} else {
 					type = GuiContinueWindow.WindowType.BUY_JEWEL;
@@ -74,12 +71,10 @@ namespace Rhythm
 			this.m_isOpen = true;
 			this.m_isEventInfo = isEventInfo;
 			GuiContinueWindow.WindowType type = GuiContinueWindow.WindowType.CONTINUE;
-			bool flag = this.m_continueJewelNum <= 0;
-			if (flag) {
+			if (this.m_continueJewelNum <= 0) {
 				type = GuiContinueWindow.WindowType.NOT_CONTINUE;
 			} else {
-				bool flag2 = Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum;
-				if (flag2) {
+				if (Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum) {
 					type = GuiContinueWindow.WindowType.CONTINUE;
 				} else {
 					type = GuiContinueWindow.WindowType.BUY_JEWEL;
@@ -97,8 +92,7 @@ namespace Rhythm
 					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
 					list.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
 					list.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "使う"));
-					bool flag2 = this.m_dialog != null;
-					if (flag2) {
+					if (this.m_dialog != null) {
 						this.m_dialog.Open ("コンティニュー", string.Concat (new object[] {
 							Utility.ColorDefaultTextStr,
 							"メンバーのタフネスがなくなりました。\n夢石を",
@@ -121,8 +115,7 @@ namespace Rhythm
 					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list2 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
 					list2.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
 					list2.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "購入する"));
-					bool flag3 = this.m_dialog != null;
-					if (flag3) {
+					if (this.m_dialog != null) {
 						this.m_dialog.Open ("コンティニュー", string.Concat (new object[] {
 							Utility.ColorDefaultTextStr,
 							"メンバーのタフネスがなくなりました。\n夢石を",
@@ -145,8 +138,7 @@ namespace Rhythm
 					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list3 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
 					list3.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "上演終了"));
 					list3.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.POSITIVE, "再開する"));
-					bool flag4 = this.m_dialog != null;
-					if (flag4) {
+					if (this.m_dialog != null) {
 						this.m_dialog.Open ("注意", Utility.ColorDefaultTextStr + "ここで上演を終了すると\nこの演目で得た報酬は入手できません。", list3, true, new SimpleDialogCtrl.Callback (this.OnClickButton2), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 350f)));
 					}
 				}
@@ -155,8 +147,7 @@ namespace Rhythm
 				{
 					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list4 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
 					list4.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "OK"));
-					bool flag5 = this.m_dialog != null;
-					if (flag5) {
+					if (this.m_dialog != null) {
 						// With event info the dialog is taller, 470 instead of 400.
 						int num = this.m_isEventInfo ? 470 : 400;
 						this.m_dialog.Open ("上演終了", Utility.ColorDefaultTextStr + "この演目はコンティニューできません。\n上演終了します。", list4, false, new SimpleDialogCtrl.Callback (this.OnClickButton3), new Color32?(Color.white), new Vector2?(new Vector2 (670f, (float)num)));
@@ -170,15 +161,13 @@ namespace Rhythm
 		{
 			// Button index 1 is "使う", the second button added. Any other index, cancel included,
 			// goes to the quit warning instead of closing.
-			bool flag = idx != 1;
-			if (flag) {
+			if (idx != 1) {
 				this.OpenWindowInternal (GuiContinueWindow.WindowType.WARNING);
 			} else {
 				this.m_isOpen = false;
 				this.m_isDecide = true;
 				this.m_isContinue = true;
-				bool flag2 = this.m_shopDialog != null;
-				if (flag2) {
+				if (this.m_shopDialog != null) {
 					// Hides the shop dialog's parent panel, which OnClickButton1 may have
 					// activated.
 					this.m_shopDialog.transform.parent.gameObject.SetActive (false);
@@ -190,12 +179,10 @@ namespace Rhythm
 		{
 			// Index 1 opens the shop and leaves this window open. OnFinishShopDialog then reopens
 			// the right dialog.
-			bool flag = idx != 1;
-			if (flag) {
+			if (idx != 1) {
 				this.OpenWindowInternal (GuiContinueWindow.WindowType.WARNING);
 			} else {
-				bool flag2 = this.m_shopDialog != null;
-				if (flag2) {
+				if (this.m_shopDialog != null) {
 					this.m_shopDialog.transform.parent.gameObject.SetActive (true);
 					this.m_shopDialog.gameObject.SetActive (true);
 				}
@@ -206,15 +193,12 @@ namespace Rhythm
 		{
 			// Index 0 is "上演終了" and confirms the quit. Any other index returns to the continue or
 			// buy choice, recomputed from the current jewel count.
-			bool flag = idx != 0;
-			if (flag) {
+			if (idx != 0) {
 				GuiContinueWindow.WindowType type = GuiContinueWindow.WindowType.CONTINUE;
-				bool flag2 = this.m_continueJewelNum <= 0;
-				if (flag2) {
+				if (this.m_continueJewelNum <= 0) {
 					type = GuiContinueWindow.WindowType.NOT_CONTINUE;
 				} else {
-					bool flag3 = Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum;
-					if (flag3) {
+					if (Singleton<UserStatus>.GetInstance ().playerState.jewel >= this.m_continueJewelNum) {
 						type = GuiContinueWindow.WindowType.CONTINUE;
 					} else {
 						type = GuiContinueWindow.WindowType.BUY_JEWEL;
@@ -225,8 +209,7 @@ namespace Rhythm
 				this.m_isOpen = false;
 				this.m_isDecide = true;
 				this.m_isContinue = false;
-				bool flag4 = this.m_shopDialog != null;
-				if (flag4) {
+				if (this.m_shopDialog != null) {
 					this.m_shopDialog.transform.parent.gameObject.SetActive (false);
 				}
 			}
@@ -240,8 +223,7 @@ namespace Rhythm
 			this.m_isOpen = false;
 			this.m_isDecide = true;
 			this.m_isContinue = false;
-			bool flag = this.m_shopDialog != null;
-			if (flag) {
+			if (this.m_shopDialog != null) {
 				this.m_shopDialog.transform.parent.gameObject.SetActive (false);
 			}
 		}

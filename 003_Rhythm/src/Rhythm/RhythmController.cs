@@ -491,8 +491,7 @@ namespace Rhythm
 		{
 			// Returns a copy of src with only z replaced; for example (1, 2, 3) with z 5 becomes
 			// (1, 2, 5).
-			UnityEngine.Vector3 dst = new UnityEngine.Vector3(src.x, src.y, z);
-			return dst;
+			return new UnityEngine.Vector3(src.x, src.y, z);
 		}
 
 		/// <summary>

@@ -130,8 +130,7 @@ namespace Rhythm
 				list [j].order = j + 1;
 				// Tied scores share a rank. For example, scores 900, 800, 800, 700 get ranks 1, 2,
 				// 2, 4.
-				bool flag = j > 0 && list [j].resultScore == list [j - 1].resultScore;
-				if (flag) {
+				if (j > 0 && list [j].resultScore == list [j - 1].resultScore) {
 					list [j].order = list [j - 1].order;
 				}
 				// There are only four info panels. More than three matched users would index past

@@ -234,8 +234,7 @@ namespace ShopAllTop
             PlayerData.State playerState = Singleton<UserStatus>.GetInstance().playerState;
             int cardMax = playerState.CardMax;
             // For example 300 slots with 5 per step and scale 3 gives 315.
-            int num = cardMax + _expandIncrementCount * scale;                    
-            return num;
+            return cardMax + _expandIncrementCount * scale;                    
         }
 
         int CalcNeedJewelCount(int scale)
