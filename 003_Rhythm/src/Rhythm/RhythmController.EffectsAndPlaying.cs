@@ -861,7 +861,7 @@ namespace Rhythm
 
 			bool isEndSong = m_soundCtrl.isFinish();
 
-			if (isEndSong && m_tutorialMode != 1 && m_calibrationMode == 0)
+			if (isEndSong && m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && m_calibrationMode == RhythmGameData.CalibrationMode.OFF)
 			{
 				if (isDebugMode)
 				{

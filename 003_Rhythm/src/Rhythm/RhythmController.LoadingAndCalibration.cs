@@ -31,7 +31,7 @@ namespace Rhythm
 			m_guiCtrl.SetGameData(m_gameData, OptionMenuData.GetInstance().typeRhythmQuality);
 
 			// 譜面連動パラメータ通信を行う
-			if(m_gameData.m_tutorialMode != 1 && m_calibrationMode == 0) {
+			if(m_gameData.m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && m_calibrationMode == RhythmGameData.CalibrationMode.OFF) {
 
 				RequestManager.OrderSpendByMusicalParam param = 
 				new RequestManager.OrderSpendByMusicalParam(
@@ -126,13 +126,13 @@ namespace Rhythm
 			string notePrefix = m_gameData.m_personal.GetNotePrefix();
 
 			// チュートリアルにはチュートリアル用の音源IDを持たせる
-			if( m_tutorialMode == 1 ) {
+			if( m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION ) {
 				soundPrefix = "m_900101";
 				notePrefix = "m_900111";
 			}
 
 			// タイミング調整には固定の音源IDを持たせる
-			if( m_calibrationMode != 0 ) {
+			if( m_calibrationMode != RhythmGameData.CalibrationMode.OFF ) {
 				soundPrefix = "m_900101";
 				notePrefix = "m_900111";
 			}
@@ -154,7 +154,7 @@ namespace Rhythm
 
 
 			// CPK読み込み
-			if( m_tutorialMode == 1 || m_calibrationMode != 0 )
+			if( m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION || m_calibrationMode != RhythmGameData.CalibrationMode.OFF )
 				yield return StartCoroutine( m_soundCtrl.SetupCpkBindPrefix( soundPrefix, m_gameData ) );
 			else
 				yield return StartCoroutine( m_soundCtrl.SetupCpkBind( m_gameData.m_personal.mm_groupID, m_gameData ) );
@@ -276,7 +276,7 @@ namespace Rhythm
 			// カテゴリテクスチャを読み込み
 		    for (var i = 0; i < RhythmGameData.PanelNum; ++i)
 		    {
-				if( m_gameData.m_tutorialMode == 1 || m_calibrationMode != 0 ) {
+				if( m_gameData.m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION || m_calibrationMode != RhythmGameData.CalibrationMode.OFF ) {
 					// Tutorial and calibration use fixed textures for every panel, not deck cards.
 					m_textureLoderWrapper.RequestLoad( TutorialFileName[ i ] );
 				} else {
@@ -324,7 +324,7 @@ namespace Rhythm
 					int loveLevel = 0;
 
 					// チュートリアルか調整なら固定
-					if( m_gameData.m_tutorialMode == 1 || m_calibrationMode != 0 ) {
+					if( m_gameData.m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION || m_calibrationMode != RhythmGameData.CalibrationMode.OFF ) {
 						setTex = m_textureLoderWrapper.GetTexture( TutorialFileName[i] );
 					} else {
 						CardData card = m_gameData.GetCardDataByRhythmIndex(i);

@@ -514,7 +514,7 @@ namespace Rhythm
 
             m_scenarioController = new ScenarioController(type);
             // For type 3 and above, the scenario controller is kept only in tutorial mode 2.
-            if (type > 2 && m_tutorialMode != 2)
+            if (type > 2 && m_tutorialMode != RhythmGameData.TutorialMode.PRACTICE)
             {
                 m_scenarioController = null;
             }

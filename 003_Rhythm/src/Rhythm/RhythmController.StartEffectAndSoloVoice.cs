@@ -35,14 +35,14 @@ namespace Rhythm
 			ConfigData.Create(jdata);
 
 			MusicalGameData mgd = null;
-			if (m_calibrationMode == 0 && m_tutorialMode != 1)
+			if (m_calibrationMode == RhythmGameData.CalibrationMode.OFF && m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION)
 			{
 				mgd = Singleton<UserStatus>.GetInstance().GetMusicalGameData(Singleton<RhythmRamData>.GetInstance().playMusicalId);
 			}
 
 			m_gameData = new RhythmGameData(mgd != null ? mgd : SelectorMusicalData.GetDummyData(0, MusicalData.Rank.EASY, isDebugMode).UnionData,
 				Singleton<UserStatus>.GetInstance(), Singleton<RhythmRamData>.GetInstance().selectDeckIndex, m_tutorialMode, m_tutorialModeSub, m_calibrationMode, isDebugMode);
-			if (m_tutorialMode == 1)
+			if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION)
 			{
 				m_gameData.m_life = m_gameData.m_totalToughness = 500;
 				m_gameData.m_totalPerformance = 500;
@@ -265,7 +265,7 @@ namespace Rhythm
 				}
 				return "rhythm_bg_mc";
 			}
-			else if (m_tutorialMode != 1 && rgd.m_personal.mm_segment != MusicalData.Segment.FULL)
+			else if (m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && rgd.m_personal.mm_segment != MusicalData.Segment.FULL)
 			{
 				return "rhythm_bg_practice";
 			}
@@ -556,7 +556,7 @@ namespace Rhythm
 					//0.5秒ウェイト
 					break;
 				case 5:
-					if (m_tutorialMode != 1)
+					if (m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION)
 					{
 						Transform effectTrfm = GameObject.Find("GameGui").transform.FindChild("rhythm_start_skill").transform;
 						effectTrfm.gameObject.SetActive(true);
@@ -595,7 +595,7 @@ namespace Rhythm
 								panel.SetActive(true);
 								m_obsAnimation = panel.transform.FindChild("BackLayer").FindChild("Chara").GetComponent<Animation>();
 								m_obsAnimation.Play("charaAnime" + animeList[i].ToString());
-								if (m_tutorialMode == 1)
+								if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION)
 								{
 									continue;
 								}

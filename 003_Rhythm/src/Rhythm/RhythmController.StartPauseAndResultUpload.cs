@@ -22,7 +22,7 @@ namespace Rhythm
 			//曲のタイトルのコンポーネントを取得し、表示する文字列を挿入する。
 			var record = m_gameData.m_personal.mm_title;
 			// チュートリアル
-			if (m_tutorialMode == 1) {
+			if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
 				// Practice mode shows a fixed title and nulls group so no credits are written.
 				record = "\nミュージカル練習";
 				group = null;
@@ -45,7 +45,7 @@ namespace Rhythm
 				}
 				// Practice mode checks m_gameData.m_tutorialMode here, while the title above uses
 				// m_tutorialMode; the credit is blanked only when the game data flag is 1.
-				if (m_gameData.m_tutorialMode == 1) {
+				if (m_gameData.m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
 					ui.text = string.Empty;
 				}
 			}
@@ -117,7 +117,7 @@ namespace Rhythm
 		public void StartTapGame ()
 		{
 			if (m_step == STEP.START_WAIT && m_isFinishLoad) {
-				if (m_calibrationMode == 0) {
+				if (m_calibrationMode == RhythmGameData.CalibrationMode.OFF) {
 					m_step = STEP.START_EFFECT;
 				} else {
 					AdxSoundManager.GetInstance (true).Stop (AdxSoundManager.CueSheetType.BGM);
@@ -130,7 +130,7 @@ namespace Rhythm
 		public void GameStart ()
 		{
 			if (m_step == STEP.START_WAIT && m_isFinishLoad) {
-				if (m_calibrationMode == 0) {
+				if (m_calibrationMode == RhythmGameData.CalibrationMode.OFF) {
 					m_step = STEP.START_EFFECT;
 				} else {
 					AdxSoundManager.GetInstance (true).Stop (AdxSoundManager.CueSheetType.BGM);
@@ -153,7 +153,7 @@ namespace Rhythm
 				// In practice mode pause opens a continue-or-go-live dialog instead of stopping
 				// the music; the step is not changed and no PauseObserver is started, so
 				// OnClickTutorialDialog must handle the outcome.
-				if (m_tutorialMode == 1) {
+				if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
 					var btnList = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE,string>> ();
 					btnList.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.MOVE_SCENE, "練習を続ける"));
 					btnList.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.MOVE_SCENE, "本番に挑む!"));									
@@ -272,7 +272,7 @@ namespace Rhythm
 			this.isUploadFinish = false;
 			int timeout;
 			// UP
-			if (m_tutorialMode == 2) {
+			if (m_tutorialMode == RhythmGameData.TutorialMode.PRACTICE) {
 				MonoSingleton<RequestManager>.GetInstance ().RequestOrderUpdateTutorialMain (PlayerData.TutorialMainID.MAIN006, false, true, false);
 				// Each request is awaited before the next is sent, since GetIsRequesting reports
 				// one shared busy state.
@@ -341,7 +341,7 @@ namespace Rhythm
 			this.isUploadFinish = false;
 			int timeout;
 			// UP
-			if (m_tutorialMode == 2) {
+			if (m_tutorialMode == RhythmGameData.TutorialMode.PRACTICE) {
 				MonoSingleton<RequestManager>.GetInstance ().RequestOrderUpdateTutorialMain (PlayerData.TutorialMainID.MAIN006, false, true, false);
 				while (MonoSingleton<RequestManager>.GetInstance ().GetIsRequesting (false)) {
 					yield return null;
@@ -502,22 +502,22 @@ namespace Rhythm
 		{
 			// After the song ends nothing is paused, except in practice mode, where the check
 			// below still runs but cannot pass since it needs m_tutorialMode 0.
-			if (m_soundCtrl.isFinish () && m_tutorialMode != 1) {
+			if (m_soundCtrl.isFinish () && m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION) {
 				return;
 			}
             // Losing focus or going to the background pauses only normal play, never calibration
             // or tutorials, and only while isPauseEnable is set.
-            if (paused && m_calibrationMode == 0 && m_tutorialMode == 0 && isPauseEnable) {
+            if (paused && m_calibrationMode == RhythmGameData.CalibrationMode.OFF && m_tutorialMode == RhythmGameData.TutorialMode.OFF && isPauseEnable) {
 				this.PauseStart ();
 			}
 		}
 
 		void OnApplicationFocus (bool focus)
 		{
-			if (m_soundCtrl.isFinish () && m_tutorialMode != 1) {
+			if (m_soundCtrl.isFinish () && m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION) {
 				return;
 			}
-            if (!focus && m_calibrationMode == 0 && m_tutorialMode == 0 && isPauseEnable) {
+            if (!focus && m_calibrationMode == RhythmGameData.CalibrationMode.OFF && m_tutorialMode == RhythmGameData.TutorialMode.OFF && isPauseEnable) {
 				this.PauseStart ();
 			}
 		}
@@ -525,10 +525,10 @@ namespace Rhythm
 		//Updateから使う
 		void CheckOtherAudioPlaying()
 		{
-			if (m_soundCtrl.isFinish () && m_tutorialMode != 1) {
+			if (m_soundCtrl.isFinish () && m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION) {
 				return;
 			}
-			if (m_calibrationMode == 0 && m_tutorialMode == 0 && isPauseEnable && AudioFocusListener.IsOtherAudioPlayingChanged())
+			if (m_calibrationMode == RhythmGameData.CalibrationMode.OFF && m_tutorialMode == RhythmGameData.TutorialMode.OFF && isPauseEnable && AudioFocusListener.IsOtherAudioPlayingChanged())
 			{
 				// The flag is reset before pausing so this per-frame check fires once per change.
 				AudioFocusListener.ResetOtherAudioPlayingChanged();

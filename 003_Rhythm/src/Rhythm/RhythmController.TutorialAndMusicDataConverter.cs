@@ -84,7 +84,7 @@ namespace Rhythm
 				{
 				case 0:
 				{
-					if (m_tutorialMode == 1)
+					if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION)
 					{
 						AdxSoundManager.GetInstance().PlayBgm("bgm_drama_basic01", true);
 					}

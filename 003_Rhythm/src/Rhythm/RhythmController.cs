@@ -320,7 +320,7 @@ namespace Rhythm
 			RhythmRamData.GetInstance().calibrationType = 0;
 
 			// リズム遊び方の後半
-			if (m_tutorialMode == 4) {
+			if (m_tutorialMode == (int)RhythmController.TutorialMode.LAST_PLACTICE) {
 				m_tutorialMode = 1;
 				m_tutorialModeSub = 1;
 			}
@@ -437,7 +437,7 @@ namespace Rhythm
 				SetupTutorial(m_tutorialMode);
 
 				// リズム遊び方の時は自動で1デッキ目を選択させる
-				if (m_tutorialMode == 1) {
+				if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
 					RhythmRamData.GetInstance().selectDeckIndex = 0;
 				}
 			}
@@ -545,7 +545,7 @@ namespace Rhythm
 					// flag restarts output that another app may have taken.
 					CriAtomPlugin.Pause(true);
 					CriAtomPlugin.Pause(false);
-					if (m_tutorialMode != 1) {
+					if (m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION) {
 						AdxSoundManager.GetInstance(true).Stop(AdxSoundManager.CueSheetType.BGM);
 					} else {
 						// リズム遊び方
@@ -560,7 +560,7 @@ namespace Rhythm
 					m_effStep = 0;
 					m_step = RhythmController.STEP.START_EFFECT_WAIT;
 					// アニメーション開始と同時にサウンド再生
-					if (m_tutorialMode != 1 && m_gameData.m_personal.mm_segment == MusicalData.Segment.FULL) {
+					if (m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && m_gameData.m_personal.mm_segment == MusicalData.Segment.FULL) {
 						AdxSoundManager.GetInstance(true).PlayAdx(AdxSoundManager.CueSheetType.COMMON_SE, "yt_43", false);
 					}
 					m_guiCtrl.SetGameDataTensionBonus(m_gameData);
@@ -594,9 +594,9 @@ namespace Rhythm
 					// own steps.
 					if (UpdateTutorial(ref isPauseEnable)) {
 						// リズム遊び方の場合
-						if (m_tutorialMode == 1) {
+						if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
 							// 練習するシに再度練習させる
-							if (m_tutorialModeSub == 0) {
+							if (m_tutorialModeSub == RhythmGameData.TutorialModeSub.FORE) {
 								m_step = RhythmController.STEP.GOTO_MENU;
 							} else {
 								List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> buttonList = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>();
@@ -868,15 +868,15 @@ namespace Rhythm
 					m_soundCtrl.DisposeSound();
 
 					// キャリブレーション相当
-					if(m_calibrationMode != 0)
+					if(m_calibrationMode != RhythmGameData.CalibrationMode.OFF)
 					{
 						// オプション設定に戻る
 						EtcMenuData.GetInstance().currentModeType = EtcMenuMainController.MODE_TYPE.OPTION;
 						MoveScene = "EtcMenu";
 					}
 					// リズム遊び方
-					else if (m_tutorialMode == 1) {
-						if (m_tutorialModeSub == 0) {
+					else if (m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION) {
+						if (m_tutorialModeSub == RhythmGameData.TutorialModeSub.FORE) {
 							MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN003, false, true, false);
 							MoveScene = "TutorialStory2";
 						}
@@ -887,7 +887,7 @@ namespace Rhythm
 							MoveScene = "Rhythm";
 						}
 					}
-					else if (m_tutorialMode == 2) {
+					else if (m_tutorialMode == RhythmGameData.TutorialMode.PRACTICE) {
 						MoveScene = "CardMain";
 					} else {	// 通常は未プレイになったミュージカルを解放リストとして管理しておく
 						RhythmRamData.GetInstance().isMusicalListUpdateSkip = false;

@@ -114,7 +114,7 @@ namespace Rhythm
 
 			// Tutorial mode 1 and calibration plays have no real leader, so an empty CardData is
 			// used instead. m_leaderMasterData then stays null.
-			if(m_tutorialMode != 1 && calibrationMode == 0)
+			if(m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && calibrationMode == RhythmGameData.CalibrationMode.OFF)
 			{
 				CardData leaderData = GetCardDataByLeader();
 
@@ -975,7 +975,7 @@ namespace Rhythm
 			}
 
 			//Track測定用。コンボはKVで
-			if(m_tutorialMode == 1 || m_calibrationMode != 0)
+			if(m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION || m_calibrationMode != RhythmGameData.CalibrationMode.OFF)
 			{
 				m_combo = 0;
 			}
@@ -1059,7 +1059,7 @@ namespace Rhythm
 				}
 			}
 
-			if(m_tutorialMode == 1 || m_calibrationMode != 0)
+			if(m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION || m_calibrationMode != RhythmGameData.CalibrationMode.OFF)
 			{
 				life = 0;
 			}
@@ -1092,7 +1092,7 @@ namespace Rhythm
 
 			// Tutorial mode 1 drops the computed score and gives a flat 100 per SAFE-or-better
 			// note.
-			if(m_tutorialMode == 1)
+			if(m_tutorialMode == RhythmGameData.TutorialMode.EXPLANATION)
 			{
 				score = 0;
 				switch(updateRank)
@@ -1108,7 +1108,7 @@ namespace Rhythm
 			AddScore(score);
 			AddLife(life);
 
-			if((m_panelAddPoint[rcd.m_panelIndex] > 0) && (m_tutorialMode != 1) && (m_calibrationMode == 0))
+			if((m_panelAddPoint[rcd.m_panelIndex] > 0) && (m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION) && (m_calibrationMode == RhythmGameData.CalibrationMode.OFF))
 			{
 				phtr.panelRatioPoint = m_panelAddPoint[rcd.m_panelIndex];
 			}
@@ -1145,7 +1145,7 @@ namespace Rhythm
 		{
 			// Life stays between 0 and the team's toughness. In tutorial mode 2 the floor is 1, so
 			// that play cannot drain life to zero.
-			m_life = Mathf.Clamp(m_life + gainLife, m_tutorialMode == 2 ? 1 : 0, m_totalToughness);
+			m_life = Mathf.Clamp(m_life + gainLife, m_tutorialMode == RhythmGameData.TutorialMode.PRACTICE ? 1 : 0, m_totalToughness);
 		}
 
 		public void AddScore(int gainScore)

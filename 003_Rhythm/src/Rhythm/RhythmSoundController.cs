@@ -575,7 +575,7 @@ namespace Rhythm{
             atom_player.AttachFader();
 
             //tutorial or calibration
-            if (rgd.m_tutorialMode != 1 && rgd.m_calibrationMode == 0)
+            if (rgd.m_tutorialMode != RhythmGameData.TutorialMode.EXPLANATION && rgd.m_calibrationMode == RhythmGameData.CalibrationMode.OFF)
             {
                 CriAtom.AddCueSheet(m_currentSoloVoiceCueName, m_currentSoloVoiceCueName + ".acb", m_currentSoloVoiceCueName + ".awb", AdxFileManager.GetInstance().GetBinder());
                 m_soloVoiceAtomSource.cueSheet = m_currentSoloVoiceCueName;

@@ -107,7 +107,7 @@ namespace Rhythm
 				// Rhythm tutorial mode is forced to 3 when main tutorial step 8 is complete but
 				// step 9 is not. This must happen before m_tutorialMode is read below, or the
 				// controllers get the stale mode.
-				Singleton<RhythmRamData>.GetInstance().tutorialType = 3;
+				Singleton<RhythmRamData>.GetInstance().tutorialType = (int)RhythmController.TutorialMode.LAST;
 			}
 
 			// The mode is copied once here and handed to each selection controller. Later changes

@@ -218,7 +218,7 @@ namespace Rhythm
 				}
 				// Tutorial 3 is skipped in the tap game. If mini tutorial MINI027 is already
 				// complete, it finishes at once without showing it.
-				if (this.m_tutorialMode == 3 && !SelRhythmMusicalController.isTapGame)
+				if (this.m_tutorialMode == (int)RhythmController.TutorialMode.LAST && !SelRhythmMusicalController.isTapGame)
 				{
 					if (Singleton<UserStatus>.GetInstance().IsCompleteTutorialMini(PlayerData.TutorialMiniID.MINI027))
 					{
