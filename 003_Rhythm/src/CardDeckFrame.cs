@@ -503,17 +503,17 @@ public class CardDeckFrame : MonoBehaviour
 
 	public static void UpdateDeckLeaderSkill(Transform LeaderSkillFrame, CardData _cardData, bool isNgByNoFriend)
 	{
-		UILabel component = LeaderSkillFrame.SafeFind("LabelSkill").GetComponent<UILabel>();
-		ScrollLabel component2 = LeaderSkillFrame.SafeFind("LabelDetail/ScrollLabel").GetComponent<ScrollLabel>();
-		UISprite component3 = LeaderSkillFrame.SafeFind("ImgSkill").GetComponent<UISprite>();
+		UILabel skillNameLabel = LeaderSkillFrame.SafeFind("LabelSkill").GetComponent<UILabel>();
+		ScrollLabel skillDetailLabel = LeaderSkillFrame.SafeFind("LabelDetail/ScrollLabel").GetComponent<ScrollLabel>();
+		UISprite skillIcon = LeaderSkillFrame.SafeFind("ImgSkill").GetComponent<UISprite>();
 		GameObject gameObject = LeaderSkillFrame.FindChild("ImgDetail").gameObject;
 		Transform transform = LeaderSkillFrame.FindChild("LabelSkillNg");
 		// This null check comes after the child lookups that already use LeaderSkillFrame.
 		if (LeaderSkillFrame != null)
 		{
-			component.gameObject.SetActive(!isNgByNoFriend);
-			component3.gameObject.SetActive(!isNgByNoFriend);
-			component2.gameObject.SetActive(!isNgByNoFriend);
+			skillNameLabel.gameObject.SetActive(!isNgByNoFriend);
+			skillIcon.gameObject.SetActive(!isNgByNoFriend);
+			skillDetailLabel.gameObject.SetActive(!isNgByNoFriend);
 			gameObject.gameObject.SetActive(!isNgByNoFriend);
 			if (transform != null)
 			{
@@ -524,10 +524,10 @@ public class CardDeckFrame : MonoBehaviour
 				// A card with no leader skills, or no card at all, shows an empty name, "---" and
 				// the empty skill icon.
 				List<CardData.LeaderSkill> list = (_cardData == null) ? null : _cardData.leaderSkill;
-				bool flag = list != null && list.Count > 0;
-				component.text = ((!flag) ? string.Empty : list[0].name);
-				component2.Setup((!flag) ? "---" : list[0].text);
-				component3.spriteName = ((!flag) ? "musical_icon_skill_empty" : MusicalGameUtill.LeaderSkillType2SprName(list[0].type));
+				bool hasLeaderSkill = list != null && list.Count > 0;
+				skillNameLabel.text = ((!hasLeaderSkill) ? string.Empty : list[0].name);
+				skillDetailLabel.Setup((!hasLeaderSkill) ? "---" : list[0].text);
+				skillIcon.spriteName = ((!hasLeaderSkill) ? "musical_icon_skill_empty" : MusicalGameUtill.LeaderSkillType2SprName(list[0].type));
 			}
 		}
 	}
@@ -661,10 +661,10 @@ public class CardDeckFrame : MonoBehaviour
 			this.m_baseObject.SetActive(true);
 			this.m_overSprite.SetActive(false);
 			int friendAddPerformance = CardDeckFrame.ParamGageController.GetFriendAddPerformance(deckParam);
-			int num = deckParam.BasePerformanceExceptFriend;
-			int num2 = deckParam.SeriesBonusPerformanceExceptFriend;
-			int num3 = deckParam.AttributeBonusPerformanceExceptFriend;
-			int num4 = deckParam.LeaderSkillPerformance;
+			int basePerformance = deckParam.BasePerformanceExceptFriend;
+			int seriesPerformance = deckParam.SeriesBonusPerformanceExceptFriend;
+			int attributePerformance = deckParam.AttributeBonusPerformanceExceptFriend;
+			int leaderSkillPerformance = deckParam.LeaderSkillPerformance;
 			this.m_overSprite.SetActive(deckParam.TotalPerformance >= borderScoreS);
 			// In the tap game every performance part is scaled by score_magni percent, rounded up.
 			// With score_magni 50 and a part of 1001, the part becomes 501 and 500 is taken off.
@@ -673,60 +673,60 @@ public class CardDeckFrame : MonoBehaviour
 			if (Rhythm.SelRhythmMusicalController.isTapGame)
 			{
 				MasterData.TapGameMst tapGame = Singleton<MasterStatus>.GetInstance().GetTapGame(1);
-				double num5 = Convert.ToDouble(tapGame.score_magni / 100d);
-				int num6 = num - (int)Math.Ceiling((double)num * num5);
-				int num7 = num3 - (int)Math.Ceiling((double)num3 * num5);
-				int num8 = num4 - (int)Math.Ceiling((double)num4 * num5);
-				int num9 = friendAddPerformance - (int)Math.Ceiling((double)friendAddPerformance * num5);
-				int num10 = num2 - (int)Math.Ceiling((double)num2 * num5);
-				num = (int)Math.Ceiling((double)num * num5);
-				num3 = (int)Math.Ceiling((double)num3 * num5);
-				num4 = (int)Math.Ceiling((double)num4 * num5);
-				friendAddPerformance = (int)Math.Ceiling((double)friendAddPerformance * num5);
-				num2 = (int)Math.Ceiling((double)num2 * num5);
-				this.m_overSprite.SetActive(deckParam.TotalPerformance - num6 - num7 - num8 - num9 - num10 >= borderScoreS);
+				double scoreRate = Convert.ToDouble(tapGame.score_magni / 100d);
+				int baseCut = basePerformance - (int)Math.Ceiling((double)basePerformance * scoreRate);
+				int attributeCut = attributePerformance - (int)Math.Ceiling((double)attributePerformance * scoreRate);
+				int leaderSkillCut = leaderSkillPerformance - (int)Math.Ceiling((double)leaderSkillPerformance * scoreRate);
+				int friendCut = friendAddPerformance - (int)Math.Ceiling((double)friendAddPerformance * scoreRate);
+				int seriesCut = seriesPerformance - (int)Math.Ceiling((double)seriesPerformance * scoreRate);
+				basePerformance = (int)Math.Ceiling((double)basePerformance * scoreRate);
+				attributePerformance = (int)Math.Ceiling((double)attributePerformance * scoreRate);
+				leaderSkillPerformance = (int)Math.Ceiling((double)leaderSkillPerformance * scoreRate);
+				friendAddPerformance = (int)Math.Ceiling((double)friendAddPerformance * scoreRate);
+				seriesPerformance = (int)Math.Ceiling((double)seriesPerformance * scoreRate);
+				this.m_overSprite.SetActive(deckParam.TotalPerformance - baseCut - attributeCut - leaderSkillCut - friendCut - seriesCut >= borderScoreS);
 			}
-			int num11 = 0;
+			int gaugeWidthTotal = 0;
 			// The order here fixes which SpriteGage child draws each part: base, attribute, leader
 			// skill, friend, series. Only the first five gauge sprites exist, so this array must
 			// not grow.
 			int[] array = new int[]
 			{
-				num,
-				num3,
-				num4,
+				basePerformance,
+				attributePerformance,
+				leaderSkillPerformance,
 				friendAddPerformance,
-				num2
+				seriesPerformance
 			};
-			int num12 = -1;
+			int prevShownIndex = -1;
 			for (int i = 0; i < array.Length; i++)
 			{
 				// Each of the five segments is scaled so that borderScoreS fills the full 500-unit
 				// gauge: with borderScoreS 10000, a part worth 2000 gets width 100. A segment that
 				// rounds to zero, or that comes after the gauge is already full, is hidden.
-				int num13 = Mathf.RoundToInt((float)(array[i] * 500) / (float)borderScoreS);
-				if (num13 != 0 && num11 < 500)
+				int segmentWidth = Mathf.RoundToInt((float)(array[i] * 500) / (float)borderScoreS);
+				if (segmentWidth != 0 && gaugeWidthTotal < 500)
 				{
 					this.m_gageSprite[i].gameObject.SetActive(true);
-					this.m_gageSprite[i].width = num13;
-					num11 += this.m_gageSprite[i].width;
+					this.m_gageSprite[i].width = segmentWidth;
+					gaugeWidthTotal += this.m_gageSprite[i].width;
 					// Once the running total reaches 500, this segment is cut back so the visible
 					// bar never passes 500. For example, totals of 420 and then 130 leave this
 					// segment 80 wide.
-					if (num11 >= 500)
+					if (gaugeWidthTotal >= 500)
 					{
-						this.m_gageSprite[i].width = this.m_gageSprite[i].width - (num11 - 500);
+						this.m_gageSprite[i].width = this.m_gageSprite[i].width - (gaugeWidthTotal - 500);
 					}
 					// Shown segments are laid end to end. Each one starts at the previous shown
 					// segment's position plus that segment's width, so hidden segments leave no
 					// gap.
-					if (num12 >= 0)
+					if (prevShownIndex >= 0)
 					{
-						Vector3 localPosition = this.m_gageSprite[num12].transform.localPosition;
-						localPosition.x += this.m_gageSprite[num12].width;
+						Vector3 localPosition = this.m_gageSprite[prevShownIndex].transform.localPosition;
+						localPosition.x += this.m_gageSprite[prevShownIndex].width;
 						this.m_gageSprite[i].transform.localPosition = localPosition;
 					}
-					num12 = i;
+					prevShownIndex = i;
 				}
 				else
 				{
@@ -735,8 +735,8 @@ public class CardDeckFrame : MonoBehaviour
 			}
 			// The C border marker uses the same 500-per-borderScoreS scale. Integer division
 			// truncates, so borderScoreC 3000 against borderScoreS 7000 gives 214.
-			Vector3 localPosition2 = new Vector3((float)(borderScoreC * 500 / borderScoreS), 0f, 0f);
-			this.m_borderSprite[0].transform.localPosition = localPosition2;
+			Vector3 borderCPosition = new Vector3((float)(borderScoreC * 500 / borderScoreS), 0f, 0f);
+			this.m_borderSprite[0].transform.localPosition = borderCPosition;
 		}
 	}
 
