@@ -60,53 +60,53 @@ public class CardMainCalcUtil
 		int systemMstId = Singleton<UserStatus>.GetInstance().playerState.GetSystemMstId(MasterManager.MASTER_TYPE.CARD_FUTION_SYSTEM);
 		MasterData.CardFusionSystem cardFusionSystem = Singleton<MasterStatus>.GetInstance().GetCardFusionSystem(now, systemMstId);
 		float merg_attribute_exp_bonus = cardFusionSystem.merg_attribute_exp_bonus;
-		int num = _baseCardData.expNum;
+		int totalExp = _baseCardData.expNum;
 		foreach (CardData matCardData in _matCardDataList)
 		{
 			// Each material contributes its own merge exp plus half of its accumulated exp, using
 			// integer halving.
-			int num2 = matCardData.mergExp + matCardData.expTotal / 2;
-			float num3 = 1f;
+			int materialExp = matCardData.mergExp + matCardData.expTotal / 2;
+			float attributeRate = 1f;
 			// Materials with the same attribute, or with the ALL attribute, are multiplied by the
 			// fusion system's bonus. All others count at 1x.
 			if (_baseCardData.attribute == matCardData.attribute || matCardData.attribute == CardData.ATTRIBUTE.ALL)
 			{
-				num3 = merg_attribute_exp_bonus;
+				attributeRate = merg_attribute_exp_bonus;
 			}
 			// The bonus is truncated per material, not once over the total.
-			num += (int)((float)num2 * num3);
+			totalExp += (int)((float)materialExp * attributeRate);
 		}
-		int num4 = 0;
-		int num5 = 0;
+		int levelsGained = 0;
+		int levelExp = 0;
 		do
 		{
-			int num6 = _baseCardData.levelNum + 1 + num4;
+			int nextLevel = _baseCardData.levelNum + 1 + levelsGained;
 			// Once the next level would pass levelMax, the result caps just under one more level.
 			// This keeps the integer part equal to the levels actually reachable.
-			if (num6 > _baseCardData.levelMax)
+			if (nextLevel > _baseCardData.levelMax)
 			{
-				return (float)num4 + 0.999f;
+				return (float)levelsGained + 0.999f;
 			}
-			MasterData.CardGrowType cardGrowType = Singleton<MasterStatus>.GetInstance().GetCardGrowType(_baseCardData.growType, num6);
+			MasterData.CardGrowType cardGrowType = Singleton<MasterStatus>.GetInstance().GetCardGrowType(_baseCardData.growType, nextLevel);
 			if (cardGrowType == null)
 			{
-				// A missing grow entry stops the loop. num5 then keeps the previous level's
+				// A missing grow entry stops the loop. levelExp then keeps the previous level's
 				// requirement, so the fraction is computed against that requirement.
 				break;
 			}
-			num5 = cardGrowType.exp;
-			num -= num5;
-			if (num >= 0)
+			levelExp = cardGrowType.exp;
+			totalExp -= levelExp;
+			if (totalExp >= 0)
 			{
-				num4++;
+				levelsGained++;
 			}
 		}
-		while (num >= 0);
+		while (totalExp >= 0);
 		// The failed subtraction is undone, leaving the exp left over toward the level that was
 		// not reached.
-		num += num5;
-		float num7 = (num5 <= 0) ? 0f : ((float)num / (float)num5);
-		return (float)num4 + num7;
+		totalExp += levelExp;
+		float nextLevelFraction = (levelExp <= 0) ? 0f : ((float)totalExp / (float)levelExp);
+		return (float)levelsGained + nextLevelFraction;
 	}
 
 	/// <summary>
@@ -127,57 +127,57 @@ public class CardMainCalcUtil
 		{
 			return 0f;
 		}
-		float num = 0f;
-		foreach (CardData.Skill current in _baseCardData.skill)
+		float bestSkillUp = 0f;
+		foreach (CardData.Skill baseSkill in _baseCardData.skill)
 		{
-			float num2 = 0f;
-			foreach (CardData current2 in _matCardDataList)
+			float skillUpSum = 0f;
+			foreach (CardData matCard in _matCardDataList)
 			{
 				// Only materials above R rarity raise skills, and only while the skill is below
 				// its max level.
-				if (current2.rarity > CardData.RARITY.R)
+				if (matCard.rarity > CardData.RARITY.R)
 				{
-					if (current.level < current.max_lv)
+					if (baseSkill.level < baseSkill.max_lv)
 					{
-						MasterData.CardSkillGrowType cardSkillGrowType = Singleton<MasterStatus>.GetInstance().GetCardSkillGrowType((int)current2.cardType, (int)current2.rarity, current.level);
+						MasterData.CardSkillGrowType cardSkillGrowType = Singleton<MasterStatus>.GetInstance().GetCardSkillGrowType((int)matCard.cardType, (int)matCard.rarity, baseSkill.level);
 						if (cardSkillGrowType != null)
 						{
-							float num3 = 0f;
-							if (current2.cardType != CardData.CARD_TYPE.NORMAL)
+							float materialSkillUp = 0f;
+							if (matCard.cardType != CardData.CARD_TYPE.NORMAL)
 							{
-								num3 = cardSkillGrowType.grow;
+								materialSkillUp = cardSkillGrowType.grow;
 							}
 							else
 							{
-								if (current2.skill != null && current2.skill.Count != 0)
+								if (matCard.skill != null && matCard.skill.Count != 0)
 								{
-									num3 = cardSkillGrowType.grow;
-									foreach (CardData.Skill current3 in current2.skill)
+									materialSkillUp = cardSkillGrowType.grow;
+									foreach (CardData.Skill matCardSkill in matCard.skill)
 									{
-										if (current.card_skill_detail_mst_id == current3.card_skill_detail_mst_id)
+										if (baseSkill.card_skill_detail_mst_id == matCardSkill.card_skill_detail_mst_id)
 										{
 											// A character material holding the same skill detail
 											// gives a fixed 100 for that material. A character
 											// with no skills contributes 0.
-											num3 = 100f;
+											materialSkillUp = 100f;
 											break;
 										}
 									}
 								}
 							}
-							num2 += num3;
+							skillUpSum += materialSkillUp;
 						}
 					}
 				}
 			}
-			if (num2 > num)
+			if (skillUpSum > bestSkillUp)
 			{
-				num = num2;
+				bestSkillUp = skillUpSum;
 			}
 		}
-		if (num > 0f)
+		if (bestSkillUp > 0f)
 		{
-			return CardMainCalcUtil.ToRoundUp(num, 1);
+			return CardMainCalcUtil.ToRoundUp(bestSkillUp, 1);
 		}
 		return 0f;
 	}
@@ -196,19 +196,19 @@ public class CardMainCalcUtil
 		int maxLvFromLimitBreakNum = cardData.GetMaxLvFromLimitBreakNum(_limitBreakNum);
 		_level = ((_level <= maxLvFromLimitBreakNum) ? _level : maxLvFromLimitBreakNum);
 		MasterData.CardGrowType cardGrowType = Singleton<MasterStatus>.GetInstance().GetCardGrowType(cardMst.grow_type, _level);
-		int num = 0;
-		int num2 = 0;
+		int grownPerformance = 0;
+		int grownToughness = 0;
 		if (cardGrowType != null)
 		{
 			// The percentage is divided by 100 and truncated. For example, def 100, max 300 and
 			// 50% gives 200.
-			num = cardMst.def_performance + (int)((float)(cardMst.max_performance - cardMst.def_performance) * cardGrowType.performance / 100f);
-			num2 = cardMst.def_toughness + (int)((float)(cardMst.max_toughness - cardMst.def_toughness) * cardGrowType.toughness / 100f);
+			grownPerformance = cardMst.def_performance + (int)((float)(cardMst.max_performance - cardMst.def_performance) * cardGrowType.performance / 100f);
+			grownToughness = cardMst.def_toughness + (int)((float)(cardMst.max_toughness - cardMst.def_toughness) * cardGrowType.toughness / 100f);
 		}
 		cardData.levelNum = _level;
 		cardData.levelMax = maxLvFromLimitBreakNum;
-		cardData.performance = num;
-		cardData.toughness = num2;
+		cardData.performance = grownPerformance;
+		cardData.toughness = grownToughness;
 		cardData.limitNum = _limitBreakNum;
 		return cardData;
 	}
@@ -220,19 +220,19 @@ public class CardMainCalcUtil
 	public static CardData GetMaxParamCardData(int _cardMstId)
 	{
 		MasterData.CardMst cardMst = Singleton<MasterStatus>.GetInstance().GetCardMst(_cardMstId);
-		CardData cardData = CardMainCalcUtil.MergGrowCardData(_cardMstId, cardMst.max_level, 0);
-		CardData cardData2 = new CardData(cardMst, null, null);
-		if (cardData2.skill != null)
+		CardData grownCardData = CardMainCalcUtil.MergGrowCardData(_cardMstId, cardMst.max_level, 0);
+		CardData maxCardData = new CardData(cardMst, null, null);
+		if (maxCardData.skill != null)
 		{
-			for (int i = 0; i < cardData2.skill.Count; i++)
+			for (int i = 0; i < maxCardData.skill.Count; i++)
 			{
-				cardData2.skill[i].level = cardData2.skill[i].max_lv;
+				maxCardData.skill[i].level = maxCardData.skill[i].max_lv;
 			}
 		}
-		cardData2.levelNum = cardData.levelNum;
-		cardData2.performance = cardData.performance;
-		cardData2.toughness = cardData.toughness;
-		return cardData2;
+		maxCardData.levelNum = grownCardData.levelNum;
+		maxCardData.performance = grownCardData.performance;
+		maxCardData.toughness = grownCardData.toughness;
+		return maxCardData;
 	}
 
 	/// <summary>
@@ -241,8 +241,8 @@ public class CardMainCalcUtil
 	/// </summary>
 	private static float ToRoundUp(float _fValue, int _iDigits)
 	{
-		float num = UnityEngine.Mathf.Pow(10f, (float)_iDigits);
-		return (_fValue <= 0f) ? (UnityEngine.Mathf.Floor(_fValue * num) / num) : (UnityEngine.Mathf.Ceil(_fValue * num) / num);
+		float scale = UnityEngine.Mathf.Pow(10f, (float)_iDigits);
+		return (_fValue <= 0f) ? (UnityEngine.Mathf.Floor(_fValue * scale) / scale) : (UnityEngine.Mathf.Ceil(_fValue * scale) / scale);
 	}
 
 	public static string GetStoryMemberTitle(int _cardMstId)
