@@ -160,15 +160,15 @@ public class StoryMain : MenuBase
 			safeComponent.adxCueNameByOnClick = "yt_04";
 			return;
 		}
-		foreach (DramaData.ChapterData item in mainDrama)
+		foreach (DramaData.ChapterData chapterData in mainDrama)
 		{
-			if (Utility.IsNullOrEmpty(item.Episode))
+			if (Utility.IsNullOrEmpty(chapterData.Episode))
 			{
 				continue;
 			}
-			foreach (DramaData.EpisodeData item2 in item.Episode)
+			foreach (DramaData.EpisodeData episodeData in chapterData.Episode)
 			{
-				if (item2.IsNew)
+				if (episodeData.IsNew)
 				{
 					gameObject.SetActive(value: true);
 					return;
@@ -181,16 +181,16 @@ public class StoryMain : MenuBase
 	private void InitEventDramaIcon()
 	{
 		Transform transform = StoryListBase.transform.FindChild("StoryList/StoryFrameEvent");
-		GameObject gameObject = transform.FindChild("New").gameObject;
-		GameObject gameObject2 = transform.FindChild("Purchase").gameObject;
+		GameObject newBadge = transform.FindChild("New").gameObject;
+		GameObject purchaseBadge = transform.FindChild("Purchase").gameObject;
 		List<DramaData.ChapterData> eventDrama = Singleton<UserStatus>.GetInstance().dramaList.EventDrama;
 		// With no event chapters the frame is masked and its click is rewired to the "can't open"
 		// dialog instead of the list.
 		if (Utility.IsNullOrEmpty(eventDrama))
 		{
 			transform.FindChild("Mask").gameObject.SetActive(value: true);
-			gameObject.SetActive(value: false);
-			gameObject2.SetActive(value: false);
+			newBadge.SetActive(value: false);
+			purchaseBadge.SetActive(value: false);
 			UIButtonCustom safeComponent = transform.GetSafeComponent<UIButtonCustom>();
 			safeComponent.onClick.Clear();
 			EventDelegate eventDelegate = new EventDelegate();
@@ -199,43 +199,43 @@ public class StoryMain : MenuBase
 			safeComponent.adxCueNameByOnClick = "yt_04";
 			return;
 		}
-		bool flag = false;
-		bool flag2 = false;
+		bool hasNewEpisode = false;
+		bool hasPurchaseEpisode = false;
 		// The scan stops at the first chapter with a new or buyable episode, so a chapter with a
 		// purchase episode earlier in the list hides a new episode in a later one.
 		foreach (DramaData.ChapterData item in eventDrama)
 		{
 			if (item.HasNewEpisode())
 			{
-				flag = true;
+				hasNewEpisode = true;
 				break;
 			}
 			if (item.HasPurchaseEpisode())
 			{
-				flag2 = true;
+				hasPurchaseEpisode = true;
 				break;
 			}
 		}
-		gameObject.SetActive(flag);
+		newBadge.SetActive(hasNewEpisode);
 		// New takes priority: the Purchase badge shows only when no New badge is shown.
-		bool active = !flag && flag2;
-		gameObject2.SetActive(active);
+		bool active = !hasNewEpisode && hasPurchaseEpisode;
+		purchaseBadge.SetActive(active);
 	}
 
 	private void InitOtherCharaIcon()
 	{
 		Transform transform = StoryListBase.transform.FindChild("StoryList/StoryFrameOther");
-		GameObject gameObject = transform.FindChild("Mask").gameObject;
-		GameObject gameObject2 = transform.FindChild("New").gameObject;
+		GameObject maskObj = transform.FindChild("Mask").gameObject;
+		GameObject newBadge = transform.FindChild("New").gameObject;
 		DramaData.CharaList otherCharaDrama = Singleton<UserStatus>.GetInstance().dramaList.OtherCharaDrama;
 		if (otherCharaDrama.HasEpisode())
 		{
-			gameObject.SetActive(value: false);
-			gameObject2.SetActive(otherCharaDrama.HasNewEpisode());
+			maskObj.SetActive(value: false);
+			newBadge.SetActive(otherCharaDrama.HasNewEpisode());
 			return;
 		}
-		gameObject.SetActive(value: true);
-		gameObject2.SetActive(value: false);
+		maskObj.SetActive(value: true);
+		newBadge.SetActive(value: false);
 		UIButtonCustom safeComponent = transform.GetSafeComponent<UIButtonCustom>();
 		safeComponent.onClick.Clear();
 		safeComponent.adxCueNameByOnClick = "yt_04";
@@ -252,26 +252,26 @@ public class StoryMain : MenuBase
 			// StoryFrame1.. under the Genesis frame; for example index 9 uses Genesis StoryFrame3.
 			// A missing child transform makes the following FindChild calls throw.
 			transform = ((i >= 7) ? m_StoryFrameGenesis.transform.FindChild($"StoryFrame{i - 6}") : m_StoryFrameDream.transform.FindChild($"StoryFrame{i + 1}"));
-			GameObject gameObject = transform.FindChild("Mask").gameObject;
-			GameObject gameObject2 = transform.FindChild("New").gameObject;
+			GameObject maskObj = transform.FindChild("Mask").gameObject;
+			GameObject newBadge = transform.FindChild("New").gameObject;
 			// A null entry and an entry with no episodes are treated alike: masked, with the click
 			// redirected by name to PressCantOpenCharaEpList.
 			if (charaList == null)
 			{
-				gameObject.SetActive(value: true);
-				gameObject2.SetActive(value: false);
+				maskObj.SetActive(value: true);
+				newBadge.SetActive(value: false);
 				transform.GetSafeComponent<BtnMessageID>().FunctionName = "PressCantOpenCharaEpList";
 				transform.GetSafeComponent<UIButtonCustom>().adxCueNameByOnClick = "yt_04";
 			}
 			else if (charaList.HasEpisode())
 			{
-				gameObject.SetActive(value: false);
-				gameObject2.SetActive(charaList.HasNewEpisode());
+				maskObj.SetActive(value: false);
+				newBadge.SetActive(charaList.HasNewEpisode());
 			}
 			else
 			{
-				gameObject.SetActive(value: true);
-				gameObject2.SetActive(value: false);
+				maskObj.SetActive(value: true);
+				newBadge.SetActive(value: false);
 				transform.GetSafeComponent<BtnMessageID>().FunctionName = "PressCantOpenCharaEpList";
 				transform.GetSafeComponent<UIButtonCustom>().adxCueNameByOnClick = "yt_04";
 			}
@@ -282,8 +282,8 @@ public class StoryMain : MenuBase
 	{
 		List<DramaData.CharaList> mainCharaDrama = Singleton<UserStatus>.GetInstance().dramaList.MainCharaDrama;
 		int count = mainCharaDrama.Count;
-		bool flag = false;
-		bool flag2 = false;
+		bool hasDreamEpisode = false;
+		bool hasGenesisEpisode = false;
 		for (int i = 0; i < count; i++)
 		{
 			DramaData.CharaList charaList = mainCharaDrama[i];
@@ -291,17 +291,17 @@ public class StoryMain : MenuBase
 			{
 				if (i < 7)
 				{
-					flag = true;
+					hasDreamEpisode = true;
 				}
 				else
 				{
-					flag2 = true;
+					hasGenesisEpisode = true;
 				}
 			}
 		}
 		// Genesis is forced only when no Dream cast (slots 0-6) has an episode but some Genesis
 		// cast does; otherwise the previously chosen group is kept.
-		if (!flag && flag2)
+		if (!hasDreamEpisode && hasGenesisEpisode)
 		{
 			m_GroupMode = GROUPMODE._GENESIS;
 		}
@@ -405,18 +405,18 @@ public class StoryMain : MenuBase
 				// m_SelectMode stays _MAIN when going back from the episode view to the chapter
 				// list, so a second back step reaches the top list.
 				m_isDecide = true;
-				EventDelegate eventDelegate2 = new EventDelegate();
-				eventDelegate2.Set(this, "CloseMainListOpenStoryList");
-				SetFadeOut(MainListBase, eventDelegate2, 0.2f);
+				EventDelegate onFadeOut = new EventDelegate();
+				onFadeOut.Set(this, "CloseMainListOpenStoryList");
+				SetFadeOut(MainListBase, onFadeOut, 0.2f);
 				m_SelectMode = SELMODE._NONE;
 				m_Controller.Mode = StoryMainController.MODE.story_MAIN_TOP;
 			}
 			else
 			{
 				m_isDecide = true;
-				EventDelegate eventDelegate3 = new EventDelegate();
-				eventDelegate3.Set(this, "CloseEpSelectOpenMainList");
-				SetFadeOut(EpSelectBase, eventDelegate3, 0.2f);
+				EventDelegate onFadeOut = new EventDelegate();
+				onFadeOut.Set(this, "CloseEpSelectOpenMainList");
+				SetFadeOut(EpSelectBase, onFadeOut, 0.2f);
 				m_Controller.Mode = StoryMainController.MODE.story_MAIN_MAIN_LIST;
 			}
 			break;
@@ -424,18 +424,18 @@ public class StoryMain : MenuBase
 			if (ExtListBase.activeSelf)
 			{
 				m_isDecide = true;
-				EventDelegate eventDelegate4 = new EventDelegate();
-				eventDelegate4.Set(this, "CloseExtListOpenStoryList");
-				SetFadeOut(ExtListBase, eventDelegate4, 0.2f);
+				EventDelegate onFadeOut = new EventDelegate();
+				onFadeOut.Set(this, "CloseExtListOpenStoryList");
+				SetFadeOut(ExtListBase, onFadeOut, 0.2f);
 				m_SelectMode = SELMODE._NONE;
 				m_Controller.Mode = StoryMainController.MODE.story_MAIN_TOP;
 			}
 			else
 			{
 				m_isDecide = true;
-				EventDelegate eventDelegate5 = new EventDelegate();
-				eventDelegate5.Set(this, "CloseEpSelectOpenExtList");
-				SetFadeOut(EpSelectBase, eventDelegate5, 0.2f);
+				EventDelegate onFadeOut = new EventDelegate();
+				onFadeOut.Set(this, "CloseEpSelectOpenExtList");
+				SetFadeOut(EpSelectBase, onFadeOut, 0.2f);
 				m_Controller.Mode = StoryMainController.MODE.story_MAIN_EXT_LIST;
 			}
 			break;
@@ -832,8 +832,8 @@ public class StoryMain : MenuBase
 		transform.SetParent(MainList.transform);
 		transform.localPosition = Vector3.zero;
 		transform.localScale = Vector3.one;
-		Transform transform2 = transform.FindChild("SpriteChapterNum");
-		transform2.GetSafeComponent<UISprite>().spriteName = $"drama_count_{chapterData.number}";
+		Transform chapterNum = transform.FindChild("SpriteChapterNum");
+		chapterNum.GetSafeComponent<UISprite>().spriteName = $"drama_count_{chapterData.number}";
 		UITexture imgChapter = transform.FindChild("ImgChapter").GetSafeComponent<UITexture>();
 		// The D2 format pads the chapter number, so chapter 3 loads "dorama03".
 		string texturePath = $"dorama{chapterData.number:D2}";
@@ -841,22 +841,22 @@ public class StoryMain : MenuBase
 		{
 			imgChapter.gameObject.SetActive(value: true);
 		});
-		bool flag = chapterData.IsAllLock();
-		transform.FindChild("Mask").gameObject.SetActive(flag);
+		bool isLocked = chapterData.IsAllLock();
+		transform.FindChild("Mask").gameObject.SetActive(isLocked);
 		transform.FindChild("New").gameObject.SetActive(chapterData.HasNewEpisode());
-		transform.FindChild("Lock").gameObject.SetActive(flag);
+		transform.FindChild("Lock").gameObject.SetActive(isLocked);
 		ObservableNGUITrigger orAddComponent = gameObject.AddComponent<ObservableNGUITrigger>();
 		// A locked chapter opens the release-condition dialog. Its text comes from the first
 		// episode's unlock_text and falls back to a fixed message when the chapter has no episodes
 		// or the text is null.
-		if (flag)
+		if (isLocked)
 		{
 			orAddComponent.OnClickAsObservable().Subscribe(delegate
 			{
-				Transform transform3 = m_StoryMainDramaReleaseConditionDialog.transform.Find("DialogPanel/InfoDialogBase/");
-				UILabel component = transform3.Find("MainDramaLabel").GetComponent<UILabel>();
+				Transform infoDialogBase = m_StoryMainDramaReleaseConditionDialog.transform.Find("DialogPanel/InfoDialogBase/");
+				UILabel mainDramaLabel = infoDialogBase.Find("MainDramaLabel").GetComponent<UILabel>();
 				DramaData.EpisodeData episodeData = chapterData.Episode.FirstOrDefault();
-				component.text = ((episodeData == null) ? "演目をプレイしてランクをあげよう!" : (episodeData.unlock_text ?? "演目をプレイしてランクをあげよう!"));
+				mainDramaLabel.text = ((episodeData == null) ? "演目をプレイしてランクをあげよう!" : (episodeData.unlock_text ?? "演目をプレイしてランクをあげよう!"));
 				m_StoryMainDramaReleaseConditionDialog.Open();
 			}).AddTo(this);
 		}
@@ -880,14 +880,14 @@ public class StoryMain : MenuBase
 			DramaData.ChapterData chapterData = mainDrama[i];
 			// Frames are looked up by the name given in AddMainStoryFrame; chapters added since
 			// the first build get new frames here.
-			Transform transform2 = transform.FindChild("StoryMainFrame" + i + "/New");
-			if (transform2 == null)
+			Transform newBadgeTrans = transform.FindChild("StoryMainFrame" + i + "/New");
+			if (newBadgeTrans == null)
 			{
 				AddMainStoryFrame(i, chapterData);
 			}
 			else
 			{
-				transform2.gameObject.SetActive(chapterData.HasNewEpisode());
+				newBadgeTrans.gameObject.SetActive(chapterData.HasNewEpisode());
 			}
 		}
 		Observable.NextFrame().Subscribe(delegate
@@ -956,12 +956,12 @@ public class StoryMain : MenuBase
 		for (int i = 0; i < count; i++)
 		{
 			DramaData.ChapterData chapterData = Singleton<UserStatus>.GetInstance().dramaList.EventDrama[i];
-			bool flag = false;
-			flag = IsNewEventChapter(chapterData);
-			bool flag2 = false;
-			if (!flag)
+			bool isNew = false;
+			isNew = IsNewEventChapter(chapterData);
+			bool isPurchase = false;
+			if (!isNew)
 			{
-				flag2 = IsPurchaseEventChapter(chapterData);
+				isPurchase = IsPurchaseEventChapter(chapterData);
 			}
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(StoryExtFramePrefab);
 			gameObject.transform.parent = ExtList.transform;
@@ -975,7 +975,7 @@ public class StoryMain : MenuBase
 			// breaks.
 			gameObject.transform.FindChild("Label").GetSafeComponent<UILabel>().text = chapterData.text.Replace("\\n", "\n").Replace("[CR]", "\n")
 				.Replace("[cr]", "\n");
-			if (flag)
+			if (isNew)
 			{
 				gameObject.transform.FindChild("New").gameObject.SetActive(value: true);
 			}
@@ -983,7 +983,7 @@ public class StoryMain : MenuBase
 			{
 				gameObject.transform.FindChild("New").gameObject.SetActive(value: false);
 			}
-			if (flag2)
+			if (isPurchase)
 			{
 				gameObject.transform.FindChild("Purchase").gameObject.SetActive(value: true);
 			}
@@ -1007,32 +1007,32 @@ public class StoryMain : MenuBase
 		for (int i = 0; i < count; i++)
 		{
 			DramaData.ChapterData chapterData = Singleton<UserStatus>.GetInstance().dramaList.EventDrama[i];
-			bool flag = false;
-			flag = IsNewEventChapter(chapterData);
+			bool isNew = false;
+			isNew = IsNewEventChapter(chapterData);
 			// This assumes the event chapter count has not grown since InitExtStoryList; a missing
 			// frame makes FindChild return null and throw.
-			GameObject gameObject = ExtList.transform.FindChild("StoryExtFrame" + i + "/New").gameObject;
-			if (flag)
+			GameObject newBadge = ExtList.transform.FindChild("StoryExtFrame" + i + "/New").gameObject;
+			if (isNew)
 			{
-				gameObject.SetActive(value: true);
+				newBadge.SetActive(value: true);
 			}
 			else
 			{
-				gameObject.SetActive(value: false);
+				newBadge.SetActive(value: false);
 			}
-			bool flag2 = false;
-			if (!flag)
+			bool isPurchase = false;
+			if (!isNew)
 			{
-				flag2 = IsPurchaseEventChapter(chapterData);
+				isPurchase = IsPurchaseEventChapter(chapterData);
 			}
-			GameObject gameObject2 = ExtList.transform.FindChild("StoryExtFrame" + i + "/Purchase").gameObject;
-			if (flag2)
+			GameObject purchaseBadge = ExtList.transform.FindChild("StoryExtFrame" + i + "/Purchase").gameObject;
+			if (isPurchase)
 			{
-				gameObject2.SetActive(value: true);
+				purchaseBadge.SetActive(value: true);
 			}
 			else
 			{
-				gameObject2.SetActive(value: false);
+				purchaseBadge.SetActive(value: false);
 			}
 		}
 	}
@@ -1065,24 +1065,24 @@ public class StoryMain : MenuBase
 	{
 		DramaData.EpisodeData selectedEpisode = EpSelectScript.GetSelectedEpisode();
 		int jewel = Singleton<UserStatus>.GetInstance().playerState.jewel;
-		string text = jewel.ToString();
+		string jewelText = jewel.ToString();
 		// The balance after purchase is only computed for display; it can be negative on the
 		// shortage path, but it is only shown when StoneNum <= jewel.
-		string text2 = (jewel - selectedEpisode.StoneNum).ToString();
+		string jewelAfterText = (jewel - selectedEpisode.StoneNum).ToString();
 		Transform transform = m_DramaExchangeDialog.transform.SafeFind("DialogPanel/InfoDialogBase");
-		GameObject gameObject = transform.FindChild("DecideBtn").gameObject;
-		GameObject gameObject2 = transform.FindChild("CancelBtn").gameObject;
-		GameObject gameObject3 = transform.FindChild("LackBtn").gameObject;
-		string text3 = $"{selectedEpisode.title}　{selectedEpisode.subtitle}";
-		string text4 = $"必要夢石×{selectedEpisode.StoneNum}";
+		GameObject decideBtn = transform.FindChild("DecideBtn").gameObject;
+		GameObject cancelBtn = transform.FindChild("CancelBtn").gameObject;
+		GameObject lackBtn = transform.FindChild("LackBtn").gameObject;
+		string episodeTitle = $"{selectedEpisode.title}　{selectedEpisode.subtitle}";
+		string stoneCostText = $"必要夢石×{selectedEpisode.StoneNum}";
 		if (selectedEpisode.StoneNum <= jewel)
 		{
-			transform.SafeFind("MsgLabel").GetSafeComponent<UILabel>().text = $"[616161]下記のドラマと交換します。\n所持夢石：{text}→[1b68f5]{text2}";
-			transform.FindChild("InfoRoot/LabelName").GetSafeComponent<UILabel>().text = text3;
-			transform.FindChild("InfoRoot/LabelStone").GetSafeComponent<UILabel>().text = text4;
-			gameObject.SetActive(value: true);
-			gameObject2.SetActive(value: true);
-			gameObject3.SetActive(value: false);
+			transform.SafeFind("MsgLabel").GetSafeComponent<UILabel>().text = $"[616161]下記のドラマと交換します。\n所持夢石：{jewelText}→[1b68f5]{jewelAfterText}";
+			transform.FindChild("InfoRoot/LabelName").GetSafeComponent<UILabel>().text = episodeTitle;
+			transform.FindChild("InfoRoot/LabelStone").GetSafeComponent<UILabel>().text = stoneCostText;
+			decideBtn.SetActive(value: true);
+			cancelBtn.SetActive(value: true);
+			lackBtn.SetActive(value: false);
 			(from a in m_DramaExchangeDialog.OnClose
 				where a == "DecideBtn"
 				select a).Subscribe(delegate
@@ -1092,12 +1092,12 @@ public class StoryMain : MenuBase
 			m_DramaExchangeDialog.Open();
 			return;
 		}
-		transform.SafeFind("MsgLabel").GetSafeComponent<UILabel>().text = $"[616161]交換に必要な夢石が不足しています。\n所持夢石：[e60e23]{text}";
-		transform.FindChild("InfoRoot/LabelName").GetSafeComponent<UILabel>().text = text3;
-		transform.FindChild("InfoRoot/LabelStone").GetSafeComponent<UILabel>().text = text4;
-		gameObject.SetActive(value: false);
-		gameObject2.SetActive(value: false);
-		gameObject3.SetActive(value: true);
+		transform.SafeFind("MsgLabel").GetSafeComponent<UILabel>().text = $"[616161]交換に必要な夢石が不足しています。\n所持夢石：[e60e23]{jewelText}";
+		transform.FindChild("InfoRoot/LabelName").GetSafeComponent<UILabel>().text = episodeTitle;
+		transform.FindChild("InfoRoot/LabelStone").GetSafeComponent<UILabel>().text = stoneCostText;
+		decideBtn.SetActive(value: false);
+		cancelBtn.SetActive(value: false);
+		lackBtn.SetActive(value: true);
 		m_DramaExchangeDialog.OnClose.Subscribe(delegate
 		{
 			UnityEngine.Debug.Log("DramaExchangeDialog OnClose");
