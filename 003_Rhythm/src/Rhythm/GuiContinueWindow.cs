@@ -29,9 +29,9 @@ namespace Rhythm
 		public GuiContinueWindow (int continueJewelNum)
 		{
 			this.m_continueJewelNum = continueJewelNum;
-			GameObject gameObject = GameObject.Find ("DialogPanelSimple");
-			if (gameObject != null) {
-				this.m_dialog = gameObject.transform.FindChild ("Dialog").GetComponent<SimpleDialogCtrl> ();
+			GameObject dialogPanel = GameObject.Find ("DialogPanelSimple");
+			if (dialogPanel != null) {
+				this.m_dialog = dialogPanel.transform.FindChild ("Dialog").GetComponent<SimpleDialogCtrl> ();
 				// The shop dialog is looked up relative to the simple dialog, so both must sit in
 				// the same panel hierarchy. If "DialogPanelSimple" is absent, both stay null and
 				// no dialog is ever shown.
@@ -89,9 +89,9 @@ namespace Rhythm
 			switch (type) {
 			case GuiContinueWindow.WindowType.CONTINUE:
 				{
-					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
-					list.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
-					list.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "使う"));
+					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> buttons = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "使う"));
 					if (this.m_dialog != null) {
 						this.m_dialog.Open ("コンティニュー", string.Concat (new object[] {
 							Utility.ColorDefaultTextStr,
@@ -106,15 +106,15 @@ namespace Rhythm
 							Utility.ColorStoneTextStr,
 							Singleton<UserStatus>.GetInstance ().playerState.jewel,
 							"個"
-						}), list, false, new SimpleDialogCtrl.Callback (this.OnClickButton0), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 400f)));
+						}), buttons, false, new SimpleDialogCtrl.Callback (this.OnClickButton0), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 400f)));
 					}
 				}
 				break;
 			case GuiContinueWindow.WindowType.BUY_JEWEL:
 				{
-					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list2 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
-					list2.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
-					list2.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "購入する"));
+					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> buttons = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "キャンセル"));
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.PURCHASE, "購入する"));
 					if (this.m_dialog != null) {
 						this.m_dialog.Open ("コンティニュー", string.Concat (new object[] {
 							Utility.ColorDefaultTextStr,
@@ -129,28 +129,28 @@ namespace Rhythm
 							Utility.ColorStoneTextStr,
 							Singleton<UserStatus>.GetInstance ().playerState.jewel,
 							"個"
-						}), list2, false, new SimpleDialogCtrl.Callback (this.OnClickButton1), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 400f)));
+						}), buttons, false, new SimpleDialogCtrl.Callback (this.OnClickButton1), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 400f)));
 					}
 				}
 				break;
 			case GuiContinueWindow.WindowType.WARNING:
 				{
-					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list3 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
-					list3.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "上演終了"));
-					list3.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.POSITIVE, "再開する"));
+					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> buttons = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "上演終了"));
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.POSITIVE, "再開する"));
 					if (this.m_dialog != null) {
-						this.m_dialog.Open ("注意", Utility.ColorDefaultTextStr + "ここで上演を終了すると\nこの演目で得た報酬は入手できません。", list3, true, new SimpleDialogCtrl.Callback (this.OnClickButton2), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 350f)));
+						this.m_dialog.Open ("注意", Utility.ColorDefaultTextStr + "ここで上演を終了すると\nこの演目で得た報酬は入手できません。", buttons, true, new SimpleDialogCtrl.Callback (this.OnClickButton2), new Color32?(Color.white), new Vector2?(new Vector2 (670f, 350f)));
 					}
 				}
 				break;
 			case GuiContinueWindow.WindowType.NOT_CONTINUE:
 				{
-					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> list4 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
-					list4.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "OK"));
+					List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> buttons = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> ();
+					buttons.Add (new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string> (SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "OK"));
 					if (this.m_dialog != null) {
 						// With event info the dialog is taller, 470 instead of 400.
-						int num = this.m_isEventInfo ? 470 : 400;
-						this.m_dialog.Open ("上演終了", Utility.ColorDefaultTextStr + "この演目はコンティニューできません。\n上演終了します。", list4, false, new SimpleDialogCtrl.Callback (this.OnClickButton3), new Color32?(Color.white), new Vector2?(new Vector2 (670f, (float)num)));
+						int dialogHeight = this.m_isEventInfo ? 470 : 400;
+						this.m_dialog.Open ("上演終了", Utility.ColorDefaultTextStr + "この演目はコンティニューできません。\n上演終了します。", buttons, false, new SimpleDialogCtrl.Callback (this.OnClickButton3), new Color32?(Color.white), new Vector2?(new Vector2 (670f, (float)dialogHeight)));
 					}
 				}
 				break;
