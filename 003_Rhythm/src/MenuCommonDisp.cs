@@ -374,11 +374,11 @@ public class MenuCommonDisp : MenuBase
 		}
 		// With a fade filter, Init and InitTitle calls are deferred until OnFinishedFadeIn.
 		// Without one, the fade counts as already done and they apply at once.
-		Transform transform2 = base.transform.FindChild("FadeFilter");
-		if (transform2 != null)
+		Transform fadeFilterTrans = base.transform.FindChild("FadeFilter");
+		if (fadeFilterTrans != null)
 		{
-			transform2.gameObject.SetActive(true);
-			m_fadeFilter = transform2.GetSafeComponent<PanelFadeAction>();
+			fadeFilterTrans.gameObject.SetActive(true);
+			m_fadeFilter = fadeFilterTrans.GetSafeComponent<PanelFadeAction>();
 			m_fadeFilter.SetCallback(OnFinishedFadeIn);
 			finished_fadein = false;
 		}
@@ -392,21 +392,21 @@ public class MenuCommonDisp : MenuBase
 		m_guiCamera = NGUITools.FindCameraForLayer(base.gameObject.layer);
 		// This lookup must stay before IsUseRevolMenu. That method returns false whenever a
 		// GiftMainController exists.
-		GameObject gameObject2 = GameObject.Find("GiftMainController");
-		if (gameObject2 != null)
+		GameObject giftMainObj = GameObject.Find("GiftMainController");
+		if (giftMainObj != null)
 		{
-			m_GiftMainController = gameObject2.GetSafeComponent<GiftMainController>();
+			m_GiftMainController = giftMainObj.GetSafeComponent<GiftMainController>();
 		}
 		// Two header layouts: with the private talk icon, the name and status blocks shift left by
 		// 55 units (31 to -24, and 256 to 202).
 		if (IsUseRevolMenu())
 		{
-			Vector3 localPosition = m_NameBase.localPosition;
-			localPosition.x = -24f;
-			m_NameBase.localPosition = localPosition;
-			Vector3 localPosition2 = m_StatusBase.localPosition;
-			localPosition2.x = 202f;
-			m_StatusBase.localPosition = localPosition2;
+			Vector3 namePos = m_NameBase.localPosition;
+			namePos.x = -24f;
+			m_NameBase.localPosition = namePos;
+			Vector3 statusPos = m_StatusBase.localPosition;
+			statusPos.x = 202f;
+			m_StatusBase.localPosition = statusPos;
 			m_PrivateTalkRoot.SetActive(true);
 			m_PrivateTalkIcon01Root.SetActive(false);
 			m_PrivateTalkIcon02Root.SetActive(false);
@@ -414,12 +414,12 @@ public class MenuCommonDisp : MenuBase
 		}
 		else
 		{
-			Vector3 localPosition3 = m_NameBase.localPosition;
-			localPosition3.x = 31f;
-			m_NameBase.localPosition = localPosition3;
-			Vector3 localPosition4 = m_StatusBase.localPosition;
-			localPosition4.x = 256f;
-			m_StatusBase.localPosition = localPosition4;
+			Vector3 namePos = m_NameBase.localPosition;
+			namePos.x = 31f;
+			m_NameBase.localPosition = namePos;
+			Vector3 statusPos = m_StatusBase.localPosition;
+			statusPos.x = 256f;
+			m_StatusBase.localPosition = statusPos;
 			m_PrivateTalkRoot.SetActive(false);
 		}
 		m_isObjectInit = true;
@@ -599,57 +599,57 @@ public class MenuCommonDisp : MenuBase
 		}
 		// SpTime acts as the moment of full recovery. The negated elapsed time is the number of
 		// seconds still to go, and a value of zero or less counts as fully recovered.
-		int num = Utility.GetElapSec(Singleton<UserStatus>.GetInstance().playerState.SpTime) * -1;
+		int secToFull = Utility.GetElapSec(Singleton<UserStatus>.GetInstance().playerState.SpTime) * -1;
 		if (Singleton<UserStatus>.GetInstance().playerState.Sp >= Singleton<UserStatus>.GetInstance().playerState.SpMax)
 		{
-			num = 0;
+			secToFull = 0;
 		}
 		int spHealSec = Singleton<UserStatus>.GetInstance().playerState.SpHealSec;
 		int spMax = Singleton<UserStatus>.GetInstance().playerState.SpMax;
-		int num2 = spMax - Singleton<UserStatus>.GetInstance().playerState.Sp;
-		int num3 = 0;
-		int remainSec3;
-		if (num > 0)
+		int missingSp = spMax - Singleton<UserStatus>.GetInstance().playerState.Sp;
+		int recoveredSp = 0;
+		int timerRemainSec;
+		if (secToFull > 0)
 		{
 			// Each missing point takes spHealSec. Example: SpMax 100, Sp 90, spHealSec 180, 1000 s
 			// to go. ceil(1000/180) = 6 points are still pending, so 10 - 6 = 4 have regenerated,
 			// giving 94. The timer shows 1000 % 180 = 100 s, displayed as "1:40".
-			num3 = num2 - (int)System.Math.Ceiling((float)num / (float)spHealSec);
-			remainSec3 = num % spHealSec;
+			recoveredSp = missingSp - (int)System.Math.Ceiling((float)secToFull / (float)spHealSec);
+			timerRemainSec = secToFull % spHealSec;
 		}
 		else
 		{
-			num3 = spMax - Singleton<UserStatus>.GetInstance().playerState.Sp;
-			remainSec3 = 0;
+			recoveredSp = spMax - Singleton<UserStatus>.GetInstance().playerState.Sp;
+			timerRemainSec = 0;
 		}
-		int num4 = Singleton<UserStatus>.GetInstance().playerState.Sp + num3;
+		int shownSp = Singleton<UserStatus>.GetInstance().playerState.Sp + recoveredSp;
 		// Clamp so rounding can never show more than max.
-		if (num4 > spMax)
+		if (shownSp > spMax)
 		{
-			num4 = spMax;
+			shownSp = spMax;
 		}
-		Singleton<UserStatus>.GetInstance().playerState.localSp = num4;
-		Singleton<UserStatus>.GetInstance().playerState.remainSec = remainSec3;
+		Singleton<UserStatus>.GetInstance().playerState.localSp = shownSp;
+		Singleton<UserStatus>.GetInstance().playerState.remainSec = timerRemainSec;
 		m_labelAp.text = Singleton<UserStatus>.GetInstance().playerState.localSp + "/" + spMax;
 		// Guards the division when SpMax is 0. In that case the gauge is drawn empty.
 		if (spMax > 0)
 		{
-			float num5 = (float)Singleton<UserStatus>.GetInstance().playerState.localSp / (float)spMax;
-			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageAp, new Vector2(120f, 12f), num5);
+			float apRate = (float)Singleton<UserStatus>.GetInstance().playerState.localSp / (float)spMax;
+			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageAp, new Vector2(120f, 12f), apRate);
 		}
 		else
 		{
 			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageAp, new Vector2(120f, 12f), 0f);
 		}
-		int num6 = remainSec3 / 60;
-		int num7 = remainSec3 % 60;
+		int timerMin = timerRemainSec / 60;
+		int timerSec = timerRemainSec % 60;
 		if (Singleton<UserStatus>.GetInstance().playerState.localSp == spMax)
 		{
 			m_labelApTime.text = string.Format("0:00");
 		}
 		else
 		{
-			m_labelApTime.text = $"{num6}:{num7:D2}";
+			m_labelApTime.text = $"{timerMin}:{timerSec:D2}";
 		}
 	}
 
@@ -721,10 +721,10 @@ public class MenuCommonDisp : MenuBase
 
 	private void InitUpdate()
 	{
-		bool @bool = init_btn_return;
-		bool bool2 = init_header;
-		bool bool3 = init_footer;
-		Debug.Log("MenuCommonDisp : InitUpdate(" + @bool + "," + bool2 + "," + bool3 + ")");
+		bool showReturnBtn = init_btn_return;
+		bool showHeader = init_header;
+		bool showFooter = init_footer;
+		Debug.Log("MenuCommonDisp : InitUpdate(" + showReturnBtn + "," + showHeader + "," + showFooter + ")");
 		if (m_trHead == null)
 		{
 			base.gameObject.SetActive(true);
@@ -733,88 +733,88 @@ public class MenuCommonDisp : MenuBase
 		// start, and the second Play runs it from there. Clearing onFinished first drops a
 		// SetDisable left queued by an earlier hide, which would otherwise switch the object off
 		// after it is shown.
-		if (!m_HeadObject.activeSelf && bool2)
+		if (!m_HeadObject.activeSelf && showHeader)
 		{
-			UITweener safeComponent = m_HeadObject.GetSafeComponent<UITweener>();
-			safeComponent.onFinished.Clear();
-			safeComponent.Play(forward: true);
-			safeComponent.ResetToBeginning();
-			safeComponent.Play(forward: true);
+			UITweener tweener = m_HeadObject.GetSafeComponent<UITweener>();
+			tweener.onFinished.Clear();
+			tweener.Play(forward: true);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: true);
 			m_HeadObject.SetActive(true);
 		}
-		else if (m_HeadObject.activeSelf && !bool2)
+		else if (m_HeadObject.activeSelf && !showHeader)
 		{
-			UITweener safeComponent2 = m_HeadObject.GetSafeComponent<UITweener>();
-			safeComponent2.Play(forward: false);
-			safeComponent2.ResetToBeginning();
-			safeComponent2.Play(forward: false);
-			EventDelegate item = new EventDelegate();
-			item.Set(m_HeadObject.GetSafeComponent<ActiveCtrl>(), "SetDisable");
-			safeComponent2.onFinished.Add(item);
+			UITweener tweener = m_HeadObject.GetSafeComponent<UITweener>();
+			tweener.Play(forward: false);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: false);
+			EventDelegate hideCallback = new EventDelegate();
+			hideCallback.Set(m_HeadObject.GetSafeComponent<ActiveCtrl>(), "SetDisable");
+			tweener.onFinished.Add(hideCallback);
 		}
-		if (!m_FootObject.activeSelf && bool3)
+		if (!m_FootObject.activeSelf && showFooter)
 		{
-			UITweener safeComponent3 = m_FootObject.GetSafeComponent<UITweener>();
-			safeComponent3.onFinished.Clear();
-			safeComponent3.Play(forward: true);
-			safeComponent3.ResetToBeginning();
-			safeComponent3.Play(forward: true);
+			UITweener tweener = m_FootObject.GetSafeComponent<UITweener>();
+			tweener.onFinished.Clear();
+			tweener.Play(forward: true);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: true);
 			m_FootObject.SetActive(true);
 		}
-		else if (m_FootObject.activeSelf && !bool3)
+		else if (m_FootObject.activeSelf && !showFooter)
 		{
-			UITweener safeComponent4 = m_FootObject.GetSafeComponent<UITweener>();
-			safeComponent4.Play(forward: false);
-			safeComponent4.ResetToBeginning();
-			safeComponent4.Play(forward: false);
-			EventDelegate item2 = new EventDelegate();
-			item2.Set(m_FootObject.GetSafeComponent<ActiveCtrl>(), "SetDisable");
-			safeComponent4.onFinished.Add(item2);
+			UITweener tweener = m_FootObject.GetSafeComponent<UITweener>();
+			tweener.Play(forward: false);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: false);
+			EventDelegate hideCallback = new EventDelegate();
+			hideCallback.Set(m_FootObject.GetSafeComponent<ActiveCtrl>(), "SetDisable");
+			tweener.onFinished.Add(hideCallback);
 		}
 		// m_bReturnEnable tracks the intended visibility, not activeSelf. It is flipped before the
 		// tween so repeated calls do not replay it.
-		if (!m_bReturnEnable && @bool)
+		if (!m_bReturnEnable && showReturnBtn)
 		{
 			m_bReturnEnable = true;
-			UITweener safeComponent5 = m_BtnReturnBase.GetSafeComponent<UITweener>();
-			safeComponent5.onFinished.Clear();
-			safeComponent5.Play(forward: true);
-			safeComponent5.ResetToBeginning();
-			safeComponent5.Play(forward: true);
+			UITweener tweener = m_BtnReturnBase.GetSafeComponent<UITweener>();
+			tweener.onFinished.Clear();
+			tweener.Play(forward: true);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: true);
 			m_BtnReturnBase.SetActive(true);
 		}
-		else if (m_bReturnEnable && !@bool)
+		else if (m_bReturnEnable && !showReturnBtn)
 		{
 			m_bReturnEnable = false;
-			UITweener safeComponent6 = m_BtnReturnBase.GetSafeComponent<UITweener>();
-			safeComponent6.onFinished.Clear();
-			safeComponent6.Play(forward: false);
-			safeComponent6.ResetToBeginning();
-			safeComponent6.Play(forward: false);
-			EventDelegate item3 = new EventDelegate();
-			item3.Set(m_BtnReturnBase.GetSafeComponent<ActiveCtrl>(), "SetDisable");
-			safeComponent6.onFinished.Add(item3);
+			UITweener tweener = m_BtnReturnBase.GetSafeComponent<UITweener>();
+			tweener.onFinished.Clear();
+			tweener.Play(forward: false);
+			tweener.ResetToBeginning();
+			tweener.Play(forward: false);
+			EventDelegate hideCallback = new EventDelegate();
+			hideCallback.Set(m_BtnReturnBase.GetSafeComponent<ActiveCtrl>(), "SetDisable");
+			tweener.onFinished.Add(hideCallback);
 		}
 		// Header values are only refreshed when the header is shown. Hiding also stops the
 		// per-frame stamina update.
-		if (bool2)
+		if (showHeader)
 		{
 			m_strLv.text = Singleton<UserStatus>.GetInstance().playerState.level.ToString();
-			float num;
+			float expRate;
 			// An expMax of 0 is treated as the rank cap: the gauge is empty and the max label is
 			// shown, which also avoids dividing by zero.
 			if (Singleton<UserStatus>.GetInstance().playerState.expMax == 0)
 			{
-				num = 0f;
+				expRate = 0f;
 				m_expMax.gameObject.SetActive(true);
 			}
 			else
 			{
-				num = (float)Singleton<UserStatus>.GetInstance().playerState.exp / (float)Singleton<UserStatus>.GetInstance().playerState.expMax;
+				expRate = (float)Singleton<UserStatus>.GetInstance().playerState.exp / (float)Singleton<UserStatus>.GetInstance().playerState.expMax;
 				m_expMax.gameObject.SetActive(false);
 			}
 			m_strStone.text = Singleton<UserStatus>.GetInstance().playerState.jewel.ToString();
-			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageLp, new Vector2(120f, 12f), num);
+			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageLp, new Vector2(120f, 12f), expRate);
 			m_strName.text = "次のRankまで " + (Singleton<UserStatus>.GetInstance().playerState.expMax - Singleton<UserStatus>.GetInstance().playerState.exp);
 			int tensionUsed = Singleton<UserStatus>.GetInstance().playerState.tensionUsed;
 			m_strEp.text = Mathf.Clamp(Singleton<UserStatus>.GetInstance().playerState.emotional, 0, 9999999).ToString();
@@ -831,8 +831,8 @@ public class MenuCommonDisp : MenuBase
 			}
 			if (tensionUsed != 0)
 			{
-				float num2 = (float)(Singleton<UserStatus>.GetInstance().playerState.tension % tensionUsed) * (1f / (float)tensionUsed);
-				Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageTp, new Vector2(120f, 12f), num2);
+				float tensionRate = (float)(Singleton<UserStatus>.GetInstance().playerState.tension % tensionUsed) * (1f / (float)tensionUsed);
+				Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageTp, new Vector2(120f, 12f), tensionRate);
 			}
 			else
 			{
@@ -955,24 +955,24 @@ public class MenuCommonDisp : MenuBase
 
 	private void InitTitleUpdate()
 	{
-		bool flag = init_title_enable;
-		string text = init_title_label;
-		if (flag)
+		bool showTitle = init_title_enable;
+		string titleText = init_title_label;
+		if (showTitle)
 		{
 			OpenTitleFrame();
-			if (text != null && text != string.Empty)
+			if (titleText != null && titleText != string.Empty)
 			{
-				GameObject gameObject = m_TitleFrameBase.transform.FindChild("TitleFrame/TitleLabel").gameObject;
-				UILabel safeComponent = gameObject.GetSafeComponent<UILabel>();
+				GameObject titleLabelObj = m_TitleFrameBase.transform.FindChild("TitleFrame/TitleLabel").gameObject;
+				UILabel titleLabel = titleLabelObj.GetSafeComponent<UILabel>();
 				// The label tween replays only when the text actually changes, so re-entering with
 				// the same title does not animate.
-				if (safeComponent.text != text)
+				if (titleLabel.text != titleText)
 				{
-					safeComponent.text = text;
-					UITweener safeComponent2 = gameObject.GetSafeComponent<UITweener>();
-					safeComponent2.PlayForward();
-					safeComponent2.ResetToBeginning();
-					safeComponent2.PlayForward();
+					titleLabel.text = titleText;
+					UITweener titleTween = titleLabelObj.GetSafeComponent<UITweener>();
+					titleTween.PlayForward();
+					titleTween.ResetToBeginning();
+					titleTween.PlayForward();
 				}
 			}
 		}
@@ -989,19 +989,19 @@ public class MenuCommonDisp : MenuBase
 	public void InitPlayerStateDisp()
 	{
 		m_strLv.text = Singleton<UserStatus>.GetInstance().playerState.level.ToString();
-		float num;
+		float expRate;
 		if (Singleton<UserStatus>.GetInstance().playerState.expMax == 0)
 		{
-			num = 0f;
+			expRate = 0f;
 			m_expMax.gameObject.SetActive(true);
 		}
 		else
 		{
-			num = (float)Singleton<UserStatus>.GetInstance().playerState.exp / (float)Singleton<UserStatus>.GetInstance().playerState.expMax;
+			expRate = (float)Singleton<UserStatus>.GetInstance().playerState.exp / (float)Singleton<UserStatus>.GetInstance().playerState.expMax;
 			m_expMax.gameObject.SetActive(false);
 		}
 		m_strStone.text = Singleton<UserStatus>.GetInstance().playerState.jewel.ToString();
-		Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageLp, new Vector2(120f, 12f), num);
+		Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageLp, new Vector2(120f, 12f), expRate);
 		m_strName.text = "次のRankまで " + (Singleton<UserStatus>.GetInstance().playerState.expMax - Singleton<UserStatus>.GetInstance().playerState.exp);
 		m_strEp.text = Mathf.Clamp(Singleton<UserStatus>.GetInstance().playerState.emotional, 0, 9999999).ToString();
 		int tensionUsed = Singleton<UserStatus>.GetInstance().playerState.tensionUsed;
@@ -1015,8 +1015,8 @@ public class MenuCommonDisp : MenuBase
 		}
 		if (tensionUsed != 0)
 		{
-			float num2 = (float)(Singleton<UserStatus>.GetInstance().playerState.tension % tensionUsed) * (1f / (float)tensionUsed);
-			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageTp, new Vector2(120f, 12f), num2);
+			float tensionRate = (float)(Singleton<UserStatus>.GetInstance().playerState.tension % tensionUsed) * (1f / (float)tensionUsed);
+			Singleton<DorviTra>.GetInstance().SpriteUVScaleNGUI(m_gageTp, new Vector2(120f, 12f), tensionRate);
 		}
 		else
 		{
@@ -1232,18 +1232,18 @@ public class MenuCommonDisp : MenuBase
 		{
 			if (m_BtnReturnObject != null && m_BtnReturnObject.activeInHierarchy && m_bReturnEnable)
 			{
-				Vector3 position = m_guiCamera.WorldToScreenPoint(m_BtnReturnObject.transform.position);
+				Vector3 returnBtnScreenPos = m_guiCamera.WorldToScreenPoint(m_BtnReturnObject.transform.position);
 				// The raycast makes sure the button is the topmost thing at its screen position. A
 				// button covered by a dialog or overlay is not triggered.
-				if (UICamera.Raycast(position) && UICamera.lastHit.collider == m_BtnReturnObject.collider)
+				if (UICamera.Raycast(returnBtnScreenPos) && UICamera.lastHit.collider == m_BtnReturnObject.collider)
 				{
 					m_BtnReturnObject.SendMessage("OnClick");
 				}
 			}
 			else if (m_BtnHomeObject != null && m_BtnHomeObject.activeInHierarchy)
 			{
-				Vector3 position2 = m_guiCamera.WorldToScreenPoint(m_BtnHomeObject.transform.position);
-				if (UICamera.Raycast(position2) && UICamera.lastHit.collider == m_BtnHomeObject.collider)
+				Vector3 homeBtnScreenPos = m_guiCamera.WorldToScreenPoint(m_BtnHomeObject.transform.position);
+				if (UICamera.Raycast(homeBtnScreenPos) && UICamera.lastHit.collider == m_BtnHomeObject.collider)
 				{
 					// Back on the home screen offers to quit the app instead of navigating.
 					if (m_nowLevel == LEVEL_ID.MENU)
