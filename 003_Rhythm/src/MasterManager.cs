@@ -345,6 +345,13 @@ public class MasterManager : MonoSingleton<MasterManager> {
 					// reads therefore skip decryption.
 					string decripted = Ralnezo.Security.decrypt(Ralnezo.Security.Mode.X_OR, restr, null);
 
+					// The response is decoded once, for the cache check and the callback alike. A
+					// null converted means the response has no "data" object, for example an error
+					// payload; it then goes through Ralnezo.Rpc so that the error part can reach the
+					// callback.
+					string converted = _isArray ? JsonNormalize( decripted ) : null;
+					Ralnezo.Rpc<DataType, RequestManager.ErrorResponse> his = converted == null ? new Ralnezo.Rpc<DataType, RequestManager.ErrorResponse>(decripted) : null;
+
 					// On a forced download the cache is written only when the text differs, which
 					// avoids a needless write to an identical slot. The stored result is the same
 					// either way.
@@ -367,7 +374,7 @@ public class MasterManager : MonoSingleton<MasterManager> {
 					{
 						// A normal download replaces the cache only when the response is not an
 						// error, so an error is not served from cache on the next read.
-						if ( _isArray ? JsonNormalize( decripted ) != null : new Ralnezo.Rpc<DataType, RequestManager.ErrorResponse>(decripted).err == null )
+						if ( _isArray ? converted != null : his.err == null )
 						{
 							PreviewLabs.PlayerPrefs.SetString( prefKey, decripted );
 						}
@@ -375,13 +382,8 @@ public class MasterManager : MonoSingleton<MasterManager> {
 					
 					if ( _isArray )
 					{
-						// A null result means the response has no "data" object, for example an
-						// error payload. It then goes through Ralnezo.Rpc so that the error part can
-						// reach the callback.
-						string converted = JsonNormalize( decripted );
 						if ( converted == null )
 						{
-							Ralnezo.Rpc<DataType, RequestManager.ErrorResponse> his = new Ralnezo.Rpc<DataType, RequestManager.ErrorResponse>(decripted);
 							// An HTTP status of -1 here stands for a response that was received,
 							// as opposed to the error_code given by hdl.error.
 							cb.Invoke( his.data, his.err, -1, recon );
@@ -394,7 +396,6 @@ public class MasterManager : MonoSingleton<MasterManager> {
 					}
 					else
 					{
-						Ralnezo.Rpc<DataType, RequestManager.ErrorResponse> his = new Ralnezo.Rpc<DataType, RequestManager.ErrorResponse>(decripted);
 						cb.Invoke( his.data, his.err, -1, recon );
 					}
 				};
