@@ -80,8 +80,6 @@ public class MenuDialogBaseCtrl : MonoBehaviour {
 
 		//=== 招待フラグで招待ボタン表示非表示 ============
 
-		if (Singleton<UserStatus>.GetInstance().playerBasic != null) m_isInvite = Singleton<UserStatus>.GetInstance().playerBasic.inviteFlg;
-		// Replaces the line above with a null check on playerBasic.
 		m_isInvite = Singleton<UserStatus>.GetInstance().playerBasic != null && Singleton<UserStatus>.GetInstance().playerBasic.inviteFlg;
 
 		SettingDispButton();
