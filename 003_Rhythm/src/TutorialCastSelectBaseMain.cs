@@ -340,8 +340,8 @@ public class TutorialCastSelectBaseMain : MonoBehaviour {
 	private void SettingTeam(){
 		m_mainCharaId = TutorialCastSelectController.decideMainCastId;
 
-		// Taps go to the text handler before the fade-in, so the first message can be skipped as
-		// soon as it opens.
+		// The text handler is set before the fade-in, but touches stay off until the first message
+		// opens, so no tap during the fade-in skips it.
 		EventDelegate.Set (m_checkTouch.GetDelegate (), new EventDelegate.Callback (OnClickText));
 		m_checkTouch.enabled = false;
 

@@ -301,8 +301,8 @@ public class TutorialCastSelectController : MonoBehaviour
         }
 		Singleton<DorviTra>.GetInstance().Update();
         
-        // The entry work runs once per step change, so SetRequest is sent a single time for
-        // STEP.NO and not on every frame.
+        // The entry work runs once per step change, so SetRequest is sent a single time on
+        // entering STEP.NO and on entering STEP.CONNECT, and not on every frame.
         if (this.m_step != this.m_stepHis)
         {
             this.m_stepHis = this.m_step;
@@ -310,10 +310,8 @@ public class TutorialCastSelectController : MonoBehaviour
             switch (this.m_step)
             {
             case STEP.NO:
-                    this.SetRequest();
-                break;
             case STEP.CONNECT:
-                this.SetRequest();
+                    this.SetRequest();
                 break;
             case STEP.MAIN:
                 this.m_sceneBase.gameObject.SetActive(true);
