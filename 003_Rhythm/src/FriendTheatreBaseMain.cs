@@ -27,7 +27,7 @@ public class FriendTheatreBaseMain : SystemCtrlBase {
 	
 	/// <summary>
 	/// All lines are switched on first so the VisitarLine helper can collect every VisitorMain; it
-	/// then hides them and only listed visitors are shown again.
+	/// then hides them and only listed visitors whose type is not NONE (an empty seat) are shown again.
 	/// </summary>
 	private void SettingVisitor() {
 		for (int i = 0; i < visitorLines.Length; i++) {
@@ -40,12 +40,12 @@ public class FriendTheatreBaseMain : SystemCtrlBase {
 		foreach (VisitorData v in Singleton<UserStatus>.GetInstance().visitorList) {
 			if(v.visitorType != VisitorData.VISITOR_TYPE.NONE){
 				Debug.Log("set user visitor : index = "+(v.index-1).ToString());
+				// Visitor index is one-based, so index 1 maps to all[0]; an index of zero or beyond
+				// the collected visitors throws here.
+				VisitorMain user = l.Seat(transform.SafeFind("MenuPanel/TheaterMain"), v.index);
+				user.gameObject.SetActive(true);
+				user.Setting(v);
 			}
-			// Visitor index is one-based, so index 1 maps to all[0]; an index of zero or beyond
-			// the collected visitors throws here.
-			VisitorMain user = l.Seat(transform.SafeFind("MenuPanel/TheaterMain"), v.index);
-			user.gameObject.SetActive(true);
-			user.Setting(v);
 		}
 	}
 
