@@ -346,9 +346,9 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 		}
 		else
 		{
-			// Later pages are requested through RequestHomeSceneData, with the same index
+			// Later pages are requested through RequestTheatreSceneData, with the same index
 			// increment as the home handler.
-			RequestHomeSceneData(++_index, _isForce, _isUseCw,_isLogin);
+			RequestTheatreSceneData(++_index, _isForce, _isUseCw,_isLogin);
 		}
 	}
 	
