@@ -186,14 +186,14 @@ public class GachaResultBaseV2
 			CardThumbnail.CardThumbnailInitParam param	= new CardThumbnail.CardThumbnailInitParam( cardCount, data );
 			thumb.Init ( param );
 
-			// data is used without a null check, so the single path expects its card to have a
-			// master record.
-			if (data.cardType == CardData.CARD_TYPE.NORMAL) {
+			// As in the list path, a card without data or master record gets no level-max marker
+			// and no tap handler.
+			if (data != null && data.cardType == CardData.CARD_TYPE.NORMAL) {
 				// The level-max marker shows only for character cards already at their level cap.
 				this.TransResultSingleLevelMax.gameObject.SetActive( (data.levelNum == data.levelMax) );
 			}
 
-			thumb.SetInterface( this );
+			if (data != null) thumb.SetInterface( this );
 			thumb.SettingIcon( false, cardCount, _resultData.getBox[0].isNew );
 
 			mResultCardList.Add ( obj );
