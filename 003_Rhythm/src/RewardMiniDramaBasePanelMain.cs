@@ -120,6 +120,9 @@ public class RewardMiniDramaBasePanelMain : SystemCtrlBase
 				}
 			}
 		}
+
+		// Sorted by drama id here, before Awake shows entry 0, so the info, the show button and row 0 mean one drama.
+		m_assetDataList = m_assetDataList.OrderBy(data => data.AssetData.collection_asset_mst_id).ToList();
 	}
 
 	/// <summary>
