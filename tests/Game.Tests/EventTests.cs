@@ -43,6 +43,7 @@ public class EventTests : IDisposable
         foreach (string tap in taps)
         {
             if (tap.StartsWith(">")) { Assert.True(Scenes.RunUntil(() => scenes.Count > loads)); continue; }
+            if (tap == ThroughResults) { TouchThroughResults(); continue; }
             string scene = tap.Split(':')[0];
             Assert.True(SceneHost.RunUntilReady(scene, () => true, Engine.RunFrame, 60, tap), "not ready: " + scene + " after " + string.Join(",", scenes));
             loads = scenes.Count;
@@ -149,7 +150,20 @@ public class EventTests : IDisposable
     const string Part = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@SpritePartPanel0", Start = "SelRhythm:SelRhythmCastingController.ButtonDecideCasting",
         Guest = "SelRhythm:SelRhythmFriendContoroller.ButtonDecideFriend@SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
     static readonly string[] Download = { Part, "SelRhythm:SimpleDialogCtrl.OnClickButton=1", "SelRhythm:SelMusicalManager.StartDownload", "SelRhythm:SelMusicalManager.FinishDownload", ">SelRhythm" },
-        Play = { "Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*" };
+        Play = { "Rhythm:TOUCH*40", "Rhythm:RhythmGuiRequestFriendController.OnClickCancel*3", "Rhythm:TipsController.OnClick*" },
+        // As Play, but touched on (once a second, as TOUCH*N) through the play and its results, each of whose screens waits for a touch, until
+        // they ask about the guest's friend request, however long (in frames) the result's requests took: as a user touches on.
+        PlayOn = Play.Skip(1).Prepend(ThroughResults).ToArray();
+    const string ThroughResults = "Rhythm:TOUCH until the results ask";
+
+    void TouchThroughResults()
+    {
+        Assert.True(SceneHost.RunUntilReady("Rhythm", () => true, Engine.RunFrame, 60), "not ready: Rhythm after " + string.Join(",", scenes));
+        bool Asked() => UnityEngine.Object.FindObjectsOfType<Rhythm.RhythmGuiRequestFriendController>().Any(c => c.isPlayEffect());
+        for (int i = 0; i < 300 && !Asked() && Application.loadedLevelName == "Rhythm"; i++) Assert.Null(SceneHost.Tap("Rhythm:TOUCH*1"));
+        Assert.True(Asked(), "the results never asked: " + Screen);
+    }
+
     const string ToTop = "Home:HomeLoopBannerCtrl.OnClickFixEventBanner", ToMusical = "EventAllTop:EventAllTopController.OnClickStartPerform";
     // The score event's musical shows no part panels, only its play button (the full song).
     const string EventPlay = "SelRhythm:SelRhythmMusicalController.ButtonDecideMusical@ButtonEventPlay3";
@@ -166,15 +180,17 @@ public class EventTests : IDisposable
     public void ANormalMusicalEarnsEventTickets_TheScoreEventsMusicalTakesThem_AndItsPointsReachTheTopAndTheRanking()
     {
         int paid = Price(Run("SelRhythm", Download.Prepend("Home:MenuCommonDisp.OnClickMusicSel").ToArray()));
-        Run("Rhythm", Part, Guest, Start, Play[0]);
+        Run("Rhythm", Part, Guest, Start, PlayOn[0]);
         User u = Player;
         EventApi.Record ev = u.Events.Values.Single();
         Assert.True(Scenes.RunUntil(() => Screen.Contains("SpritePanelEvent/LabelReward: label \"イベチケ ×" + paid + "\"")), Screen);
         Assert.Contains("SpritePanelEvent/LabelBonus: label \"(+" + paid / 2 + ")\"", Screen);
         Assert.Equal(paid * 3 / 2, ev.Tickets);
         // The event's full song costs more than one part earns: the part again.
-        string screen = Run("SelRhythm", Play.Skip(1).Concat(new[] { Part, Guest, Start }).Concat(Play)
-            .Concat(new[] { "SelRhythm:MenuCommonDisp.OnClickHome", ToTop, ToMusical }).ToArray());
+        Run("Home", PlayOn.Skip(1).Concat(new[] { Part, Guest, Start }).Concat(PlayOn).Append("SelRhythm:MenuCommonDisp.OnClickHome").ToArray());
+        // Home's SD commercial plays by itself to its end (the server stores the commercial story it advertises) before Home shows its banners.
+        Assert.True(Scenes.RunUntil(() => u.CommercialStory > 0), Screen);
+        string screen = Run("SelRhythm", ToTop, ToMusical);
         int tickets = 2 * (paid * 3 / 2), price = Price(screen, "ButtonEventPlay3/SpritePartPanel/Sprite/LabelNum: label \"");
         Assert.Contains("PanelEventTicket/Sprite/LabelNum: label \"" + tickets + "\"", screen);
         Assert.Equal((int)MusicalData.Type.EVENT, MasterStatus.GetInstance().GetPerformMst(Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId).type);
@@ -182,7 +198,7 @@ public class EventTests : IDisposable
         Run("Rhythm", Download.Skip(1).Prepend(EventPlay).Concat(new[] { EventPlay, Start, "SelRhythm:SelMatchingInfoController.OnClickStart" }).ToArray());
         // Its full song's misses wear the team's toughness out: the play goes on for the retry's jewels.
         Assert.True(Scenes.RunUntil(() => Screen.Contains("label \"コンティニュー\""), 120));
-        Run("SelRhythm", Play.Prepend("Rhythm:DialogPanelSimple/Dialog/SimpleDialogCtrl.OnClickButton=1").ToArray());
+        Run("SelRhythm", PlayOn.Prepend("Rhythm:DialogPanelSimple/Dialog/SimpleDialogCtrl.OnClickButton=1").ToArray());
         int left = tickets - price, points = ev.Points;
         Assert.Equal(left, ev.Tickets);
         Assert.Equal(sp, u.SpBase);                 // no AP spent
@@ -191,7 +207,8 @@ public class EventTests : IDisposable
         Assert.Contains("プレイするために必要なチケット数が足りません。", Run("SelRhythm", EventPlay));
         Assert.Equal(left, ev.Tickets);
         Assert.Equal(points, ev.Points);
-        screen = Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", ToTop);
+        // The next Home load plays that commercial story first (EventStoryView), tapped on to its end (as in HomeTests); then Home again.
+        screen = Run("EventAllTop", "SelRhythm:SimpleDialogCtrl.OnClickButton=0", "SelRhythm:MenuCommonDisp.OnClickHome", "EventStoryView:StorySceneMain.TapTextArea*", ToTop);
         Assert.Contains("TypeScoreBase/NumTotalEvPtLabel: label \"" + points + "\"", screen);
         Assert.Contains("TypeScoreBase/NumRankingLabel: label \"1\"", screen);
         Assert.Contains("TypeScoreBase/NumTargetEvPtLabel: label \"" + (100 - points) + "\"", screen);
