@@ -121,7 +121,7 @@ public class RewardMiniDramaBasePanelMain : SystemCtrlBase
 			}
 		}
 
-		// Sorted by drama id here, before Awake shows entry 0, so the info, the show button and row 0 mean one drama.
+		// ドラマIDの小さい順にならびかえ (here, before Awake shows entry 0, so the info, the show button and row 0 of CreateList mean one drama)
 		m_assetDataList = m_assetDataList.OrderBy(data => data.AssetData.collection_asset_mst_id).ToList();
 	}
 
@@ -134,9 +134,6 @@ public class RewardMiniDramaBasePanelMain : SystemCtrlBase
 
 		// 表示位置計算用
 		int cnt = 0;
-
-		// ドラマIDの小さい順にならびかえ
-		m_assetDataList = m_assetDataList.OrderBy(data => data.AssetData.collection_asset_mst_id).ToList();
 
 		foreach (var value in m_assetDataList)
 		{
